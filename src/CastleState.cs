@@ -1,0 +1,12 @@
+/// <summary>
+/// Byte-backed values 0 to 5, from Rank at 0 to SkillUpgrade at 5.
+/// </summary>
+public enum CastleState : byte
+{
+    Rank,
+    Sell,
+    Lock,
+    Upgrade,
+    Evolution,
+    SkillUpgrade
+}

@@ -1,0 +1,133 @@
+/*
+ * Hire/ReGroup panel, reached through the static mIns set in Awake. Show asks the server for
+ * friends' heroes and builds cards for at most five of them. ButtonSureClick commits each hero's
+ * CacheTeam into Team, returns the screen to BattleBefore and slides the panel out. Friends placed
+ * on a team stay in friendList across reopenings.
+ */
+using System.Collections;
+using UnityEngine;
+
+public class HireController : MonoBehaviour
+{
+	public static HireController mIns;
+
+	public GameObject body;
+
+	public TweenPosition tweenPosition;
+
+	public HeroListShow heroListShow;
+
+	public UIButton buttonSure;
+
+	public UIGrid uigrid;
+
+	private static System.Predicate<RoleValue> no;
+
+	private void Awake()
+	{
+		mIns = this;
+	}
+
+	private void Start()
+	{
+		EventDelegate.Add(buttonSure.onClick, ButtonSureClick);
+	}
+
+	private void ButtonSureClick()
+	{
+		// Slot choices only become real team membership here. Leaving the panel any other way
+		// keeps the old Team values.
+		foreach (RoleValue item in LocalValue.mIns.roleValue)
+		{
+			if (item.Team != item.CacheTeam)
+			{
+				item.Team = item.CacheTeam;
+			}
+			if (!item.isFriend && item.Team != 0)
+			{
+				// Fires once for each own hero that is on a team, so one click can trigger it
+				// several times.
+				MissionManager.mIns.Trigger(ConditionType.GroupHasHero, "1");
+			}
+		}
+		foreach (RoleValue friend in LocalValue.mIns.friendList)
+		{
+			if (friend.Team != friend.CacheTeam)
+			{
+				friend.Team = friend.CacheTeam;
+			}
+		}
+		BattleBeforeController.mIns.battleBeforeState = BattleBeforeState.BattleBefore;
+		TeamController.mIns.TeamControllerDown();
+		Hide();
+		TeamController.mIns.currentTeamShow.CheckButtonToShow();
+		BattleBeforeController.mIns.ChangeTeamInfo();
+	}
+
+	public void Show()
+	{
+		Hashtable hashtable = new Hashtable();
+		hashtable.Add("userid", LocalValue.mIns.playerID);
+		// The panel opens only when the getFriend reply arrives, and the callback receives the raw
+		// JSON text.
+		WebServer.mIns.LoadDBCode("hero", "getFriend", hashtable, delegate(string val)
+		{
+			body.SetActive(value: true);
+			// FindAll returns a separate list, so removing from friendList inside this loop is
+			// allowed. Friends still on a team (Team != 0) are kept.
+			foreach (RoleValue item in LocalValue.mIns.friendList.FindAll((RoleValue p) => p.Team == 0))
+			{
+				LocalValue.mIns.friendList.Remove(item);
+			}
+			tweenPosition.PlayForward();
+			FriendInfo[] array = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<FriendInfo[]>(val);
+			for (int i = 0; i < array.Length; i++)
+			{
+				// Only the first five friends become cards, with Position numbered 1 to 5.
+				if (i >= 5)
+				{
+					break;
+				}
+				RoleValue roleValue = new RoleValue();
+				roleValue.TypeID = array[i].RoleID;
+				roleValue.Level = array[i].HeroLevel;
+				roleValue.ID = array[i].Ownid;
+				roleValue.Position = i + 1;
+				roleValue.isFriend = true;
+				roleValue.OwnerName = array[i].loginName;
+				roleValue.OwnerID = array[i].UserID;
+				GameObject gameObject = Object.Instantiate(BattleBeforeController.mIns.heroPanShow) as GameObject;
+				gameObject.transform.parent = uigrid.transform;
+				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+				HeroPanShow component = gameObject.GetComponent<HeroPanShow>();
+				component.Show(roleValue);
+				LocalValue.mIns.friendList.Add(roleValue);
+			}
+			uigrid.Reposition();
+			TeamController.mIns.currentTeamShow.CheckButtonToShow();
+		});
+	}
+
+	public void Hide()
+	{
+		tweenPosition.PlayReverse();
+		// oneShot removes the handler after it runs once, so repeated hides do not pile up
+		// handlers.
+		EventDelegate.Add(tweenPosition.onFinished, OnTweenFinish, oneShot: true);
+	}
+
+	private void OnTweenFinish()
+	{
+		body.SetActive(value: false);
+	}
+
+	private void OnDisable()
+	{
+		// A panel disabled while shown forward is rewound, so the next PlayForward starts from the
+		// beginning.
+		if (tweenPosition.direction == AnimationOrTween.Direction.Forward)
+		{
+			tweenPosition.ResetToBeginning();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Implementers expose a read-only BuildingInfo through the IGetBuildingInfo property.
+/// </summary>
+public interface IBuildingInfo
+{
+	BuildingInfo IGetBuildingInfo { get; }
+}

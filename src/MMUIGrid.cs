@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class MMUIGrid : UIGrid
+{
+	// Use this for initialization
+	void Start () 
+	{
+		base.Start ();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ProduceTimer : MonoBehaviour {
+    public UISlider uislider;
+    public UISprite icon;
+
+}

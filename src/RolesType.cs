@@ -1,0 +1,9 @@
+/// <summary>
+/// Comp is 0 and the default value, Monster is 1 and Hero is 2.
+/// </summary>
+public enum RolesType : byte
+{
+	Comp,
+	Monster,
+	Hero
+}
