@@ -7,7 +7,7 @@ using UnityEngine;
 using System.Collections.Generic;
 public class AStarController : MonoBehaviour {
 
-	public MAstar monsterAstar;
+	public MAstar monsterAstar = new MAstar();
 	public static AStarController mIns;
 	private Vector3[] path;
 	void Awake()

@@ -40,7 +40,7 @@ public class Buff:MonoBehaviour
 			Invoke("TimeOver",info.BuffTime+0.001f);//这里是为了防止同一时间有connext调用
 		}
 
-		if(info.BuffEffect!="-1" && bi.baseAI.roleType!=RoleType.CoverObject)
+		if(info.BuffEffect!="-1" && bi.baseAI.roleType!=RolesType.Comp)
 		{
 			partical=Instantiate(Resources.Load("Skill Particals/"+info.BuffEffect)) as GameObject;
 			partical.transform.parent=bi.transform;

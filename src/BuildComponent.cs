@@ -213,7 +213,7 @@ public class BuildComponent : MonoBehaviour
                 mBuildingInfo.SpringRob = value;
             }
 
-            if (mBuildingInfo.ResourceCount > 0 && LocalValue.mIns.gameState == State.GoHome && LocalValue.mIns.guideState != GuideState.Guide)
+            if (mBuildingInfo.ResourceCount > 0 && LocalValue.mIns.gameState == GameState.Home && LocalValue.mIns.guideState != GuideState.Guide)
             {
                 if (spriteResType == null)
                 {
@@ -240,7 +240,7 @@ public class BuildComponent : MonoBehaviour
                             break;
                     }
                 }
-                else if (LocalValue.mIns.gameState == State.GoHome)
+                else if (LocalValue.mIns.gameState == GameState.Home)
                 {
                     spriteResType.SetActive(true);
                 }
@@ -324,7 +324,7 @@ public class BuildComponent : MonoBehaviour
                     mc.Initial(mBuildingInfo.roleValue, RoleInfo, 0, "Monster");
                     mc.battleInfo.buildComponent = this;
                 }
-                else if(LocalValue.mIns.gameState != State.GoHome)
+                else if(LocalValue.mIns.gameState != GameState.Home)
                 {
                     TowerController tc = gameObject.AddComponent<TowerController>();
                     tc.Initial(mBuildingInfo.roleValue, RoleInfo, 0, "Tower");
@@ -538,7 +538,7 @@ public class BuildComponent : MonoBehaviour
             {
                 monster.SetShadow(this.transform, monsterModel.transform.position);
             }
-            HeadTransform = gameObject.FindInChilds("HeadTransform");
+            HeadTransform = MMtool.FindInChilds(gameObject, "HeadTransform");
             AttackBackGround.width = (int)(RoleInfo.RoleRange * BattleManager.mIns.rang) << 1;
             AttackBackGround.height = AttackBackGround.width;
         }
@@ -1750,7 +1750,7 @@ public class BuildComponent : MonoBehaviour
             }
 
             // 矿点
-            if (bi.BuildingType == 2 && LocalValue.mIns.gameState == State.GoHome)
+            if (bi.BuildingType == 2 && LocalValue.mIns.gameState == GameState.Home)
             {
                 resType = (ResType)bi.ResType;
                 OperateRecipe oper = LocalData.mIns.OperateRecipeList.Find(p => p.ProductID == bi.BuildinglistID);
@@ -2004,7 +2004,7 @@ public class BuildComponent : MonoBehaviour
 
     private void TimeOneShot()
     {
-        if (LocalValue.mIns.gameState != State.GoHome)
+        if (LocalValue.mIns.gameState != GameState.Home)
         {
             CancelInvoke("TimeOneShot");
             return;
@@ -2104,7 +2104,7 @@ public class BuildComponent : MonoBehaviour
                 }
                 else
                 {
-                    HeadTransform = gameObject.FindInChilds("HeadTransform");
+                    HeadTransform = MMtool.FindInChilds(gameObject, "HeadTransform");
                     if (HeadTransform != null)
                     {
                         name.cachedTransform.parent.transform.localPosition = HeadTransform.transform.localPosition + new Vector3(0, 0, GameController.mIns.forefront);
@@ -2143,7 +2143,7 @@ public class BuildComponent : MonoBehaviour
             }
             else
             {
-                HeadTransform = gameObject.FindInChilds("HeadTransform");
+                HeadTransform = MMtool.FindInChilds(gameObject, "HeadTransform");
                 if (HeadTransform != null)
                 {
                     evolution.cachedTransform.parent.transform.localPosition = new Vector3(HeadTransform.transform.localPosition.x, HeadTransform.transform.localPosition.y, forefront);
@@ -2636,7 +2636,7 @@ public class BuildComponent : MonoBehaviour
         {
             monster.SetShadow(this.transform, monsterModel.transform.position);
         }
-        HeadTransform = gameObject.FindInChilds("HeadTransform");
+        HeadTransform = MMtool.FindInChilds(gameObject, "HeadTransform");
         if (BackGround.enabled)
         {
             Intro(true);
@@ -2680,7 +2680,7 @@ public class BuildComponent : MonoBehaviour
 
     public void SetOperatingSprite()
     {
-        if (LocalValue.mIns.gameState == State.GoHome)
+        if (LocalValue.mIns.gameState == GameState.Home)
         {
             if (LocalValue.mIns.workingCompDic.ContainsKey(mBuildingInfo.buildID))
             {
@@ -2744,7 +2744,7 @@ public class BuildComponent : MonoBehaviour
 
     public void PopWorkingEndSpriteShow()
     {
-        if (LocalValue.mIns.gameState == State.GoHome)
+        if (LocalValue.mIns.gameState == GameState.Home)
         {
             if (spriteResType == null)
             {
@@ -2963,7 +2963,7 @@ public class BuildComponent : MonoBehaviour
 
     public void ShowNewMonster()
     {
-        if (LocalValue.mIns.gameState == State.GoHome)
+        if (LocalValue.mIns.gameState == GameState.Home)
         {
             if (spriteResType == null)
             {

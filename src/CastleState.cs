@@ -1,5 +1,5 @@
 /// <summary>
-/// Byte-backed values 0 to 5, from Rank at 0 to SkillUpgrade at 5.
+/// Byte-backed values 0 to 5, from Rank at 0 to SkillUpgrade at 5. None names Rank, the plain list.
 /// </summary>
 public enum CastleState : byte
 {
@@ -8,5 +8,6 @@ public enum CastleState : byte
     Lock,
     Upgrade,
     Evolution,
-    SkillUpgrade
+    SkillUpgrade,
+    None = Rank
 }

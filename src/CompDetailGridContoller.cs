@@ -319,12 +319,12 @@ public class CompDetailGridContoller : BaseUI
 		if (mComp != null)
 		{
 			//是怪兽
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Monster)
+			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster)
 			{
 				BuildingInfo bi = mComp.mBuildingInfo;
 				monsterInfoPanel.Show(ref bi);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
 			{
 				infoPanel[1].Show(null, mComp);
 			}
@@ -350,11 +350,11 @@ public class CompDetailGridContoller : BaseUI
 	{
 		if (mComp != null)
 		{
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Defence)
+			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
 			{
 				upgradePanel[1].Show(mComp);
 			}
-			else if (mComp.mBuildingInfo.BuildingType != (int)BuildingType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType != (int)BuildType.Defence)
 			{
 				upgradePanel[0].Show(mComp);
 			}
@@ -422,7 +422,7 @@ public class CompDetailGridContoller : BaseUI
 
         BuildComponent bc = mComp;
         //如果是陷阱
-        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildingType.Trap)
+        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildType.Trap)
 		{
             bc.Destruction();
 		}
@@ -445,7 +445,7 @@ public class CompDetailGridContoller : BaseUI
 	public void MonsterUpgrade()
 	{
         BuildComponent bc = mComp;
-        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildingType.Monster)
+        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildType.Monster)
 		{
             BuildingInfo bi = bc.mBuildingInfo;
 
@@ -587,13 +587,13 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void OperationMonster()
 	{
-		if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Mine)
+		if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Mine)
 		{
 
 			mineralWorkManage.Show(ref mComp);
 
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Defence)
+		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
 		{
 			mineralWorkManage.Show(ref mComp);
 		}
@@ -744,7 +744,7 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void ShowBuildCompButtons()
 	{
-		if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Defence) // 如果是防御塔
+		if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence) // 如果是防御塔
 		{ 
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.Summon);
@@ -762,8 +762,8 @@ public class CompDetailGridContoller : BaseUI
 
 			}
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.EnemeyDefence ||
-					mComp.mBuildingInfo.BuildingType == (int)(BuildingType.Mine)) // 如果是敌防 
+		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.EnemeyDefence ||
+					mComp.mBuildingInfo.BuildingType == (int)(BuildType.Mine)) // 如果是敌防 
 		{
 
 				SetButtonStyle(CompPopupItem.Information);
@@ -781,13 +781,13 @@ public class CompDetailGridContoller : BaseUI
 				}
 
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Trap) // 如果是陷阱
+		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Trap) // 如果是陷阱
 		{
             SetButtonStyle(CompPopupItem.Information);
 
             SetButtonStyle(CompPopupItem.Destruction);	
         }
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Monster) // 如果是怪兽
+		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster) // 如果是怪兽
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.MonsterUpgrade);
@@ -801,21 +801,21 @@ public class CompDetailGridContoller : BaseUI
 
 		}
 
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Plunder) // 如果是抢夺建筑
+		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Plunder) // 如果是抢夺建筑
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.PropStore);
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Monster_Warehouse) // 如果是怪物仓库
+		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster_Warehouse) // 如果是怪物仓库
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.Hatch);
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Reserve)//驻扎中心
+		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Reserve)//驻扎中心
 		{
 			SetButtonStyle(CompPopupItem.Bomb);
 		}
-		else if(mComp.mBuildingInfo.BuildingType == (int)BuildingType.MosterPool)
+		else if(mComp.mBuildingInfo.BuildingType == (int)BuildType.MosterPool)
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.MonsterPub);
@@ -969,7 +969,7 @@ public class CompDetailGridContoller : BaseUI
 				});
 			break;
 		case CompPopupItem.OperationMonster:
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Mine)
+			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Mine)
 			{
 				go = InitButtons(8, "button_craft", "ui_menu_10015", OperationMonster);
 				//引导
@@ -978,19 +978,19 @@ public class CompDetailGridContoller : BaseUI
 
 					});
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
 			{
 				InitButtons(8, "button_defence", "ui_menu_10019", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Training)
+			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Training)
 			{
 				InitButtons(8, "button_training", "ui_menu_10016", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.Altar)
+			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Altar)
 			{
 				InitButtons(8, "button_reward", "ui_menu_10020", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildingType.MosterPool)
+			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.MosterPool)
 			{
 				InitButtons(8, "button_management", "ui_menu_10015", OperationMonster);
 			}

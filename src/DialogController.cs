@@ -83,4 +83,15 @@ public class DialogController : MonoBehaviour
          this.ReconnectDialog.Hide(null);
          ReconnectDialog.ReconnectStop();
      }
+
+     /// <summary>
+     /// Dialog ids (Json/info) the code names. PurchaseFarmer is the farmer offer MapController
+     /// also shows as 10001; the other two take ids no other caller uses.
+     /// </summary>
+     public enum DialogEnum
+     {
+         PurchaseFarmer = 10001,
+         FarmerMaxReachedWD = 10002,
+         NotEnoughDiamondWD = 10009
+     }
 }

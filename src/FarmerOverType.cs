@@ -5,5 +5,7 @@ public enum FarmerOverType : byte
 {
     Normal = 0,
     Cancel = 1,
-    FastFinish = 2
+    FastFinish = 2,
+    // The countdown ran out: StartFarm's result reports Normal.
+    Success = Normal
 }

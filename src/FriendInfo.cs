@@ -2,7 +2,6 @@
  * Holds one friend's IDs, login name, role and hero stats as public fields.
  */
 using UnityEngine;
-using JaldeLio.Table;
 
 public class FriendInfo
 {

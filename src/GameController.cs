@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using BehaviorDesigner.Runtime;
-using JsonFx.Json;
 
 public class GameController : MonoBehaviour
 {

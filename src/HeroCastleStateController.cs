@@ -10,13 +10,3 @@ public class HeroCastleStateController : MonoBehaviour
         mIns = this;
     }
 }
-
-public enum CastleState
-{
-    None,
-    Castle,
-    StorageList,
-    StorageDetails,
-    Strength,
-    Evolution
-}

@@ -68,13 +68,13 @@ public class HeroItem : UIDragDropItem
         mDragScrollView.enabled = false;
       } else if (HeroItemType.Storage == heroItemType) {
         mDragScrollView.enabled = false;
-        if (HeroCastleStateController.CastleState.None == HeroCastleStateController.mIns.castleState) {
+        if (CastleState.None == HeroCastleStateController.mIns.castleState) {
           mParent = HeroStorageListManage.mIns.storageGrid.transform;
           mDragScrollView.scrollView = HeroStorageListManage.mIns.scrollView;
-        } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.Evolution) {
+        } else if (HeroCastleStateController.mIns.castleState == CastleState.Evolution) {
           mParent = HeroEvolutionController.mIns.storageGrid.transform;
           mDragScrollView.scrollView = HeroEvolutionController.mIns.scrollView;
-        } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.SkillUpgrade) {
+        } else if (HeroCastleStateController.mIns.castleState == CastleState.SkillUpgrade) {
           mParent = HeroSkillUpgradeController.mIns.storageGrid.transform;
           mDragScrollView.scrollView = HeroSkillUpgradeController.mIns.scrollView;
         }
@@ -207,13 +207,13 @@ public class HeroItem : UIDragDropItem
     this.cloneOnDrag = false;
     heroItemType = HeroItemType.Storage;
     this.restriction = Restriction.Vertical;
-    if (HeroCastleStateController.CastleState.None == HeroCastleStateController.mIns.castleState) {
+    if (CastleState.None == HeroCastleStateController.mIns.castleState) {
       mParent = HeroStorageListManage.mIns.storageGrid.transform;
       mDragScrollView.scrollView = HeroStorageListManage.mIns.scrollView;
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.Evolution) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.Evolution) {
       mParent = HeroEvolutionController.mIns.storageGrid.transform;
       mDragScrollView.scrollView = HeroEvolutionController.mIns.scrollView;
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.SkillUpgrade) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.SkillUpgrade) {
       mParent = HeroSkillUpgradeController.mIns.storageGrid.transform;
       mDragScrollView.scrollView = HeroSkillUpgradeController.mIns.scrollView;
     }
@@ -234,13 +234,13 @@ public class HeroItem : UIDragDropItem
     mParent = mTrans.parent;
     mRoot = NGUITools.FindInParents<UIRoot>(mParent);
     mGrid = NGUITools.FindInParents<MMUIGrid>(mParent);
-    if (HeroCastleStateController.CastleState.None == HeroCastleStateController.mIns.castleState) {
+    if (CastleState.None == HeroCastleStateController.mIns.castleState) {
 
       mTrans.parent = HeroStorageListManage.mIns.heroDragDropRoot;
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.Evolution) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.Evolution) {
 
       mTrans.parent = HeroEvolutionController.mIns.heroDragDropRoot;
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.SkillUpgrade) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.SkillUpgrade) {
 
       mTrans.parent = HeroSkillUpgradeController.mIns.heroDragDropRoot;
     }
@@ -266,8 +266,8 @@ public class HeroItem : UIDragDropItem
     if (mCollider != null) mCollider.enabled = true;
 
     HeroItem item = surface ? surface.GetComponent<HeroItem>() : null;
-    if (item != null && HeroItemType.Button == item.heroItemType && (HeroCastleStateController.CastleState.None != HeroCastleStateController.mIns.castleState || 
-      HeroCastleStateController.CastleState.None == HeroCastleStateController.mIns.castleState && item.Team == HeroStorageListManage.mIns.Team) && heroItemType == HeroItemType.Storage) {
+    if (item != null && HeroItemType.Button == item.heroItemType && (CastleState.None != HeroCastleStateController.mIns.castleState || 
+      CastleState.None == HeroCastleStateController.mIns.castleState && item.Team == HeroStorageListManage.mIns.Team) && heroItemType == HeroItemType.Storage) {
 
       MMtool.Swap(ref rv, ref item.rv);
 
@@ -282,8 +282,8 @@ public class HeroItem : UIDragDropItem
         mTrans.parent = mParent;
         RestDeafult();
       }
-    } else if (item != null && HeroItemType.Button == item.heroItemType && (HeroCastleStateController.CastleState.None != HeroCastleStateController.mIns.castleState || 
-      HeroCastleStateController.CastleState.None == HeroCastleStateController.mIns.castleState && item.Team == HeroStorageListManage.mIns.Team) && HeroItemType.Button == heroItemType) {
+    } else if (item != null && HeroItemType.Button == item.heroItemType && (CastleState.None != HeroCastleStateController.mIns.castleState || 
+      CastleState.None == HeroCastleStateController.mIns.castleState && item.Team == HeroStorageListManage.mIns.Team) && HeroItemType.Button == heroItemType) {
 
       MMtool.Swap(ref rv, ref item.rv);
 
@@ -317,12 +317,12 @@ public class HeroItem : UIDragDropItem
   }
 
   void UpdateState(){
-    if (HeroCastleStateController.CastleState.None == HeroCastleStateController.mIns.castleState) {
+    if (CastleState.None == HeroCastleStateController.mIns.castleState) {
       HeroStorageListManage.mIns.UpdateDragScrollViewState();
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.Evolution) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.Evolution) {
       HeroEvolutionController.mIns.UpdateEvolutionState();
       HeroEvolutionController.mIns.UpdateDragScrollViewState();
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.SkillUpgrade) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.SkillUpgrade) {
       HeroSkillUpgradeController.mIns.UpdateSkillUpgradeState();
       HeroSkillUpgradeController.mIns.UpdateDragScrollViewState();
     }
@@ -354,7 +354,7 @@ public class HeroItem : UIDragDropItem
   
   public void OnClick()
   {
-    if (rv != null && HeroCastleStateController.CastleState.None == HeroCastleStateController.mIns.castleState) {
+    if (rv != null && CastleState.None == HeroCastleStateController.mIns.castleState) {
       Map map = null;
       BuildComponent buildComponent = null;
       RoleValue roleValue = rv;
@@ -363,7 +363,7 @@ public class HeroItem : UIDragDropItem
       HeroStorageListManage.mIns.heroInfo.Show (ref rv);
     }
 
-    if (HeroCastleStateController.CastleState.Evolution == HeroCastleStateController.mIns.castleState || HeroCastleStateController.CastleState.SkillUpgrade == HeroCastleStateController.mIns.castleState) {
+    if (CastleState.Evolution == HeroCastleStateController.mIns.castleState || CastleState.SkillUpgrade == HeroCastleStateController.mIns.castleState) {
       StartCoroutine (DelayOnclick ());
     }
   }
@@ -372,7 +372,7 @@ public class HeroItem : UIDragDropItem
 
     yield return 1;
 
-    if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.Evolution && transform.parent == HeroEvolutionController.mIns.storageGrid.transform && !HeroEvolutionController.mIns.isSelected) {
+    if (HeroCastleStateController.mIns.castleState == CastleState.Evolution && transform.parent == HeroEvolutionController.mIns.storageGrid.transform && !HeroEvolutionController.mIns.isSelected) {
       if (HeroEvolutionController.mIns.teamGrid.transform.GetChild (0) != null) {
         GameObject go = HeroEvolutionController.mIns.teamGrid.transform.GetChild (0).gameObject;
         HeroEvolutionController.mIns.teamGrid.transform.DetachChildren ();
@@ -385,7 +385,7 @@ public class HeroItem : UIDragDropItem
       HeroEvolutionController.mIns.ResetGrid ();
       UpdateState ();
       HeroEvolutionController.mIns.isSelected = true;
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.Evolution && transform.parent == HeroEvolutionController.mIns.teamGrid.transform && HeroEvolutionController.mIns.isSelected) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.Evolution && transform.parent == HeroEvolutionController.mIns.teamGrid.transform && HeroEvolutionController.mIns.isSelected) {
       mParent = HeroEvolutionController.mIns.storageGrid.transform;
       transform.parent = mParent;
       this.heroItemType = HeroItemType.Storage;
@@ -406,7 +406,7 @@ public class HeroItem : UIDragDropItem
       HeroEvolutionController.mIns.ResetGrid ();
       UpdateState ();
       HeroEvolutionController.mIns.isSelected = false;
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.SkillUpgrade && transform.parent == HeroSkillUpgradeController.mIns.storageGrid.transform && !HeroSkillUpgradeController.mIns.isSelected) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.SkillUpgrade && transform.parent == HeroSkillUpgradeController.mIns.storageGrid.transform && !HeroSkillUpgradeController.mIns.isSelected) {
       if (HeroSkillUpgradeController.mIns.teamGrid.transform.GetChild (0) != null) {
         GameObject go = HeroSkillUpgradeController.mIns.teamGrid.transform.GetChild (0).gameObject;
         HeroSkillUpgradeController.mIns.teamGrid.transform.DetachChildren ();
@@ -419,7 +419,7 @@ public class HeroItem : UIDragDropItem
       HeroSkillUpgradeController.mIns.ResetGrid ();
       UpdateState ();
       HeroSkillUpgradeController.mIns.isSelected = true;
-    } else if (HeroCastleStateController.mIns.castleState == HeroCastleStateController.CastleState.SkillUpgrade && transform.parent == HeroSkillUpgradeController.mIns.teamGrid.transform && HeroSkillUpgradeController.mIns.isSelected) {
+    } else if (HeroCastleStateController.mIns.castleState == CastleState.SkillUpgrade && transform.parent == HeroSkillUpgradeController.mIns.teamGrid.transform && HeroSkillUpgradeController.mIns.isSelected) {
       mParent = HeroSkillUpgradeController.mIns.storageGrid.transform;
       transform.parent = mParent;
       this.heroItemType = HeroItemType.Storage;

@@ -1,8 +1,10 @@
 /// <summary>
-/// Team is 0 and the default value, and Storage is 1.
+/// Team is 0 and the default value, Storage is 1 and Button is 2. InTeam names Team.
 /// </summary>
 public enum HeroItemType : byte
 {
     Team,
-	Storage
+	Storage,
+	Button,
+	InTeam = Team
 }

@@ -28,7 +28,7 @@ public class InfoPanel : BaseAnimation
             }
 
 
-            if (bi.mBuildingInfo.BuildingType == (int)eBuildType.Heart)
+            if (bi.mBuildingInfo.BuildingType == (int)BuildType.Heart)
             {
                 DungeonCore dungoenCore = LocalData.mIns.dungeonCore[LocalValue.mIns.heartBuilding.BuildingLevel - 1];
                 infoItem[0].gameObject.SetActive(true);
@@ -51,7 +51,7 @@ public class InfoPanel : BaseAnimation
                 infoItem[4].Propert.text = MLocalization.instance.Get("ui_info_10007");
                 infoItem[4].vlaue.text = dungoenCore.Powerlimit.ToString();
             }
-            else if (bi.mBuildingInfo.BuildingType == (int)eBuildType.Produce||bi.mBuildingInfo.BuildingType==(int)eBuildType.Storage)
+            else if (bi.mBuildingInfo.BuildingType == (int)BuildType.Produce||bi.mBuildingInfo.BuildingType==(int)BuildType.Storage)
             {
                 infoItem[0].gameObject.SetActive(true);
                 infoItem[0].Icon.spriteName = "icon_hp";
@@ -61,34 +61,34 @@ public class InfoPanel : BaseAnimation
 
                 infoItem[1].Icon.spriteName = "icon_gold";
 
-                if (bi.mBuildingInfo.BuildingType == (int)eBuildType.Produce)
+                if (bi.mBuildingInfo.BuildingType == (int)BuildType.Produce)
                 {
                     infoItem[1].Propert.text = MLocalization.instance.Get("ui_info_10008");
                     OperateRecipe recipe = LocalData.mIns.OperateRecipeList.Find(p => p.ProductID == bi.mBuildingInfo.BuildinglistID);
-                    if (bi.mBuildingInfo.ResType == (int)eResType.Gold)
+                    if (bi.mBuildingInfo.ResType == (int)ResType.Gold)
                     {
                         infoItem[1].vlaue.text = (recipe.GoldGain * 60).ToString();
                     }
-                    else if (bi.mBuildingInfo.ResType == (int)eResType.Iron)
+                    else if (bi.mBuildingInfo.ResType == (int)ResType.Iron)
                     {
                         infoItem[1].vlaue.text = (recipe.IronGain * 60).ToString();
                     }
-                    else if (bi.mBuildingInfo.ResType == (int)eResType.Magic)
+                    else if (bi.mBuildingInfo.ResType == (int)ResType.Spring)
                     {
                         infoItem[1].vlaue.text = (recipe.MagicGain * 60).ToString();
                     }
                 }
-                else if (bi.mBuildingInfo.BuildingType == (int)eBuildType.Storage)
+                else if (bi.mBuildingInfo.BuildingType == (int)BuildType.Storage)
                 {
-                    if (bi.mBuildingInfo.ResType == (int)eResType.Gold)
+                    if (bi.mBuildingInfo.ResType == (int)ResType.Gold)
                     {
                         infoItem[1].Propert.text = MLocalization.instance.Get("ui_info_10005");
                     }
-                    else if (bi.mBuildingInfo.ResType == (int)eResType.Iron)
+                    else if (bi.mBuildingInfo.ResType == (int)ResType.Iron)
                     {
                         infoItem[1].Propert.text = MLocalization.instance.Get("ui_info_10006");
                     }
-                    else if (bi.mBuildingInfo.ResType == (int)eResType.Magic)
+                    else if (bi.mBuildingInfo.ResType == (int)ResType.Spring)
                     {
                         infoItem[1].Propert.text = MLocalization.instance.Get("ui_info_10007");
                     }
@@ -118,14 +118,14 @@ public class InfoPanel : BaseAnimation
                 infoItem[2].Propert.text = MLocalization.instance.Get("ui_info_10015");
                 infoItem[2].vlaue.text = (int)LocalData.mIns.configTransform["reslimit"] + MLocalization.instance.Get("ui_cd_10003");
             }
-            else if (bi.mBuildingInfo.BuildingType == (int)eBuildType.Monster)
+            else if (bi.mBuildingInfo.BuildingType == (int)BuildType.Monster)
             {
                 infoItem[0].gameObject.SetActive(true);
                 infoItem[0].Icon.spriteName = "icon_hp";
                 infoItem[0].Propert.text = MLocalization.instance.Get("ui_info_10001");
                 infoItem[0].vlaue.text = LocalData.mIns.role.Find(p => p.RoleID == bi.mBuildingInfo.MonsterID).RoleHp.ToString();
             }
-            else if (bi.mBuildingInfo.BuildingType == (int)eBuildType.Trap)
+            else if (bi.mBuildingInfo.BuildingType == (int)BuildType.Trap)
             {
                 infoItem[0].gameObject.SetActive(true);
                 infoItem[0].Icon.spriteName = "icon_trapdmg";
@@ -148,7 +148,7 @@ public class InfoPanel : BaseAnimation
 
             Icon.spriteName = bi.mBuildingInfo.Icon;
             Icon.MakePixelPerfect();
-            if (bi.mBuildingInfo.BuildingType == (int)eBuildType.Monster)
+            if (bi.mBuildingInfo.BuildingType == (int)BuildType.Monster)
             {
                 Icon.width = (int)(0.75f * Icon.width);
                 Icon.height = (int)(0.75f * Icon.height);

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
 
@@ -254,7 +253,7 @@ public class LocalValue : MonoBehaviour {
     {
         get
         {
-            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12 && p.ResType == (int)ResType.Ore);
+            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12 && p.ResType == (int)ResType.Iron);
             DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => p.DungeonLevel == mHeartBuilding.BuildingLevel);
             if (dungeoncore == null)
             { return LocalData.mIns.dungeonCore[0].Ironlimit + (Bg != null ? Bg.ResStorage : 0); }

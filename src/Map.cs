@@ -63,7 +63,7 @@ public class Map : MonoBehaviour
                 }
                 parentMap.ChildOpen();
             }
-            if (LocalValue.mIns.gameState != TGameState.Official)
+            if (LocalValue.mIns.gameState != GameState.Map)
             {
                 if (_isOpen == GroundState.Open)
                 {
@@ -225,7 +225,7 @@ public class Map : MonoBehaviour
         if(MapController.mIns)
             MapController.mIns.AddMap(row,column,this);
 
-        if (LocalValue.mIns.gameState != TGameState.Official)
+        if (LocalValue.mIns.gameState != GameState.Map)
         {
             boxCollider.size = new Vector3(92, 64, 50);
             boxCollider.center = new Vector3(0, 0, -25);
@@ -753,7 +753,7 @@ public class Map : MonoBehaviour
 	/// <returns>The compent.</returns>
 	public BuildComponent InstialCompent(ref BuildingInfo _bi,int _x,int _y)
 	{
-        if (LocalValue.mIns.gameState != TGameState.Official && _bi.BuildingType == BuildType.Heart)
+        if (LocalValue.mIns.gameState != GameState.Map && _bi.BuildingType == BuildType.Heart)
         {
             return null;
         }
@@ -980,7 +980,7 @@ public class Map : MonoBehaviour
                     }
                     buildComponent.InitVfx();
                 }
-                if (LocalValue.mIns.gameState == TGameState.Official)
+                if (LocalValue.mIns.gameState == GameState.Map)
                 {
                     MissionManager.mIns.Trigger(ConditionType.ActiveComponent, b.BuildingID.ToString());
                 }
@@ -1132,7 +1132,7 @@ public class Map : MonoBehaviour
             Destroy(farmPartical);
         }
 
-        if (LocalValue.mIns.gameState != TGameState.Official)
+        if (LocalValue.mIns.gameState != GameState.Map)
         {
             boxCollider.size = new Vector3(92, 64, 50);
             boxCollider.center = new Vector3(0, 0, -25);

@@ -153,12 +153,12 @@ public class MapController : MonoBehaviour {
 	{
 		if (CheckCanOpen (_row, _column) != 0) {
 			if(maps [_column, _row].buildingInfo != null){
-				if(maps [_column, _row].buildingInfo.BuildingType == BuildingInfo.BuildType.Team){
+				if(maps [_column, _row].buildingInfo.BuildingType == BuildType.Team){
 					maps [_column, _row].CantOpenShow();
 					DialogController.mIns.DialogControllerShow(10010,null,null,null,0,ItemType.Gem);
 					return;
 				}
-				if(maps [_column, _row].buildingInfo.BuildingType == BuildingInfo.BuildType.Gem){
+				if(maps [_column, _row].buildingInfo.BuildingType == BuildType.Gem){
 						maps [_column, _row].SlectOpenShow();
 						maps [_column, _row].ShowGemOpenDialoge();
 						return;
@@ -305,19 +305,19 @@ public class MapController : MonoBehaviour {
 		if (_row > 0) {
 			mapUp = maps [_column, _row - 1];
 		}
-		if (mapUp != null && mapUp.parentMap != null &&  mapUp.isOpen == GroundState.Open && mapUp.buildingInfo != null && mapUp.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil) {
+		if (mapUp != null && mapUp.parentMap != null &&  mapUp.isOpen == GroundState.Open && mapUp.buildingInfo != null && mapUp.buildingInfo.BuildingType == BuildType.Soil) {
 			isNei = true;
 			s = s + mapUp.parentMap.GetChildLittleCompnentID ();
 		}
-		if (mapRight != null && mapRight.parentMap != null && mapRight.isOpen == GroundState.Open && mapRight.buildingInfo != null && mapRight.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil) {
+		if (mapRight != null && mapRight.parentMap != null && mapRight.isOpen == GroundState.Open && mapRight.buildingInfo != null && mapRight.buildingInfo.BuildingType == BuildType.Soil) {
 			isNei = true;
 			s = s + mapRight.parentMap.GetChildLittleCompnentID ();
 		}
-		if (mapLeft != null && mapLeft.parentMap != null && mapLeft.isOpen == GroundState.Open && mapLeft.buildingInfo != null && mapLeft.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil) {
+		if (mapLeft != null && mapLeft.parentMap != null && mapLeft.isOpen == GroundState.Open && mapLeft.buildingInfo != null && mapLeft.buildingInfo.BuildingType == BuildType.Soil) {
 			isNei = true;
 			s = s + mapLeft.parentMap.GetChildLittleCompnentID ();
 		}
-		if (mapDown != null && mapDown.parentMap != null && mapDown.isOpen == GroundState.Open && mapDown.buildingInfo != null && mapDown.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil) {
+		if (mapDown != null && mapDown.parentMap != null && mapDown.isOpen == GroundState.Open && mapDown.buildingInfo != null && mapDown.buildingInfo.BuildingType == BuildType.Soil) {
 			isNei = true;
 			s = s + mapDown.parentMap.GetChildLittleCompnentID ();
 		}
@@ -340,25 +340,25 @@ public class MapController : MonoBehaviour {
 			mapUp = maps [_column, _row - 1];
 		}
 		if (mapUp != null && mapUp.parentMap != null && mapUp.isOpen == GroundState.Open && mapUp.buildingInfo != null) {
-			if (mapUp.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil || mapUp.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil_Guide) {
+			if (mapUp.buildingInfo.BuildingType == BuildType.Soil || mapUp.buildingInfo.BuildingType == BuildType.Soil_Guide) {
 				mapUp.parentMap.ConnectWillOpen (maps[_column,_row]);
 				neighBor = mapUp.parentMap.buildingInfo;
 			}
 		}
 		if (mapRight != null && mapRight.parentMap != null && mapRight.isOpen == GroundState.Open && mapRight.buildingInfo != null) {
-			if (mapRight.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil || mapRight.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil_Guide) {
+			if (mapRight.buildingInfo.BuildingType == BuildType.Soil || mapRight.buildingInfo.BuildingType == BuildType.Soil_Guide) {
 				mapRight.parentMap.ConnectWillOpen (maps[_column,_row]);
 				neighBor = mapRight.parentMap.buildingInfo;
 			}
 		}
 		if (mapLeft != null && mapLeft.parentMap != null && mapLeft.isOpen == GroundState.Open && mapLeft.buildingInfo != null) {
-			if (mapLeft.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil || mapLeft.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil_Guide) {
+			if (mapLeft.buildingInfo.BuildingType == BuildType.Soil || mapLeft.buildingInfo.BuildingType == BuildType.Soil_Guide) {
 				mapLeft.parentMap.ConnectWillOpen (maps[_column,_row]);
 				neighBor = mapLeft.parentMap.buildingInfo;
 			}
 		}
 		if (mapDown != null && mapDown.parentMap != null && mapDown.isOpen == GroundState.Open && mapDown.buildingInfo != null) {
-			if (mapDown.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil || mapDown.buildingInfo.BuildingType == BuildingInfo.BuildType.Soil_Guide ) {
+			if (mapDown.buildingInfo.BuildingType == BuildType.Soil || mapDown.buildingInfo.BuildingType == BuildType.Soil_Guide ) {
 				mapDown.parentMap.ConnectWillOpen (maps[_column,_row]);
 				neighBor = mapDown.parentMap.buildingInfo;
 			}
@@ -400,7 +400,7 @@ public class MapController : MonoBehaviour {
 		GroundCondition gc = LocalData.mIns.groundCondition.Find(p=>p.id == r);
 		if (LocalValue.mIns.gold >= gc.GoldRequire && LocalValue.mIns.ore >= gc.OreRequire && LocalValue.mIns.spring >= gc.SpringRequire && LocalValue.mIns.sulfur >= gc.SulfurRequire && LocalValue.mIns.gem >= gc.GemRequire) {
 			if(LocalValue.mIns.currentFarmer > 0){
-				if(maps [c, r].buildingInfo != null && maps [c, r].buildingInfo.BuildingType == BuildingInfo.BuildType.Gem){
+				if(maps [c, r].buildingInfo != null && maps [c, r].buildingInfo.BuildingType == BuildType.Gem){
 					cdTime = 0;
 				}
 				else

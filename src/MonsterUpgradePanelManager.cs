@@ -594,10 +594,3 @@ public class MonsterUpgradePanelManager : MonsterUIBase
 
 	}
 }
-
-
-public class mutationStruct
-{
-	public string type;
-	public int value;
-}

@@ -38,7 +38,7 @@ public class NoticeController : MonoBehaviour
         EventDelegate.Add(uiScrollBar.onChange, OnScrollBarChang);
 
         UpdateNewMailCount();
-        if (LocalValue.mIns.firstLoginToday && LocalValue.mIns.guideState == EGuideState.Guide_done && LocalValue.mIns.gameState == EGameState.LandTown && GetNewMailCount() > 0)
+        if (LocalValue.mIns.firstLoginToday && LocalValue.mIns.guideState == GuideState.Free && LocalValue.mIns.gameState == GameState.Home && GetNewMailCount() > 0)
         {
             StartCoroutine(ShowAfterStarted());
         }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-public enum PasserbyState { Idle, Running }
 public class Passerby : MonoBehaviour
 {
     public Monster monster;

@@ -1,8 +1,10 @@
 /// <summary>
-/// Byte-backed state where Idle is 0 and the default value, and Running is 1.
+/// Byte-backed state where Idle is 0 and the default value, and Running is 1. Wander names Idle.
 /// </summary>
 public enum PasserbyState : byte
 {
 	Idle,
-	Running
+	Running,
+	// A passerby at rest wanders off to a random position.
+	Wander = Idle
 }

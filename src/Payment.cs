@@ -3,7 +3,6 @@
  * counts, a picture ID and a scaling value.
  */
 using UnityEngine;
-using AppConst;
 using System;
 using System.Xml.Serialization;
 

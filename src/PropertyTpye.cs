@@ -24,5 +24,16 @@ public enum PropertyTpye : byte
     MaxHP,
     RoleProduce,
     RoleResearch,
-    RoleCreation
+    RoleCreation,
+    // Names the battle and production code uses for the codes above.
+    RoleAtk = Attack,
+    RoleDef = Defense,
+    AttackRang = Range,
+    RoleCritRate = CritRate,
+    RoleDefIgnore = RoleDefenseIgnore,
+    RoleVampire = Vampire,
+    RoleAgainst = Against,
+    Produce = RoleProduce,
+    Research = RoleResearch,
+    Creation = RoleCreation
 }

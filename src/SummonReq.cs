@@ -3,7 +3,6 @@
  * and a description.
  */
 using UnityEngine;
-using JaldeLio.Table;
 
 /// <summary>
 /// 召唤符需求

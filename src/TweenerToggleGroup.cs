@@ -1,6 +1,6 @@
 /// <summary>
 /// Counts 0 to 10 up to MonsterBarItem. MusicSet is pinned at 20 and MSoundSet is 21. Music then
-/// restarts at 11, which makes Sound 12, UIMutex 13 and MonsterSort 14.
+/// restarts at 11, which makes Sound 12, UIMutex 13 and MonsterSort 14. TrapDescrip names DescripPanelAlpha (3).
 /// </summary>
 public enum TweenerToggleGroup : byte
 {
@@ -20,5 +20,6 @@ public enum TweenerToggleGroup : byte
     Music = 11,
     Sound,
     UIMutex,
-    MonsterSort
+    MonsterSort,
+    TrapDescrip = DescripPanelAlpha
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
-using BehaviorDesigner.Runtime.Tasks.Unity;
-using BehaviorDesigner.Runtime.Tasks.Unity.UnityAnimator;
 
 /// <summary>
 /// 小兵士脚本

@@ -238,7 +238,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 						}
 						return;
 					}
-					if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildingType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == ResourceType.Food)
+					if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == (int)ResType.Gold)
 					{
 						if (this.monsterAddtionBack != null)
 						{
@@ -250,7 +250,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 							this.monsterAddtionType.spriteName = "icon_produce";
 						}
 					}
-					else if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildingType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == ResourceType.Iron)
+					else if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == (int)ResType.Iron)
 					{
 						if (this.monsterAddtionBack != null)
 						{
@@ -262,7 +262,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 							this.monsterAddtionType.spriteName = "icon_research";
 						}
 					}
-					else if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildingType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == ResourceType.Wood)
+					else if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == (int)ResType.Spring)
 					{
 						if (this.monsterAddtionBack != null)
 						{
@@ -352,7 +352,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 					}
 					return;
 				}
-				if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildingType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == ResourceType.Food)
+				if (this.mBuildingInfo.TestBuffAddToCompProduce(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == (int)ResType.Gold)
 				{
 					if (this.monsterAddtionBack != null)
 					{
@@ -364,7 +364,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 						this.monsterAddtionType.spriteName = "icon_produce";
 					}
 				}
-				else if (this.mBuildingInfo.TestBuffAddToCompResearch(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildingType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == ResourceType.Iron)
+				else if (this.mBuildingInfo.TestBuffAddToCompResearch(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == (int)ResType.Iron)
 				{
 					if (this.monsterAddtionBack != null)
 					{
@@ -376,7 +376,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 						this.monsterAddtionType.spriteName = "icon_research";
 					}
 				}
-				else if (this.mBuildingInfo.TestBuffAddToCompCreation(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildingType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == ResourceType.Wood)
+				else if (this.mBuildingInfo.TestBuffAddToCompCreation(this.smithManage.highLightOperateRecipe.ProductID) && this.smithManage.mbc != null && this.smithManage.mbc.mBuildingInfo != null && this.smithManage.mbc.mBuildingInfo.BuildingType == BuildType.ResearchLabBuilding && this.smithManage.mbc.mBuildingInfo.ResType == (int)ResType.Spring)
 				{
 					if (this.monsterAddtionBack != null)
 					{

@@ -1,0 +1,287 @@
+// Builds the scenes and prefabs of Scenes.cs on the engine stand-in, filling null Inspector references with blanks.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+	public class Builder
+	{
+		readonly Settings settings;
+		public readonly SortedSet<string> Missing = new SortedSet<string>();
+		readonly Dictionary<Type, Component> singletons = new Dictionary<Type, Component>();
+		readonly Dictionary<string, string[]> extras;
+		readonly HashSet<string> startInactive;
+		const int MaxDepth = 3;
+
+		public Builder(Settings settings)
+		{
+			this.settings = settings;
+			extras = Scenes.PlaceholderExtras.Select(Split).ToDictionary(p => p[0], p => List(p[1]));
+			startInactive = new HashSet<string>(Scenes.StartInactive);
+		}
+
+		static string[] Split(string line) { return line.Split(new[] { " : " }, StringSplitOptions.None).Select(s => s.Trim()).ToArray(); }
+		static string[] List(string s) { return s.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries).Select(x => x.Trim()).ToArray(); }
+
+		// Types by simple name, from the game's assembly (scripts and plug-in stand-ins) and the engine stand-in.
+		static Dictionary<string, Type> types;
+		public static Type FindType(string name)
+		{
+			if (types == null)
+			{
+				types = new Dictionary<string, Type>();
+				foreach (var asm in new[] { typeof(GameObject).Assembly, Assembly.Load("Game") })
+					foreach (var t in asm.GetTypes())
+						if (!t.IsNested && !types.ContainsKey(t.Name)) types[t.Name] = t;
+			}
+			Type r;
+			return types.TryGetValue(name, out r) ? r : null;
+		}
+
+		string Subst(string v)
+		{
+			return v.Replace("{host}", settings.Host).Replace("{http}", settings.HttpPort.ToString()).Replace("{tcp}", settings.TcpPort.ToString());
+		}
+
+		// ---- prefabs: templates the engine stand-in builds on first use ----
+		public void RegisterPrefabs()
+		{
+			foreach (var line in Scenes.Prefabs) Prefab(line);
+			foreach (var n in Scenes.Particals) Prefab("Particals/" + n);
+			foreach (var line in Scenes.Pool) Prefab("Pool/" + line);
+			foreach (var res in TableValues("Json/role", "RoleRes")) Prefab("Monster/" + res + " : Animation, Monster");
+			foreach (var e in TableValues("Json/skill", "CastEffect", "HitEffect", "ThrowingEffect").Concat(TableValues("Json/buff", "BuffEffect")))
+				Prefab("Skill Particals/" + e);
+		}
+
+		void Prefab(string line)
+		{
+			var p = Split(line);
+			string path = p[0];
+			Resources.RegisterPrefab(path, () =>
+			{
+				var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+				var added = AddComponents(go, p.Length > 1 ? List(p[1]) : new string[0]);
+				Apply(go, p.Length > 2 ? p[2] : "", added, null);
+				foreach (var c in added) Fill(c, 0, false);
+				return go;
+			});
+		}
+
+		static GameObject PrefabNamed(string name) { return Resources.Load(name, typeof(GameObject)) as GameObject; }
+
+		// Values of the named fields in a Resources/Json table (a list of objects), for the per-row prefabs.
+		static IEnumerable<string> TableValues(string path, params string[] fields)
+		{
+			var asset = Resources.Load(path) as TextAsset;
+			if (asset == null) yield break;
+			System.Text.Json.JsonDocument doc;
+			try { doc = System.Text.Json.JsonDocument.Parse(asset.text); } catch { yield break; }
+			var seen = new HashSet<string>();
+			if (doc.RootElement.ValueKind != System.Text.Json.JsonValueKind.Array) yield break;
+			foreach (var row in doc.RootElement.EnumerateArray())
+				foreach (var f in fields)
+				{
+					System.Text.Json.JsonElement v;
+					if (row.ValueKind == System.Text.Json.JsonValueKind.Object && row.TryGetProperty(f, out v))
+					{
+						var s = v.ToString();
+						if (!string.IsNullOrEmpty(s) && s != "0" && seen.Add(s)) yield return s;
+					}
+				}
+		}
+
+		// ---- scenes: built inside the stand-in's scene load, which runs Awake/OnEnable (in table order) once all exist ----
+		public void BuildScene(string[] table)
+		{
+			var roots = new List<GameObject>();
+			var built = new List<Component>();
+			// Singletons still alive from earlier scenes (the dontDestroy object) stay referable.
+			foreach (var k in singletons.Keys.ToList()) if (singletons[k] == null) singletons.Remove(k);
+			var pending = new List<KeyValuePair<GameObject, string>>();
+			foreach (var line in table)
+			{
+				if (line.StartsWith("#tiles "))
+				{
+					var parent = Path(line.Substring(7), roots);
+					var mapType = FindType("Map");
+					for (int c = 0; c < Scenes.TileColumns; c++)
+						for (int r = 0; r < Scenes.TileRows; r++)
+						{
+							var tile = new GameObject(c + "|" + r);
+							tile.transform.parent = parent.transform;
+							if (mapType == null) { Missing.Add("Map"); continue; }
+							var m = tile.AddComponent(mapType);
+							mapType.GetField("column").SetValue(m, c);
+							mapType.GetField("row").SetValue(m, r);
+							built.Add(m);
+						}
+					continue;
+				}
+				var p = Split(line);
+				var comps = p.Length > 1 ? List(p[1]) : new string[0];
+				GameObject go;
+				if (comps.Length == 1 && comps[0].StartsWith("@"))
+				{
+					go = (GameObject)Object.Instantiate(PrefabNamed(comps[0].Substring(1)));
+					go.name = p[0];
+					roots.Add(go);
+					foreach (var c in go.GetComponents<MonoBehaviour>()) Remember(c);
+					continue;
+				}
+				go = Path(p[0], roots);
+				var added = AddComponents(go, comps, true);
+				built.AddRange(added);
+				if (p.Length > 2) pending.Add(new KeyValuePair<GameObject, string>(go, p[2]));
+			}
+			foreach (var kv in pending) Apply(kv.Key, kv.Value, kv.Key.GetComponents<Component>().ToList(), roots);
+			foreach (var c in built) Fill(c, 0, true);
+		}
+
+		GameObject Path(string path, List<GameObject> roots)
+		{
+			GameObject cur = null;
+			foreach (var part in path.Split('/'))
+			{
+				GameObject next = null;
+				if (cur == null) next = roots.FirstOrDefault(r => r.name == part);
+				else { var t = cur.transform.Find(part); if (t != null) next = t.gameObject; }
+				if (next == null)
+				{
+					next = new GameObject(part);
+					if (cur == null) roots.Add(next);
+					else next.transform.parent = cur.transform;
+				}
+				cur = next;
+			}
+			return cur;
+		}
+
+		List<Component> AddComponents(GameObject go, IEnumerable<string> names, bool inScene = false)
+		{
+			var list = new List<Component>();
+			foreach (var n in names)
+			{
+				var t = FindType(n);
+				if (t == null || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) { Missing.Add(n); continue; }
+				var c = go.GetComponent(t) ?? go.AddComponent(t);
+				list.Add(c);
+				if (inScene) Remember(c);
+			}
+			return list;
+		}
+
+		void Remember(Component c)
+		{
+			var t = c.GetType();
+			if (t.GetField("mIns", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static) != null && !singletons.ContainsKey(t))
+				singletons[t] = c;
+		}
+
+		// Settings of one table line: tag, layer, active and Comp.field values.
+		void Apply(GameObject go, string settingsText, List<Component> comps, List<GameObject> roots)
+		{
+			foreach (var s in settingsText.Split(';').Select(x => x.Trim()).Where(x => x.Length > 0))
+			{
+				int eq = s.IndexOf('=');
+				string key = s.Substring(0, eq), val = Subst(s.Substring(eq + 1));
+				if (key == "tag") { go.tag = val; continue; }
+				if (key == "layer") { go.layer = int.Parse(val); continue; }
+				if (key == "active") { go.SetActive(bool.Parse(val)); continue; }
+				int dot = key.IndexOf('.');
+				var comp = comps.FirstOrDefault(c => c.GetType().Name == key.Substring(0, dot));
+				if (comp == null) { Missing.Add(key); continue; }
+				var f = comp.GetType().GetField(key.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+				if (f == null) { Missing.Add(key); continue; }
+				f.SetValue(comp, Value(f.FieldType, val, comp, f.Name, roots));
+			}
+		}
+
+		object Value(Type t, string val, Component owner, string field, List<GameObject> roots)
+		{
+			if (val.StartsWith("@"))
+			{
+				var pf = PrefabNamed(val.Substring(1));
+				return t == typeof(GameObject) ? (object)pf : pf.GetComponent(t);
+			}
+			if (t.IsArray && val.StartsWith("["))
+			{
+				int n = int.Parse(val.Trim('[', ']'));
+				var arr = Array.CreateInstance(t.GetElementType(), n);
+				for (int i = 0; i < n; i++) arr.SetValue(Blank(t.GetElementType(), owner, field + i, 0, roots != null), i);
+				return arr;
+			}
+			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+			{
+				var go = GameObject.Find(val);
+				if (go == null && roots != null) go = Path(val, roots);
+				return t == typeof(GameObject) ? (object)go : go.GetComponent(t);
+			}
+			if (t.IsEnum) return Enum.Parse(t, val);
+			return Convert.ChangeType(val, t, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		// ---- Inspector placeholders ----
+		static bool Serialized(FieldInfo f)
+		{
+			if (f.IsStatic || f.IsInitOnly || f.IsLiteral) return false;
+			if (f.IsDefined(typeof(HideInInspector), true) || f.IsDefined(typeof(NonSerializedAttribute), true)) return false;
+			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+		}
+
+		static bool Fillable(Type t)
+		{
+			return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && Array.IndexOf(Scenes.NoPlaceholder, t.Name) < 0);
+		}
+
+		public void Fill(Component c, int depth, bool inScene)
+		{
+			for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			{
+				if (t.Assembly == typeof(GameObject).Assembly) break;
+				foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+				{
+					if (!Serialized(f)) continue;
+					var ft = f.FieldType;
+					var v = f.GetValue(c);
+					if (ft.IsArray && Fillable(ft.GetElementType()))
+					{
+						var arr = v as Array;
+						if (arr == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+						else for (int i = 0; i < arr.Length; i++)
+								if (arr.GetValue(i) as Object == null) arr.SetValue(Blank(ft.GetElementType(), c, f.Name + i, depth, inScene), i);
+					}
+					else if (Fillable(ft) && v as Object == null)
+						f.SetValue(c, Blank(ft, c, f.Name, depth, inScene));
+				}
+			}
+		}
+
+		object Blank(Type t, Component owner, string name, int depth, bool inScene)
+		{
+			Component known;
+			if (inScene && singletons.TryGetValue(t, out known) && known != null) return known;
+			if (t != typeof(Transform) && typeof(Component).IsAssignableFrom(t))
+			{
+				var same = owner.GetComponent(t);
+				if (same != null && same != owner) return same;
+			}
+			if (depth >= MaxDepth && t != typeof(GameObject) && t.Assembly != typeof(GameObject).Assembly) return null;
+			var go = new GameObject(name);
+			go.transform.parent = owner.transform;
+			if (t == typeof(GameObject)) return go;
+			if (t == typeof(Transform)) return go.transform;
+			if (startInactive.Contains(t.Name) || (t.BaseType != null && startInactive.Contains(t.BaseType.Name))) go.SetActive(false);
+			string[] more;
+			if (extras.TryGetValue(t.Name, out more)) AddComponents(go, more);
+			var comp = go.GetComponent(t) ?? go.AddComponent(t);
+			if (inScene) Remember(comp);
+			if (t.Assembly != typeof(GameObject).Assembly) Fill(comp, depth + 1, inScene);
+			return comp;
+		}
+	}
+}

@@ -1,0 +1,254 @@
+// The player's side of the game: starts the first scene, runs the frame loop and delivers commands as taps would.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+	public class Settings
+	{
+		public string Host = "127.0.0.1";
+		public int HttpPort = 8080;
+		public int TcpPort = 10080;
+		public string FirstScene = Scenes.Names[0];
+
+		// --http N --tcp N --host A --scene Name
+		public static Settings FromArgs(string[] args)
+		{
+			var s = new Settings();
+			for (int i = 0; i + 1 < args.Length; i += 2)
+				switch (args[i])
+				{
+					case "--http": s.HttpPort = int.Parse(args[i + 1]); break;
+					case "--tcp": s.TcpPort = int.Parse(args[i + 1]); break;
+					case "--host": s.Host = args[i + 1]; break;
+					case "--scene": s.FirstScene = args[i + 1]; break;
+				}
+			return s;
+		}
+	}
+
+	public class Game
+	{
+		public Builder Builder;
+
+		public void Start(Settings settings)
+		{
+			PlayerLoop.Reset();
+			Builder = new Builder(settings);
+			Builder.RegisterPrefabs();
+			foreach (var name in Scenes.Names)
+			{
+				var table = (string[])typeof(Scenes).GetField(name).GetValue(null);
+				PlayerLoop.RegisterScene(name, () => Builder.BuildScene(table));
+			}
+			PlayerLoop.LoadScene(settings.FirstScene);
+			Step();
+		}
+
+		public string Scene { get { return Application.loadedLevelName; } }
+
+		// Frames of 1/30 s on the engine clock, each at least a millisecond of real time apart, so that the server's
+		// replies (which arrive on other threads) come in within a few frames, as on a device.
+		public void Step(int frames = 1)
+		{
+			for (int i = 0; i < frames; i++) { PlayerLoop.Step(); System.Threading.Thread.Sleep(1); }
+		}
+
+		public void Run(float seconds) { RunUntil(() => false, seconds); }
+
+		public bool RunUntil(Func<bool> done, float seconds)
+		{
+			float end = Time.realtimeSinceStartup + seconds;
+			while (!done())
+			{
+				if (Time.realtimeSinceStartup >= end) return false;
+				Step();
+			}
+			return true;
+		}
+
+		// As the player's process ending: everything is destroyed (OnDestroy closes the socket), the socket thread stops.
+		public void Stop()
+		{
+			var mm = Builder.FindType("MessageManger");
+			var live = mm == null ? new Object[0] : Object.FindObjectsOfType(mm);
+			PlayerLoop.Reset();
+			foreach (var m in live) mm.GetField("threadRun").SetValue(m, false);
+		}
+
+		public static IEnumerable<GameObject> AllObjects()
+		{
+			var stack = new Stack<Transform>(PlayerLoop.GetRootObjects().Select(g => g.transform));
+			while (stack.Count > 0)
+			{
+				var t = stack.Pop();
+				yield return t.gameObject;
+				foreach (Transform c in t) stack.Push(c);
+			}
+		}
+
+		// One command line, as in Program: returns what it prints.
+		public string Command(string line)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) return "";
+			int sp = line.IndexOf(' ');
+			string verb = sp < 0 ? line : line.Substring(0, sp), rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			try
+			{
+				switch (verb)
+				{
+					case "call": return Call(rest);
+					case "tap": return Tap(rest);
+					case "input": return Input(rest);
+					case "wait": Run(float.Parse(rest, CultureInfo.InvariantCulture)); return "";
+					case "show": return Show();
+					case "quit": return "";
+					default: return "unknown command: " + verb + " (call, tap, input, wait, show, quit)";
+				}
+			}
+			catch (TargetInvocationException e) { return "error: " + e.InnerException; }
+			catch (Exception e) { return "error: " + e.Message; }
+		}
+
+		// call <GameObjectPath or ComponentType>.<Method> [args]: a public method of a live component, as a button's onClick.
+		string Call(string rest)
+		{
+			var parts = rest.Split(new[] { ' ' }, 2);
+			var target = parts[0];
+			var args = parts.Length > 1 ? parts[1].Split(' ') : new string[0];
+			int dot = target.LastIndexOf('.');
+			string what = target.Substring(0, dot), method = target.Substring(dot + 1);
+			foreach (var c in Components(what))
+			{
+				var m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length);
+				if (m == null) continue;
+				var ps = m.GetParameters();
+				var values = new object[ps.Length];
+				for (int i = 0; i < ps.Length; i++)
+					values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : (ps[i].HasDefaultValue ? ps[i].DefaultValue : null);
+				m.Invoke(m.IsStatic ? null : c, values);
+				Step();
+				return "";
+			}
+			return "no live component " + what + " with a public method " + method;
+		}
+
+		static object Convert(string s, Type t)
+		{
+			if (t == typeof(string) || t == typeof(object)) return s;
+			if (t == typeof(GameObject)) { var go = GameObject.Find(s); return go; }
+			if (t.IsEnum) return Enum.Parse(t, s);
+			return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+		}
+
+		// Live components named by a GameObject path (all its components) or a component type (every live instance).
+		static IEnumerable<Component> Components(string what)
+		{
+			var t = Builder.FindType(what);
+			if (t != null && typeof(Component).IsAssignableFrom(t))
+				return AllObjects().Where(g => g != null).SelectMany(g => g.GetComponents(t)).OrderByDescending(c => c.gameObject.activeInHierarchy);
+			var go = Find(what);
+			return go == null ? Enumerable.Empty<Component>() : go.GetComponents<Component>();
+		}
+
+		static GameObject Find(string path)
+		{
+			var go = GameObject.Find(path);
+			if (go != null) return go;
+			return AllObjects().FirstOrDefault(g => g != null && (PathOf(g) == path || PathOf(g).EndsWith("/" + path)));
+		}
+
+		// tap <path>: what a touch on the object's collider does: NGUI sends it OnClick.
+		string Tap(string path)
+		{
+			var go = Find(path);
+			if (go == null) return "no object " + path;
+			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			Step();
+			return "";
+		}
+
+		// input <path or Component.field> <text>: types into a UIInput.
+		string Input(string rest)
+		{
+			int sp = rest.IndexOf(' ');
+			string where = sp < 0 ? rest : rest.Substring(0, sp), text = sp < 0 ? "" : rest.Substring(sp + 1);
+			var inputType = Builder.FindType("UIInput");
+			object input = null;
+			var go = Find(where);
+			if (go != null) input = go.GetComponentInChildren(inputType);
+			int dot = where.LastIndexOf('.');
+			if (input == null && dot > 0)
+				foreach (var c in Components(where.Substring(0, dot)))
+				{
+					var f = c.GetType().GetField(where.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+					if (f != null) { input = f.GetValue(c); break; }
+				}
+			if (input == null) return "no input " + where;
+			inputType.GetProperty("value").SetValue(input, text);
+			Step();
+			return "";
+		}
+
+		// What the screen shows: the scene, open dialogs, toasts and every active label with text.
+		public string Show()
+		{
+			var sb = new StringBuilder();
+			sb.AppendLine("scene: " + Scene);
+			var dialogType = Builder.FindType("MDialog");
+			var labelType = Builder.FindType("UILabel");
+			var live = AllObjects().Where(g => g != null && g.activeInHierarchy).ToList();
+			if (dialogType != null)
+				foreach (var d in live.SelectMany(g => g.GetComponents(dialogType)))
+					sb.AppendLine("dialog " + PathOf(d.gameObject) + ": " + Text(dialogType.GetField("titleLabel").GetValue(d)) + " | " + Text(dialogType.GetField("desLabel").GetValue(d)));
+			var hud = Builder.FindType("HUDText");
+			if (hud != null)
+				foreach (var h in live.SelectMany(g => g.GetComponents(hud)))
+					foreach (var e in (System.Collections.IEnumerable)hud.GetField("entries").GetValue(h))
+						sb.AppendLine("toast: " + e.GetType().GetField("text").GetValue(e));
+			if (labelType != null)
+				foreach (var l in live.SelectMany(g => g.GetComponents(labelType)))
+				{
+					var s = Text(l);
+					if (!string.IsNullOrEmpty(s) && ((Behaviour)l).enabled) sb.AppendLine(PathOf(l.gameObject) + ": " + s);
+				}
+			return sb.ToString();
+		}
+
+		static string Text(object label)
+		{
+			if (label == null || (label is Object && (Object)label == null)) return "";
+			return label.GetType().GetProperty("text").GetValue(label) as string ?? "";
+		}
+
+		public static string PathOf(GameObject go)
+		{
+			var s = go.name;
+			for (var t = go.transform.parent; t != null; t = t.parent) s = t.name + "/" + s;
+			return s;
+		}
+
+		// The localized text of a Json/info dialog, as DialogController shows it (contents).
+		public string DialogText(int id)
+		{
+			var data = Builder.FindType("LocalData").GetField("mIns").GetValue(null);
+			var list = (System.Collections.IEnumerable)data.GetType().GetField("dialogMessage").GetValue(data);
+			foreach (var m in list)
+				if (System.Convert.ToInt32(m.GetType().GetField("id").GetValue(m)) == id)
+				{
+					var loc = Builder.FindType("MLocalization");
+					var inst = loc.GetProperty("instance") != null ? loc.GetProperty("instance").GetValue(null) : loc.GetField("instance").GetValue(null);
+					return (string)loc.GetMethod("Get").Invoke(inst, new object[] { m.GetType().GetField("contents").GetValue(m) });
+				}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,113 @@
+// The scene and prefab tables: what Unity's .unity and .prefab files would hold, as data.
+// Line form: "<path> : <Component>, <Component> : <setting>; <setting>"
+//   path: '/'-separated hierarchy; a scene line whose components are "@name" instantiates prefab <name> there.
+//   setting: "Comp.field=value" (value "@name" = prefab, "[n]" = array of n placeholders, "{http}"/"{tcp}"/"{host}"
+//   = the settings), "tag=X", "layer=N", "active=false". Components the Game assembly lacks are skipped (reported).
+// Every other null Inspector field is filled by Placeholders.Fill.
+namespace Host
+{
+	public static class Scenes
+	{
+		// Build order; the logo scene (index 0) is where the player starts. AudioManager, MLocalization and
+		// MTAController make themselves on first use, so no scene carries them.
+		public static readonly string[] Names = { "Logo", "LoginScene", "Loading", "MapScene", "LoadBattleMap" };
+
+		public static readonly string[] Logo = {
+			"UI Root/Logo : LogoController",
+		};
+
+		public static readonly string[] LoginScene = {
+			"dontDestroy : @dontDestroy",
+			"UI Root/Dialogs : DialogController",
+			"UI Root/Login : LoginController, VersionController : VersionController.url=http://{host}:{http}/monster.apk",
+		};
+
+		public static readonly string[] Loading = {
+			"UI Root/Loading : Loading",
+		};
+
+		public static readonly string[] LoadBattleMap = {
+			"UI Root/LoadBattleMap : LoadBattleMap",
+		};
+
+		// One scene for home (LocalValue.gameState normal) and battle modes. Order matters: Awake and Start run in
+		// table order (MapController before AStarController; HudManage and the tiles before MapController.Start).
+		public static readonly string[] MapScene = {
+			"MissionManager : MissionManager",
+			"UI Root (3D)/Camera : Camera, DragRecognizer, PinchRecognizer, MyTBPan, CameraShake : tag=MainCamera",
+			"UI Root (3D)/CoverScene : UIPanel, CoverSceneMange, TapRecognizer",
+			"UI Root (3D)/CoverScene/BuildComponents",
+			"UI Root (3D)/HUD : HudManage : HudManage.ComponentBuild=@ComponentBuild; HudManage.CoverScenePanel=UI Root (3D)/CoverScene",
+			"#tiles UI Root (3D)/CoverScene/Maps",
+			"UI Root (3D)/Map : MapController, AStarController",
+			"UI Root (2D)/Camera : Camera, UICamera : tag=Camera2D",
+			"UI Root (2D)/CameraDontDestroy : Camera : tag=CameraDontDestroy",
+			"UI Root (2D)/Game : GameController : GameController.uiSlider=[3]",
+			"UI Root (2D)/Dialogs : DialogController",
+			"UI Root (2D)/Top : TopInfoController",
+			"UI Root (2D)/Menu : MenuController, HideMenu",
+			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller",
+			"UI Root (2D)/Notice : NoticeController, NoticeItemController",
+			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, GuidePromptController, ArrowController",
+			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
+			"UI Root (2D)/Passerby : PasserbyController",
+			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController, TrapBarController",
+			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultBottomController.dontDestroy=@dontDestroy",
+			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
+			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController",
+			"UI Root (2D)/Monster : MonsterPubManager, SmithyManage, MineralWorkManage, MonsterEvolutionPanel, MonsterUpgradePanelManager, MonsterInfoPanel, SummonMonsterManager",
+			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController",
+		};
+
+		// Map tiles (#tiles): MapController.maps is [21 columns, 41 rows]; each tile registers itself in Map.Start.
+		public const int TileColumns = 21, TileRows = 41;
+
+		// Prefabs referenced by Inspector fields ("@name") and loaded by path (Resources.Load).
+		public static readonly string[] Prefabs = {
+			"dontDestroy : WebServer, LocalValue, ClicentNet, MessageManger : WebServer.url=http://{host}:{http}/; ClicentNet.address={host}; ClicentNet.prot={tcp}; LocalValue.localData=@localData",
+			"localData : LocalData",
+			"ComponentBuild : UISprite, BuildComponent",
+			"Compnent/LittleCompnent : UISprite",
+			"Compnent/SpriteCantOpen : UISprite",
+			"Compnent/MinerPrefeb : UISprite",
+			"Compnent/SpriteResType : UISprite, BoxCollider, TweenPosition",
+			"Compnent/SpriteIcon : UISprite",
+			"Compnent/Sector : UISprite",
+			"Monster/Monster : HeroController, BehaviorTree",
+			"Battle/Bullet : Bullet",
+			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger",
+			"Battle/MonsterTrigger : SphereCollider, MonsterTrigger",
+			"Battle/RangeTrigger : SphereCollider, RangTrigger",
+			"Battle/Tombstone",
+		};
+
+		// Plain VFX prefabs under Particals/.
+		public static readonly string[] Particals = {
+			"Ground_Hit", "Goldmine_hit", "Ironmine_hit", "Magicmine_hit", "Component_die", "monster_soul", "Component_down",
+			"Part_level", "Levelup_UI", "Levelup_UI_s", "Part_die", "Goldmine_unfind", "Ironmine_unfind", "Magicmine_unfind",
+			"Goldmine_working", "Ironmine_working", "Magicmine_working", "Goldmine_correct", "Ironmine_correct",
+			"Magicmine_correct", "longxue_1", "longxue_2", "longxue_3", "Chuansong", "Component_finish", "Card_levelup",
+			"Component_level_up", "Component_level_up2", "Component_level_up3", "Card_effect", "Monster_summon",
+		};
+
+		// PoolManager pool "Pool": item name : components.
+		public static readonly string[] Pool = {
+			"FarmingColdDown : FarmingColdDown",
+			"Farmer : MonsterPath : tag=Farmer",
+			"SpriteCantOpen : UISprite, SpriteCantOpen",
+			"HeroPanShow : HeroPanShow",
+			"MissionShow : MissionShow",
+		};
+
+		// Monster/<Role.RoleRes> models (one per role in Json/role): "Monster/{0} : Animation, Monster".
+		// Skill Particals/<effect> (Cast/Hit/Throwing/Buff effects in Json/skill, Json/buff): plain objects.
+
+		// Components a placeholder of the key type also carries; placeholders of these types start inactive.
+		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider" };
+		public static readonly string[] StartInactive = { "MDialog" };
+		// Field types left null: the code sets them (a blank tile would register itself in MapController.maps, a blank
+		// building or fighter would run its Update with no data).
+		public static readonly string[] NoPlaceholder = { "Map", "BuildComponent", "BaseAI", "MonsterAI", "HeroController",
+			"MonsterController", "TowerController", "BattleInfo" };
+	}
+}
