@@ -54,7 +54,8 @@ namespace Host
 			foreach (var n in Scenes.Particals) Prefab("Particals/" + n);
 			foreach (var line in Scenes.Pool) Prefab("Pool/" + line);
 			foreach (var res in TableValues("Json/role", "RoleRes")) Prefab("Monster/" + res + " : Animation, Monster");
-			foreach (var e in TableValues("Json/skill", "CastEffect", "HitEffect", "ThrowingEffect").Concat(TableValues("Json/buff", "BuffEffect")))
+			foreach (var e in TableValues("Json/skill", "CastEffect1", "CastEffect2", "CastEffect3", "CastEffect5", "HitEffect1",
+				"HitEffect2", "HitEffect3", "HitEffect4", "HitEffect5", "ThrowingEffect", "BuffEffect").Concat(TableValues("Json/buff", "BuffEffect")))
 				Prefab("Skill Particals/" + e);
 		}
 
@@ -82,8 +83,11 @@ namespace Host
 			System.Text.Json.JsonDocument doc;
 			try { doc = System.Text.Json.JsonDocument.Parse(asset.text); } catch { yield break; }
 			var seen = new HashSet<string>();
-			if (doc.RootElement.ValueKind != System.Text.Json.JsonValueKind.Array) yield break;
-			foreach (var row in doc.RootElement.EnumerateArray())
+			var rows = doc.RootElement;
+			if (rows.ValueKind == System.Text.Json.JsonValueKind.Object)
+				foreach (var prop in rows.EnumerateObject()) { rows = prop.Value; break; }
+			if (rows.ValueKind != System.Text.Json.JsonValueKind.Array) yield break;
+			foreach (var row in rows.EnumerateArray())
 				foreach (var f in fields)
 				{
 					System.Text.Json.JsonElement v;

@@ -236,19 +236,15 @@ namespace Host
 			return s;
 		}
 
-		// The localized text of a Json/info dialog, as DialogController shows it (contents).
+		// The text DialogController shows for a dialog id: its Json/info contents, or the id itself, localized.
 		public string DialogText(int id)
 		{
 			var data = Builder.FindType("LocalData").GetField("mIns").GetValue(null);
-			var list = (System.Collections.IEnumerable)data.GetType().GetField("dialogMessage").GetValue(data);
-			foreach (var m in list)
-				if (System.Convert.ToInt32(m.GetType().GetField("id").GetValue(m)) == id)
-				{
-					var loc = Builder.FindType("MLocalization");
-					var inst = loc.GetProperty("instance") != null ? loc.GetProperty("instance").GetValue(null) : loc.GetField("instance").GetValue(null);
-					return (string)loc.GetMethod("Get").Invoke(inst, new object[] { m.GetType().GetField("contents").GetValue(m) });
-				}
-			return null;
+			object key = id.ToString();
+			foreach (var m in (System.Collections.IEnumerable)data.GetType().GetField("dialogMessage").GetValue(data))
+				if (System.Convert.ToInt32(m.GetType().GetField("id").GetValue(m)) == id) key = m.GetType().GetField("contents").GetValue(m);
+			var loc = Builder.FindType("MLocalization");
+			return (string)loc.GetMethod("Get").Invoke(loc.GetProperty("instance").GetValue(null), new[] { key });
 		}
 	}
 }

@@ -10,13 +10,18 @@ namespace Host
 		{
 			var game = new Game();
 			game.Start(Settings.FromArgs(args));
-			if (game.Builder.Missing.Count > 0) Console.Error.WriteLine("not in the game's code: " + string.Join(", ", game.Builder.Missing));
-			string line;
-			while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+			int missing = 0;
+			string line = "";
+			do
 			{
 				var output = game.Command(line);
 				if (output.Length > 0) Console.WriteLine(output.TrimEnd());
-			}
+				if (game.Builder.Missing.Count > missing)
+				{
+					missing = game.Builder.Missing.Count;
+					Console.Error.WriteLine("scene parts not in the game's code: " + string.Join(", ", game.Builder.Missing));
+				}
+			} while ((line = Console.ReadLine()) != null && line.Trim() != "quit");
 			game.Stop();
 		}
 	}

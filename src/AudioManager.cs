@@ -18,7 +18,8 @@ public class AudioManager : MonoBehaviour
 		{
 			if (_mIns == null)
 			{
-				new GameObject("AudioManager").AddComponent<AudioManager>();
+				_mIns = new GameObject("AudioManager").AddComponent<AudioManager>();
+				_mIns.Init();
 			}
 			return _mIns;
 		}
@@ -34,6 +35,16 @@ public class AudioManager : MonoBehaviour
 	void Awake()
 	{
 		_mIns = this;
+		Init();
+	}
+
+	/// <summary>
+	/// Runs once, from Awake or from mIns when that is asked for before Awake has run.
+	/// </summary>
+	void Init()
+	{
+		if (musicSource != null)
+			return;
 		DontDestroyOnLoad(gameObject);
 		musicSource = gameObject.AddComponent<AudioSource>();
 		musicSource.playOnAwake = false;

@@ -206,9 +206,9 @@ namespace GameServer
 		}
 
 		// A new account: the entrance (1001) at the top, the heart (2001) below it on open ground (columns 6-14, rows 1-5),
-		// a gold mine, a hatchery with its egg, a chest, an item store, a training ground, a monster pool, an altar and a gem
-		// rock under the soil where the tables have them; starting resources, one farmer, two monsters, one hero in team 1, a few items
-		// and a welcome mail.
+		// a gold mine, a hatchery with its egg, a chest, an item store, a training ground, a monster pool, an altar and a
+		// gem rock under the soil where the tables have them; starting resources, one farmer, two monsters, one hero in
+		// team 1, a few items and a welcome mail.
 		Player NewPlayer(string name, string password)
 		{
 			Player p = new Player { Id = ++nextUser, Name = name, Password = password, Gold = 3000, Iron = 2000, Power = 2000, Diamond = 500 };
