@@ -14,7 +14,7 @@ namespace Host
 		public readonly SortedSet<string> Missing = new SortedSet<string>();
 		readonly Dictionary<Type, Component> singletons = new Dictionary<Type, Component>();
 		readonly Dictionary<string, string[]> extras;
-		readonly HashSet<string> startInactive;
+		readonly HashSet<string> startInactive, prefabFields;
 		const int MaxDepth = 3;
 
 		public Builder(Settings settings)
@@ -22,6 +22,7 @@ namespace Host
 			this.settings = settings;
 			extras = Scenes.PlaceholderExtras.Select(Split).ToDictionary(p => p[0], p => List(p[1]));
 			startInactive = new HashSet<string>(Scenes.StartInactive);
+			prefabFields = new HashSet<string>(Scenes.PrefabFields);
 		}
 
 		static string[] Split(string line) { return line.Split(new[] { " : " }, StringSplitOptions.None).Select(s => s.Trim()).ToArray(); }
@@ -212,13 +213,16 @@ namespace Host
 				var pf = PrefabNamed(val.Substring(1));
 				return t == typeof(GameObject) ? (object)pf : pf.GetComponent(t);
 			}
+			int plus = val.IndexOf('+');
+			var more = plus < 0 ? null : List(val.Substring(plus + 1));
 			if (t.IsArray && val.StartsWith("["))
 			{
-				int n = int.Parse(val.Trim('[', ']'));
+				int n = int.Parse(val.Substring(1, val.IndexOf(']') - 1));
 				var arr = Array.CreateInstance(t.GetElementType(), n);
-				for (int i = 0; i < n; i++) arr.SetValue(Blank(t.GetElementType(), owner, field + i, 0, roots != null), i);
+				for (int i = 0; i < n; i++) arr.SetValue(Blank(t.GetElementType(), owner, field + i, 0, roots != null, more), i);
 				return arr;
 			}
+			if (plus == 0) return Blank(t, owner, field, 0, roots != null, more);
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
 				var go = GameObject.Find(val);
@@ -252,36 +256,51 @@ namespace Host
 					if (!Serialized(f)) continue;
 					var ft = f.FieldType;
 					var v = f.GetValue(c);
+					bool template = prefabFields.Contains(t.Name + "." + f.Name);
 					if (ft.IsArray && Fillable(ft.GetElementType()))
 					{
 						var arr = v as Array;
 						if (arr == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
 						else for (int i = 0; i < arr.Length; i++)
-								if (arr.GetValue(i) as Object == null) arr.SetValue(Blank(ft.GetElementType(), c, f.Name + i, depth, inScene), i);
+								if (arr.GetValue(i) as Object == null) arr.SetValue(Blank(ft.GetElementType(), c, f.Name + i, depth, inScene, null, template), i);
 					}
 					else if (Fillable(ft) && v as Object == null)
-						f.SetValue(c, Blank(ft, c, f.Name, depth, inScene));
+						f.SetValue(c, Blank(ft, c, f.Name, depth, inScene, null, template));
 				}
 			}
 		}
 
-		object Blank(Type t, Component owner, string name, int depth, bool inScene)
+		// A blank of type t for a field of owner: a child object carrying t (plus the table's extras), or, for a field
+		// that holds a prefab, a template kept out of the scene.
+		object Blank(Type t, Component owner, string name, int depth, bool inScene, string[] more = null, bool template = false)
 		{
 			Component known;
-			if (inScene && singletons.TryGetValue(t, out known) && known != null) return known;
-			if (t != typeof(Transform) && typeof(Component).IsAssignableFrom(t))
+			if (inScene && !template && singletons.TryGetValue(t, out known) && known != null) return known;
+			if (t != typeof(Transform) && typeof(Component).IsAssignableFrom(t) && !template)
 			{
 				var same = owner.GetComponent(t);
 				if (same != null && same != owner) return same;
 			}
 			if (depth >= MaxDepth && t != typeof(GameObject) && t.Assembly != typeof(GameObject).Assembly) return null;
+			if (template)
+			{
+				object made = null;
+				PlayerLoop.BuildTemplate(() => { var g = new GameObject(name); made = Make(t, g, depth, false, more); return g; });
+				return made;
+			}
 			var go = new GameObject(name);
 			go.transform.parent = owner.transform;
-			if (t == typeof(GameObject)) return go;
+			return Make(t, go, depth, inScene, more);
+		}
+
+		object Make(Type t, GameObject go, int depth, bool inScene, string[] more)
+		{
+			if (t == typeof(GameObject)) { if (more != null) AddComponents(go, more); return go; }
 			if (t == typeof(Transform)) return go.transform;
 			if (startInactive.Contains(t.Name) || (t.BaseType != null && startInactive.Contains(t.BaseType.Name))) go.SetActive(false);
-			string[] more;
-			if (extras.TryGetValue(t.Name, out more)) AddComponents(go, more);
+			string[] ex;
+			if (extras.TryGetValue(t.Name, out ex)) AddComponents(go, ex);
+			if (more != null) AddComponents(go, more);
 			var comp = go.GetComponent(t) ?? go.AddComponent(t);
 			if (inScene) Remember(comp);
 			if (t.Assembly != typeof(GameObject).Assembly) Fill(comp, depth + 1, inScene);

@@ -45,18 +45,19 @@ namespace Host
 			"UI Root (2D)/Game : GameController : GameController.uiSlider=[3]",
 			"UI Root (2D)/Dialogs : DialogController",
 			"UI Root (2D)/Top : TopInfoController",
+			"UI Root (2D)/TrapBar : TweenPosition, TrapBarController",
 			"UI Root (2D)/Menu : MenuController, HideMenu",
-			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller",
-			"UI Root (2D)/Notice : NoticeController, NoticeItemController",
+			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=[2]; CompDetailGridContoller.upgradePanel=[2]",
+			"UI Root (2D)/Notice : NoticeController, NoticeItemController : NoticeController.uiGridObj=+UIGrid",
 			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, GuidePromptController, ArrowController",
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
 			"UI Root (2D)/Passerby : PasserbyController",
-			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController, TrapBarController",
+			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController",
 			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultBottomController.dontDestroy=@dontDestroy",
 			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
 			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController",
 			"UI Root (2D)/Monster : MonsterPubManager, SmithyManage, MineralWorkManage, MonsterEvolutionPanel, MonsterUpgradePanelManager, MonsterInfoPanel, SummonMonsterManager",
-			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController",
+			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid",
 		};
 
 		// Map tiles (#tiles): MapController.maps is [21 columns, 41 rows]; each tile registers itself in Map.Start.
@@ -103,11 +104,15 @@ namespace Host
 		// Skill Particals/<effect> (Cast/Hit/Throwing/Buff effects in Json/skill, Json/buff): plain objects.
 
 		// Components a placeholder of the key type also carries; placeholders of these types start inactive.
-		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider" };
+		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider",
+			"Monster : Animation" };
+		// Fields that hold a prefab: their blank is a template kept out of the scene (Instantiate copies it).
+		public static readonly string[] PrefabFields = { "OutTeamShowController.outTeamShowPre", "TopInfoController.farmerDisappearShowPre",
+			"PasserbyController.passerby", "PasserbyController.monsters", "CompDetailGridContoller.mode" };
 		public static readonly string[] StartInactive = { "MDialog" };
 		// Field types left null: the code sets them (a blank tile would register itself in MapController.maps, a blank
 		// building or fighter would run its Update with no data).
 		public static readonly string[] NoPlaceholder = { "Map", "BuildComponent", "BaseAI", "MonsterAI", "HeroController",
-			"MonsterController", "TowerController", "BattleInfo" };
+			"MonsterController", "TowerController", "BattleInfo", "MonsterPath", "FighterPath" };
 	}
 }

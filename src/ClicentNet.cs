@@ -247,7 +247,17 @@ public class ClicentNet : MonoBehaviour
         StateObject so = (StateObject)result.AsyncState;
         Socket socket = so.workSocket;
 
-        int bytesRead = socket.EndReceive(result);
+        int bytesRead;
+        try
+        {
+            bytesRead = socket.EndReceive(result);
+        }
+        catch (Exception ex)
+        {
+            // the socket was closed: the receive loop ends here
+            Debug.Log("ReciveCallback: " + ex.Message);
+            return;
+        }
         if (bytesRead > 0)
         {
             if (so.packge.bodyLen < 0)

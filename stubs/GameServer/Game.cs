@@ -36,7 +36,10 @@ namespace GameServer
 
 		public readonly Tables T;
 		public int HttpPort;
-		public Action<int, int, string> SendAttack;       // (attacker, defender, json) over the socket
+		/// <summary>The client version file/getVersion announces (a test may set a newer one), and the update package served at /ApkName.</summary>
+		public string Version = "1.0.0";
+		public const string ApkName = "monster.apk";
+		public byte[] Apk = System.Text.Encoding.UTF8.GetBytes("update package");
 		public Func<int, bool> IsOnline;
 
 		readonly object gate = new object();
@@ -78,7 +81,7 @@ namespace GameServer
 				case "user/regUser": return Register(q);
 				case "user/dLogin": return Msg(NotActivated);           // no channel account is activated here
 				case "user/actiongame": return Msg(BadActivationCode);  // every activation code is refused
-				case "file/getVersion": return D("version", "1.0.0", "url", "http://127.0.0.1:" + HttpPort + "/");
+				case "file/getVersion": return D("version", Version, "url", "http://127.0.0.1:" + HttpPort + "/" + ApkName);
 			}
 			Player p = Find(q.S("userid"));
 			if (module == "item" && p == null) p = Find(UserInData(q.S("data")));
@@ -206,7 +209,7 @@ namespace GameServer
 		}
 
 		// A new account: the entrance (1001) at the top, the heart (2001) below it on open ground (columns 6-14, rows 1-5),
-		// a gold mine, a hatchery with its egg, a chest, an item store, a training ground, a monster pool, an altar and a
+		// a gold mine, a hatchery with its egg, a chest, an item store, a training ground, a monster pool, a crystal pipe and a
 		// gem rock under the soil where the tables have them; starting resources, one farmer, two monsters, one hero in
 		// team 1, a few items and a welcome mail.
 		Player NewPlayer(string name, string password)
@@ -230,7 +233,7 @@ namespace GameServer
 			}
 			Row chest = T.FirstOfType(5);
 			if (chest != null) AddBuilding(p, chest.Int("BuildingID"), 7, 4);
-			// item store (13), training ground (14), monster pool (15) and altar (19): the screens the round menu opens
+			// item store (13), training ground (14), monster pool (15) and crystal pipe (19): the screens the round menu opens
 			foreach ((int type, int x, int y) in new[] { (13, 6, 3), (14, 8, 3), (15, 12, 4), (19, 14, 4) })
 			{
 				Row row = T.FirstOfType(type);
@@ -327,7 +330,7 @@ namespace GameServer
 				"mapIndex", Arr(p.Buildings.Values.Select(b => (object)D("typeID", b.TypeID, "ownID", b.OwnID,
 					"buffID", b.BuffEnd > now ? b.BuffID : null, "buffTime", b.BuffEnd > now ? (object)(float)(b.BuffEnd - now) : null))),
 				"storage", Arr(p.Monsters.Values.Select(m => (object)MonsterDict(m, "Place", m.Place))),
-				"soil", Arr(p.Digging.Select(d => (object)D("inletX", d.Key.x, "inletY", d.Key.y, "time", Left(d.Value, now)))),
+				"soil", Arr(p.Digging.Select(d => (object)D("inletX", d.Key.x, "inletY", d.Key.y, "time", Math.Max(1, Left(d.Value, now))))),
 				"harvest", Arr(p.Buildings.Values.Where(b => MineGain(b) > 0).Select(b => (object)D("buildID", b.OwnID, "total", Stock(b, now),
 					"time", Math.Max(1, Period() - (int)((now - b.HarvestFrom) % Period()))))),
 				"notFinishUpdate", Arr(p.Buildings.Values.Where(b => b.UpgradeEnd > now).Select(b => (object)D("ownID", b.OwnID, "time", Left(b.UpgradeEnd, now)))),

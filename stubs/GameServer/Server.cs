@@ -88,6 +88,14 @@ namespace GameServer
 			try
 			{
 				string[] path = ctx.Request.Url.AbsolutePath.Trim('/').Split('/');
+				if (path.Length == 1 && path[0] == Game.ApkName)
+				{
+					ctx.Response.ContentType = "application/vnd.android.package-archive";
+					ctx.Response.ContentLength64 = Game.Apk.Length;
+					ctx.Response.OutputStream.Write(Game.Apk, 0, Game.Apk.Length);
+					ctx.Response.Close();
+					return;
+				}
 				var fields = HttpUtility.ParseQueryString(ctx.Request.Url.Query);
 				if (ctx.Request.HasEntityBody)
 				{

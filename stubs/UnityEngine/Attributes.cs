@@ -82,7 +82,10 @@ namespace UnityEngine
 
 		public void Call(string methodName, params object[] args) { }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-		public void CallStatic(string methodName, params object[] args) { }
+		/// <summary>The last static method called through the bridge ("class.method") and its arguments; nothing runs.</summary>
+		public static string lastStaticCall;
+		public static object[] lastStaticArgs;
+		public void CallStatic(string methodName, params object[] args) { lastStaticCall = className + "." + methodName; lastStaticArgs = args; }
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
 		public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
 		public void Set<FieldType>(string fieldName, FieldType val) { }

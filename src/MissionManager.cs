@@ -1,0 +1,255 @@
+/*
+ * Runs the tutorial and missions. The running missions are LocalValue.missionValue (filled from the
+ * login data), the finished ones LocalValue.completeMissionValue, the rows LocalData.mission
+ * (Json/tutorial). Trigger reports what the player did: a running mission whose purpose
+ * (TutorialPurpose1/2 with PurposeData1/2) matches marks that condition done, and once every purpose
+ * it has is done the mission completes: OnMissionComplete, then a MissionComplete trigger with its id.
+ * A row not yet opened whose triggers (TutorialTrigger1/2 with TriggerData1/2) all match is opened:
+ * appended to missionValue and announced by OnMissionAdd. Levels compare as "at least" (see
+ * MissionValue.ComPareType), everything else as equal strings. A forced mission (TutorialMust 1)
+ * keeps guideState at Guide, shows the prompt panel, and a Battle purpose starts the scripted raid
+ * of the team in PurposeData1. Guide components added here report clicks as GuideClick with their id.
+ */
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class MissionManager : MonoBehaviour {
+	public static MissionManager mIns;
+
+	public delegate void MissionHandler(MissionValue mv);
+	public event MissionHandler OnMissionAdd;
+	public event MissionHandler OnMissionComplete;
+
+	/// <summary>
+	/// The layer guided colliders and the building menu buttons are moved to.
+	/// </summary>
+	public int tutorialLayer = 10;
+
+	void Awake() {
+		mIns = this;
+	}
+
+	void Start() {
+		if (LocalValue.mIns.missionValue.Count == 0 && LocalValue.mIns.completeMissionValue.Count == 0) {
+			Trigger(ConditionType.FirstLogin, "1");
+		} else if (LocalValue.mIns.missionValue.Count > 0) {
+			ShowPrompt(LocalValue.mIns.missionValue[0]);
+		}
+	}
+
+	public void Trigger(ConditionType conditionType, string param) {
+		List<MissionValue> running = new List<MissionValue>(LocalValue.mIns.missionValue);
+		foreach (MissionValue mv in running) {
+			if (!CheckIsCurrentMissionTrigger(conditionType, param, mv)) {
+				continue;
+			}
+			Mission m = mv.mission;
+			if (IsMatch(m.TutorialPurpose1, m.PurposeData1, conditionType, param, mv)) {
+				mv.conditionComplete1 = true;
+			}
+			if (IsMatch(m.TutorialPurpose2, m.PurposeData2, conditionType, param, mv)) {
+				mv.conditionComplete2 = true;
+			}
+			if ((m.TutorialPurpose1 == 0 || mv.conditionComplete1) && (m.TutorialPurpose2 == 0 || mv.conditionComplete2)) {
+				CompleteMission(mv);
+			}
+		}
+
+		foreach (Mission m in LocalData.mIns.mission) {
+			if (m.TutorialTrigger1 == 0 || IsKnown(m.TutorialId)) {
+				continue;
+			}
+			bool hit = false;
+			if (IsMatch(m.TutorialTrigger1, m.TriggerData1, conditionType, param, null)) {
+				m.triggerComplete1 = hit = true;
+			}
+			if (IsMatch(m.TutorialTrigger2, m.TriggerData2, conditionType, param, null)) {
+				m.triggerComplete2 = hit = true;
+			}
+			if (hit && m.triggerComplete1 && (m.TutorialTrigger2 == 0 || m.triggerComplete2)) {
+				OpenMission(m, true);
+			}
+		}
+	}
+
+	/// <summary>
+	/// True when mv is running and one of its purposes not yet done is this condition.
+	/// </summary>
+	public bool CheckIsCurrentMissionTrigger(ConditionType conditionType, string param, MissionValue mv) {
+		if (mv == null || mv.mission == null || mv.missionState == MissionState.Complete || !LocalValue.mIns.missionValue.Contains(mv)) {
+			return false;
+		}
+		Mission m = mv.mission;
+		return (!mv.conditionComplete1 && IsMatch(m.TutorialPurpose1, m.PurposeData1, conditionType, param, mv))
+			|| (!mv.conditionComplete2 && IsMatch(m.TutorialPurpose2, m.PurposeData2, conditionType, param, mv));
+	}
+
+	/// <summary>
+	/// Appends the mission to the running ones and announces it, after its TutorialDelay when isDelay.
+	/// </summary>
+	public void OpenMission(Mission mission, bool isDelay) {
+		if (mission == null || IsKnown(mission.TutorialId)) {
+			return;
+		}
+		MissionValue mv = new MissionValue();
+		mv.ID = mission.TutorialId;
+		mv.mission = mission;
+		mv.missionState = MissionState.Running;
+		LocalValue.mIns.missionValue.Add(mv);
+		if (mission.TutorialMust == 1 && LocalValue.mIns.guideState != GuideState.Guide) {
+			LocalValue.mIns.guideState = GuideState.Guide;
+		}
+		if (isDelay && mission.TutorialDelay > 0) {
+			StartCoroutine(YieldAdd(mv, mission.TutorialDelay));
+		} else {
+			MissionAdd(mv);
+		}
+	}
+
+	/// <summary>
+	/// Skips a running mission: it counts as complete but opens nothing. The caller takes it out of
+	/// missionValue.
+	/// </summary>
+	public void JumpMission(int id) {
+		MissionValue mv = LocalValue.mIns.missionValue.Find(p => p.ID == id);
+		if (mv == null || mv.missionState == MissionState.Complete) {
+			return;
+		}
+		mv.missionState = MissionState.Complete;
+		LocalValue.mIns.completeMissionValue.Add(mv);
+		if (OnMissionComplete != null) {
+			OnMissionComplete(mv);
+		}
+		RefreshGuideState();
+	}
+
+	/// <summary>
+	/// Makes go a guide target reporting GuideClick with guideID.
+	/// </summary>
+	public void GuideSet(GameObject go, string guideID, System.Action<Guide> callBack) {
+		Guide guide = AddGuide(go, guideID);
+		if (callBack != null) {
+			callBack(guide);
+		}
+	}
+
+	/// <summary>
+	/// Makes the grid's first item a guide target; items are UI, so the map camera stays.
+	/// </summary>
+	public void GuideSetFirst(Transform grid, string guideID, System.Action<Guide> callBack) {
+		if (grid == null || grid.childCount == 0) {
+			return;
+		}
+		Guide guide = AddGuide(grid.GetChild(0).gameObject, guideID);
+		guide.cameraType = CameraType.Camera2D;
+		guide.isMoveCamera = false;
+		if (callBack != null) {
+			callBack(guide);
+		}
+	}
+
+	/// <summary>
+	/// A building's guide reports GuideClick with its TutorialType (BuildComponent.Click passes its
+	/// clicks on) and stays for later missions.
+	/// </summary>
+	public void AddGuideForBuildComponent(BuildComponent bc, BoxCollider collider, System.Action<Guide> callBack) {
+		Guide guide = AddGuide(bc.gameObject, bc.mBuildingInfo.TutorialType.ToString());
+		guide.isDestroy = false;
+		guide.SetMCollier(collider);
+		if (callBack != null) {
+			callBack(guide);
+		}
+	}
+
+	Guide AddGuide(GameObject go, string guideID) {
+		Guide guide = go.GetComponent<Guide>();
+		if (guide == null) {
+			guide = go.AddComponent<Guide>();
+		}
+		guide.conditionType = ConditionType.GuideClick;
+		guide.param = guideID;
+		return guide;
+	}
+
+	void CompleteMission(MissionValue mv) {
+		mv.missionState = MissionState.Complete;
+		LocalValue.mIns.missionValue.Remove(mv);
+		LocalValue.mIns.completeMissionValue.Add(mv);
+		if (OnMissionComplete != null) {
+			OnMissionComplete(mv);
+		}
+		Trigger(ConditionType.MissionComplete, mv.ID.ToString());
+		RefreshGuideState();
+	}
+
+	IEnumerator YieldAdd(MissionValue mv, float delay) {
+		yield return new WaitForSeconds(delay);
+		if (mv.missionState != MissionState.Complete && LocalValue.mIns.missionValue.Contains(mv)) {
+			MissionAdd(mv);
+		}
+	}
+
+	void MissionAdd(MissionValue mv) {
+		if (OnMissionAdd != null) {
+			OnMissionAdd(mv);
+		}
+		ShowPrompt(mv);
+	}
+
+	/// <summary>
+	/// For a forced mission in its game state: the prompt panel, and the scripted raid for a Battle
+	/// purpose.
+	/// </summary>
+	void ShowPrompt(MissionValue mv) {
+		if (mv.mission == null || mv.mission.TutorialMust != 1) {
+			return;
+		}
+		if (GuidePromptController.mIns) {
+			GuidePromptController.mIns.Show(mv);
+		}
+		if (mv.mission.TutorialPurpose1 == (int)ConditionType.Battle && BattleManager.mIns) {
+			string t = ((int)LocalValue.mIns.gameState) + "," + ((int)LocalValue.mIns.guideState);
+			if (mv.mission.GameState == "-1" || mv.mission.GameState == t) {
+				BattleManager.mIns.GuidAttack(int.Parse(mv.mission.PurposeData1));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Guide while a forced mission runs; otherwise Free, and the prompt panel goes.
+	/// </summary>
+	void RefreshGuideState() {
+		bool must = LocalValue.mIns.missionValue.Exists(p => p.missionState != MissionState.Complete && p.mission != null && p.mission.TutorialMust == 1);
+		if (must) {
+			if (LocalValue.mIns.guideState != GuideState.Guide) {
+				LocalValue.mIns.guideState = GuideState.Guide;
+			}
+		} else if (LocalValue.mIns.guideState == GuideState.Guide) {
+			LocalValue.mIns.guideState = GuideState.Free;
+			if (GuidePromptController.mIns) {
+				GuidePromptController.mIns.Hide();
+			}
+		}
+	}
+
+	bool IsKnown(int id) {
+		return LocalValue.mIns.missionValue.Exists(p => p.ID == id) || LocalValue.mIns.completeMissionValue.Exists(p => p.ID == id);
+	}
+
+	/// <summary>
+	/// type is a ConditionType number (0 = none). With mv, levels pass at or above data.
+	/// </summary>
+	bool IsMatch(int type, string data, ConditionType conditionType, string param, MissionValue mv) {
+		if (type == 0 || type != (int)conditionType) {
+			return false;
+		}
+		if (mv != null && mv.ComPareType(conditionType) == 1) {
+			int need, have;
+			if (int.TryParse(data, out need) && int.TryParse(param, out have)) {
+				return have >= need;
+			}
+		}
+		return data == param;
+	}
+}
