@@ -53,7 +53,7 @@ namespace Host
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
 			"UI Root (2D)/Passerby : PasserbyController",
 			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController",
-			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultBottomController.dontDestroy=@dontDestroy",
+			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultController.dontDestroy=@dontDestroy",
 			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
 			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController",
 			"UI Root (2D)/Monster : MonsterPubManager, SmithyManage, MineralWorkManage, MonsterEvolutionPanel, MonsterUpgradePanelManager, MonsterInfoPanel, SummonMonsterManager",
@@ -67,7 +67,7 @@ namespace Host
 		public static readonly string[] Prefabs = {
 			"dontDestroy : WebServer, LocalValue, ClicentNet, MessageManger : WebServer.url=http://{host}:{http}/; ClicentNet.address={host}; ClicentNet.prot={tcp}; LocalValue.localData=@localData",
 			"localData : LocalData",
-			"ComponentBuild : UISprite, BuildComponent",
+			"ComponentBuild : UISprite, BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider",
 			"Compnent/LittleCompnent : UISprite",
 			"Compnent/SpriteCantOpen : UISprite",
 			"Compnent/MinerPrefeb : UISprite",

@@ -1,14 +1,16 @@
 /*
  * Runs the tutorial and missions. The running missions are LocalValue.missionValue (filled from the
  * login data), the finished ones LocalValue.completeMissionValue, the rows LocalData.mission
- * (Json/tutorial). Trigger reports what the player did: a running mission whose purpose
- * (TutorialPurpose1/2 with PurposeData1/2) matches marks that condition done, and once every purpose
- * it has is done the mission completes: OnMissionComplete, then a MissionComplete trigger with its id.
- * A row not yet opened whose triggers (TutorialTrigger1/2 with TriggerData1/2) all match is opened:
- * appended to missionValue and announced by OnMissionAdd. Levels compare as "at least" (see
- * MissionValue.ComPareType), everything else as equal strings. A forced mission (TutorialMust 1)
- * keeps guideState at Guide, shows the prompt panel, and a Battle purpose starts the scripted raid
- * of the team in PurposeData1. Guide components added here report clicks as GuideClick with their id.
+ * (Json/tutorial, in step order). Trigger reports what the player did: a running mission whose
+ * trigger (TutorialTrigger1/2 with TriggerData1/2) matches marks it done, and once both are done (a
+ * trigger of 0 or with triggerComplete set in the row needs nothing) the mission completes:
+ * OnMissionComplete, a MissionComplete trigger with its id, then the next row opens, appended to
+ * missionValue and announced by OnMissionAdd. Levels compare as "at least" (see
+ * MissionValue.ComPareType), everything else as equal strings. The purpose fields say what the step
+ * is about: a forced mission (TutorialMust 1) keeps guideState at Guide and shows the prompt panel,
+ * and a Battle purpose starts the scripted raid of the team in PurposeData1. Guide components added
+ * here report clicks as GuideClick with their id. A player with no mission yet starts at the first
+ * row, with a FirstLogin trigger.
  */
 using UnityEngine;
 using System.Collections;
@@ -32,7 +34,10 @@ public class MissionManager : MonoBehaviour {
 
 	void Start() {
 		if (LocalValue.mIns.missionValue.Count == 0 && LocalValue.mIns.completeMissionValue.Count == 0) {
-			Trigger(ConditionType.FirstLogin, "1");
+			if (LocalData.mIns.mission.Count > 0) {
+				OpenMission(LocalData.mIns.mission[0], false);
+				Trigger(ConditionType.FirstLogin, "1");
+			}
 		} else if (LocalValue.mIns.missionValue.Count > 0) {
 			ShowPrompt(LocalValue.mIns.missionValue[0]);
 		}
@@ -45,44 +50,28 @@ public class MissionManager : MonoBehaviour {
 				continue;
 			}
 			Mission m = mv.mission;
-			if (IsMatch(m.TutorialPurpose1, m.PurposeData1, conditionType, param, mv)) {
+			if (IsMatch(m.TutorialTrigger1, m.TriggerData1, conditionType, param, mv)) {
 				mv.conditionComplete1 = true;
 			}
-			if (IsMatch(m.TutorialPurpose2, m.PurposeData2, conditionType, param, mv)) {
+			if (IsMatch(m.TutorialTrigger2, m.TriggerData2, conditionType, param, mv)) {
 				mv.conditionComplete2 = true;
 			}
-			if ((m.TutorialPurpose1 == 0 || mv.conditionComplete1) && (m.TutorialPurpose2 == 0 || mv.conditionComplete2)) {
+			if (IsDone(m.TutorialTrigger1, m.triggerComplete1, mv.conditionComplete1) && IsDone(m.TutorialTrigger2, m.triggerComplete2, mv.conditionComplete2)) {
 				CompleteMission(mv);
-			}
-		}
-
-		foreach (Mission m in LocalData.mIns.mission) {
-			if (m.TutorialTrigger1 == 0 || IsKnown(m.TutorialId)) {
-				continue;
-			}
-			bool hit = false;
-			if (IsMatch(m.TutorialTrigger1, m.TriggerData1, conditionType, param, null)) {
-				m.triggerComplete1 = hit = true;
-			}
-			if (IsMatch(m.TutorialTrigger2, m.TriggerData2, conditionType, param, null)) {
-				m.triggerComplete2 = hit = true;
-			}
-			if (hit && m.triggerComplete1 && (m.TutorialTrigger2 == 0 || m.triggerComplete2)) {
-				OpenMission(m, true);
 			}
 		}
 	}
 
 	/// <summary>
-	/// True when mv is running and one of its purposes not yet done is this condition.
+	/// True when mv is running and one of its triggers not yet done is this condition.
 	/// </summary>
 	public bool CheckIsCurrentMissionTrigger(ConditionType conditionType, string param, MissionValue mv) {
 		if (mv == null || mv.mission == null || mv.missionState == MissionState.Complete || !LocalValue.mIns.missionValue.Contains(mv)) {
 			return false;
 		}
 		Mission m = mv.mission;
-		return (!mv.conditionComplete1 && IsMatch(m.TutorialPurpose1, m.PurposeData1, conditionType, param, mv))
-			|| (!mv.conditionComplete2 && IsMatch(m.TutorialPurpose2, m.PurposeData2, conditionType, param, mv));
+		return (!IsDone(m.TutorialTrigger1, m.triggerComplete1, mv.conditionComplete1) && IsMatch(m.TutorialTrigger1, m.TriggerData1, conditionType, param, mv))
+			|| (!IsDone(m.TutorialTrigger2, m.triggerComplete2, mv.conditionComplete2) && IsMatch(m.TutorialTrigger2, m.TriggerData2, conditionType, param, mv));
 	}
 
 	/// <summary>
@@ -180,6 +169,10 @@ public class MissionManager : MonoBehaviour {
 			OnMissionComplete(mv);
 		}
 		Trigger(ConditionType.MissionComplete, mv.ID.ToString());
+		int i = LocalData.mIns.mission.IndexOf(mv.mission);
+		if (i >= 0 && i + 1 < LocalData.mIns.mission.Count) {
+			OpenMission(LocalData.mIns.mission[i + 1], true);
+		}
 		RefreshGuideState();
 	}
 
@@ -208,10 +201,11 @@ public class MissionManager : MonoBehaviour {
 		if (GuidePromptController.mIns) {
 			GuidePromptController.mIns.Show(mv);
 		}
-		if (mv.mission.TutorialPurpose1 == (int)ConditionType.Battle && BattleManager.mIns) {
+		int teamID;
+		if (mv.mission.TutorialPurpose1 == (int)ConditionType.Battle && BattleManager.mIns && int.TryParse(mv.mission.PurposeData1, out teamID)) {
 			string t = ((int)LocalValue.mIns.gameState) + "," + ((int)LocalValue.mIns.guideState);
 			if (mv.mission.GameState == "-1" || mv.mission.GameState == t) {
-				BattleManager.mIns.GuidAttack(int.Parse(mv.mission.PurposeData1));
+				BattleManager.mIns.GuidAttack(teamID);
 			}
 		}
 	}
@@ -237,14 +231,18 @@ public class MissionManager : MonoBehaviour {
 		return LocalValue.mIns.missionValue.Exists(p => p.ID == id) || LocalValue.mIns.completeMissionValue.Exists(p => p.ID == id);
 	}
 
+	bool IsDone(int type, bool inRow, bool met) {
+		return type == 0 || inRow || met;
+	}
+
 	/// <summary>
-	/// type is a ConditionType number (0 = none). With mv, levels pass at or above data.
+	/// type is a ConditionType number (0 = none); levels pass at or above data.
 	/// </summary>
 	bool IsMatch(int type, string data, ConditionType conditionType, string param, MissionValue mv) {
 		if (type == 0 || type != (int)conditionType) {
 			return false;
 		}
-		if (mv != null && mv.ComPareType(conditionType) == 1) {
+		if (mv.ComPareType(conditionType) == 1) {
 			int need, have;
 			if (int.TryParse(data, out need) && int.TryParse(param, out have)) {
 				return have >= need;

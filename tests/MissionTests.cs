@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// J44: the mission rules of MissionManager, on LocalValue's mission lists and LocalData's tutorial rows.
+public class MissionTests : IDisposable
+{
+	readonly List<GameObject> made = new List<GameObject>();
+
+	MissionManager Setup(params Mission[] rows)
+	{
+		GameObject data = new GameObject("localData");
+		data.SetActive(false);
+		LocalData.mIns = data.AddComponent<LocalData>();
+		LocalData.mIns.mission = new List<Mission>(rows);
+		GameObject value = new GameObject("dontDestroy");
+		value.AddComponent<LocalValue>();
+		GameObject manager = new GameObject("MissionManager");
+		made.AddRange(new[] { data, value, manager });
+		return manager.AddComponent<MissionManager>();
+	}
+
+	public void Dispose()
+	{
+		made.ForEach(UnityEngine.Object.DestroyImmediate);
+		LocalData.mIns = null;
+		LocalValue.mIns = null;
+		MissionManager.mIns = null;
+	}
+
+	static Mission Row(int id, ConditionType trigger, string triggerData)
+	{
+		Mission m = new Mission();
+		m.TutorialId = id;
+		m.TutorialTrigger1 = (int)trigger;
+		m.TriggerData1 = triggerData;
+		m.TutorialMust = 1;
+		return m;
+	}
+
+	static int[] Ids(List<MissionValue> list)
+	{
+		return list.ConvertAll(p => p.ID).ToArray();
+	}
+
+	[Fact]
+	public void MeetingTheTriggerCompletesTheMissionAndOpensTheNextRow()
+	{
+		MissionManager mm = Setup(Row(1001, ConditionType.HitButton, "1002"), Row(1002, ConditionType.GuideClick, "1027"));
+		List<int> added = new List<int>(), done = new List<int>();
+		mm.OnMissionAdd += mv => added.Add(mv.ID);
+		mm.OnMissionComplete += mv => done.Add(mv.ID);
+		mm.OpenMission(LocalData.mIns.mission[0], false);
+		Assert.Equal(GuideState.Guide, LocalValue.mIns.guideState);
+
+		mm.Trigger(ConditionType.HitButton, "1001");
+		mm.Trigger(ConditionType.ClickAny, "1002");
+		Assert.Empty(done);
+
+		mm.Trigger(ConditionType.HitButton, "1002");
+		Assert.Equal(new[] { 1001 }, done.ToArray());
+		Assert.Equal(new[] { 1001, 1002 }, added.ToArray());
+		Assert.Equal(new[] { 1002 }, Ids(LocalValue.mIns.missionValue));
+		Assert.Equal(new[] { 1001 }, Ids(LocalValue.mIns.completeMissionValue));
+		Assert.True(mm.CheckIsCurrentMissionTrigger(ConditionType.GuideClick, "1027", LocalValue.mIns.missionValue[0]));
+		Assert.False(mm.CheckIsCurrentMissionTrigger(ConditionType.GuideClick, "1009", LocalValue.mIns.missionValue[0]));
+
+		mm.Trigger(ConditionType.GuideClick, "1027");
+		Assert.Empty(LocalValue.mIns.missionValue);
+		Assert.Equal(GuideState.Free, LocalValue.mIns.guideState);
+	}
+
+	[Fact]
+	public void BothTriggersAreNeededAndLevelsPassAtOrAbove()
+	{
+		Mission row = Row(1103, ConditionType.MonsterMaxLevel, "5");
+		row.TutorialTrigger2 = (int)ConditionType.HitButton;
+		row.TriggerData2 = "1005";
+		MissionManager mm = Setup(row);
+		mm.OpenMission(row, false);
+		mm.Trigger(ConditionType.MonsterMaxLevel, "4");
+		mm.Trigger(ConditionType.HitButton, "1005");
+		Assert.Single(LocalValue.mIns.missionValue);
+		mm.Trigger(ConditionType.MonsterMaxLevel, "6");
+		Assert.Empty(LocalValue.mIns.missionValue);
+	}
+
+	[Fact]
+	public void JumpedMissionStaysForTheCallerAndOpensNothing()
+	{
+		// Map.cs:447-450 and BuildComponent.cs:2374-2377: open a later step, jump the current one, remove it.
+		MissionManager mm = Setup(
+			Row(1304, ConditionType.ClickSpeedUp, "1"),
+			Row(1305, ConditionType.ClickAny, "1"),
+			Row(1306, ConditionType.ClickAny, "1"));
+		mm.OpenMission(LocalData.mIns.mission[0], false);
+
+		mm.OpenMission(LocalData.mIns.mission[2], false);
+		mm.JumpMission(LocalValue.mIns.missionValue[0].ID);
+		Assert.Equal(new[] { 1304, 1306 }, Ids(LocalValue.mIns.missionValue));
+		LocalValue.mIns.missionValue.Remove(LocalValue.mIns.missionValue[0]);
+
+		Assert.Equal(new[] { 1306 }, Ids(LocalValue.mIns.missionValue));
+		Assert.Equal(new[] { 1304 }, Ids(LocalValue.mIns.completeMissionValue));
+		Assert.Equal(GuideState.Guide, LocalValue.mIns.guideState);
+	}
+}
