@@ -15,6 +15,7 @@ namespace Host
 		readonly Dictionary<Type, Component> singletons = new Dictionary<Type, Component>();
 		readonly Dictionary<string, string[]> extras;
 		readonly HashSet<string> startInactive, prefabFields;
+		readonly Dictionary<string, string> fieldBlanks;
 		const int MaxDepth = 3;
 
 		public Builder(Settings settings)
@@ -23,6 +24,7 @@ namespace Host
 			extras = Scenes.PlaceholderExtras.Select(Split).ToDictionary(p => p[0], p => List(p[1]));
 			startInactive = new HashSet<string>(Scenes.StartInactive);
 			prefabFields = new HashSet<string>(Scenes.PrefabFields);
+			fieldBlanks = Scenes.FieldBlanks.ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
 		}
 
 		static string[] Split(string line) { return line.Split(new[] { " : " }, StringSplitOptions.None).Select(s => s.Trim()).ToArray(); }
@@ -200,10 +202,18 @@ namespace Host
 				int dot = key.IndexOf('.');
 				var comp = comps.FirstOrDefault(c => c.GetType().Name == key.Substring(0, dot));
 				if (comp == null) { Missing.Add(key); continue; }
-				var f = comp.GetType().GetField(key.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-				if (f == null) { Missing.Add(key); continue; }
-				f.SetValue(comp, Value(f.FieldType, val, comp, f.Name, roots));
+				Set(comp, key.Substring(dot + 1).Split('.'), 0, val, roots, key);
 			}
+		}
+
+		// A field by path ("a.b": field b of what field a holds; through an array, of each element).
+		void Set(object target, string[] path, int i, string val, List<GameObject> roots, string key)
+		{
+			if (target is Array) { foreach (var e in (Array)target) Set(e, path, i, val, roots, key); return; }
+			var f = target == null ? null : target.GetType().GetField(path[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			if (f == null) { Missing.Add(key); return; }
+			if (i + 1 < path.Length) Set(f.GetValue(target), path, i + 1, val, roots, key);
+			else f.SetValue(target, Value(f.FieldType, val, (Component)target, f.Name, roots));
 		}
 
 		object Value(Type t, string val, Component owner, string field, List<GameObject> roots)
@@ -215,6 +225,8 @@ namespace Host
 			}
 			int plus = val.IndexOf('+');
 			var more = plus < 0 ? null : List(val.Substring(plus + 1));
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && val.StartsWith("["))
+				return Activator.CreateInstance(t, Value(t.GetGenericArguments()[0].MakeArrayType(), val, owner, field, roots));
 			if (t.IsArray && val.StartsWith("["))
 			{
 				int n = int.Parse(val.Substring(1, val.IndexOf(']') - 1));
@@ -243,7 +255,16 @@ namespace Host
 
 		static bool Fillable(Type t)
 		{
-			return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && Array.IndexOf(Scenes.NoPlaceholder, t.Name) < 0);
+			return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && Array.IndexOf(Scenes.NoPlaceholder, t.Name) < 0
+				&& (!t.IsAbstract || Concrete(t) != null));
+		}
+
+		// The type a blank of t is made of: t, or for an abstract t the table's concrete type.
+		static Type Concrete(Type t)
+		{
+			if (!t.IsAbstract) return t;
+			var line = Scenes.Concrete.FirstOrDefault(l => l.StartsWith(t.Name + " : "));
+			return line == null ? null : FindType(Split(line)[1]);
 		}
 
 		public void Fill(Component c, int depth, bool inScene)
@@ -256,6 +277,12 @@ namespace Host
 					if (!Serialized(f)) continue;
 					var ft = f.FieldType;
 					var v = f.GetValue(c);
+					string given;
+					if (fieldBlanks.TryGetValue(t.Name + "." + f.Name, out given) && (v as Object == null || (v is Array && ((Array)v).Length == 0)))
+					{
+						f.SetValue(c, Value(ft, given, c, f.Name, inScene ? new List<GameObject>() : null));
+						continue;
+					}
 					bool template = prefabFields.Contains(t.Name + "." + f.Name);
 					if (ft.IsArray && Fillable(ft.GetElementType()))
 					{
@@ -301,9 +328,9 @@ namespace Host
 			string[] ex;
 			if (extras.TryGetValue(t.Name, out ex)) AddComponents(go, ex);
 			if (more != null) AddComponents(go, more);
-			var comp = go.GetComponent(t) ?? go.AddComponent(t);
+			var comp = go.GetComponent(t) ?? go.AddComponent(Concrete(t));
 			if (inScene) Remember(comp);
-			if (t.Assembly != typeof(GameObject).Assembly) Fill(comp, depth + 1, inScene);
+			if (comp.GetType().Assembly != typeof(GameObject).Assembly) Fill(comp, depth + 1, inScene);
 			return comp;
 		}
 	}

@@ -56,7 +56,13 @@ namespace Host
 			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultController.dontDestroy=@dontDestroy",
 			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
 			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController",
-			"UI Root (2D)/Monster : MonsterPubManager, SmithyManage, MineralWorkManage, MonsterEvolutionPanel, MonsterUpgradePanelManager, MonsterInfoPanel, SummonMonsterManager",
+			"UI Root (2D)/Monster/Pub : MonsterPubManager",
+			"UI Root (2D)/Monster/Smithy : SmithyManage",
+			"UI Root (2D)/Monster/MineralWork : MineralWorkManage",
+			"UI Root (2D)/Monster/Evolution : MonsterEvolutionPanel",
+			"UI Root (2D)/Monster/Upgrade : MonsterUpgradePanelManager",
+			"UI Root (2D)/Monster/Info : MonsterInfoPanel",
+			"UI Root (2D)/Monster/Summon : SummonMonsterManager : SummonMonsterManager.grid=+UIGrid; SummonMonsterManager.item=@Monster/SummonItem",
 			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid",
 		};
 
@@ -67,7 +73,7 @@ namespace Host
 		public static readonly string[] Prefabs = {
 			"dontDestroy : WebServer, LocalValue, ClicentNet, MessageManger : WebServer.url=http://{host}:{http}/; ClicentNet.address={host}; ClicentNet.prot={tcp}; LocalValue.localData=@localData",
 			"localData : LocalData",
-			"ComponentBuild : UISprite, BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider",
+			"ComponentBuild : BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider",
 			"Compnent/LittleCompnent : UISprite",
 			"Compnent/SpriteCantOpen : UISprite",
 			"Compnent/MinerPrefeb : UISprite",
@@ -75,6 +81,7 @@ namespace Host
 			"Compnent/SpriteIcon : UISprite",
 			"Compnent/Sector : UISprite",
 			"Monster/Monster : HeroController, BehaviorTree",
+			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha",
 			"Battle/Bullet : Bullet",
 			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger",
 			"Battle/MonsterTrigger : SphereCollider, MonsterTrigger",
@@ -106,6 +113,11 @@ namespace Host
 		// Components a placeholder of the key type also carries; placeholders of these types start inactive.
 		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider",
 			"Monster : Animation" };
+		// Blanks a field needs beyond its type, wherever it is filled (same value forms as the scene lines).
+		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite" };
+		// Abstract field types: what their blank is made of.
+		public static readonly string[] Concrete = { "UITweener : TweenScale", "Collider : BoxCollider", "Renderer : MeshRenderer",
+			"UIWidget : UISprite", "Behavior : BehaviorTree" };
 		// Fields that hold a prefab: their blank is a template kept out of the scene (Instantiate copies it).
 		public static readonly string[] PrefabFields = { "OutTeamShowController.outTeamShowPre", "TopInfoController.farmerDisappearShowPre",
 			"PasserbyController.passerby", "PasserbyController.monsters", "CompDetailGridContoller.mode" };

@@ -18,6 +18,8 @@ public class MonsterTests
 			w.Do("call CompDetailGridContoller.Summon");
 			w.Do("call SummonType.BuyButtonOne");
 			Assert.True(w.RunUntil(() => LocalValue.mIns.monsterStorage.Count == before + 1), w.Show() + Errors());
+			w.Run(2);
+			Assert.True(Errors() == "", Errors());
 			Assert.Equal(server + 1, w.Player.Monsters.Count);
 			Assert.Equal(800, LocalValue.mIns.spring);
 			Assert.True(LocalValue.mIns.monsterStorage.Last().roleValue.newCall);
