@@ -209,7 +209,7 @@ namespace Host
 		// A field by path ("a.b": field b of what field a holds; through an array, of each element).
 		void Set(object target, string[] path, int i, string val, List<GameObject> roots, string key)
 		{
-			if (target is Array) { foreach (var e in (Array)target) Set(e, path, i, val, roots, key); return; }
+			if (target is System.Collections.IList) { foreach (var e in (System.Collections.IList)target) Set(e, path, i, val, roots, key); return; }
 			var f = target == null ? null : target.GetType().GetField(path[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 			if (f == null) { Missing.Add(key); return; }
 			if (i + 1 < path.Length) Set(f.GetValue(target), path, i + 1, val, roots, key);
@@ -225,8 +225,14 @@ namespace Host
 			}
 			int plus = val.IndexOf('+');
 			var more = plus < 0 ? null : List(val.Substring(plus + 1));
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && val.StartsWith("["))
-				return Activator.CreateInstance(t, Value(t.GetGenericArguments()[0].MakeArrayType(), val, owner, field, roots));
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))   // "[n]" blanks, or one object by path
+			{
+				var e = t.GetGenericArguments()[0];
+				var items = val.StartsWith("[") ? (Array)Value(e.MakeArrayType(), val, owner, field, roots) : new[] { Value(e, val, owner, field, roots) };
+				var list = (System.Collections.IList)Activator.CreateInstance(t);
+				foreach (var x in items) list.Add(x);
+				return list;
+			}
 			if (t.IsArray && val.StartsWith("["))
 			{
 				int n = int.Parse(val.Substring(1, val.IndexOf(']') - 1));
@@ -239,7 +245,7 @@ namespace Host
 			{
 				var go = GameObject.Find(val);
 				if (go == null && roots != null) go = Path(val, roots);
-				return t == typeof(GameObject) ? (object)go : go.GetComponent(t);
+				return t == typeof(GameObject) ? (object)go : go.GetComponent(t) ?? go.AddComponent(Concrete(t));
 			}
 			if (t.IsEnum) return Enum.Parse(t, val);
 			return Convert.ChangeType(val, t, System.Globalization.CultureInfo.InvariantCulture);
@@ -274,7 +280,7 @@ namespace Host
 				if (t.Assembly == typeof(GameObject).Assembly) break;
 				foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
 				{
-					if (!Serialized(f)) continue;
+					if (!Serialized(f) || Array.IndexOf(Scenes.NoPlaceholder, t.Name + "." + f.Name) >= 0) continue;
 					var ft = f.FieldType;
 					var v = f.GetValue(c);
 					string given;
@@ -293,6 +299,8 @@ namespace Host
 					}
 					else if (Fillable(ft) && v as Object == null)
 						f.SetValue(c, Blank(ft, c, f.Name, depth, inScene, null, template));
+					else if (ft == typeof(AnimationClip) && v as Object == null)   // a blank clip of the stand-in's default length
+						f.SetValue(c, new AnimationClip { name = f.Name, length = Animation.defaultClipLength });
 				}
 			}
 		}
@@ -303,11 +311,13 @@ namespace Host
 		{
 			Component known;
 			if (inScene && !template && singletons.TryGetValue(t, out known) && known != null) return known;
+			// A component of the type on the owner's object or above it (a panel's parts point back at the panel).
 			if (t != typeof(Transform) && typeof(Component).IsAssignableFrom(t) && !template)
-			{
-				var same = owner.GetComponent(t);
-				if (same != null && same != owner) return same;
-			}
+				for (var up = owner.transform; up != null; up = up.parent)
+				{
+					var same = up.GetComponent(t);
+					if (same != null && same != owner) return same;
+				}
 			if (depth >= MaxDepth && t != typeof(GameObject) && t.Assembly != typeof(GameObject).Assembly) return null;
 			if (template)
 			{
@@ -322,8 +332,11 @@ namespace Host
 
 		object Make(Type t, GameObject go, int depth, bool inScene, string[] more)
 		{
-			if (t == typeof(GameObject)) { if (more != null) AddComponents(go, more); return go; }
-			if (t == typeof(Transform)) return go.transform;
+			if (t == typeof(GameObject) || t == typeof(Transform))
+			{
+				if (more != null) AddComponents(go, more);
+				return t == typeof(GameObject) ? (object)go : go.transform;
+			}
 			if (startInactive.Contains(t.Name) || (t.BaseType != null && startInactive.Contains(t.BaseType.Name))) go.SetActive(false);
 			string[] ex;
 			if (extras.TryGetValue(t.Name, out ex)) AddComponents(go, ex);

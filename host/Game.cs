@@ -16,11 +16,13 @@ namespace Host
 		public int HttpPort = 8080;
 		public int TcpPort = 10080;
 		public string FirstScene = Scenes.Names[0];
+		/// <summary>Real milliseconds slept after each frame, so that server replies come in within a few frames.</summary>
+		public int FrameSleep = 1;
 
-		// --http N --tcp N --host A --scene Name
+		// --http N --tcp N --host A --scene Name --sleep ms (the console start paces frames at 5 ms)
 		public static Settings FromArgs(string[] args)
 		{
-			var s = new Settings();
+			var s = new Settings { FrameSleep = 5 };
 			for (int i = 0; i + 1 < args.Length; i += 2)
 				switch (args[i])
 				{
@@ -28,6 +30,7 @@ namespace Host
 					case "--tcp": s.TcpPort = int.Parse(args[i + 1]); break;
 					case "--host": s.Host = args[i + 1]; break;
 					case "--scene": s.FirstScene = args[i + 1]; break;
+					case "--sleep": s.FrameSleep = int.Parse(args[i + 1]); break;
 				}
 			return s;
 		}
@@ -36,10 +39,12 @@ namespace Host
 	public class Game
 	{
 		public Builder Builder;
+		int frameSleep;
 
 		public void Start(Settings settings)
 		{
 			PlayerLoop.Reset();
+			frameSleep = settings.FrameSleep;
 			Builder = new Builder(settings);
 			Builder.RegisterPrefabs();
 			foreach (var name in Scenes.Names)
@@ -53,21 +58,28 @@ namespace Host
 
 		public string Scene { get { return Application.loadedLevelName; } }
 
-		// Frames of 1/30 s on the engine clock, each at least a millisecond of real time apart, so that the server's
+		// Frames of 1/30 s on the engine clock, a little real time apart (Settings.FrameSleep), so that the server's
 		// replies (which arrive on other threads) come in within a few frames, as on a device.
 		public void Step(int frames = 1)
 		{
-			for (int i = 0; i < frames; i++) { PlayerLoop.Step(); System.Threading.Thread.Sleep(1); }
+			for (int i = 0; i < frames; i++) { PlayerLoop.Step(); System.Threading.Thread.Sleep(frameSleep); }
 		}
 
-		public void Run(float seconds) { RunUntil(() => false, seconds); }
+		public void Run(float seconds)
+		{
+			float end = Time.realtimeSinceStartup + seconds;
+			while (Time.realtimeSinceStartup < end) Step();
+		}
 
+		// Runs until done() or seconds of engine clock have passed; as what it waits for may be a server reply, it gives up
+		// no sooner than a quarter of that in real time (the first requests of a process are slow).
 		public bool RunUntil(Func<bool> done, float seconds)
 		{
 			float end = Time.realtimeSinceStartup + seconds;
+			var real = System.Diagnostics.Stopwatch.StartNew();
 			while (!done())
 			{
-				if (Time.realtimeSinceStartup >= end) return false;
+				if (Time.realtimeSinceStartup >= end && real.Elapsed.TotalSeconds >= seconds / 4) return false;
 				Step();
 			}
 			return true;

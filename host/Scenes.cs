@@ -47,20 +47,34 @@ namespace Host
 			"UI Root (2D)/Top : TopInfoController",
 			"UI Root (2D)/TrapBar : TweenPosition, TrapBarController",
 			"UI Root (2D)/Menu : MenuController, HideMenu",
-			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=[2]; CompDetailGridContoller.upgradePanel=[2]",
+			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=[2]; CompDetailGridContoller.upgradePanel=[2]; CompDetailGridContoller.monsterCantUpgradePanel=UI Root (2D)/Monster/CantUpgrade",
 			"UI Root (2D)/Notice : NoticeController, NoticeItemController : NoticeController.uiGridObj=+UIGrid",
-			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, GuidePromptController, ArrowController",
+			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, ArrowController",
+			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom",
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
 			"UI Root (2D)/Passerby : PasserbyController",
 			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController",
 			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultController.dontDestroy=@dontDestroy",
 			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
-			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController",
-			"UI Root (2D)/Monster/Pub : MonsterPubManager",
-			"UI Root (2D)/Monster/Smithy : SmithyManage",
+			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController : HeroStorageListManage.storageGrid=+MMUIGrid; HeroStorageListManage.item=@Hero/HeroItem",
+			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub",
+			// The monster panels, each its own object; list items are cloned from the (inactive) Templates.
+			"UI Root (2D)/Monster/Templates :  : active=false",
+			"UI Root (2D)/Monster/Templates/PubItem : MonsterPubItem, UIToggle",
+			"UI Root (2D)/Monster/Templates/UpgradeItem : UpgradeMonsterItem, UIToggle",
+			"UI Root (2D)/Monster/Templates/EvolutionItem : EvolutionItem, UIToggle",
+			"UI Root (2D)/Monster/Templates/SmithyItem : SmithyMonsterItem, UIToggle : SmithyMonsterItem.smithManage=UI Root (2D)/Monster/Smithy",
+			"UI Root (2D)/Monster/Templates/RecipeItem : RecipeItem, UIToggle",
+			"UI Root (2D)/Monster/Pub : MonsterPubManager : MonsterPubManager.grid=+UIGrid; MonsterPubManager.item=UI Root (2D)/Monster/Templates/PubItem; MonsterPubManager.itemBack=+UISprite",
+			"UI Root (2D)/Monster/Smithy : SmithyManage : SmithyManage.grid=+UIGrid; SmithyManage.item=UI Root (2D)/Monster/Templates/SmithyItem; SmithyManage.recipeGrid=+UIGrid; SmithyManage.recipeItem=UI Root (2D)/Monster/Templates/RecipeItem; SmithyManage.monsterPropert=[3]; SmithyManage.upgradeMonsterItem=[5]+SmithyMonsterItem; SmithyManage.upgradeMonsterItem.heroItemType=Team; SmithyManage.upgradeMonsterItem.smithManage=UI Root (2D)/Monster/Smithy; SmithyManage.workingButtom=UI Root (2D)/Monster/Smithy/Working; SmithyManage.beforeOperateButtom=UI Root (2D)/Monster/Smithy/Before",
+			"UI Root (2D)/Monster/Smithy/Working : WorkingButtom : WorkingButtom.button=[3]; WorkingButtom.earnings=[2]",
+			"UI Root (2D)/Monster/Smithy/Before : BeforeOperateButtom : BeforeOperateButtom.consumableRequired=[3]",
 			"UI Root (2D)/Monster/MineralWork : MineralWorkManage",
-			"UI Root (2D)/Monster/Evolution : MonsterEvolutionPanel",
-			"UI Root (2D)/Monster/Upgrade : MonsterUpgradePanelManager",
+			"UI Root (2D)/Monster/Evolution : MonsterEvolutionPanel : MonsterEvolutionPanel.grid=+UIGrid; MonsterEvolutionPanel.item=UI Root (2D)/Monster/Templates/EvolutionItem; MonsterEvolutionPanel.RightMonsterItem=UI Root (2D)/Monster/Evolution/Right; MonsterEvolutionPanel.upgradeMonsterItem=UI Root (2D)/Monster/Evolution/Right; MonsterEvolutionPanel.monsterPorpertBar=[6]",
+			"UI Root (2D)/Monster/Evolution/Right : EvolutionItem : EvolutionItem.heroItemType=InTeam",
+			"UI Root (2D)/Monster/Upgrade : MonsterUpgradePanelManager : MonsterUpgradePanelManager.Grid=+UIGrid; MonsterUpgradePanelManager.Item=UI Root (2D)/Monster/Templates/UpgradeItem; MonsterUpgradePanelManager.upgradeMonsterItem=[6]; MonsterUpgradePanelManager.upgradeMonsterItem.heroItemType=InTeam; MonsterUpgradePanelManager.levelUp=[4]; MonsterUpgradePanelManager.consumableRequired=[3]; MonsterUpgradePanelManager.monsterUpgradeEndPanel=UI Root (2D)/Monster/UpgradeEnd",
+			"UI Root (2D)/Monster/UpgradeEnd : MonsterUpgradeEndPanel : MonsterUpgradeEndPanel.monsterPorpertBar=[6]; MonsterUpgradeEndPanel.monsterFoodContribution=[6]; MonsterUpgradeEndPanel.stars=[5]",
+			"UI Root (2D)/Monster/CantUpgrade : MonsterCantUpgradePanel",
 			"UI Root (2D)/Monster/Info : MonsterInfoPanel",
 			"UI Root (2D)/Monster/Summon : SummonMonsterManager : SummonMonsterManager.grid=+UIGrid; SummonMonsterManager.item=@Monster/SummonItem",
 			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid",
@@ -73,7 +87,7 @@ namespace Host
 		public static readonly string[] Prefabs = {
 			"dontDestroy : WebServer, LocalValue, ClicentNet, MessageManger : WebServer.url=http://{host}:{http}/; ClicentNet.address={host}; ClicentNet.prot={tcp}; LocalValue.localData=@localData",
 			"localData : LocalData",
-			"ComponentBuild : BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider",
+			"ComponentBuild : BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider; BuildComponent.roundGrid=+Animation",
 			"Compnent/LittleCompnent : UISprite",
 			"Compnent/SpriteCantOpen : UISprite",
 			"Compnent/MinerPrefeb : UISprite",
@@ -81,7 +95,8 @@ namespace Host
 			"Compnent/SpriteIcon : UISprite",
 			"Compnent/Sector : UISprite",
 			"Monster/Monster : HeroController, BehaviorTree",
-			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha",
+			"Hero/HeroItem : HeroItem, BoxCollider",
+			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha; SummonMonsterItem.summonType.summonMonsterSuccessed.property=[6]",
 			"Battle/Bullet : Bullet",
 			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger",
 			"Battle/MonsterTrigger : SphereCollider, MonsterTrigger",
@@ -122,9 +137,9 @@ namespace Host
 		public static readonly string[] PrefabFields = { "OutTeamShowController.outTeamShowPre", "TopInfoController.farmerDisappearShowPre",
 			"PasserbyController.passerby", "PasserbyController.monsters", "CompDetailGridContoller.mode" };
 		public static readonly string[] StartInactive = { "MDialog" };
-		// Field types left null: the code sets them (a blank tile would register itself in MapController.maps, a blank
-		// building or fighter would run its Update with no data).
+		// Field types (or Type.field) left null: the code sets them (a blank tile would register itself in MapController.maps,
+		// a blank building or fighter would run its Update with no data; a tile spawns its farmer and dig timer when null).
 		public static readonly string[] NoPlaceholder = { "Map", "BuildComponent", "BaseAI", "MonsterAI", "HeroController",
-			"MonsterController", "TowerController", "BattleInfo", "MonsterPath", "FighterPath" };
+			"MonsterController", "TowerController", "BattleInfo", "MonsterPath", "FighterPath", "Map.farmingColdDownT", "Map.farmer" };
 	}
 }

@@ -45,6 +45,23 @@ public class MissionTests : IDisposable
 	}
 
 	[Fact]
+	public void J44_NewPlayerStartsAtTheFirstStepAndMovesOnWhenItIsDone()
+	{
+		using (TestWorld w = TestWorld.Start(null, true))
+		{
+			Mission first = LocalData.mIns.mission[0], second = LocalData.mIns.mission[1];
+			Assert.Equal(new[] { first.TutorialId }, Ids(LocalValue.mIns.missionValue));
+			Assert.Equal(GuideState.Guide, LocalValue.mIns.guideState);
+			Assert.Equal(MLocalization.instance.Get(first.TutorialDes), GuidePromptController.mIns.labelDescript.text);
+
+			MissionManager.mIns.Trigger((ConditionType)first.TutorialTrigger1, first.TriggerData1);
+			Assert.Equal(new[] { first.TutorialId }, Ids(LocalValue.mIns.completeMissionValue));
+			Assert.True(w.RunUntil(() => GuidePromptController.mIns.labelDescript.text == MLocalization.instance.Get(second.TutorialDes), 5), w.Show());
+			Assert.Equal(new[] { second.TutorialId }, Ids(LocalValue.mIns.missionValue));
+		}
+	}
+
+	[Fact]
 	public void MeetingTheTriggerCompletesTheMissionAndOpensTheNextRow()
 	{
 		MissionManager mm = Setup(Row(1001, ConditionType.HitButton, "1002"), Row(1002, ConditionType.GuideClick, "1027"));

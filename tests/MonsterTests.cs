@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -7,24 +9,335 @@ using Xunit;
 // collect), through the host's MapScene against an in-process server stand-in.
 public class MonsterTests
 {
+	const int Target = 900001, Food = 900002, Other = 900003;
+
 	static string Errors() { return string.Join("\n", PlayerLoop.exceptions.Select(e => e.ToString())); }
+
+	static List<T> Live<T>() where T : Component
+	{
+		return Game.AllObjects().Where(g => g != null && g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToList();
+	}
+
+	// What a tap on the object does (its OnClick), then a frame.
+	static void Tap(TestWorld w, Action onClick) { onClick(); w.Game.Step(); }
+
+	static void TapConfirm(TestWorld w, string dialog) { w.Do("tap UI Root (2D)/Dialogs/" + dialog + "/confirmButton"); }
+
+	// The account's monsters: only these (role, level, hunger, home building).
+	static void Monsters(GameServer.Player p, params (int id, int role, int level, float food, int home)[] list)
+	{
+		p.Monsters.Clear();
+		foreach (var m in list)
+			p.Monsters[m.id] = new GameServer.Monster { OwnID = m.id, RoleID = m.role, Level = m.level, Food = m.food, BuildID = m.home, Place = m.home == 0 ? 0 : 1 };
+	}
+
+	static int BuildingOf(GameServer.Player p, int typeID) { return p.Buildings.Values.First(b => b.TypeID == typeID).OwnID; }
+
+	static BuildingInfo Stored(int id) { return LocalValue.mIns.monsterStorage.Find(m => m.buildID == id); }
+
+	// The monster pool (J18) opened and the stored monster's round menu.
+	static BuildingInfo OpenFromPub(TestWorld w, int id)
+	{
+		w.Do("call CompDetailGridContoller.MonsterPub");
+		w.Run(0.5f);
+		var item = Live<MonsterPubItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == id);
+		Tap(w, item.OnClick);
+		w.Run(0.5f);
+		return item.mBuildingInfo;
+	}
+
+	// A building tapped on the map (its round menu), then its work panel (J22-J25).
+	static BuildComponent OpenWork(TestWorld w, int ownID)
+	{
+		var bc = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.buildID == ownID);
+		Tap(w, () => bc.Click(bc.gameObject));
+		w.Run(0.5f);
+		Assert.True(CompDetailGridContoller.mIns.mComp == bc, w.Show() + Errors());
+		w.Do("call CompDetailGridContoller.OperationMonster");
+		w.Run(0.5f);
+		return bc;
+	}
 
 	[Fact]
 	public void J17_SummonWithMagic_AddsTheMonsterAndCharges()
 	{
-		using (var w = TestWorld.Start(p => p.Power = 1000))
+		using (var w = TestWorld.Start(p => { p.Power = 1000; Monsters(p); }))
 		{
-			int before = LocalValue.mIns.monsterStorage.Count, server = w.Player.Monsters.Count;
 			w.Do("call CompDetailGridContoller.Summon");
-			w.Do("call SummonType.BuyButtonOne");
-			Assert.True(w.RunUntil(() => LocalValue.mIns.monsterStorage.Count == before + 1), w.Show() + Errors());
-			w.Run(2);
-			Assert.True(Errors() == "", Errors());
-			Assert.Equal(server + 1, w.Player.Monsters.Count);
-			Assert.Equal(800, LocalValue.mIns.spring);
-			Assert.True(LocalValue.mIns.monsterStorage.Last().roleValue.newCall);
-			w.Run(2);
-			Assert.True(Errors() == "", Errors());
+			var magic = Live<SummonType>().First(s => s.cost.text == "200");
+			Tap(w, magic.BuyButtonOne);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.monsterStorage.Count == 1), w.Show() + Errors());
+			Assert.Single(w.Player.Monsters);
+			Assert.True(800 == LocalValue.mIns.spring, LocalValue.mIns.spring + Errors());
+			Assert.Equal(800, w.Player.Power);
+			Assert.True(LocalValue.mIns.monsterStorage[0].roleValue.newCall);
+		}
+	}
+
+	[Fact]
+	public void J17_Refused_ShortMagicGemsItemsOrFullStorage_SendsNothing()
+	{
+		// heart level 2 offers all three ways; no magic, no gems, no summon item
+		using (var w = TestWorld.Start(p => { p.Buildings.Values.First(b => b.TypeID == 2001).TypeID = 2002; p.Power = 100; p.Diamond = 0; p.Items.Clear(); Monsters(p); }))
+		{
+			w.Do("call CompDetailGridContoller.Summon");
+			var ways = Live<SummonType>();
+			Tap(w, ways.First(s => s.cost.text == "200").BuyButtonOne);
+			Assert.True(w.Shows(10023), w.Show());
+			Tap(w, ways.First(s => s.cost.text == "20").BuyButtonTwo);
+			Assert.True(w.Shows(10009), w.Show());
+			Tap(w, ways.First(s => s.resCost[0].text == "0/1").BuyButtonThree);
+			Assert.True(w.Shows(10024), w.Show());
+			w.Run(1);
+			Assert.Empty(w.Player.Monsters);
+		}
+		// storage full: ten monsters at heart level 1
+		using (var w = TestWorld.Start(p => { p.Power = 1000; Monsters(p, Enumerable.Range(0, 10).Select(i => (Target + i, 101, 1, 0f, 0)).ToArray()); }))
+		{
+			w.Do("call CompDetailGridContoller.Summon");
+			Tap(w, Live<SummonType>().First(s => s.cost.text == "200").BuyButtonOne);
+			Assert.True(w.Shows(10017), w.Show());
+			w.Run(1);
+			Assert.Equal(10, w.Player.Monsters.Count);
+			Assert.Equal(1000, w.Player.Power);
+		}
+	}
+
+	[Fact]
+	public void J18_MonsterPool_ListsTheStorageAndOpensAMonstersMenu()
+	{
+		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 5, 0f, 0), (Food, 102, 1, 0f, 0))))
+		{
+			BuildingInfo bi = OpenFromPub(w, Target);
+			Assert.Equal(15, Live<MonsterPubItem>().Count);
+			Assert.Contains("2/10", w.Show());
+			Assert.Same(bi, CompDetailGridContoller.mIns.mBi);
+			Assert.True(CompDetailGridContoller.mIns.compInfoButton[6].gameObject.activeSelf, w.Show());   // upgrade
+			Assert.True(CompDetailGridContoller.mIns.compInfoButton[8].gameObject.activeSelf, w.Show());   // evolve (level 5)
+		}
+	}
+
+	[Fact]
+	public void J19_Feed_LevelsUpAndEatsTheFood()
+	{
+		using (var w = TestWorld.Start(p => { p.Gold = 1000; p.Iron = 1000; p.Power = 1000; Monsters(p, (Target, 101, 1, 0f, 0), (Food, 102, 1, 0f, 0)); }))
+		{
+			BuildingInfo bi = OpenFromPub(w, Target);
+			w.Do("call CompDetailGridContoller.MonsterUpgrade");
+			w.Run(0.5f);
+			var food = Live<UpgradeMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Food);
+			Tap(w, food.OnClick);
+			w.Run(1.5f);
+			w.Do("call MonsterUpgradePanelManager.UpgradeMonster");
+			Assert.True(w.RunUntil(() => Stored(Food) == null), w.Show() + Errors());
+			Assert.Equal(2, bi.Level);
+			Assert.Equal(2, w.Player.Monsters[Target].Level);
+			Assert.False(w.Player.Monsters.ContainsKey(Food));
+			Assert.Equal(900, LocalValue.mIns.gold);
+			Assert.Equal(900, w.Player.Gold);
+		}
+	}
+
+	[Fact]
+	public void J19_Checks_HungerNoFoodAndRareFoodConfirmation()
+	{
+		// hungry: the medicine panel opens instead; without medicine it does nothing
+		using (var w = TestWorld.Start(p => { p.Items.Remove("1005"); Monsters(p, (Target, 101, 1, 100f, 0), (Food, 102, 1, 0f, 0)); }))
+		{
+			OpenFromPub(w, Target);
+			w.Do("call CompDetailGridContoller.MonsterUpgrade");
+			w.Run(0.5f);
+			Assert.True(Live<MonsterCantUpgradePanel>().Any(), w.Show());
+			Assert.False(Live<MonsterUpgradePanelManager>().Any(), w.Show());
+			w.Do("call MonsterCantUpgradePanel.UseMedicine");
+			w.Run(1);
+			Assert.Equal(100f, w.Player.Monsters[Target].Food);
+			Assert.False(Live<MonsterUpgradePanelManager>().Any(), w.Show());
+		}
+		// no food chosen: nothing is sent; a food of rank 4 asks first (10025)
+		using (var w = TestWorld.Start(p => { p.Gold = 1000; p.Iron = 1000; p.Power = 1000; Monsters(p, (Target, 101, 1, 0f, 0), (Other, 111, 1, 0f, 0)); }))
+		{
+			OpenFromPub(w, Target);
+			w.Do("call CompDetailGridContoller.MonsterUpgrade", "call MonsterUpgradePanelManager.UpgradeMonster");
+			w.Run(1);
+			Assert.Equal(1, w.Player.Monsters[Target].Level);
+			var food = Live<UpgradeMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Other);
+			Tap(w, food.OnClick);
+			w.Run(1.5f);
+			w.Do("call MonsterUpgradePanelManager.UpgradeMonster");
+			w.Run(1);
+			Assert.True(w.Shows(10025), w.Show());
+			Assert.True(w.Player.Monsters.ContainsKey(Other));
+			TapConfirm(w, "AlternativeDialog");
+			Assert.True(w.RunUntil(() => !w.Player.Monsters.ContainsKey(Other)), w.Show() + Errors());
+			Assert.Equal(2, w.Player.Monsters[Target].Level);
+		}
+	}
+
+	[Fact]
+	public void J20_HungerMedicine_UsesItem1005AndOpensTheUpgrade()
+	{
+		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 100f, 0))))
+		{
+			BuildingInfo bi = OpenFromPub(w, Target);
+			w.Do("call CompDetailGridContoller.MonsterUpgrade");
+			w.Run(0.5f);
+			w.Do("call MonsterCantUpgradePanel.UseMedicine");
+			Assert.True(w.RunUntil(() => w.Player.ItemCount("1005") == 1 && LocalValue.mIns.dictPropItemValue["1005"].ItemCount == 1), w.Show() + Errors());
+			Assert.Equal(0f, w.Player.Monsters[Target].Food);
+			Assert.Equal(0f, bi.roleValue.RoleFood);
+			w.Run(0.5f);
+			Assert.True(Live<MonsterUpgradePanelManager>().Any(), w.Show());
+		}
+	}
+
+	[Fact]
+	public void J21_Evolve_ChangesTheRoleAndEatsTheMaterial()
+	{
+		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 5, 0f, 0), (Food, 102, 1, 0f, 0))))
+		{
+			BuildingInfo bi = OpenFromPub(w, Target);
+			w.Do("call CompDetailGridContoller.MonsterEvolution");
+			w.Run(0.5f);
+			var material = Live<EvolutionItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Food);
+			Tap(w, material.OnClick);
+			w.Run(1.5f);
+			w.Do("call MonsterEvolutionPanel.Evolution");
+			Assert.True(w.RunUntil(() => Stored(Food) == null), w.Show() + Errors());
+			Assert.Equal(111, bi.role.RoleID);
+			Assert.Equal(111, w.Player.Monsters[Target].RoleID);
+			Assert.False(w.Player.Monsters.ContainsKey(Food));
+		}
+	}
+
+	[Fact]
+	public void J22_AssignWork_SendsTheMonsterToTheBuilding()
+	{
+		int training = 0;
+		using (var w = TestWorld.Start(p => { training = BuildingOf(p, 14001); Monsters(p, (Target, 101, 1, 0f, 0)); }))
+		{
+			OpenWork(w, training);
+			var slot = Live<SmithyMonsterItem>().First(i => i.heroItemType == HeroItemType.Team);
+			Tap(w, slot.OnClick);
+			w.Run(0.5f);
+			var stored = Live<SmithyMonsterItem>().First(i => i.heroItemType == HeroItemType.Storage && i.mBuildingInfo != null && i.mBuildingInfo.buildID == Target);
+			Tap(w, stored.OnClick);
+			w.Run(1.5f);
+			w.Do("call SmithyManage.SetWorkMonsters");
+			Assert.True(w.RunUntil(() => w.Player.Monsters[Target].BuildID == training), w.Show() + Errors());
+			Assert.Equal(training, Stored(Target).roleValue.homeID);
+		}
+	}
+
+	[Fact]
+	public void J22_WhileProducing_MonstersCannotSwap()
+	{
+		int training = 0;
+		using (var w = TestWorld.Start(p =>
+		{
+			training = BuildingOf(p, 14001);
+			Monsters(p, (Target, 101, 1, 0f, training), (Food, 102, 1, 0f, 0));
+			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = double.MaxValue };
+		}))
+		{
+			OpenWork(w, training);
+			Tap(w, Live<SmithyMonsterItem>().First(i => i.heroItemType == HeroItemType.Team).OnClick);
+			Assert.True(w.Shows(10029), w.Show());
+			Assert.DoesNotContain(Live<SmithyMonsterItem>(), i => i.heroItemType == HeroItemType.Storage && i.mBuildingInfo != null);
+		}
+	}
+
+	[Fact]
+	public void J23_Produce_StartsTheRecipeAndCharges()
+	{
+		int training = 0;
+		using (var w = TestWorld.Start(p => { p.Gold = 1000; training = BuildingOf(p, 14001); Monsters(p, (Target, 101, 1, 0f, training)); }))
+		{
+			OpenWork(w, training);
+			w.Do("call SmithyManage.ReqOperationWorking");
+			Assert.True(w.RunUntil(() => LocalValue.mIns.workingCompDic.ContainsKey(training)), w.Show() + Errors());
+			Assert.Equal("40001", LocalValue.mIns.workingCompDic[training].productID);
+			Assert.Equal("40001", w.Player.Productions[training].ProductID);
+			Assert.Equal(800, LocalValue.mIns.gold);
+			Assert.Equal(800, w.Player.Gold);
+		}
+	}
+
+	[Fact]
+	public void J23_Checks_ShortGoldSendsNothing_LevelLimitAsksFirst()
+	{
+		int training = 0;
+		using (var w = TestWorld.Start(p => { p.Gold = 100; training = BuildingOf(p, 14001); Monsters(p, (Target, 101, 5, 0f, training)); }))
+		{
+			OpenWork(w, training);
+			w.Do("call SmithyManage.ReqOperationWorking");
+			w.Run(1);
+			Assert.Empty(w.Player.Productions);
+		}
+		using (var w = TestWorld.Start(p => { p.Gold = 1000; training = BuildingOf(p, 14001); Monsters(p, (Target, 101, 5, 0f, training)); }))
+		{
+			OpenWork(w, training);
+			w.Do("call SmithyManage.ReqOperationWorking");
+			w.Run(1);
+			Assert.True(w.Shows(10032), w.Show());
+			Assert.Empty(w.Player.Productions);
+			TapConfirm(w, "AlternativeDialog");
+			Assert.True(w.RunUntil(() => w.Player.Productions.ContainsKey(training)), w.Show() + Errors());
+		}
+	}
+
+	[Fact]
+	public void J24_SpeedUpThenCancel()
+	{
+		int training = 0;
+		using (var w = TestWorld.Start(p =>
+		{
+			training = BuildingOf(p, 14001);
+			Monsters(p, (Target, 101, 1, 0f, training));
+			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = double.MaxValue };
+		}))
+		{
+			int gems = LocalValue.mIns.gem;
+			OpenWork(w, training);
+			w.Do("call WorkingButtom.SpeedUp");
+			TapConfirm(w, "ConsumeDialog");
+			Assert.True(w.RunUntil(() => LocalValue.mIns.workingCompDic[training].IsWorkingEnd()), w.Show() + Errors());
+			Assert.True(w.Player.Productions[training].End < double.MaxValue);
+			Assert.True(LocalValue.mIns.gem < gems);
+
+			w.Do("call WorkingButtom.CancelWorking");
+			TapConfirm(w, "AlternativeDialog");
+			Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(training)), w.Show() + Errors());
+			Assert.Empty(w.Player.Productions);
+		}
+	}
+
+	[Fact]
+	public void J25_Collect_LevelsTheWorkersAndGivesTheItem()
+	{
+		int training = 0, altar = 0;
+		using (var w = TestWorld.Start(p =>
+		{
+			training = BuildingOf(p, 14001);
+			altar = BuildingOf(p, 19001);
+			Monsters(p, (Target, 101, 1, 0f, training));
+			p.Items.Remove("2001");
+			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = 0 };
+			p.Productions[altar] = new GameServer.Production { ProductID = "40101", End = 0 };
+		}))
+		{
+			OpenWork(w, training);
+			w.Do("call WorkingButtom.Collect");
+			Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(training)), w.Show() + Errors());
+			Assert.Equal(2, Stored(Target).Level);
+			Assert.Equal(2, w.Player.Monsters[Target].Level);
+
+			w.Do("call SmithyManage.Hide");
+			OpenWork(w, altar);
+			w.Do("call WorkingButtom.Collect");
+			Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(altar)), w.Show() + Errors());
+			Assert.Equal(1, LocalValue.mIns.dictPropItemValue["2001"].ItemCount);
+			Assert.Equal(1, w.Player.ItemCount("2001"));
 		}
 	}
 }

@@ -20,8 +20,11 @@ public sealed class TestWorld : IDisposable
 	public GameServer.Player Player;
 	public string Name, Password = "secret1";
 
-	/// <summary>Starts the server, registers a new account, lets <paramref name="setup"/> change its server state, then logs the game in to MapScene.</summary>
-	public static TestWorld Start(Action<GameServer.Player> setup = null)
+	/// <summary>
+	/// Starts the server, registers a new account, lets <paramref name="setup"/> change its server state, then logs the game
+	/// in to MapScene. The account has finished the tutorial (whose guide blocks most taps) unless <paramref name="tutorial"/>.
+	/// </summary>
+	public static TestWorld Start(Action<GameServer.Player> setup = null, bool tutorial = false)
 	{
 		var w = new TestWorld();
 		try
@@ -31,6 +34,7 @@ public sealed class TestWorld : IDisposable
 			var reply = w.Server.Game.Handle("user", "regUser", new GameServer.Req(new NameValueCollection { { "name", w.Name }, { "password", w.Password } }));
 			using (var doc = JsonDocument.Parse(reply))
 				w.Player = w.Server.Game.PlayerById(int.Parse(doc.RootElement.GetProperty("userid").GetString()));
+			if (!tutorial) foreach (var row in w.Server.Game.T["tutorial"]) w.Player.Tutorial[row.Int("TutorialId")] = 3;
 			if (setup != null) setup(w.Player);
 			w.LogIn();
 			return w;
@@ -74,8 +78,13 @@ public sealed class TestWorld : IDisposable
 	public void Run(float seconds) { Game.Run(seconds); }
 	public bool RunUntil(Func<bool> done, float seconds = 10) { return Game.RunUntil(done, seconds); }
 	public string Show() { return Game.Show(); }
-	/// <summary>Whether the screen shows dialog <paramref name="id"/>'s text.</summary>
-	public bool Shows(int id) { return Game.Show().Contains(Game.DialogText(id)); }
+	/// <summary>Whether the screen shows dialog <paramref name="id"/>'s text (up to its first {0} placeholder).</summary>
+	public bool Shows(int id)
+	{
+		var text = Game.DialogText(id);
+		int hole = text.IndexOf('{');
+		return Game.Show().Contains(hole > 0 ? text.Substring(0, hole) : text);
+	}
 
 	/// <summary>Taps the confirm button of the dialog on screen.</summary>
 	public void Confirm()

@@ -210,7 +210,7 @@ namespace GameServer
 
 		// A new account: the entrance (1001) at the top, the heart (2001) below it on open ground (columns 6-14, rows 1-5),
 		// a gold mine, a hatchery with its egg, a chest, an item store, a training ground, a monster pool, a crystal pipe and a
-		// gem rock under the soil where the tables have them; starting resources, one farmer, two monsters, one hero in
+		// gem rock under the soil where the tables have them; starting resources, two farmers, two monsters, one hero in
 		// team 1, a few items and a welcome mail.
 		Player NewPlayer(string name, string password)
 		{
@@ -347,6 +347,7 @@ namespace GameServer
 				"production", Arr(p.Productions.Where(x => T.Recipe(x.Value.ProductID) != null)
 					.Select(x => (object)D("ProductID", x.Value.ProductID, "Time", (float)Math.Max(0, x.Value.End - now), "ownID", x.Key))),
 				"soilNum", p.Open.Count,
+				"tutorial", Arr(p.Tutorial.Select(t => (object)D("id", t.Key, "status", t.Value))),
 				"protectCD", Arr(p.ProtectCD.Where(c => c.Value > now).Select(c => (object)D("id", c.Key, "time", Left(c.Value, now)))));
 		}
 

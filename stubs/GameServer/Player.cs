@@ -65,7 +65,7 @@ namespace GameServer
 		public string Name, Password, Token;
 		public string ServiceID = "1";
 		public int Gold, Iron, Power, Diamond;
-		public int TotalFarmers = 1;
+		public int TotalFarmers = 2;           // LocalValue.BuyFarmerCost prices the third farmer first (farmCost[maxFarmer-2])
 		public int Competitive, Money, Wins, Fights, Digs;
 		public double HeroTimeEnd, ProtectEnd;
 		public string LastLoginDay;
@@ -83,6 +83,8 @@ namespace GameServer
 		public Dictionary<int, double> TeamsOut = new Dictionary<int, double>();   // team -> return time
 		public HashSet<int> GiftsTaken = new HashSet<int>();
 		public Dictionary<int, double> ProtectCD = new Dictionary<int, double>();
+		/// <summary>Tutorial missions the player has reached: id -> status (1 new, 2 running, 3 complete).</summary>
+		public Dictionary<int, int> Tutorial = new Dictionary<int, int>();
 		public int LootGold, LootIron, LootPower;     // robbed by this player's raids, paid on fight/teamReturn
 		public int LastOpponent;                      // last player hero/getMap answered with
 		public int AttackedBy;                        // last player whose raid reached this one

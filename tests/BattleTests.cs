@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+public class BattleTests
+{
+	readonly ITestOutputHelper output;
+	public BattleTests(ITestOutputHelper o) { output = o; }
+
+	static GameServer.Player Register(TestWorld w, string name)
+	{
+		var reply = w.Server.Game.Handle("user", "regUser", new GameServer.Req(new NameValueCollection { { "name", name }, { "password", "secret1" } }));
+		using (var doc = JsonDocument.Parse(reply))
+			return w.Server.Game.PlayerById(int.Parse(doc.RootElement.GetProperty("userid").GetString()));
+	}
+
+	[Fact]
+	public void Explore()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 5000))
+		{
+			var other = Register(w, w.Name + "d");
+			UICamera.Tap(BattleController.mIns.buttonBattleBefore.gameObject);
+			w.Game.Step(5);
+			output.WriteLine("state " + BattleBeforeController.mIns.battleBeforeState + " body " + BattleBeforeController.mIns.body.activeSelf);
+			UICamera.Tap(BattleBeforeController.mIns.buttonOffline.gameObject);
+			w.Game.Step(5);
+			foreach (var ts in TeamController.mIns.teamShow) output.WriteLine("team " + ts.teamID + " n=" + BattleBeforeController.mIns.GetTeamList(ts.teamID).Count + " btn " + ts.buttonBattle.enabled);
+			foreach (var ts in BattleBeforeController.mIns.teamShow) output.WriteLine("bb team " + ts.teamID);
+			foreach (var rv in LocalValue.mIns.roleValue) output.WriteLine("hero " + rv.ID + " team " + rv.Team + " cache " + rv.CacheTeam + " pos " + rv.Position + " vit " + rv.Vitality);
+			var t1 = TeamController.mIns.teamShow.First(t => t.teamID == 1);
+			UICamera.Tap(t1.buttonBattle.gameObject);
+			w.Game.Step(5);
+			bool ok = w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.AttackOffline && BattleController.mIns != null && BattleController.mIns.body.activeSelf, 20);
+			output.WriteLine("battle " + ok + " scene " + w.Game.Scene + " state " + LocalValue.mIns.gameState);
+			output.WriteLine(w.Show());
+		}
+	}
+}
