@@ -121,7 +121,9 @@ namespace Host
 						{
 							var tile = new GameObject(c + "|" + r);
 							tile.transform.parent = parent.transform;
+							tile.transform.localPosition = new Vector3(c * Scenes.TileWidth, -r * Scenes.TileHeight, 0);
 							if (mapType == null) { Missing.Add("Map"); continue; }
+							tile.AddComponent<BoxCollider>();   // the tile's own collider (Map.boxCollider), which drags hit
 							var m = tile.AddComponent(mapType);
 							mapType.GetField("column").SetValue(m, c);
 							mapType.GetField("row").SetValue(m, r);
@@ -233,14 +235,32 @@ namespace Host
 				foreach (var x in items) list.Add(x);
 				return list;
 			}
-			if (t.IsArray && val.StartsWith("["))
+			// An array or List<T>: "[n]" blanks, or a comma-separated list of paths.
+			var elem = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+			if (elem != null && plus != 0)
 			{
-				int n = int.Parse(val.Substring(1, val.IndexOf(']') - 1));
-				var arr = Array.CreateInstance(t.GetElementType(), n);
-				for (int i = 0; i < n; i++) arr.SetValue(Blank(t.GetElementType(), owner, field + i, 0, roots != null, more), i);
-				return arr;
+				var items = new List<object>();
+				if (val.StartsWith("["))
+					for (int i = 0, n = int.Parse(val.Substring(1, val.IndexOf(']') - 1)); i < n; i++) items.Add(Blank(elem, owner, field + i, 0, roots != null, more));
+				else foreach (var v in val.Split(',')) items.Add(Value(elem, v.Trim(), owner, field, roots));
+				var coll = t.IsArray ? (System.Collections.IList)Array.CreateInstance(elem, items.Count) : (System.Collections.IList)Activator.CreateInstance(t);
+				for (int i = 0; i < items.Count; i++) { if (t.IsArray) coll[i] = items[i]; else coll.Add(items[i]); }
+				return coll;
 			}
 			if (plus == 0) return Blank(t, owner, field, 0, roots != null, more);
+			if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && val.StartsWith("./"))
+			{
+				// a path under the owner's object ("./IconParent/Icon"), made where missing: a child the code Finds
+				var at = owner.transform;
+				foreach (var part in val.Substring(2).Split('/'))
+				{
+					var next = at.Find(part);
+					if (next == null) { next = new GameObject(part).transform; next.parent = at; }
+					at = next;
+				}
+				if (more != null) AddComponents(at.gameObject, more);
+				return t == typeof(GameObject) ? (object)at.gameObject : at.GetComponent(t) ?? at.gameObject.AddComponent(Concrete(t));
+			}
 			if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 			{
 				var go = GameObject.Find(val);
@@ -334,7 +354,9 @@ namespace Host
 		{
 			if (t == typeof(GameObject) || t == typeof(Transform))
 			{
-				if (more != null) AddComponents(go, more);
+				if (more != null)
+					foreach (var c in AddComponents(go, more))
+						if (c.GetType().Assembly != typeof(GameObject).Assembly) Fill(c, depth + 1, inScene);
 				return t == typeof(GameObject) ? (object)go : go.transform;
 			}
 			if (startInactive.Contains(t.Name) || (t.BaseType != null && startInactive.Contains(t.BaseType.Name))) go.SetActive(false);
@@ -342,6 +364,7 @@ namespace Host
 			if (extras.TryGetValue(t.Name, out ex)) AddComponents(go, ex);
 			if (more != null) AddComponents(go, more);
 			var comp = go.GetComponent(t) ?? go.AddComponent(Concrete(t));
+			if (comp is Renderer) ((Renderer)comp).sharedMaterial = new Material((Shader)null);   // blank art
 			if (inScene) Remember(comp);
 			if (comp.GetType().Assembly != typeof(GameObject).Assembly) Fill(comp, depth + 1, inScene);
 			return comp;

@@ -1,9 +1,14 @@
 // The scene and prefab tables: what Unity's .unity and .prefab files would hold, as data.
 // Line form: "<path> : <Component>, <Component> : <setting>; <setting>"
 //   path: '/'-separated hierarchy; a scene line whose components are "@name" instantiates prefab <name> there.
-//   setting: "Comp.field=value" (value "@name" = prefab, "[n]" = array of n placeholders, "{http}"/"{tcp}"/"{host}"
-//   = the settings), "tag=X", "layer=N", "active=false". Components the Game assembly lacks are skipped (reported).
-// Every other null Inspector field is filled by Placeholders.Fill.
+//   setting: "Comp.field=value" or "Comp.field.field=value" (through arrays: each element); "tag=X", "layer=N",
+//   "active=false". Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B
+//   ("[n]+A": each element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
+//   "{http}", "{tcp}", "{host}" = the settings; else a plain value. Components the Game assembly lacks are skipped
+//   (reported). Every other null Inspector field gets a blank (Builder.Fill).
+using System.Collections.Generic;
+using System.Linq;
+
 namespace Host
 {
 	public static class Scenes
@@ -32,7 +37,7 @@ namespace Host
 
 		// One scene for home (LocalValue.gameState normal) and battle modes. Order matters: Awake and Start run in
 		// table order (MapController before AStarController; HudManage and the tiles before MapController.Start).
-		public static readonly string[] MapScene = {
+		public static readonly string[] MapScene = new[] {
 			"MissionManager : MissionManager",
 			"UI Root (3D)/Camera : Camera, DragRecognizer, PinchRecognizer, MyTBPan, CameraShake : tag=MainCamera",
 			"UI Root (3D)/CoverScene : UIPanel, CoverSceneMange, TapRecognizer",
@@ -40,6 +45,7 @@ namespace Host
 			"UI Root (3D)/HUD : HudManage : HudManage.ComponentBuild=@ComponentBuild; HudManage.CoverScenePanel=UI Root (3D)/CoverScene",
 			"#tiles UI Root (3D)/CoverScene/Maps",
 			"UI Root (3D)/Map : MapController, AStarController",
+			"UI Root (2D) : UIRoot",
 			"UI Root (2D)/Camera : Camera, UICamera : tag=Camera2D",
 			"UI Root (2D)/CameraDontDestroy : Camera : tag=CameraDontDestroy",
 			"UI Root (2D)/Game : GameController : GameController.uiSlider=[3]",
@@ -56,8 +62,11 @@ namespace Host
 			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController",
 			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultController.dontDestroy=@dontDestroy",
 			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
-			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController : HeroStorageListManage.storageGrid=+MMUIGrid; HeroStorageListManage.item=@Hero/HeroItem",
-			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub",
+			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController : HeroStorageListManage.storageGrid=UI Root (2D)/Hero/Storage/Grid; HeroStorageListManage.teamGrid=UI Root (2D)/Hero/Team/Grid; HeroStorageListManage.item=@Hero/HeroItem",
+			"UI Root (2D)/Hero/Storage/Grid : MMUIGrid",
+			"UI Root (2D)/Hero/Team/Grid : UIGrid",
+			"UI Root (2D)/Menu/HeroPub : UIToggle, BoxCollider",
+			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.uiMutex=UI Root (2D)/Menu/HeroPub; HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub",
 			// The monster panels, each its own object; list items are cloned from the (inactive) Templates.
 			"UI Root (2D)/Monster/Templates :  : active=false",
 			"UI Root (2D)/Monster/Templates/PubItem : MonsterPubItem, UIToggle",
@@ -78,23 +87,40 @@ namespace Host
 			"UI Root (2D)/Monster/Info : MonsterInfoPanel",
 			"UI Root (2D)/Monster/Summon : SummonMonsterManager : SummonMonsterManager.grid=+UIGrid; SummonMonsterManager.item=@Monster/SummonItem",
 			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid",
-		};
+		}.Concat(Teams()).ToArray();
+
+		// The three team panels (TeamShow, teamID 1-3) that TeamController and BattleBeforeController list, each with its five
+		// hero slots (HeroPanContainer, position 1-5).
+		static IEnumerable<string> Teams()
+		{
+			const string root = "UI Root (2D)/Team/Team";
+			yield return "UI Root (2D)/Team : TeamController : TeamController.teamShow=" + root + "1," + root + "2," + root + "3";
+			yield return "UI Root (2D)/Battle : BattleBeforeController : BattleBeforeController.teamShow=" + root + "1," + root + "2," + root + "3; BattleBeforeController.heroPanShow=@Pool/HeroPanShow";
+			for (int t = 1; t <= 3; t++)
+			{
+				yield return root + t + " : TeamShow : TeamShow.teamID=" + t + "; TeamShow.heroListShow=" + root + t + "/Heroes";
+				yield return root + t + "/Heroes : HeroListShow : HeroListShow.containerList=" + string.Join(",", Enumerable.Range(1, 5).Select(s => root + t + "/Heroes/Slot" + s));
+				for (int s = 1; s <= 5; s++) yield return root + t + "/Heroes/Slot" + s + " : HeroPanContainer, BoxCollider : HeroPanContainer.position=" + s;
+			}
+		}
 
 		// Map tiles (#tiles): MapController.maps is [21 columns, 41 rows]; each tile registers itself in Map.Start.
 		public const int TileColumns = 21, TileRows = 41;
+		// Laid out as MapController reads them back (widthy 92, height 64): column c, row r at (92 c, -64 r).
+		public const int TileWidth = 92, TileHeight = 64;
 
 		// Prefabs referenced by Inspector fields ("@name") and loaded by path (Resources.Load).
 		public static readonly string[] Prefabs = {
 			"dontDestroy : WebServer, LocalValue, ClicentNet, MessageManger : WebServer.url=http://{host}:{http}/; ClicentNet.address={host}; ClicentNet.prot={tcp}; LocalValue.localData=@localData",
 			"localData : LocalData",
-			"ComponentBuild : BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider; BuildComponent.roundGrid=+Animation",
+			"ComponentBuild : Behavior, BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider; BuildComponent.roundGrid=+Animation; BuildComponent.Icon=./IconParent/Icon",
 			"Compnent/LittleCompnent : UISprite",
 			"Compnent/SpriteCantOpen : UISprite",
 			"Compnent/MinerPrefeb : UISprite",
 			"Compnent/SpriteResType : UISprite, BoxCollider, TweenPosition",
 			"Compnent/SpriteIcon : UISprite",
 			"Compnent/Sector : UISprite",
-			"Monster/Monster : HeroController, BehaviorTree",
+			"Monster/Monster : Behavior, HeroController",
 			"Hero/HeroItem : HeroItem, BoxCollider",
 			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha; SummonMonsterItem.summonType.summonMonsterSuccessed.property=[6]",
 			"Battle/Bullet : Bullet",
@@ -118,7 +144,7 @@ namespace Host
 			"FarmingColdDown : FarmingColdDown",
 			"Farmer : MonsterPath : tag=Farmer",
 			"SpriteCantOpen : UISprite, SpriteCantOpen",
-			"HeroPanShow : HeroPanShow",
+			"HeroPanShow : HeroPanShow, BoxCollider",
 			"MissionShow : MissionShow",
 		};
 
@@ -129,13 +155,13 @@ namespace Host
 		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider",
 			"Monster : Animation" };
 		// Blanks a field needs beyond its type, wherever it is filled (same value forms as the scene lines).
-		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite" };
+		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase" };
 		// Abstract field types: what their blank is made of.
 		public static readonly string[] Concrete = { "UITweener : TweenScale", "Collider : BoxCollider", "Renderer : MeshRenderer",
-			"UIWidget : UISprite", "Behavior : BehaviorTree" };
+			"UIWidget : UISprite" };
 		// Fields that hold a prefab: their blank is a template kept out of the scene (Instantiate copies it).
 		public static readonly string[] PrefabFields = { "OutTeamShowController.outTeamShowPre", "TopInfoController.farmerDisappearShowPre",
-			"PasserbyController.passerby", "PasserbyController.monsters", "CompDetailGridContoller.mode" };
+			"PasserbyController.passerby", "PasserbyController.monsters", "CompDetailGridContoller.mode", "BaseButtonBar.Prefab" };
 		public static readonly string[] StartInactive = { "MDialog" };
 		// Field types (or Type.field) left null: the code sets them (a blank tile would register itself in MapController.maps,
 		// a blank building or fighter would run its Update with no data; a tile spawns its farmer and dig timer when null).

@@ -5,7 +5,8 @@
  * monster team holds, 8 a rock opened with gems, 10 hatch, 12 storage, 13 item store, 14
  * training, 15 monster pub, 18 lab. Several names stand for one type: the heart is also the
  * defence tower, the hatch the monster warehouse, the storage the upgradable building the menu
- * calls EnemeyDefence. The dig-map kinds from 100 have no CompBuildingType and no table row.
+ * calls EnemeyDefence, the rock opened with gems the Reserve whose menu offers the bomb. The dig-map kinds from 100
+ * have no CompBuildingType and no table row.
  */
 public static class BuildType
 {
@@ -27,11 +28,11 @@ public static class BuildType
 	public const int ResearchLabBuilding = (int)CompBuildingType.Lab;
 	public const int Team = (int)CompBuildingType.EternityStone;
 	public const int Gem = (int)CompBuildingType.CostStone;
+	public const int Reserve = (int)CompBuildingType.CostStone;
 
 	public const int ChildMap = 100;
 	public const int Soil = 101;
 	public const int Soil_Guide = 102;
 	public const int Furnace = 103;
-	public const int Reserve = 104;
 	public const int Altar = 105;
 }

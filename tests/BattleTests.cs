@@ -37,6 +37,20 @@ public class BattleTests
 			w.Game.Step(5);
 			bool ok = w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.AttackOffline && BattleController.mIns != null && BattleController.mIns.body.activeSelf, 20);
 			output.WriteLine("battle " + ok + " scene " + w.Game.Scene + " state " + LocalValue.mIns.gameState);
+			var bc = BattleController.mIns;
+			output.WriteLine("mines " + bc.mineBattleInfo.Count + " comps " + BuildComponent.BuildComponentList.Count + " attack " + LocalValue.mIns.attackTeam.Count);
+			output.WriteLine("guide " + LocalValue.mIns.guideState + " btn active " + bc.buttonBattle.gameObject.activeInHierarchy + " enabled " + bc.buttonBattle.isEnabled + " handlers " + bc.buttonBattle.onClick.Count + " bcactive " + bc.gameObject.activeInHierarchy + " " + Host.Game.PathOf(bc.buttonBattle.gameObject) + " back " + bc.buttonBack.onClick.Count + " same " + (bc == UnityEngine.Object.FindObjectOfType<BattleController>()));
+			foreach (var e in PlayerLoop.exceptions) output.WriteLine("EXC " + e.GetType().Name + " " + e.Message + " " + e.StackTrace.Split('\n')[0]);
+			UICamera.Tap(bc.buttonBattle.gameObject);
+			w.Game.Step(3);
+			output.WriteLine("heroes " + bc.heros.Count + " captain " + (bc.captainHero != null));
+			for (int i = 0; i < 40 && !bc.isGameOver; i++)
+			{
+				w.Game.Step(30);
+				var h = bc.heros.FirstOrDefault();
+				output.WriteLine("t " + Time.time + " hero " + (h == null ? "-" : h.transform.localPosition + " hp " + h.battleInfo.hp + " st " + h.monsterState + " mt " + (h.moveTarget != null) + " at " + (h.attackTarget != null)) + " time " + bc.labelTime.text);
+			}
+			output.WriteLine("over " + bc.isGameOver + " star " + bc.star);
 			output.WriteLine(w.Show());
 		}
 	}

@@ -60,11 +60,11 @@ public class HeroTests
 			Assert.True(grid.compInfoButton[13].gameObject.activeInHierarchy, w.Show() + Errors());
 			UICamera.Tap(grid.compInfoButton[13].button.gameObject);
 			w.Run(0.5f);
-			Assert.Equal(CastleState.Upgrade, HeroCastleStateController.mIns.castleState);
+			Assert.True(CastleState.Upgrade == HeroCastleStateController.mIns.castleState, w.Show() + Errors());
 			var up = HeroUpgradeController.mIns;
 			Assert.True(up.buttonUpgrade.enabled, w.Show() + Errors());
 			UICamera.Tap(up.buttonUpgrade.gameObject);
-			Assert.True(w.RunUntil(() => rv.Level == 2), w.Show() + Errors());
+			Assert.True(w.RunUntil(() => rv.Level == 2), up.buttonUpgrade.onClick.Count + " srv " + w.Player.Heroes.Values.First().Level + " gold " + lv.gold + " ids " + rv.ID + "|" + string.Join(",", w.Player.Heroes.Keys) + Errors());
 			w.Run(1);
 			Assert.True(Errors() == "", Errors());
 			Assert.Equal(2, w.Player.Heroes.Values.First().Level);

@@ -147,12 +147,11 @@ public class MonsterTests
 			OpenFromPub(w, Target);
 			w.Do("call CompDetailGridContoller.MonsterUpgrade");
 			w.Run(0.5f);
-			Assert.True(Live<MonsterCantUpgradePanel>().Any(), w.Show());
-			Assert.False(Live<MonsterUpgradePanelManager>().Any(), w.Show());
+			Assert.Contains("reduceHunger: 0", w.Show());
 			w.Do("call MonsterCantUpgradePanel.UseMedicine");
 			w.Run(1);
 			Assert.Equal(100f, w.Player.Monsters[Target].Food);
-			Assert.False(Live<MonsterUpgradePanelManager>().Any(), w.Show());
+			Assert.Null(MonsterUpgradePanelManager.mIns);
 		}
 		// no food chosen: nothing is sent; a food of rank 4 asks first (10025)
 		using (var w = TestWorld.Start(p => { p.Gold = 1000; p.Iron = 1000; p.Power = 1000; Monsters(p, (Target, 101, 1, 0f, 0), (Other, 111, 1, 0f, 0)); }))
@@ -187,7 +186,7 @@ public class MonsterTests
 			Assert.Equal(0f, w.Player.Monsters[Target].Food);
 			Assert.Equal(0f, bi.roleValue.RoleFood);
 			w.Run(0.5f);
-			Assert.True(Live<MonsterUpgradePanelManager>().Any(), w.Show());
+			Assert.Same(bi, MonsterUpgradePanelManager.mIns.buildingInfo);
 		}
 	}
 
@@ -237,7 +236,7 @@ public class MonsterTests
 		{
 			training = BuildingOf(p, 14001);
 			Monsters(p, (Target, 101, 1, 0f, training), (Food, 102, 1, 0f, 0));
-			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = double.MaxValue };
+			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = 3600 };
 		}))
 		{
 			OpenWork(w, training);
@@ -294,7 +293,7 @@ public class MonsterTests
 		{
 			training = BuildingOf(p, 14001);
 			Monsters(p, (Target, 101, 1, 0f, training));
-			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = double.MaxValue };
+			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = 3600 };
 		}))
 		{
 			int gems = LocalValue.mIns.gem;
@@ -302,7 +301,7 @@ public class MonsterTests
 			w.Do("call WorkingButtom.SpeedUp");
 			TapConfirm(w, "ConsumeDialog");
 			Assert.True(w.RunUntil(() => LocalValue.mIns.workingCompDic[training].IsWorkingEnd()), w.Show() + Errors());
-			Assert.True(w.Player.Productions[training].End < double.MaxValue);
+			Assert.True(w.Player.Productions[training].End < 3600);
 			Assert.True(LocalValue.mIns.gem < gems);
 
 			w.Do("call WorkingButtom.CancelWorking");
@@ -326,18 +325,17 @@ public class MonsterTests
 			p.Productions[altar] = new GameServer.Production { ProductID = "40101", End = 0 };
 		}))
 		{
-			OpenWork(w, training);
-			w.Do("call WorkingButtom.Collect");
-			Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(training)), w.Show() + Errors());
+			foreach (int id in new[] { training, altar })
+			{
+				var bc = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.buildID == id);
+				Tap(w, () => bc.Click(bc.gameObject));
+				Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(id)), w.Show() + Errors());
+			}
 			Assert.Equal(2, Stored(Target).Level);
 			Assert.Equal(2, w.Player.Monsters[Target].Level);
-
-			w.Do("call SmithyManage.Hide");
-			OpenWork(w, altar);
-			w.Do("call WorkingButtom.Collect");
-			Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(altar)), w.Show() + Errors());
 			Assert.Equal(1, LocalValue.mIns.dictPropItemValue["2001"].ItemCount);
 			Assert.Equal(1, w.Player.ItemCount("2001"));
+			Assert.Empty(w.Player.Productions);
 		}
 	}
 }

@@ -1,0 +1,426 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Home base and digging jobs (J5-J16) and what runs by itself on the clock (B1-B4), from their taps and handlers
+// through the game's own code against the server stand-in. A new account (see GameServer.Game.NewPlayer): the heart
+// 2001 at (9,1), gold mine 3001 at (6,1), hatchery 10001 at (12,1) with egg 11001, chest 5001 at (7,4), item store
+// 13001 at (6,3), a gem rock 8001 under the soil at (12,6); open ground x 6-14, y 1-5; 3000 gold, 500 gems.
+public class HomeBaseTests
+{
+	static GameServer.Building Of(GameServer.Player p, int typeID) { return p.Buildings.Values.First(b => b.TypeID == typeID); }
+	static BuildComponent Comp(int buildID) { return BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo != null && c.mBuildingInfo.buildID == buildID); }
+	static Map Tile(int x, int y) { return MapController.mIns.maps[x, y]; }
+	static GroundCondition Row(int y) { return LocalData.mIns.groundCondition.Find(g => g.id == y); }
+	static bool Toast(TestWorld w, string key) { return w.Show().Contains("toast: " + MLocalization.instance.Get(key)); }
+
+	// J6 up to the farmer's walk: tap the closed tile, then the round menu's dig button.
+	static void Dig(TestWorld w, int x, int y)
+	{
+		int farmers = LocalValue.mIns.currentFarmer;
+		UICamera.Tap(Tile(x, y).gameObject);
+		CompDetailGridContoller.mIns.DigMap();
+		Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == farmers - 1 && w.Player.Digging.ContainsKey((x, y))), w.Show());
+	}
+
+	// J5
+	[Fact]
+	public void HarvestMine_PaysTheStockAndRestartsProduction()
+	{
+		using (var w = TestWorld.Start(p => Of(p, 3001).HarvestFrom -= 5 * 60))
+		{
+			var mine = Comp(Of(w.Player, 3001).OwnID);
+			Assert.Equal(25, mine.resCount);
+			mine.Click(null);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 3025), w.Show());
+			Assert.Equal(3025, w.Player.Gold);
+			Assert.Equal(0, mine.resCount);
+		}
+	}
+
+	[Fact]
+	public void HarvestWithTheStoreFull_Shows10020AndSendsNothing()
+	{
+		using (var w = TestWorld.Start(p => { Of(p, 3001).HarvestFrom -= 5 * 60; p.Gold = 5000; }))
+		{
+			var mine = Comp(Of(w.Player, 3001).OwnID);
+			double from = Of(w.Player, 3001).HarvestFrom;
+			mine.Click(null);
+			Assert.True(w.Shows(10020), w.Show());
+			w.Run(1);
+			Assert.Equal(from, Of(w.Player, 3001).HarvestFrom);
+			Assert.Equal(25, mine.resCount);
+		}
+	}
+
+	// J6, B3
+	[Fact]
+	public void DigSoil_PaysTheRowAndAFarmer_WhoDigsTheTileOpenAndComesBack()
+	{
+		using (var w = TestWorld.Start())
+		{
+			Dig(w, 10, 6);
+			var row = Row(6);
+			Assert.Equal(3000 - row.GoldRequire, LocalValue.mIns.gold);
+			Assert.Equal(3000 - row.GoldRequire, w.Player.Gold);
+			var farmer = Tile(10, 6).monsterPath;   // walks from the entrance along the A* path, then digs
+			Assert.True(w.RunUntil(() => farmer.monsterState == MonsterState.Working, 10), w.Show());
+			Assert.True(w.RunUntil(() => Tile(10, 6).isOpen == GroundState.Open, row.Cdtime + 10), w.Show());
+			Assert.True(w.RunUntil(() => w.Player.Open.ContainsKey((10, 6)) && LocalValue.mIns.currentFarmer == 2), w.Show());
+			Assert.True(w.RunUntil(() => !farmer.gameObject.activeSelf, 10), w.Show());   // back at the entrance
+		}
+	}
+
+	[Fact]
+	public void DigChecks_ClosedNeighbours_NoFreeFarmer_ShortResources()
+	{
+		using (var w = TestWorld.Start())
+		{
+			UICamera.Tap(Tile(10, 8).gameObject);      // no open tile beside it: no menu
+			Assert.Null(CompDetailGridContoller.mIns.mMap);
+			Dig(w, 10, 6);
+			Dig(w, 9, 6);
+			UICamera.Tap(Tile(8, 6).gameObject);
+			CompDetailGridContoller.mIns.DigMap();
+			Assert.True(w.Shows(10001), w.Show());
+			w.Run(1);
+			Assert.False(w.Player.Digging.ContainsKey((8, 6)));
+		}
+		using (var w = TestWorld.Start(p => p.Gold = 10))
+		{
+			UICamera.Tap(Tile(10, 6).gameObject);
+			CompDetailGridContoller.mIns.DigMap();
+			Assert.True(Toast(w, "ui_main_10001"), w.Show());
+			w.Run(1);
+			Assert.Empty(w.Player.Digging);
+			Assert.Equal(GroundState.Close, Tile(10, 6).isOpen);
+		}
+	}
+
+	// J7
+	[Fact]
+	public void DigSpeedUp_PaysGemsAndOpensAtOnce_DigCancel_RefundsHalf()
+	{
+		using (var w = TestWorld.Start())
+		{
+			Dig(w, 10, 6);
+			CompDetailGridContoller.mIns.SpeedUp();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => Tile(10, 6).isOpen == GroundState.Open, 5), w.Show());
+			Assert.True(LocalValue.mIns.gem < 500);
+			Assert.True(w.RunUntil(() => w.Player.Diamond == LocalValue.mIns.gem && w.Player.Open.ContainsKey((10, 6))), w.Show());
+
+			Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == 2), w.Show());
+			int gold = LocalValue.mIns.gold;
+			Dig(w, 9, 6);
+			CompDetailGridContoller.mIns.CancelUpgrade();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => Tile(9, 6).isOpen == GroundState.Close && LocalValue.mIns.currentFarmer == 2), w.Show());
+			int refund = Row(6).GoldRequire >> 1;
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == gold - Row(6).GoldRequire + refund), w.Show());
+			Assert.Equal(gold - Row(6).GoldRequire + refund, w.Player.Gold);
+			Assert.Empty(w.Player.Digging);
+		}
+	}
+
+	// J8
+	[Fact]
+	public void BombTheGemRock_UsesItem1001AndOpensTheTile()
+	{
+		using (var w = TestWorld.Start())
+		{
+			UICamera.Tap(Tile(12, 6).gameObject);
+			CompDetailGridContoller.mIns.BombMap();
+			Assert.True(w.RunUntil(() => Tile(12, 6).isOpen == GroundState.Open), w.Show());
+			Assert.Equal(1, LocalValue.mIns.dictPropItemValue["1001"].ItemCount);
+			Assert.True(w.RunUntil(() => w.Player.Open.ContainsKey((12, 6))), w.Show());
+			Assert.Equal(1, w.Player.ItemCount("1001"));
+			Assert.DoesNotContain(w.Player.Buildings.Values, b => b.TypeID == 8001);
+		}
+	}
+
+	[Fact]
+	public void BombWithNoItemLeft_Shows10026()
+	{
+		using (var w = TestWorld.Start(p => p.Items.Remove("1001")))
+		{
+			UICamera.Tap(Tile(12, 6).gameObject);
+			CompDetailGridContoller.mIns.BombMap();
+			Assert.True(w.Shows(10026), w.Show());
+			w.Run(1);
+			Assert.Contains(w.Player.Buildings.Values, b => b.TypeID == 8001);
+		}
+	}
+
+	// J9
+	[Fact]
+	public void BuyFarmer_PaysGemsForOneMoreFarmer()
+	{
+		using (var w = TestWorld.Start())
+		{
+			int farmers = LocalValue.mIns.maxFarmer, cost = LocalValue.mIns.BuyFarmerCost();
+			MapController.mIns.CallBuyFarmer();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => LocalValue.mIns.maxFarmer == farmers + 1 && LocalValue.mIns.gem == 500 - cost), w.Show());
+			Assert.Equal(farmers + 1, LocalValue.mIns.currentFarmer);
+			Assert.Equal(farmers + 1, w.Player.TotalFarmers);
+			Assert.Equal(500 - cost, w.Player.Diamond);
+		}
+	}
+
+	[Fact]
+	public void BuyFarmerChecks_AtFarmerMaxShows10002_ShortOfGemsShows10009()
+	{
+		using (var w = TestWorld.Start(p => p.TotalFarmers = 5))
+		{
+			MapController.mIns.CallBuyFarmer();
+			Assert.True(w.Shows(10002), w.Show());
+		}
+		using (var w = TestWorld.Start(p => p.Diamond = 0))
+		{
+			MapController.mIns.CallBuyFarmer();
+			w.Confirm();
+			Assert.True(w.Shows(10009), w.Show());
+			w.Run(1);
+			Assert.Equal(w.Player.TotalFarmers, LocalValue.mIns.maxFarmer);
+		}
+	}
+
+	// J10, B2
+	[Fact]
+	public void UpgradeHeart_TimerEndsWithBuildFinishAndLevelTwo()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var heart = Comp(Of(w.Player, 2001).OwnID);
+			heart.Click(null);
+			CompDetailGridContoller.mIns.ShowUpgrade();
+			UICamera.Tap(CompDetailGridContoller.mIns.upgradePanel[1].confirmUpgrade.gameObject);   // the heart's (the defence's) panel
+			Assert.True(w.RunUntil(() => heart.IsUpgrading), w.Show());
+			Assert.Equal(2000, LocalValue.mIns.gold);
+			Assert.Equal(1, LocalValue.mIns.currentFarmer);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.heartBuilding.BuildingLevel == 2, 70), w.Show());
+			Assert.Equal(2002, heart.mBuildingInfo.BuildingID);
+			Assert.Equal(2002, Of(w.Player, 2002).TypeID);
+			Assert.Equal(2, LocalValue.mIns.currentFarmer);
+			Assert.Equal(10000, LocalValue.mIns.GoldMax);
+		}
+	}
+
+	// J11
+	[Fact]
+	public void UpgradeSpeedUp_PaysGemsAndEndsAtOnce_UpgradeCancel_RefundsHalf()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var mine = Comp(Of(w.Player, 3001).OwnID);
+			mine.Upgrade();
+			Assert.True(w.RunUntil(() => mine.IsUpgrading), w.Show());
+			mine.Click(null);
+			CompDetailGridContoller.mIns.SpeedUp();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => mine.mBuildingInfo.BuildingID == 3002 && !mine.IsUpgrading, 5), w.Show());
+			Assert.True(LocalValue.mIns.gem < 500);
+			Assert.True(w.RunUntil(() => w.Player.Diamond == LocalValue.mIns.gem && Of(w.Player, 3002) != null), w.Show());
+
+			int gold = LocalValue.mIns.gold;
+			mine.Upgrade();
+			Assert.True(w.RunUntil(() => mine.IsUpgrading), w.Show());
+			CompDetailGridContoller.mIns.CancelUpgrade();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => !mine.IsUpgrading && LocalValue.mIns.gold == gold - 800 + 400), w.Show());
+			Assert.Equal(3002, mine.mBuildingInfo.BuildingID);
+			Assert.True(w.RunUntil(() => w.Player.Gold == gold - 800 + 400), w.Show());
+			Assert.Equal(0, Of(w.Player, 3002).UpgradeEnd);
+		}
+	}
+
+	// J15
+	[Fact]
+	public void OpenChest_PaysItsBonusAndGoes()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var chest = Comp(Of(w.Player, 5001).OwnID);
+			chest.Click(null);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 3200 && LocalValue.mIns.gem == 505), w.Show());
+			Assert.True(w.RunUntil(() => chest == null), w.Show());
+			Assert.DoesNotContain(w.Player.Buildings.Values, b => b.TypeID == 5001);
+		}
+	}
+
+	[Fact]
+	public void CollectFromFullHatchery_PlacesTheMonsterOnTheMap()
+	{
+		using (var w = TestWorld.Start(p => Of(p, 11001).TypeID = 11003))
+		{
+			int monsters = w.Player.Monsters.Count;
+			var hatchery = Comp(Of(w.Player, 10001).OwnID);
+			Assert.Equal(11003, hatchery.childBuildIf.BuildingID);
+			hatchery.Click(null);
+			Assert.True(w.RunUntil(() => hatchery.childBuildIf == null), w.Show());
+			Assert.Equal(monsters + 1, w.Player.Monsters.Count);
+			var m = w.Player.Monsters.Values.Last();
+			Assert.NotNull(Comp(m.OwnID));
+		}
+	}
+
+	// J16
+	[Fact]
+	public void IncubateEgg_PaysGoldAndTheEggGrowsWhenTheTimerEnds_SpeedUpPaysGems()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var hatchery = Comp(Of(w.Player, 10001).OwnID);
+			hatchery.Click(null);
+			CompDetailGridContoller.mIns.Hatch();
+			var hc = CompDetailGridContoller.mIns.hatchController;
+			hc.Hatach();
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 2800), w.Show());
+			Assert.True(w.RunUntil(() => hc.LocalEgg.BuildingID == 11002, 70), w.Show());
+			Assert.Equal(11002, hatchery.childBuildIf.BuildingID);
+			Assert.True(w.RunUntil(() => Of(w.Player, 11002) != null), w.Show());
+
+			hc.Hatach();
+			Assert.True(w.RunUntil(() => hc.LocalEgg.RemainUpgradeTime > 0), w.Show());
+			hc.FastHatch();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => hc.LocalEgg.BuildingID == 11003, 5), w.Show());
+			Assert.True(LocalValue.mIns.gem < 500);
+			Assert.True(w.RunUntil(() => Of(w.Player, 11003) != null && w.Player.Diamond == LocalValue.mIns.gem), w.Show());
+		}
+	}
+
+
+	// A finger on the building dragged over tile (x, y) and lifted there: BuildComponent follows UICamera.lastHit while
+	// moving and drops on the mouse-up.
+	static void DragTo(TestWorld w, BuildComponent bc, int x, int y)
+	{
+		UICamera.Press(bc.BackGround.gameObject);
+		UICamera.Move(new Vector2(10, 10), Tile(x, y).gameObject);
+		Input.SetMouseButton(0, true);
+		w.Game.Step(2);
+		Input.SetMouseButton(0, false);
+		w.Game.Step(2);
+		UICamera.ReleaseOver(Tile(x, y).gameObject);
+		w.Game.Step();
+	}
+
+	// The trap bar's first item (trap 4001, item 2001) clicked onto the map, dragged to (x, y) and confirmed with the green tick.
+	static BuildComponent PlaceTrap(TestWorld w, int x, int y)
+	{
+		TrapBarController.mIns.toggle.value = true;
+		w.Game.Step();
+		var item = TrapBarController.mIns.TrapGrid.GetComponentsInChildren<CommodityBase>().First(c => c.gameObject.activeSelf);
+		item.ClickBuiltNewWidget(item.mBuildingInfo);
+		var trap = BuildComponent.BuildComponentList.Last();
+		DragTo(w, trap, x, y);
+		UICamera.Tap(trap.affirm[1]);
+		return trap;
+	}
+
+	static void AddTraps(GameServer.Player p, params int[] xs)
+	{
+		foreach (int x in xs) p.Buildings[9000 + x] = new GameServer.Building { OwnID = 9000 + x, TypeID = 4001, X = x, Y = 4 };
+	}
+
+	// J12
+	[Fact]
+	public void PlaceTrapFromTheTrapBar_BuildsItThereAndUsesTheItem()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var trap = PlaceTrap(w, 10, 4);
+			Assert.True(w.RunUntil(() => trap.mBuildingInfo.buildID > 0 && trap.GetTouchState() == TouchState.Used), w.Show());
+			var b = w.Player.Buildings[trap.mBuildingInfo.buildID];
+			Assert.Equal((4001, 10, 4), (b.TypeID, b.X, b.Y));
+			Assert.Equal(1, w.Player.ItemCount("2001"));
+			Assert.Equal(1, LocalValue.mIns.dictPropItemValue["2001"].ItemCount);
+			Assert.Same(trap.mBuildingInfo, Tile(10, 4).buildingInfo);
+		}
+	}
+
+	[Fact]
+	public void TrapLimits_TheHeartsTrapCountShows10012_TheTypesCountShows10003()
+	{
+		using (var w = TestWorld.Start(p => AddTraps(p, 7, 8, 9)))
+		{
+			PlaceTrap(w, 10, 4);
+			Assert.True(w.Shows(10012), w.Show());
+			w.Run(1);
+			Assert.Equal(3, w.Player.Buildings.Values.Count(b => b.TypeID == 4001));
+		}
+		using (var w = TestWorld.Start(p => { AddTraps(p, 7, 8, 9); Of(p, 2001).TypeID = 2002; }))
+		{
+			PlaceTrap(w, 10, 4);
+			Assert.True(w.Shows(10003), w.Show());
+			w.Run(1);
+			Assert.Equal(3, w.Player.Buildings.Values.Count(b => b.TypeID == 4001));
+		}
+	}
+
+	// J13
+	[Fact]
+	public void MoveBuilding_SendsTheNewCell_DroppedOnItsOwnCellSendsNothing()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var store = Of(w.Player, 13001);
+			var bc = Comp(store.OwnID);
+			bc.Click(null);
+			DragTo(w, bc, 8, 5);
+			Assert.True(w.RunUntil(() => store.X == 8 && store.Y == 5), w.Show());
+			Assert.Same(bc.mBuildingInfo, Tile(8, 5).buildingInfo);
+			Assert.Null(Tile(6, 3).buildingInfo);
+
+			store.X = 0;    // a build/move would set it back to 8
+			w.Run(1);
+			bc.Click(null);
+			DragTo(w, bc, 8, 5);
+			w.Run(1);
+			Assert.Equal(0, store.X);
+			Assert.Same(bc.mBuildingInfo, Tile(8, 5).buildingInfo);
+		}
+	}
+
+	// J14
+	[Fact]
+	public void DemolishTrap_RemovesItAfterTheConfirmation()
+	{
+		using (var w = TestWorld.Start(p => AddTraps(p, 10)))
+		{
+			var trap = Comp(9010);
+			trap.Click(null);
+			CompDetailGridContoller.mIns.Destruction();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => !w.Player.Buildings.ContainsKey(9010) && Comp(9010) == null), w.Show());
+			Assert.Null(Tile(10, 4).buildingInfo);
+		}
+	}
+
+	// B4
+	[Fact]
+	public void ProductionBarRunsUntilTheRecipeEnds_ThenTheDoneIconShows()
+	{
+		using (var w = TestWorld.Start(p => p.Productions[Of(p, 14001).OwnID] = new GameServer.Production { ProductID = "40001", End = 20 }))   // server seconds: about 19 s left at login
+		{
+			var bc = Comp(Of(w.Player, 14001).OwnID);
+			Assert.True(bc.produceTimer != null && bc.produceTimer.gameObject.activeSelf, w.Show());
+			Assert.True(w.RunUntil(() => !bc.produceTimer.gameObject.activeSelf, 30), w.Show());
+			Assert.Contains(bc.GetComponentsInChildren<UISprite>(), s => s.spriteName == "icon_training");
+		}
+	}
+
+	// B1
+	[Fact]
+	public void MineProducesOneBatchEachRound()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var mine = Comp(Of(w.Player, 3001).OwnID);
+			int start = mine.resCount;
+			Assert.True(w.RunUntil(() => mine.resCount == start + 5, 70), w.Show());
+		}
+	}
+}
