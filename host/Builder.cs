@@ -211,7 +211,13 @@ namespace Host
 		// A field by path ("a.b": field b of what field a holds; through an array, of each element).
 		void Set(object target, string[] path, int i, string val, List<GameObject> roots, string key)
 		{
-			if (target is System.Collections.IList) { foreach (var e in (System.Collections.IList)target) Set(e, path, i, val, roots, key); return; }
+			if (target is System.Collections.IList)   // "a|b|c": one value for each element, in order
+			{
+				var list = (System.Collections.IList)target;
+				var parts = val.Split('|');
+				for (int k = 0; k < list.Count; k++) Set(list[k], path, i, i + 1 == path.Length && parts.Length == list.Count ? parts[k] : val, roots, key);
+				return;
+			}
 			var f = target == null ? null : target.GetType().GetField(path[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 			if (f == null) { Missing.Add(key); return; }
 			if (i + 1 < path.Length) Set(f.GetValue(target), path, i + 1, val, roots, key);
@@ -329,6 +335,7 @@ namespace Host
 		// that holds a prefab, a template kept out of the scene.
 		object Blank(Type t, Component owner, string name, int depth, bool inScene, string[] more = null, bool template = false)
 		{
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Activator.CreateInstance(t);   // a [Serializable] class's element
 			Component known;
 			if (inScene && !template && singletons.TryGetValue(t, out known) && known != null) return known;
 			// A component of the type on the owner's object or above it (a panel's parts point back at the panel).

@@ -132,9 +132,9 @@ namespace Host
 		// call <GameObjectPath or ComponentType>.<Method> [args]: a public method of a live component, as a button's onClick.
 		string Call(string rest)
 		{
-			var parts = rest.Split(new[] { ' ' }, 2);
+			var parts = Head(rest);
 			var target = parts[0];
-			var args = parts.Length > 1 ? parts[1].Split(' ') : new string[0];
+			var args = parts[1].Length > 0 ? parts[1].Split(' ') : new string[0];
 			int dot = target.LastIndexOf('.');
 			string what = target.Substring(0, dot), method = target.Substring(dot + 1);
 			foreach (var c in Components(what))
@@ -151,6 +151,20 @@ namespace Host
 				return "";
 			}
 			return "no live component " + what + " with a public method " + method;
+		}
+
+		// The first word of a command's arguments and the rest; a path with spaces is quoted: "UI Root (2D)/Game".InitBar
+		static string[] Head(string rest)
+		{
+			string tail = rest, head = "";
+			if (rest.StartsWith("\""))
+			{
+				int q = rest.IndexOf('"', 1);
+				head = rest.Substring(1, q - 1);
+				tail = rest.Substring(q + 1);
+			}
+			int sp = tail.IndexOf(' ');
+			return sp < 0 ? new[] { head + tail, "" } : new[] { head + tail.Substring(0, sp), tail.Substring(sp + 1) };
 		}
 
 		static object Convert(string s, Type t)
@@ -181,7 +195,7 @@ namespace Host
 		// tap <path>: what a touch on the object's collider does: NGUI sends it OnClick.
 		string Tap(string path)
 		{
-			var go = Find(path);
+			var go = Find(path.Trim('"'));
 			if (go == null) return "no object " + path;
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			Step();
@@ -191,8 +205,8 @@ namespace Host
 		// input <path or Component.field> <text>: types into a UIInput.
 		string Input(string rest)
 		{
-			int sp = rest.IndexOf(' ');
-			string where = sp < 0 ? rest : rest.Substring(0, sp), text = sp < 0 ? "" : rest.Substring(sp + 1);
+			var parts = Head(rest);
+			string where = parts[0], text = parts[1];
 			var inputType = Builder.FindType("UIInput");
 			object input = null;
 			var go = Find(where);

@@ -1,7 +1,7 @@
 // The scene and prefab tables: what Unity's .unity and .prefab files would hold, as data.
 // Line form: "<path> : <Component>, <Component> : <setting>; <setting>"
 //   path: '/'-separated hierarchy; a scene line whose components are "@name" instantiates prefab <name> there.
-//   setting: "Comp.field=value" or "Comp.field.field=value" (through arrays: each element); "tag=X", "layer=N",
+//   setting: "Comp.field=value" or "Comp.field.field=value" (through arrays: each element; "a|b|c" gives each its own); "tag=X", "layer=N",
 //   "active=false". Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B
 //   ("[n]+A": each element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
 //   "{http}", "{tcp}", "{host}" = the settings; else a plain value. Components the Game assembly lacks are skipped
@@ -54,7 +54,7 @@ namespace Host
 			"UI Root (2D)/TrapBar : TweenPosition, TrapBarController",
 			"UI Root (2D)/Menu : MenuController, HideMenu",
 			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=[2]; CompDetailGridContoller.upgradePanel=[2]; CompDetailGridContoller.monsterCantUpgradePanel=UI Root (2D)/Monster/CantUpgrade",
-			"UI Root (2D)/Notice : NoticeController, NoticeItemController : NoticeController.uiGridObj=+UIGrid",
+			"UI Root (2D)/Notice : NoticeController, NoticeItemController : NoticeController.uiGridObj=+UIGrid; NoticeController.pfbNoticItem=@Props/NoticeItem; NoticeItemController.uiGridObj=+UIGrid; NoticeItemController.pfbNoticItem=@Props/NoticeAward",
 			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, ArrowController",
 			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom",
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
@@ -68,6 +68,7 @@ namespace Host
 			"UI Root (2D)/Menu/HeroPub : UIToggle, BoxCollider",
 			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.uiMutex=UI Root (2D)/Menu/HeroPub; HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub",
 			// The monster panels, each its own object; list items are cloned from the (inactive) Templates.
+			"UI Root (2D)/DragDropRoot : HeroDragDropRoot",
 			"UI Root (2D)/Monster/Templates :  : active=false",
 			"UI Root (2D)/Monster/Templates/PubItem : MonsterPubItem, UIToggle",
 			"UI Root (2D)/Monster/Templates/UpgradeItem : UpgradeMonsterItem, UIToggle",
@@ -75,10 +76,11 @@ namespace Host
 			"UI Root (2D)/Monster/Templates/SmithyItem : SmithyMonsterItem, UIToggle : SmithyMonsterItem.smithManage=UI Root (2D)/Monster/Smithy",
 			"UI Root (2D)/Monster/Templates/RecipeItem : RecipeItem, UIToggle",
 			"UI Root (2D)/Monster/Pub : MonsterPubManager : MonsterPubManager.grid=+UIGrid; MonsterPubManager.item=UI Root (2D)/Monster/Templates/PubItem; MonsterPubManager.itemBack=+UISprite",
-			"UI Root (2D)/Monster/Smithy : SmithyManage : SmithyManage.grid=+UIGrid; SmithyManage.item=UI Root (2D)/Monster/Templates/SmithyItem; SmithyManage.recipeGrid=+UIGrid; SmithyManage.recipeItem=UI Root (2D)/Monster/Templates/RecipeItem; SmithyManage.monsterPropert=[3]; SmithyManage.upgradeMonsterItem=[5]+SmithyMonsterItem; SmithyManage.upgradeMonsterItem.heroItemType=Team; SmithyManage.upgradeMonsterItem.smithManage=UI Root (2D)/Monster/Smithy; SmithyManage.workingButtom=UI Root (2D)/Monster/Smithy/Working; SmithyManage.beforeOperateButtom=UI Root (2D)/Monster/Smithy/Before",
+			"UI Root (2D)/Monster/Smithy : SmithyManage : SmithyManage.grid=+UIGrid; SmithyManage.item=UI Root (2D)/Monster/Templates/SmithyItem; SmithyManage.recipeGrid=+UIGrid; SmithyManage.recipeItem=UI Root (2D)/Monster/Templates/RecipeItem; SmithyManage.monsterPropert=[3]; SmithyManage.upgradeMonsterItem=[5]+SmithyMonsterItem; SmithyManage.upgradeMonsterItem.heroItemType=Team; SmithyManage.upgradeMonsterItem.smithManage=UI Root (2D)/Monster/Smithy; SmithyManage.upgradeMonsterItem.mPlace=1|2|3|4|5; SmithyManage.workingButtom=UI Root (2D)/Monster/Smithy/Working; SmithyManage.beforeOperateButtom=UI Root (2D)/Monster/Smithy/Before",
 			"UI Root (2D)/Monster/Smithy/Working : WorkingButtom : WorkingButtom.button=[3]; WorkingButtom.earnings=[2]",
 			"UI Root (2D)/Monster/Smithy/Before : BeforeOperateButtom : BeforeOperateButtom.consumableRequired=[3]",
-			"UI Root (2D)/Monster/MineralWork : MineralWorkManage",
+			"UI Root (2D)/Monster/Templates/MineralItem : SmithyMonsterItem, UIToggle : SmithyMonsterItem.smithManage=UI Root (2D)/Monster/MineralWork",
+			"UI Root (2D)/Monster/MineralWork : MineralWorkManage : MineralWorkManage.grid=+UIGrid; MineralWorkManage.item=UI Root (2D)/Monster/Templates/MineralItem; MineralWorkManage.monsterPropert=[3]; MineralWorkManage.upgradeMonsterItem=[5]+SmithyMonsterItem; MineralWorkManage.upgradeMonsterItem.heroItemType=Team; MineralWorkManage.upgradeMonsterItem.smithManage=UI Root (2D)/Monster/MineralWork; MineralWorkManage.upgradeMonsterItem.mPlace=1|2|3|4|5",
 			"UI Root (2D)/Monster/Evolution : MonsterEvolutionPanel : MonsterEvolutionPanel.grid=+UIGrid; MonsterEvolutionPanel.item=UI Root (2D)/Monster/Templates/EvolutionItem; MonsterEvolutionPanel.RightMonsterItem=UI Root (2D)/Monster/Evolution/Right; MonsterEvolutionPanel.upgradeMonsterItem=UI Root (2D)/Monster/Evolution/Right; MonsterEvolutionPanel.monsterPorpertBar=[6]",
 			"UI Root (2D)/Monster/Evolution/Right : EvolutionItem : EvolutionItem.heroItemType=InTeam",
 			"UI Root (2D)/Monster/Upgrade : MonsterUpgradePanelManager : MonsterUpgradePanelManager.Grid=+UIGrid; MonsterUpgradePanelManager.Item=UI Root (2D)/Monster/Templates/UpgradeItem; MonsterUpgradePanelManager.upgradeMonsterItem=[6]; MonsterUpgradePanelManager.upgradeMonsterItem.heroItemType=InTeam; MonsterUpgradePanelManager.levelUp=[4]; MonsterUpgradePanelManager.consumableRequired=[3]; MonsterUpgradePanelManager.monsterUpgradeEndPanel=UI Root (2D)/Monster/UpgradeEnd",
@@ -86,7 +88,7 @@ namespace Host
 			"UI Root (2D)/Monster/CantUpgrade : MonsterCantUpgradePanel",
 			"UI Root (2D)/Monster/Info : MonsterInfoPanel",
 			"UI Root (2D)/Monster/Summon : SummonMonsterManager : SummonMonsterManager.grid=+UIGrid; SummonMonsterManager.item=@Monster/SummonItem",
-			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid",
+			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid; PropController.propItemPrefab=@Props/PropItem; RankinglistController.rankinglistItemShowPrefab=@Props/RankingItem; RankinglistController.rankingListColor=[3]; RankinglistController.labelAwardList=[3]; PaymentController.pfbPaymentItem=@Props/PaymentItem; PaymentController.pfbPayAwardItem=@Props/PayAwardItem; RewardController.Prefab=@Props/RewardItem",
 		}.Concat(Teams()).ToArray();
 
 		// The three team panels (TeamShow, teamID 1-3) that TeamController and BattleBeforeController list, each with its five
@@ -128,6 +130,13 @@ namespace Host
 			"Battle/MonsterTrigger : SphereCollider, MonsterTrigger",
 			"Battle/RangeTrigger : SphereCollider, RangTrigger",
 			"Battle/Tombstone",
+			"Props/PropItem : UIToggle, PropItemShow",
+			"Props/RewardItem : RewardItem",
+			"Props/RankingItem : RankingListItemShow",
+			"Props/PaymentItem : PaymentItem",
+			"Props/PayAwardItem : PayAwardItem",
+			"Props/NoticeItem : NoticeItemShow",
+			"Props/NoticeAward : NoticeItemAwardShow",
 		};
 
 		// Plain VFX prefabs under Particals/.

@@ -64,12 +64,116 @@ public class HeroTests
 			var up = HeroUpgradeController.mIns;
 			Assert.True(up.buttonUpgrade.enabled, w.Show() + Errors());
 			UICamera.Tap(up.buttonUpgrade.gameObject);
-			Assert.True(w.RunUntil(() => rv.Level == 2), up.buttonUpgrade.onClick.Count + " srv " + w.Player.Heroes.Values.First().Level + " gold " + lv.gold + " ids " + rv.ID + "|" + string.Join(",", w.Player.Heroes.Keys) + Errors());
+			Assert.True(w.RunUntil(() => rv.Level == 2), w.Show() + Errors());
 			w.Run(1);
 			Assert.True(Errors() == "", Errors());
 			Assert.Equal(2, w.Player.Heroes.Values.First().Level);
-			Assert.Equal(gold - 100, lv.gold);
+			Assert.Equal(gold - 200, lv.gold);     // rolegrowing, ExpType 2, level 1: 200 gold
+			Assert.Equal(w.Player.Gold, lv.gold);
 			Assert.Equal("Lv. 2", up.labelLevel.text);
+		}
+	}
+
+	[Fact]
+	public void J26_PubChecks_HeroLimitShortGoldShortGems()
+	{
+		using (var w = TestWorld.Start(p => { p.Gold = 100; p.Diamond = 10; }))
+		{
+			int heroes = w.Player.Heroes.Count;
+			OpenPub(w);
+			w.Do("call HeroPub.GoldSummon");
+			Assert.True(w.Shows(10011), w.Show() + Errors());
+			w.Do("call HeroPub.DiaSummon");
+			Assert.True(w.Shows(10009), w.Show() + Errors());
+			w.Run(1);
+			Assert.Equal(heroes, w.Player.Heroes.Count);
+			Assert.Equal(heroes, LocalValue.mIns.roleValue.Count);
+		}
+		// ten heroes (config HeroNum) fill the pub: neither hire asks the server
+		using (var w = TestWorld.Start(p => { for (int i = p.Heroes.Count; i < 10; i++) p.Heroes[900000 + i] = new GameServer.Hero { OwnID = 900000 + i, RoleID = 201, Sp = 10 }; }))
+		{
+			OpenPub(w);
+			w.Do("call HeroPub.GoldSummon");
+			Assert.True(w.Shows(10125), w.Show() + Errors());
+			Assert.True(w.RunUntil(() => !w.Shows(10125)));
+			w.Do("call HeroPub.DiaSummon");
+			Assert.True(w.Shows(10125), w.Show() + Errors());
+			w.Run(1);
+			Assert.Equal(10, w.Player.Heroes.Count);
+			Assert.Equal(3000, w.Player.Gold);
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	static void SelectHero(TestWorld w, RoleValue rv)
+	{
+		var item = Object.FindObjectsOfType<HeroItem>().First(i => i.rv == rv && i.gameObject.activeInHierarchy);
+		UICamera.Tap(item.gameObject);
+		w.Run(1);
+	}
+
+	// The first hero's team is out fighting (10128); the second is at the heart's hero level limit (5); the third's
+	// price (200 gold) is more than the player has: the upgrade button is off for both.
+	[Fact]
+	public void J27_LevelUpChecks_HeroOutFightingLevelLimitShortGold()
+	{
+		using (var w = TestWorld.Start(p =>
+		{
+			p.Gold = 100;
+			p.TeamsOut[1] = 1e6;     // back in about 11 days of the server clock
+			p.Heroes[900001] = new GameServer.Hero { OwnID = 900001, RoleID = 201, Level = 5, Sp = 10 };
+			p.Heroes[900002] = new GameServer.Hero { OwnID = 900002, RoleID = 201, Level = 1, Sp = 10 };
+		}))
+		{
+			var lv = LocalValue.mIns;
+			var grid = CompDetailGridContoller.mIns;
+			var up = HeroUpgradeController.mIns;
+			w.Do("call HeroStorageListManage.Show");
+			w.Run(1);
+			UICamera.Tap(grid.compInfoButton[13].button.gameObject);
+			Assert.True(w.Shows(10128), w.Show() + Errors());
+			Assert.Equal(CastleState.Rank, HeroCastleStateController.mIns.castleState);
+
+			SelectHero(w, lv.roleValue.First(r => r.ID == "900001"));
+			UICamera.Tap(grid.compInfoButton[13].button.gameObject);
+			w.Run(0.5f);
+			Assert.True(up.body.activeSelf, w.Show() + Errors());
+			Assert.False(up.buttonUpgrade.enabled);
+			Assert.Equal(MLocalization.instance.Get("ui_cityinfo_10009"), up.labelMaxLevelHint.text);
+
+			UICamera.Tap(up.buttonReturn.gameObject);
+			w.Run(1);
+			Assert.Equal(CastleState.Rank, HeroCastleStateController.mIns.castleState);
+			SelectHero(w, lv.roleValue.First(r => r.ID == "900002"));
+			UICamera.Tap(grid.compInfoButton[13].button.gameObject);
+			w.Run(0.5f);
+			Assert.False(up.buttonUpgrade.enabled);
+			Assert.Equal(Color.red, up.labelConsumResource.color);
+			Assert.Equal("", up.labelMaxLevelHint.text);
+			UICamera.Tap(up.buttonUpgrade.gameObject);
+			w.Run(1);
+			Assert.True(w.Player.Heroes.Values.All(h => h.Level == (h.OwnID == 900001 ? 5 : 1)));
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	// J28: the castle's skill-upgrade button and the evolve handler only tell the player the feature is not there.
+	[Fact]
+	public void J28_EvolveAndSkillUpgrade_ShowNotAvailable()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var grid = CompDetailGridContoller.mIns;
+			w.Do("call HeroStorageListManage.Show");
+			w.Run(1);
+			Assert.True(grid.compInfoButton[16].gameObject.activeInHierarchy, w.Show() + Errors());
+			UICamera.Tap(grid.compInfoButton[16].button.gameObject);
+			Assert.True(w.Shows(10116), w.Show() + Errors());
+			Assert.True(w.RunUntil(() => !w.Shows(10116)));
+			w.Do("call CompDetailGridContoller.HeroEvolution");
+			Assert.True(w.Shows(10116), w.Show() + Errors());
+			Assert.Equal(CastleState.Rank, HeroCastleStateController.mIns.castleState);
+			Assert.True(Errors() == "", Errors());
 		}
 	}
 }

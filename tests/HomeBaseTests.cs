@@ -15,12 +15,30 @@ public class HomeBaseTests
 	static GroundCondition Row(int y) { return LocalData.mIns.groundCondition.Find(g => g.id == y); }
 	static bool Toast(TestWorld w, string key) { return w.Show().Contains("toast: " + MLocalization.instance.Get(key)); }
 
+	// A tap on the round menu's button that shows the sprite.
+	static void TapMenu(TestWorld w, string sprite)
+	{
+		w.Game.Step();
+		var b = UnityEngine.Object.FindObjectsOfType<CompInfoButton>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.buttonSprite.spriteName == sprite);
+		Assert.True(b != null, "no menu button " + sprite + ": " + w.Show());
+		UICamera.Tap(b.button.gameObject);
+		w.Game.Step();
+	}
+
+	// J10 from the round menu of a selected building: the upgrade button, then the panel's confirm button.
+	static void StartUpgrade(TestWorld w, BuildComponent bc, int panel)
+	{
+		TapMenu(w, "button_partupgrade");
+		UICamera.Tap(CompDetailGridContoller.mIns.upgradePanel[panel].confirmUpgrade.gameObject);
+		Assert.True(w.RunUntil(() => bc.IsUpgrading), w.Show());
+	}
+
 	// J6 up to the farmer's walk: tap the closed tile, then the round menu's dig button.
 	static void Dig(TestWorld w, int x, int y)
 	{
 		int farmers = LocalValue.mIns.currentFarmer;
 		UICamera.Tap(Tile(x, y).gameObject);
-		CompDetailGridContoller.mIns.DigMap();
+		TapMenu(w, "button_dig0");
 		Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == farmers - 1 && w.Player.Digging.ContainsKey((x, y))), w.Show());
 	}
 
@@ -82,7 +100,7 @@ public class HomeBaseTests
 			Dig(w, 10, 6);
 			Dig(w, 9, 6);
 			UICamera.Tap(Tile(8, 6).gameObject);
-			CompDetailGridContoller.mIns.DigMap();
+			TapMenu(w, "button_dig0");
 			Assert.True(w.Shows(10001), w.Show());
 			w.Run(1);
 			Assert.False(w.Player.Digging.ContainsKey((8, 6)));
@@ -90,7 +108,7 @@ public class HomeBaseTests
 		using (var w = TestWorld.Start(p => p.Gold = 10))
 		{
 			UICamera.Tap(Tile(10, 6).gameObject);
-			CompDetailGridContoller.mIns.DigMap();
+			TapMenu(w, "button_dig0");
 			Assert.True(Toast(w, "ui_main_10001"), w.Show());
 			w.Run(1);
 			Assert.Empty(w.Player.Digging);
@@ -105,7 +123,7 @@ public class HomeBaseTests
 		using (var w = TestWorld.Start())
 		{
 			Dig(w, 10, 6);
-			CompDetailGridContoller.mIns.SpeedUp();
+			TapMenu(w, "button_cdreduce");
 			w.Confirm();
 			Assert.True(w.RunUntil(() => Tile(10, 6).isOpen == GroundState.Open, 5), w.Show());
 			Assert.True(LocalValue.mIns.gem < 500);
@@ -114,7 +132,7 @@ public class HomeBaseTests
 			Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == 2), w.Show());
 			int gold = LocalValue.mIns.gold;
 			Dig(w, 9, 6);
-			CompDetailGridContoller.mIns.CancelUpgrade();
+			TapMenu(w, "button_cancel");
 			w.Confirm();
 			Assert.True(w.RunUntil(() => Tile(9, 6).isOpen == GroundState.Close && LocalValue.mIns.currentFarmer == 2), w.Show());
 			int refund = Row(6).GoldRequire >> 1;
@@ -131,7 +149,7 @@ public class HomeBaseTests
 		using (var w = TestWorld.Start())
 		{
 			UICamera.Tap(Tile(12, 6).gameObject);
-			CompDetailGridContoller.mIns.BombMap();
+			TapMenu(w, "button_bomb");
 			Assert.True(w.RunUntil(() => Tile(12, 6).isOpen == GroundState.Open), w.Show());
 			Assert.Equal(1, LocalValue.mIns.dictPropItemValue["1001"].ItemCount);
 			Assert.True(w.RunUntil(() => w.Player.Open.ContainsKey((12, 6))), w.Show());
@@ -146,7 +164,7 @@ public class HomeBaseTests
 		using (var w = TestWorld.Start(p => p.Items.Remove("1001")))
 		{
 			UICamera.Tap(Tile(12, 6).gameObject);
-			CompDetailGridContoller.mIns.BombMap();
+			TapMenu(w, "button_bomb");
 			Assert.True(w.Shows(10026), w.Show());
 			w.Run(1);
 			Assert.Contains(w.Player.Buildings.Values, b => b.TypeID == 8001);
@@ -166,6 +184,23 @@ public class HomeBaseTests
 			Assert.Equal(farmers + 1, LocalValue.mIns.currentFarmer);
 			Assert.Equal(farmers + 1, w.Player.TotalFarmers);
 			Assert.Equal(500 - cost, w.Player.Diamond);
+		}
+	}
+
+	[Fact]
+	public void BuyFarmerWhenNoneIsFree_ResumesTheWaitingDig()
+	{
+		using (var w = TestWorld.Start())
+		{
+			Dig(w, 10, 6);
+			Dig(w, 9, 6);
+			UICamera.Tap(Tile(8, 6).gameObject);
+			TapMenu(w, "button_dig0");
+			Assert.True(w.Shows(10001), w.Show());
+			w.Confirm();
+			Assert.True(w.RunUntil(() => w.Player.Digging.ContainsKey((8, 6))), w.Show());
+			Assert.Equal(3, w.Player.TotalFarmers);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.maxFarmer == 3 && LocalValue.mIns.currentFarmer == 0), w.Show());
 		}
 	}
 
@@ -195,9 +230,7 @@ public class HomeBaseTests
 		{
 			var heart = Comp(Of(w.Player, 2001).OwnID);
 			heart.Click(null);
-			CompDetailGridContoller.mIns.ShowUpgrade();
-			UICamera.Tap(CompDetailGridContoller.mIns.upgradePanel[1].confirmUpgrade.gameObject);   // the heart's (the defence's) panel
-			Assert.True(w.RunUntil(() => heart.IsUpgrading), w.Show());
+			StartUpgrade(w, heart, 1);   // the heart's (the defence's) panel
 			Assert.Equal(2000, LocalValue.mIns.gold);
 			Assert.Equal(1, LocalValue.mIns.currentFarmer);
 			Assert.True(w.RunUntil(() => LocalValue.mIns.heartBuilding.BuildingLevel == 2, 70), w.Show());
@@ -208,6 +241,34 @@ public class HomeBaseTests
 		}
 	}
 
+	[Fact]
+	public void UpgradeChecks_ShortOfGoldSendsNothing_AboveTheHeartsLevelShowsTheRedBar()
+	{
+		using (var w = TestWorld.Start(p => { p.Gold = 900; Of(p, 3001).TypeID = 3002; }))
+		{
+			var heart = Comp(Of(w.Player, 2001).OwnID);
+			heart.Click(null);
+			TapMenu(w, "button_partupgrade");
+			var panel = CompDetailGridContoller.mIns.upgradePanel[1];
+			Assert.Equal("button_common4", panel.confirmUpgradeSprite.spriteName);
+			UICamera.Tap(panel.confirmUpgrade.gameObject);
+			w.Run(1);
+			Assert.False(heart.IsUpgrading);
+			Assert.Equal(0, Of(w.Player, 2001).UpgradeEnd);
+
+			var mine = Comp(Of(w.Player, 3002).OwnID);   // its DungeonLevel 2 is above the heart's level 1
+			mine.Click(null);
+			TapMenu(w, "button_partupgrade");
+			panel = CompDetailGridContoller.mIns.upgradePanel[0];
+			Assert.True(panel.ShowRedBar.activeSelf);
+			Assert.Equal(string.Format(MLocalization.instance.Get("ui_info_10010"), 2), panel.Des.text);
+			UICamera.Tap(panel.confirmUpgrade.gameObject);
+			w.Run(1);
+			Assert.False(mine.IsUpgrading);
+			Assert.Equal(0, Of(w.Player, 3002).UpgradeEnd);
+		}
+	}
+
 	// J11
 	[Fact]
 	public void UpgradeSpeedUp_PaysGemsAndEndsAtOnce_UpgradeCancel_RefundsHalf()
@@ -215,24 +276,25 @@ public class HomeBaseTests
 		using (var w = TestWorld.Start())
 		{
 			var mine = Comp(Of(w.Player, 3001).OwnID);
-			mine.Upgrade();
-			Assert.True(w.RunUntil(() => mine.IsUpgrading), w.Show());
 			mine.Click(null);
-			CompDetailGridContoller.mIns.SpeedUp();
+			StartUpgrade(w, mine, 0);
+			TapMenu(w, "button_cdreduce");
 			w.Confirm();
 			Assert.True(w.RunUntil(() => mine.mBuildingInfo.BuildingID == 3002 && !mine.IsUpgrading, 5), w.Show());
 			Assert.True(LocalValue.mIns.gem < 500);
 			Assert.True(w.RunUntil(() => w.Player.Diamond == LocalValue.mIns.gem && Of(w.Player, 3002) != null), w.Show());
 
-			int gold = LocalValue.mIns.gold;
-			mine.Upgrade();
-			Assert.True(w.RunUntil(() => mine.IsUpgrading), w.Show());
-			CompDetailGridContoller.mIns.CancelUpgrade();
+			var heart = Comp(Of(w.Player, 2001).OwnID);
+			heart.Click(null);
+			StartUpgrade(w, heart, 1);
+			TapMenu(w, "button_cancel");
 			w.Confirm();
-			Assert.True(w.RunUntil(() => !mine.IsUpgrading && LocalValue.mIns.gold == gold - 800 + 400), w.Show());
-			Assert.Equal(3002, mine.mBuildingInfo.BuildingID);
-			Assert.True(w.RunUntil(() => w.Player.Gold == gold - 800 + 400), w.Show());
-			Assert.Equal(0, Of(w.Player, 3002).UpgradeEnd);
+			Assert.True(w.RunUntil(() => !heart.IsUpgrading && LocalValue.mIns.ore == 2000 - 500 + 250), w.Show());
+			Assert.Equal(3000 - 300 - 1000 + 500, LocalValue.mIns.gold);
+			Assert.Equal(2001, heart.mBuildingInfo.BuildingID);
+			Assert.True(w.RunUntil(() => w.Player.Iron == 2000 - 500 + 250), w.Show());
+			Assert.Equal(0, Of(w.Player, 2001).UpgradeEnd);
+			Assert.Equal(2, LocalValue.mIns.currentFarmer);
 		}
 	}
 
@@ -274,7 +336,7 @@ public class HomeBaseTests
 		{
 			var hatchery = Comp(Of(w.Player, 10001).OwnID);
 			hatchery.Click(null);
-			CompDetailGridContoller.mIns.Hatch();
+			TapMenu(w, "button_evolution");
 			var hc = CompDetailGridContoller.mIns.hatchController;
 			hc.Hatach();
 			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 2800), w.Show());
@@ -392,7 +454,7 @@ public class HomeBaseTests
 		{
 			var trap = Comp(9010);
 			trap.Click(null);
-			CompDetailGridContoller.mIns.Destruction();
+			TapMenu(w, "button_destroy");
 			w.Confirm();
 			Assert.True(w.RunUntil(() => !w.Player.Buildings.ContainsKey(9010) && Comp(9010) == null), w.Show());
 			Assert.Null(Tile(10, 4).buildingInfo);

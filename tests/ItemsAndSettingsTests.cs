@@ -35,4 +35,164 @@ public class ItemsAndSettingsTests
 			Assert.True(Errors() == "", Errors());
 		}
 	}
+
+	static void OnAndroid(Action action)
+	{
+		var platform = Application.platform;
+		Application.platform = RuntimePlatform.Android;
+		try { action(); }
+		finally { Application.platform = platform; }
+	}
+
+	[Fact]
+	public void J39_TextMailIsMarkedRead_RewardMailIsClaimedAndRemoved()
+	{
+		using (var w = TestWorld.Start(p => p.Mails.Add(new GameServer.Mail { Id = 900, Title = "News", Sender = "Server", Content = "Hello", Type = 0, Time = "2026-01-01 10:00" })))
+		{
+			var welcome = w.Player.Mails.First(m => m.Type == 1);
+			int gem = LocalValue.mIns.gem, bombs = LocalValue.mIns.dictPropItemValue["1001"].ItemCount;
+			w.Do("call NoticeController.Show");
+			w.Run(0.5f);
+			var shows = UnityEngine.Object.FindObjectsOfType<NoticeItemShow>().Where(s => s.item != null).ToList();
+			Assert.Equal(2, shows.Count);
+
+			UICamera.Tap(shows.First(s => s.item.ID == "900").gameObject);
+			Assert.True(w.RunUntil(() => w.Player.Mails.First(m => m.Id == 900).Read), w.Show() + Errors());
+			w.Game.Step(3);
+			Assert.True(LocalValue.mIns.dictNoticeItemValue["900"].IsRead);
+			Assert.Equal("1", NoticeController.mIns.newMailCountTxt.text);
+
+			UICamera.Tap(shows.First(s => s.item.ID == welcome.Id.ToString()).gameObject);
+			w.Game.Step(2);
+			UICamera.Tap(NoticeItemController.mIns.buttonOK.gameObject);
+			Assert.True(w.RunUntil(() => !LocalValue.mIns.dictNoticeItemValue.ContainsKey(welcome.Id.ToString())), w.Show() + Errors());
+			w.Run(1);
+			Assert.Equal(gem + welcome.Diamond, LocalValue.mIns.gem);
+			Assert.Equal(bombs + 1, LocalValue.mIns.dictPropItemValue["1001"].ItemCount);
+			Assert.DoesNotContain(welcome, w.Player.Mails);
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	[Fact]
+	public void J40_Rankings_ShowOwnRankAndOthers_SocietyAndFriendTabsShow10116()
+	{
+		using (var w = TestWorld.Start(p => { p.Competitive = 1000000; p.Wins = 3; p.Fights = 4; }))
+		{
+			var rc = RankinglistController.mIns;
+			w.Do("call RankinglistController.Show");
+			Assert.True(w.RunUntil(() => rc.labelIDValue.text == w.Name), w.Show() + Errors());
+			Assert.Equal("1", rc.labelNo_Value.text);
+			Assert.Equal("75%", rc.labelWinRateValue.text);
+			Assert.Equal("1000000", rc.labelMMValue.text);
+			Assert.Equal("500", rc.labelAwardList[0].text);
+			Assert.Contains(rc.uiGrid.GetComponentsInChildren<RankingListItemShow>(), r => r.lableName.text == w.Name);
+
+			UICamera.Tap(rc.buttonSociety.gameObject);
+			Assert.True(w.Shows(10116), w.Show());
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	static PaymentItem OpenPayment(TestWorld w)
+	{
+		w.Do("call PaymentController.Show");
+		w.Run(0.5f);
+		return UnityEngine.Object.FindObjectsOfType<PaymentItem>().First(i => i.gameObject.activeInHierarchy);
+	}
+
+	[Fact]
+	public void J41_BuyingGems_BillingAnswersUnpaid_Shows10121AndAddsNoGems()
+	{
+		using (var w = TestWorld.Start())
+		{
+			int gem = LocalValue.mIns.gem;
+			var item = OpenPayment(w);
+			OnAndroid(() => UICamera.Tap(item.uiButtonPayment.gameObject));
+			w.Game.Step();
+			Assert.True(w.Shows(10121), w.Show());
+			w.Run(4);
+			Assert.Equal(gem, LocalValue.mIns.gem);
+			Assert.Equal(gem, w.Player.Diamond);
+			Assert.Equal(0, LocalValue.mIns.payMoney);
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	[Fact]
+	public void PaidAnswer_IsCheckedWithTheServerFirst_WhichVerifiesNoOrder()
+	{
+		using (var w = TestWorld.Start())
+		{
+			int gem = LocalValue.mIns.gem;
+			var item = OpenPayment(w);
+			DownJoyPlugin.answerPaid = true;
+			try { OnAndroid(() => UICamera.Tap(item.uiButtonPayment.gameObject)); }
+			finally { DownJoyPlugin.answerPaid = false; }
+			w.Run(2);
+			Assert.False(w.Shows(10121), w.Show());
+			Assert.True(w.RunUntil(() => w.Shows(10121), 5), w.Show());
+			Assert.Equal(gem, LocalValue.mIns.gem);
+			Assert.Equal(0, LocalValue.mIns.payMoney);
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	[Fact]
+	public void J42_TopUpGift_ClaimedOnceReached_NotBefore()
+	{
+		using (var w = TestWorld.Start(p => p.Money = 60))
+		{
+			int gem = LocalValue.mIns.gem;
+			OpenPayment(w);
+			UICamera.Tap(PaymentController.mIns.uiButtonPayAward.gameObject);
+			w.Game.Step(2);
+			var gifts = UnityEngine.Object.FindObjectsOfType<PayAwardItem>().Where(g => g.giftValue != null).ToList();
+			Assert.Equal(new[] { 10, 50, 100 }, gifts.Select(g => g.giftValue.MoneyAmount).OrderBy(m => m).ToArray());
+
+			Assert.True(false, string.Join(",", gifts[0].uiButtonPayAward.GetComponents<Component>().Select(c => c.GetType().Name)) + " " + gifts[0].uiButtonPayAward.name+ " " + Host.Game.PathOf(gifts[0].uiButtonPayAward.gameObject));
+			UICamera.Tap(gifts.First(g => g.giftValue.MoneyAmount == 100).uiButtonPayAward.gameObject);
+			UICamera.Tap(gifts.First(g => g.giftValue.MoneyAmount == 10).uiButtonPayAward.gameObject);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gem == gem + 100), w.Show() + Errors());
+			w.Run(1);
+			Assert.Equal(1, gifts.First(g => g.giftValue.MoneyAmount == 10).giftValue.State);
+			Assert.False(gifts.First(g => g.giftValue.MoneyAmount == 10).uiButtonPayAward.isEnabled);
+			Assert.Equal(new[] { 10 }, w.Player.GiftsTaken.ToArray());
+			Assert.Equal(gem + 100, LocalValue.mIns.gem);
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	[Fact]
+	public void J43_SoundAndMusicToggles_LogOutBackToLogin_MemberCentreOnAndroid()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var set = SetManage.mIns;
+			try
+			{
+				UICamera.Tap(set.mToggle.gameObject);
+				UICamera.Tap(set.sToggle.gameObject);
+				Assert.True(AudioManager.mIns.bMuteMusic);
+				Assert.True(AudioManager.mIns.bMuteSound);
+				Assert.Equal("1", PlayerPrefs.GetString("MuteMusic"));
+				Assert.False(set.mGuan.activeSelf);
+			}
+			finally
+			{
+				AudioManager.mIns.SetMusicMute(false);
+				AudioManager.mIns.SetSoundMute(false);
+			}
+
+			int calls = DlBillingAndroid.Instance.memberCenterCalls;
+			OnAndroid(() => w.Do("call GameController.ToLogin"));
+			Assert.Equal(calls + 1, DlBillingAndroid.Instance.memberCenterCalls);
+			w.Run(1);
+			Assert.Equal("MapScene", w.Game.Scene);
+
+			w.Do("call GameController.ToLogin");
+			Assert.True(w.RunUntil(() => w.Game.Scene == "LoginScene"), w.Show());
+			Assert.True(Errors() == "", Errors());
+		}
+	}
 }

@@ -151,7 +151,7 @@ public class MonsterTests
 			w.Do("call MonsterCantUpgradePanel.UseMedicine");
 			w.Run(1);
 			Assert.Equal(100f, w.Player.Monsters[Target].Food);
-			Assert.Null(MonsterUpgradePanelManager.mIns);
+			Assert.True(MonsterUpgradePanelManager.mIns == null);   // the upgrade panel never opened
 		}
 		// no food chosen: nothing is sent; a food of rank 4 asks first (10025)
 		using (var w = TestWorld.Start(p => { p.Gold = 1000; p.Iron = 1000; p.Power = 1000; Monsters(p, (Target, 101, 1, 0f, 0), (Other, 111, 1, 0f, 0)); }))
@@ -210,21 +210,27 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J22_AssignWork_SendsTheMonsterToTheBuilding()
+	public void J22_AssignWork_SendsTheMonstersToTheTrainingGroundAndTheHeart()
 	{
-		int training = 0;
-		using (var w = TestWorld.Start(p => { training = BuildingOf(p, 14001); Monsters(p, (Target, 101, 1, 0f, 0)); }))
+		int training = 0, heart = 0;
+		using (var w = TestWorld.Start(p => { training = BuildingOf(p, 14001); heart = BuildingOf(p, 2001); Monsters(p, (Target, 101, 1, 0f, 0), (Other, 102, 1, 0f, 0)); }))
 		{
-			OpenWork(w, training);
-			var slot = Live<SmithyMonsterItem>().First(i => i.heroItemType == HeroItemType.Team);
-			Tap(w, slot.OnClick);
-			w.Run(0.5f);
-			var stored = Live<SmithyMonsterItem>().First(i => i.heroItemType == HeroItemType.Storage && i.mBuildingInfo != null && i.mBuildingInfo.buildID == Target);
-			Tap(w, stored.OnClick);
-			w.Run(1.5f);
-			w.Do("call SmithyManage.SetWorkMonsters");
-			Assert.True(w.RunUntil(() => w.Player.Monsters[Target].BuildID == training), w.Show() + Errors());
-			Assert.Equal(training, Stored(Target).roleValue.homeID);
+			foreach (var (building, monster, panel) in new[] { (training, Target, "SmithyManage"), (heart, Other, "MineralWorkManage") })
+			{
+				OpenWork(w, building);
+				OperateBase work = panel == "SmithyManage" ? (OperateBase)SmithyManage.mIns : MineralWorkManage.mIns;
+				Tap(w, work.upgradeMonsterItem[0].OnClick);
+				w.Run(0.5f);
+				var stored = work.grid.GetComponentsInChildren<SmithyMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == monster);
+				Tap(w, stored.OnClick);
+				w.Run(1.5f);
+				w.Do("call " + panel + ".SetWorkMonsters");
+				Assert.True(w.RunUntil(() => w.Player.Monsters[monster].BuildID == building), w.Show() + Errors());
+				Assert.Equal(building, Stored(monster).roleValue.homeID);
+				Assert.Equal(1, w.Player.Monsters[monster].Place);
+				w.Do("call " + panel + ".Close");
+				w.Run(0.5f);
+			}
 		}
 	}
 
@@ -240,9 +246,10 @@ public class MonsterTests
 		}))
 		{
 			OpenWork(w, training);
-			Tap(w, Live<SmithyMonsterItem>().First(i => i.heroItemType == HeroItemType.Team).OnClick);
+			Tap(w, SmithyManage.mIns.upgradeMonsterItem[0].OnClick);
 			Assert.True(w.Shows(10029), w.Show());
-			Assert.DoesNotContain(Live<SmithyMonsterItem>(), i => i.heroItemType == HeroItemType.Storage && i.mBuildingInfo != null);
+			w.Run(0.5f);
+			Assert.Empty(SmithyManage.mIns.grid.GetComponentsInChildren<SmithyMonsterItem>());
 		}
 	}
 

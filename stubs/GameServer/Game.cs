@@ -338,7 +338,8 @@ namespace GameServer
 				"hero", Arr(p.Heroes.Values.Select(h => (object)D("OwnID", h.OwnID.ToString(), "RoleID", h.RoleID, "HeroPlace", h.Place,
 					"HeroLevel", h.Level, "Team", h.Team, "IsLocked", h.Locked, "HeroSkillLevel", h.SkillLevel, "RoleSpCurr", h.Sp, "SpTime", 0))),
 				"item", Arr(p.Items.Select(i => (object)D("ItemID", i.Key, "Num", i.Value))),
-				"gift", Arr(p.GiftsTaken.Select(g => (object)D("id", g))),
+				"gift", Arr(T["gift"].Where(g => g.Int("MoneyAmount") <= p.Money && !p.GiftsTaken.Contains(g.Int("MoneyAmount")))   // reached, not claimed
+					.Select(g => (object)D("id", g.Int("MoneyAmount")))),
 				"mailBox", Arr(p.Mails.Select(m => (object)D("id", m.Id.ToString(), "title", m.Title, "sender", m.Sender, "Time", m.Time,
 					"content", m.Content, "type", m.Type, "status", m.Read ? "0" : "1",
 					"DiamondEtc", m.Diamond != 0 ? (object)m.Diamond : null, "IronEtc", m.Iron != 0 ? (object)m.Iron : null,
@@ -393,6 +394,14 @@ namespace GameServer
 			}
 			else p.Add(0, 0, 0, -q.I("dia"));
 			p.Digging.Remove(t);
+			if (p.Buried.TryGetValue(t, out int found) && T.Building(found) != null)
+			{
+				// the find (bounty) is placed on the tile, which stays closed under it
+				p.Buried.Remove(t);
+				Dictionary<string, object> bounty = Message(200);
+				bounty["bounty"] = D("typeID", found, "ownID", AddBuilding(p, found, t.x, t.y, false).OwnID);
+				return bounty;
+			}
 			if (!p.Open.ContainsKey(t)) p.Digs++;
 			p.Open[t] = 0;
 			Dictionary<string, object> answer = Message(200);

@@ -72,6 +72,8 @@ namespace GameServer
 
 		/// <summary>Open tiles: (x, y) -> decoration id.</summary>
 		public Dictionary<(int x, int y), int> Open = new Dictionary<(int, int), int>();
+		/// <summary>What a finished dig finds under a tile: (x, y) -> building type (a chest or an undeveloped mine).</summary>
+		public Dictionary<(int x, int y), int> Buried = new Dictionary<(int, int), int>();
 		/// <summary>Tiles being dug: (x, y) -> end time.</summary>
 		public Dictionary<(int x, int y), double> Digging = new Dictionary<(int, int), double>();
 		public SortedDictionary<int, Building> Buildings = new SortedDictionary<int, Building>();

@@ -3,8 +3,8 @@
  * written from the game's callers.
  * - Sign-in: onLogin is raised only when the host asks, through DownJoyPlugin.RaiseLogin(memberId, token)
  *   (on a device the SDK's login screen does this).
- * - Billing: Pay(money, productInfo, cpInfo) has the shape of PaymentController.onPay, which the host
- *   hooks it to (on a device the plug-in does). It always answers unpaid: onPayResult(false, ...).
+ * - Billing: Pay(money, productInfo, cpInfo) has the shape of PaymentController.onPay, which the plug-in
+ *   hooks itself to on first use (on a device its Android glue does). It always answers unpaid: onPayResult(false, ...).
  *   Only a test may set answerPaid, and then it answers onPayResult(true, orderNo) with a new order number.
  * - DlBillingAndroid.Instance.enterMemberCenter only records the call (memberCenterCalls and the two
  *   callback names) and does nothing else.
@@ -21,6 +21,11 @@ public static class DownJoyPlugin
 	public static bool answerPaid;
 
 	private static int orderCount;
+
+	static DownJoyPlugin()
+	{
+		PaymentController.onPay += Pay;
+	}
 
 	public static void RaiseLogin(string memberId, string token)
 	{
