@@ -15,6 +15,7 @@ namespace Host
 		readonly Dictionary<Type, Component> singletons = new Dictionary<Type, Component>();
 		readonly Dictionary<string, string[]> extras;
 		readonly HashSet<string> startInactive, prefabFields;
+		readonly Dictionary<string, string> trees;
 		readonly Dictionary<string, string> fieldBlanks;
 		const int MaxDepth = 3;
 
@@ -24,6 +25,7 @@ namespace Host
 			extras = Scenes.PlaceholderExtras.Select(Split).ToDictionary(p => p[0], p => List(p[1]));
 			startInactive = new HashSet<string>(Scenes.StartInactive);
 			prefabFields = new HashSet<string>(Scenes.PrefabFields);
+			trees = Scenes.Trees.Select(Split).ToDictionary(p => p[0], p => p[1]);
 			fieldBlanks = Scenes.FieldBlanks.ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
 		}
 
@@ -72,8 +74,19 @@ namespace Host
 				var added = AddComponents(go, p.Length > 1 ? List(p[1]) : new string[0]);
 				Apply(go, p.Length > 2 ? p[2] : "", added, null);
 				foreach (var c in added) Fill(c, 0, false);
+				string tree;
+				if (trees.TryGetValue(path, out tree)) Tree(go, tree);
 				return go;
 			});
+		}
+
+		// A Behavior's branches from Scenes.Trees; the game's code starts it.
+		static void Tree(GameObject go, string tree)
+		{
+			var b = go.GetComponent<BehaviorDesigner.Runtime.Behavior>() ?? go.AddComponent<BehaviorDesigner.Runtime.Behavior>();
+			b.startWhenEnabled = false;
+			foreach (var branch in tree.Split('|'))
+				b.AddBranch(List(branch).Select(n => (BehaviorDesigner.Runtime.Tasks.Task)Activator.CreateInstance(FindType(n))).ToArray());
 		}
 
 		static GameObject PrefabNamed(string name) { return Resources.Load(name, typeof(GameObject)) as GameObject; }
@@ -219,6 +232,8 @@ namespace Host
 				return;
 			}
 			var f = target == null ? null : target.GetType().GetField(path[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			var pr = f != null || target == null ? null : target.GetType().GetProperty(path[i]);   // a property (Collider.isTrigger)
+			if (pr != null && i + 1 == path.Length) { pr.SetValue(target, Value(pr.PropertyType, val, (Component)target, pr.Name, roots)); return; }
 			if (f == null) { Missing.Add(key); return; }
 			if (i + 1 < path.Length) Set(f.GetValue(target), path, i + 1, val, roots, key);
 			else f.SetValue(target, Value(f.FieldType, val, (Component)target, f.Name, roots));
@@ -233,10 +248,10 @@ namespace Host
 			}
 			int plus = val.IndexOf('+');
 			var more = plus < 0 ? null : List(val.Substring(plus + 1));
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))   // "[n]" blanks, or one object by path
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))   // "[n]" blanks, or objects by path ("a,b")
 			{
 				var e = t.GetGenericArguments()[0];
-				var items = val.StartsWith("[") ? (Array)Value(e.MakeArrayType(), val, owner, field, roots) : new[] { Value(e, val, owner, field, roots) };
+				var items = val.StartsWith("[") ? (Array)Value(e.MakeArrayType(), val, owner, field, roots) : val.Split(',').Select(v => Value(e, v.Trim(), owner, field, roots)).ToArray();
 				var list = (System.Collections.IList)Activator.CreateInstance(t);
 				foreach (var x in items) list.Add(x);
 				return list;

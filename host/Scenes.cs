@@ -126,9 +126,9 @@ namespace Host
 			"Hero/HeroItem : HeroItem, BoxCollider",
 			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha; SummonMonsterItem.summonType.summonMonsterSuccessed.property=[6]",
 			"Battle/Bullet : Bullet",
-			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger",
-			"Battle/MonsterTrigger : SphereCollider, MonsterTrigger",
-			"Battle/RangeTrigger : SphereCollider, RangTrigger",
+			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger : SphereCollider.isTrigger=true",
+			"Battle/MonsterTrigger : SphereCollider, MonsterTrigger : SphereCollider.isTrigger=true; layer=12",
+			"Battle/RangeTrigger : SphereCollider, RangTrigger : SphereCollider.isTrigger=true",
 			"Battle/Tombstone",
 			"Props/PropItem : UIToggle, PropItemShow",
 			"Props/RewardItem : RewardItem",
@@ -137,6 +137,15 @@ namespace Host
 			"Props/PayAwardItem : PayAwardItem",
 			"Props/NoticeItem : NoticeItemShow",
 			"Props/NoticeAward : NoticeItemAwardShow",
+		};
+
+		// The behavior trees (Behavior Designer assets) of the fighters, from the game's tasks: "prefab : branch | branch",
+		// tried in order each frame, each branch a sequence. Heroes (Monster/Monster) walk to the nearest mine the captain's
+		// path search finds, help each other and fight what comes in range; defending monsters (ComponentBuild, type 6) fight
+		// and chase. Towers drop theirs (TowerController.Initial). BattleInfo and MonsterController start them.
+		public static readonly string[] Trees = {
+			"Monster/Monster : IsDead | IsGameOver | HasAttackTarget, Attack | FindClosedAttacker, MoveToMoveTarget | HasMoveTarget, MoveToMoveTarget | AssistTeam, MoveToMoveTarget | FindMinMine",
+			"ComponentBuild : IsDead | IsGameOver | HasAttackTarget, Attack | FindClosedAttacker, MoveToMoveTarget | HasMoveTarget, MoveToMoveTarget",
 		};
 
 		// Plain VFX prefabs under Particals/.

@@ -1,7 +1,7 @@
 /*
  * The hero skill-upgrade panel, the sibling of HeroEvolutionController: a storage grid of heroes
  * and a one-place team grid where the hero to upgrade is dropped (HeroItem moves the items between
- * them). A hero in the team grid selects it and enables the upgrade button.
+ * them). A hero in the team grid selects it.
  */
 using UnityEngine;
 
@@ -16,8 +16,6 @@ public class HeroSkillUpgradeController : MonoBehaviour
     public GameObject teamGrid;
 
     public UIScrollView scrollView;
-
-    public UIButton buttonSkillUpgrade;
 
     public bool isSelected;
 
@@ -34,8 +32,6 @@ public class HeroSkillUpgradeController : MonoBehaviour
     public void UpdateSkillUpgradeState()
     {
         HeroItem hiTeam = teamGrid.GetComponentInChildren<HeroItem>();
-
-        buttonSkillUpgrade.enabled = hiTeam != null && hiTeam.rv != null;
 
         if (hiTeam != null && hiTeam.rv == null)
         {

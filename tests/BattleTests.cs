@@ -38,15 +38,15 @@ public class BattleTests
 			bool ok = w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.AttackOffline && BattleController.mIns != null && BattleController.mIns.body.activeSelf, 20);
 			output.WriteLine("battle " + ok + " scene " + w.Game.Scene + " state " + LocalValue.mIns.gameState);
 			var bc = BattleController.mIns;
+			w.Game.Step(5);
 			output.WriteLine("mines " + bc.mineBattleInfo.Count + " comps " + BuildComponent.BuildComponentList.Count + " attack " + LocalValue.mIns.attackTeam.Count);
 			output.WriteLine("guide " + LocalValue.mIns.guideState + " btn active " + bc.buttonBattle.gameObject.activeInHierarchy + " enabled " + bc.buttonBattle.isEnabled + " handlers " + bc.buttonBattle.onClick.Count + " bcactive " + bc.gameObject.activeInHierarchy + " " + Host.Game.PathOf(bc.buttonBattle.gameObject) + " back " + bc.buttonBack.onClick.Count + " same " + (bc == UnityEngine.Object.FindObjectOfType<BattleController>()) + " bt " + bc.battleTime + " bm " + (BattleManager.mIns.gameObject == bc.gameObject));
 			foreach (var e in PlayerLoop.exceptions) output.WriteLine("EXC " + e.GetType().Name + " " + e.Message + " " + e.StackTrace.Split('\n')[0]);
 			output.WriteLine("started " + typeof(MonoBehaviour).GetField("m_Started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc) + " live " + typeof(MonoBehaviour).GetField("m_Live", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc));
 			var beh = (System.Collections.IList)typeof(PlayerLoop).GetField("s_Behaviours", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 			output.WriteLine("inloop " + beh.Contains(bc) + " n " + beh.Count + " tmpl " + typeof(GameObject).GetField("m_Template", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc.gameObject) + " destroyed " + typeof(UnityEngine.Object).GetField("m_Destroyed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc));
-			try { typeof(BattleController).GetMethod("Start", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(bc, null); } catch (Exception e) { output.WriteLine("START " + e.InnerException); }
 			output.WriteLine("handlers now " + bc.buttonBattle.onClick.Count + " bt " + bc.battleTime);
-			try { bc.BeginClick(); } catch (Exception e) { output.WriteLine("BEGIN " + e); }
+			UICamera.Tap(bc.buttonBattle.gameObject);
 			output.WriteLine("heroes direct " + bc.heros.Count);
 			w.Game.Step(3);
 			output.WriteLine("heroes " + bc.heros.Count + " captain " + (bc.captainHero != null));

@@ -91,6 +91,22 @@ public class HomeBaseTests
 	}
 
 	[Fact]
+	public void DigThatFindsAChest_PutsTheChestOnTheTileWhichStaysClosed()
+	{
+		using (var w = TestWorld.Start(p => p.Buried[(10, 6)] = 5002))
+		{
+			Dig(w, 10, 6);
+			Assert.True(w.RunUntil(() => BuildComponent.BuildComponentList.Exists(c => c.mBuildingInfo.BuildingID == 5002), Row(6).Cdtime + 10), w.Show());
+			var chest = BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo.BuildingID == 5002);
+			Assert.Same(chest.mBuildingInfo, Tile(10, 6).buildingInfo);
+			Assert.Equal(GroundState.Close, Tile(10, 6).isOpen);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == 2), w.Show());
+			Assert.Equal(10, w.Player.Buildings[chest.mBuildingInfo.buildID].X);
+			Assert.False(w.Player.Open.ContainsKey((10, 6)));
+		}
+	}
+
+	[Fact]
 	public void DigChecks_ClosedNeighbours_NoFreeFarmer_ShortResources()
 	{
 		using (var w = TestWorld.Start())

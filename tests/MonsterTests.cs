@@ -210,12 +210,12 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J22_AssignWork_SendsTheMonstersToTheTrainingGroundAndTheHeart()
+	public void J22_AssignWork_SendsTheMonstersToTheTrainingGroundAndTheMine()
 	{
-		int training = 0, heart = 0;
-		using (var w = TestWorld.Start(p => { training = BuildingOf(p, 14001); heart = BuildingOf(p, 2001); Monsters(p, (Target, 101, 1, 0f, 0), (Other, 102, 1, 0f, 0)); }))
+		int training = 0, mine = 0;
+		using (var w = TestWorld.Start(p => { training = BuildingOf(p, 14001); mine = BuildingOf(p, 3001); Monsters(p, (Target, 101, 1, 0f, 0), (Other, 102, 1, 0f, 0)); }))
 		{
-			foreach (var (building, monster, panel) in new[] { (training, Target, "SmithyManage"), (heart, Other, "MineralWorkManage") })
+			foreach (var (building, monster, panel) in new[] { (training, Target, "SmithyManage"), (mine, Other, "MineralWorkManage") })
 			{
 				OpenWork(w, building);
 				OperateBase work = panel == "SmithyManage" ? (OperateBase)SmithyManage.mIns : MineralWorkManage.mIns;
