@@ -88,7 +88,8 @@ namespace Host
 			"UI Root (2D)/Monster/CantUpgrade : MonsterCantUpgradePanel",
 			"UI Root (2D)/Monster/Info : MonsterInfoPanel",
 			"UI Root (2D)/Monster/Summon : SummonMonsterManager : SummonMonsterManager.grid=+UIGrid; SummonMonsterManager.item=@Monster/SummonItem",
-			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, RewardController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid; PropController.propItemPrefab=@Props/PropItem; RankinglistController.rankinglistItemShowPrefab=@Props/RankingItem; RankinglistController.rankingListColor=[3]; RankinglistController.labelAwardList=[3]; PaymentController.pfbPaymentItem=@Props/PaymentItem; PaymentController.pfbPayAwardItem=@Props/PayAwardItem; RewardController.Prefab=@Props/RewardItem",
+			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid; PropController.propItemPrefab=@Props/PropItem; RankinglistController.rankinglistItemShowPrefab=@Props/RankingItem; RankinglistController.rankingListColor=[3]; RankinglistController.labelAwardList=[3]; PaymentController.pfbPaymentItem=@Props/PaymentItem; PaymentController.pfbPayAwardItem=@Props/PayAwardItem",
+			"UI Root (2D)/Reward : RewardController : RewardController.Prefab=@Props/RewardItem",   // its children are the reward icons it clears
 		}.Concat(Teams()).ToArray();
 
 		// The three team panels (TeamShow, teamID 1-3) that TeamController and BattleBeforeController list, each with its five
@@ -127,7 +128,7 @@ namespace Host
 			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha; SummonMonsterItem.summonType.summonMonsterSuccessed.property=[6]",
 			"Battle/Bullet : Bullet",
 			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger : SphereCollider.isTrigger=true",
-			"Battle/MonsterTrigger : SphereCollider, MonsterTrigger : SphereCollider.isTrigger=true; layer=12",
+			"Battle/MonsterTrigger : SphereCollider, Rigidbody, MonsterTrigger : SphereCollider.isTrigger=true; Rigidbody.isKinematic=true; layer=12",
 			"Battle/RangeTrigger : SphereCollider, RangTrigger : SphereCollider.isTrigger=true",
 			"Battle/Tombstone",
 			"Props/PropItem : UIToggle, PropItemShow",

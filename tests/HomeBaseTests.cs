@@ -323,6 +323,7 @@ public class HomeBaseTests
 			var chest = Comp(Of(w.Player, 5001).OwnID);
 			chest.Click(null);
 			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 3200 && LocalValue.mIns.gem == 505), w.Show());
+			Assert.True(w.RunUntil(() => RewardController.mIns.GetComponentsInChildren<RewardItem>().Any(r => r.num.text == "+5")), w.Show());
 			Assert.True(w.RunUntil(() => chest == null), w.Show());
 			Assert.DoesNotContain(w.Player.Buildings.Values, b => b.TypeID == 5001);
 		}
@@ -393,9 +394,14 @@ public class HomeBaseTests
 		var item = TrapBarController.mIns.TrapGrid.GetComponentsInChildren<CommodityBase>().First(c => c.gameObject.activeSelf);
 		item.ClickBuiltNewWidget(item.mBuildingInfo);
 		var trap = BuildComponent.BuildComponentList.Last();
+		DropAndTick(w, trap, x, y);
+		return trap;
+	}
+
+	static void DropAndTick(TestWorld w, BuildComponent trap, int x, int y)
+	{
 		DragTo(w, trap, x, y);
 		UICamera.Tap(trap.affirm[1]);
-		return trap;
 	}
 
 	static void AddTraps(GameServer.Player p, params int[] xs)
@@ -409,7 +415,12 @@ public class HomeBaseTests
 	{
 		using (var w = TestWorld.Start())
 		{
-			var trap = PlaceTrap(w, 10, 4);
+			var trap = PlaceTrap(w, 10, 7);      // closed ground: CanDrop refuses, the trap stays attached
+			w.Run(1);
+			Assert.Equal(0, trap.mBuildingInfo.buildID);
+			Assert.Equal(TouchState.Attach, trap.GetTouchState());
+			Assert.DoesNotContain(w.Player.Buildings.Values, b => b.TypeID == 4001);
+			DropAndTick(w, trap, 10, 4);
 			Assert.True(w.RunUntil(() => trap.mBuildingInfo.buildID > 0 && trap.GetTouchState() == TouchState.Used), w.Show());
 			var b = w.Player.Buildings[trap.mBuildingInfo.buildID];
 			Assert.Equal((4001, 10, 4), (b.TypeID, b.X, b.Y));

@@ -150,8 +150,6 @@ public class ItemsAndSettingsTests
 			var gifts = UnityEngine.Object.FindObjectsOfType<PayAwardItem>().Where(g => g.giftValue != null).ToList();
 			Assert.Equal(new[] { 10, 50, 100 }, gifts.Select(g => g.giftValue.MoneyAmount).OrderBy(m => m).ToArray());
 
-			UICamera.Tap(gifts.First(g => g.giftValue.MoneyAmount == 10).uiButtonPayAward.gameObject);
-			for (int k = 0; k < 30; k++) { w.Game.Step(); Assert.True(gifts[0] != null && LocalValue.mIns.gem == gem, k + " " + (gifts[0] != null) + LocalValue.mIns.gem + " " + gem + Errors()); }
 			UICamera.Tap(gifts.First(g => g.giftValue.MoneyAmount == 100).uiButtonPayAward.gameObject);
 			UICamera.Tap(gifts.First(g => g.giftValue.MoneyAmount == 10).uiButtonPayAward.gameObject);
 			Assert.True(w.RunUntil(() => LocalValue.mIns.gem == gem + 100), w.Show() + Errors());

@@ -310,6 +310,7 @@ public class MonsterTests
 			Assert.True(w.RunUntil(() => LocalValue.mIns.workingCompDic[training].IsWorkingEnd()), w.Show() + Errors());
 			Assert.True(w.Player.Productions[training].End < 3600);
 			Assert.True(LocalValue.mIns.gem < gems);
+			Assert.Equal(LocalValue.mIns.gem, w.Player.Diamond);
 
 			w.Do("call WorkingButtom.CancelWorking");
 			TapConfirm(w, "AlternativeDialog");

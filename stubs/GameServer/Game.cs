@@ -592,7 +592,7 @@ namespace GameServer
 			int level = Math.Max(1, row.Int("BuildingLevel", 1));
 			int gold = 200 * level, diamond = 5 * level;
 			p.Add(gold, 0, 0, diamond);
-			return D("GoldEtc", gold, "DiamondEtc", diamond, "id", b.OwnID);
+			return D("GoldEtc", gold, "DiamondEtc", diamond);   // no "id": the game would name the building a dig found
 		}
 
 		/// <summary>The role a new monster gets: the given one when the role table has it, else the next monster role.</summary>
@@ -620,9 +620,25 @@ namespace GameServer
 		object ProduceFast(Player p, Req q)
 		{
 			if (!p.Productions.TryGetValue(q.I("buildid"), out Production x)) return Failure(NotAllowed);
+			p.Add(0, 0, 0, -GemsFor(Left(x.End, Now)));   // the client sends no price: the one it charges itself
 			x.End = Now;
 			return Success();
 		}
+
+		/// <summary>Gems for skipping the given seconds, reckoned as the client does (LocalValue.DiamonCost, from the config rows cdtime and diamondper).</summary>
+		int GemsFor(int time)
+		{
+			float[] t = Floats("cdtime"), n = Floats("diamondper");
+			if (t.Length < 5 || n.Length < t.Length) return 0;
+			if (time <= t[0]) return (int)(n[0] / t[0]);
+			if (time > t[4]) return (int)(time / t[4]);
+			for (int i = 1; i < t.Length; i++)
+				if (time < t[i]) return (int)((time - t[i - 1]) / n[i] + t[i - 1] / n[i - 1]);
+			return 0;
+		}
+
+		float[] Floats(string key) => (T["config"].FirstOrDefault(c => c.Str("key") == key)?.Str("value") ?? "")
+			.Split(',', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 
 		object ProduceFinish(Player p, Req q)
 		{

@@ -100,6 +100,12 @@ namespace UnityEngine
 		}
 	}
 
+	// A body for the physics: trigger messages need one on either collider (or a parent of it), as in Unity.
+	public class Rigidbody : Component
+	{
+		public bool isKinematic;
+	}
+
 	public class SphereCollider : Collider
 	{
 		[SerializeField] Vector3 m_Center = Vector3.zero;

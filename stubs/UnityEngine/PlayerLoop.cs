@@ -565,6 +565,7 @@ namespace UnityEngine
 				{
 					Collider b = all[j];
 					if (i == j || a.m_GameObject == b.m_GameObject || (b.isTrigger && j < i)) continue;
+					if (a.m_GameObject.GetComponentInParent<Rigidbody>() == null && b.m_GameObject.GetComponentInParent<Rigidbody>() == null) continue;
 					if (!a.Overlaps(b)) continue;
 					long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
 					now.Add(key);

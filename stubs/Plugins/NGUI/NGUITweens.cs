@@ -18,7 +18,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
-	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
 
@@ -49,12 +48,6 @@ public abstract class UITweener : MonoBehaviour
 			}
 			return mAmountPerDelta;
 		}
-	}
-
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
 	}
 
 	public Direction direction { get { return amountPerDelta < 0f ? Direction.Reverse : Direction.Forward; } }
@@ -131,22 +124,13 @@ public abstract class UITweener : MonoBehaviour
 				val = val - Mathf.Sin(val * pi2) / pi2;
 				break;
 			case Method.BounceIn:
-				val = 1f - Bounce(1f - val);
+				val = 1f - iTween.BounceOut(1f - val);
 				break;
 			case Method.BounceOut:
-				val = Bounce(val);
+				val = iTween.BounceOut(val);
 				break;
 		}
 		OnUpdate(val, isFinished);
-	}
-
-	static float Bounce(float val)
-	{
-		if (val < 1f / 2.75f) return 7.5625f * val * val;
-		if (val < 2f / 2.75f) { val -= 1.5f / 2.75f; return 7.5625f * val * val + 0.75f; }
-		if (val < 2.5f / 2.75f) { val -= 2.25f / 2.75f; return 7.5625f * val * val + 0.9375f; }
-		val -= 2.625f / 2.75f;
-		return 7.5625f * val * val + 0.984375f;
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
@@ -216,24 +200,6 @@ public class TweenPosition : UITweener
 	{
 		value = from * (1f - factor) + to * factor;
 	}
-
-	/// <summary>As the editor does for a new tween: start and end at the current value.</summary>
-	public void SetStartToCurrentValue() { from = value; }
-
-	public void SetEndToCurrentValue() { to = value; }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition comp = UITweener.Begin<TweenPosition>(go, duration);
-		comp.from = comp.value;
-		comp.to = pos;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
 }
 
 public class TweenScale : UITweener
@@ -250,24 +216,6 @@ public class TweenScale : UITweener
 	protected override void OnUpdate(float factor, bool isFinished)
 	{
 		value = from * (1f - factor) + to * factor;
-	}
-
-	/// <summary>As the editor does for a new tween: start and end at the current value.</summary>
-	public void SetStartToCurrentValue() { from = value; }
-
-	public void SetEndToCurrentValue() { to = value; }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
-		comp.from = comp.value;
-		comp.to = scale;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
 	}
 }
 
@@ -298,11 +246,6 @@ public class TweenAlpha : UITweener
 	{
 		value = Mathf.Lerp(from, to, factor);
 	}
-
-	/// <summary>As the editor does for a new tween: start and end at the current value.</summary>
-	public void SetStartToCurrentValue() { from = value; }
-
-	public void SetEndToCurrentValue() { to = value; }
 
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
 	{
@@ -348,23 +291,5 @@ public class TweenColor : UITweener
 			Mathf.Lerp(from.g, to.g, factor),
 			Mathf.Lerp(from.b, to.b, factor),
 			Mathf.Lerp(from.a, to.a, factor));
-	}
-
-	/// <summary>As the editor does for a new tween: start and end at the current value.</summary>
-	public void SetStartToCurrentValue() { from = value; }
-
-	public void SetEndToCurrentValue() { to = value; }
-
-	public static TweenColor Begin(GameObject go, float duration, Color color)
-	{
-		TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
-		comp.from = comp.value;
-		comp.to = color;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
 	}
 }

@@ -1,9 +1,9 @@
-// Stand-in for iTween (the third-party tweening library): MoveTo/MoveBy/RotateTo/ScaleTo/ValueTo/
+// Stand-in for iTween (the third-party tweening library): MoveTo/MoveBy/RotateTo/ValueTo/
 // ShakePosition/Stop/Pause/Hash. Each call adds an iTween component to the object; it runs on the
 // engine clock in Update, reaches the end value after delay + time (or distance / speed), sends
 // "onupdate" every frame and "oncomplete" at the end (SendMessage to the *target object, or the
 // tweened object, with *params), then removes itself. Keys are read case-insensitively.
-// Keys read: position, path, x, y, z, amount, rotation, scale, from, to, time, speed, delay,
+// Keys read: position, path, x, y, z, amount, rotation, from, to, time, speed, delay,
 // easetype, looptype, islocal, onupdate(+target/params), oncomplete(+target/params), onstart(+target/params).
 using System;
 using System.Collections;
@@ -23,10 +23,9 @@ public class iTween : MonoBehaviour
 
 	public enum LoopType { none, loop, pingPong }
 
-	/// <summary>"move", "moveby", "rotate", "scale", "value" or "shake".</summary>
+	/// <summary>"move", "moveby", "rotate", "value" or "shake".</summary>
 	public string type;
 	public Hashtable args;
-	public bool isRunning;
 	public bool isPaused;
 
 	float time = 1f;
@@ -65,8 +64,6 @@ public class iTween : MonoBehaviour
 
 	public static void RotateTo(GameObject target, Hashtable args) { Launch(target, args, "rotate"); }
 
-	public static void ScaleTo(GameObject target, Hashtable args) { Launch(target, args, "scale"); }
-
 	public static void ValueTo(GameObject target, Hashtable args) { Launch(target, args, "value"); }
 
 	public static void ShakePosition(GameObject target, Hashtable args) { Launch(target, args, "shake"); }
@@ -95,23 +92,12 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	public static void Resume(GameObject target)
-	{
-		if (target == null) return;
-		foreach (iTween tween in target.GetComponents<iTween>())
-		{
-			if (tween.done) continue;
-			tween.isPaused = false;
-			tween.enabled = true;
-		}
-	}
-
 	static void Launch(GameObject target, Hashtable args, string type)
 	{
 		if (target == null || args == null) return;
 		Hashtable clean = new Hashtable();
 		foreach (DictionaryEntry e in args) clean[e.Key.ToString().ToLowerInvariant()] = e.Value;
-		// A new move/rotate/scale/shake replaces the object's running one of the same kind.
+		// A new move/rotate/shake replaces the object's running one of the same kind.
 		if (type != "value")
 		{
 			foreach (iTween old in target.GetComponents<iTween>())
@@ -143,7 +129,6 @@ public class iTween : MonoBehaviour
 		}
 		isLocal = args.Contains("islocal") && (bool)args["islocal"];
 		startAt = Time.time + delay;
-		isRunning = false;
 	}
 
 	static float ToFloat(object o) { return Convert.ToSingle(o); }
@@ -161,7 +146,6 @@ public class iTween : MonoBehaviour
 		{
 			if (Time.time < startAt) return;
 			started = true;
-			isRunning = true;
 			Begin();
 			Callback("onstart", null);
 			if (done) return;
@@ -231,10 +215,6 @@ public class iTween : MonoBehaviour
 				toV = ReadVector(fromV, "rotation", isLocal, true);
 				toV = new Vector3(fromV.x + ShortAngle(fromV.x, toV.x), fromV.y + ShortAngle(fromV.y, toV.y), fromV.z + ShortAngle(fromV.z, toV.z));
 				break;
-			case "scale":
-				fromV = t.localScale;
-				toV = ReadVector(fromV, "scale", true, false, true);
-				break;
 			case "shake":
 				fromV = isLocal ? t.localPosition : t.position;
 				toV = ReadVector(Vector3.zero, "amount", false);
@@ -253,7 +233,7 @@ public class iTween : MonoBehaviour
 	}
 
 	/// <summary>A Vector3 (or Transform) under the key, else x/y/z over the defaults.</summary>
-	Vector3 ReadVector(Vector3 defaults, string key, bool local, bool euler = false, bool scale = false)
+	Vector3 ReadVector(Vector3 defaults, string key, bool local, bool euler = false)
 	{
 		if (args.Contains(key))
 		{
@@ -262,7 +242,7 @@ public class iTween : MonoBehaviour
 			if (v is Vector2) { Vector2 v2 = (Vector2)v; return new Vector3(v2.x, v2.y, defaults.z); }
 			Transform tr = v as Transform;
 			if (tr != null)
-				return scale ? tr.localScale : euler ? (local ? tr.localEulerAngles : tr.eulerAngles) : (local ? tr.localPosition : tr.position);
+				return euler ? (local ? tr.localEulerAngles : tr.eulerAngles) : (local ? tr.localPosition : tr.position);
 		}
 		Vector3 r = defaults;
 		if (args.Contains("x")) r.x = ToFloat(args["x"]);
@@ -326,10 +306,6 @@ public class iTween : MonoBehaviour
 					Callback("onupdate", null);
 					break;
 				}
-			case "scale":
-				t.localScale = fromV + (toV - fromV) * e;
-				Callback("onupdate", null);
-				break;
 			case "shake":
 				{
 					Vector3 pos = fromV;
@@ -389,7 +365,6 @@ public class iTween : MonoBehaviour
 	void Complete()
 	{
 		done = true;
-		isRunning = false;
 		Callback("oncomplete", null);
 		Destroy(this);
 	}
@@ -397,7 +372,6 @@ public class iTween : MonoBehaviour
 	void Dispose()
 	{
 		done = true;
-		isRunning = false;
 		enabled = false;
 		Destroy(this);
 	}
@@ -442,7 +416,8 @@ public class iTween : MonoBehaviour
 		return t;
 	}
 
-	static float BounceOut(float t)
+	/// <summary>The bounce easing (also NGUI's tween methods BounceIn/BounceOut).</summary>
+	internal static float BounceOut(float t)
 	{
 		if (t < 1f / 2.75f) return 7.5625f * t * t;
 		if (t < 2f / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }
