@@ -58,13 +58,13 @@ namespace Host
 			foreach (var line in Scenes.Prefabs) Prefab(line);
 			foreach (var n in Scenes.Particals) Prefab("Particals/" + n);
 			foreach (var line in Scenes.Pool) Prefab("Pool/" + line);
-			foreach (var res in TableValues("Json/role", "RoleRes")) Prefab("Monster/" + res + " : Animation, Monster");
+			foreach (var res in TableValues("Json/role", "RoleRes")) Prefab("Monster/" + res + " : Animation, Monster", Clips);
 			foreach (var e in TableValues("Json/skill", "CastEffect1", "CastEffect2", "CastEffect3", "CastEffect5", "HitEffect1",
 				"HitEffect2", "HitEffect3", "HitEffect4", "HitEffect5", "ThrowingEffect", "BuffEffect").Concat(TableValues("Json/buff", "BuffEffect")))
 				Prefab("Skill Particals/" + e);
 		}
 
-		void Prefab(string line)
+		void Prefab(string line, Action<GameObject> then = null)
 		{
 			var p = Split(line);
 			string path = p[0];
@@ -72,15 +72,29 @@ namespace Host
 			{
 				var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
 				var added = AddComponents(go, p.Length > 1 ? List(p[1]) : new string[0]);
-				Apply(go, p.Length > 2 ? p[2] : "", added, null);
-				foreach (var c in added) Fill(c, 0, false);
 				string tree;
 				if (trees.TryGetValue(path, out tree)) Tree(go, tree);
+				Apply(go, p.Length > 2 ? p[2] : "", added, null);
+				foreach (var c in added) Fill(c, 0, false);
+				if (then != null) then(go);
 				return go;
 			});
 		}
 
-		// A Behavior's branches from Scenes.Trees; the game's code starts it.
+		// A model's clips with their events (Scenes.ModelClips), one second long.
+		static void Clips(GameObject go)
+		{
+			var anim = go.GetComponent<Animation>();
+			foreach (var p in Scenes.ModelClips.Select(Split))
+			{
+				var clip = new AnimationClip { name = p[0], length = 1f };
+				foreach (var e in List(p[1]).Select(x => x.Split(' ')))
+					clip.AddEvent(new AnimationEvent { functionName = e[0], time = float.Parse(e[1], System.Globalization.CultureInfo.InvariantCulture) });
+				anim.AddClip(clip, p[0]);
+			}
+		}
+
+		// A Behavior's branches from Scenes.Trees; the game's code starts it (or the prefab line's startWhenEnabled=true).
 		static void Tree(GameObject go, string tree)
 		{
 			var b = go.GetComponent<BehaviorDesigner.Runtime.Behavior>() ?? go.AddComponent<BehaviorDesigner.Runtime.Behavior>();

@@ -58,7 +58,7 @@ namespace Host
 			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, ArrowController",
 			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom",
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
-			"UI Root (2D)/Passerby : PasserbyController",
+			"UI Root (2D)/Passerby : PasserbyController : PasserbyController.passerby=@Passerby",
 			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController",
 			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultController.dontDestroy=@dontDestroy",
 			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
@@ -99,6 +99,7 @@ namespace Host
 			const string root = "UI Root (2D)/Team/Team";
 			yield return "UI Root (2D)/Team : TeamController : TeamController.teamShow=" + root + "1," + root + "2," + root + "3";
 			yield return "UI Root (2D)/Battle : BattleBeforeController : BattleBeforeController.teamShow=" + root + "1," + root + "2," + root + "3; BattleBeforeController.heroPanShow=@Pool/HeroPanShow";
+			yield return "UI Root (2D)/Battle : BattleManager : BattleManager.hpSlider=@Battle/HPSlider";
 			for (int t = 1; t <= 3; t++)
 			{
 				yield return root + t + " : TeamShow : TeamShow.teamID=" + t + "; TeamShow.heroListShow=" + root + t + "/Heroes";
@@ -126,11 +127,13 @@ namespace Host
 			"Monster/Monster : Behavior, HeroController",
 			"Hero/HeroItem : HeroItem, BoxCollider",
 			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha; SummonMonsterItem.summonType.summonMonsterSuccessed.property=[6]",
+			"Battle/HPSlider : HPShow",
 			"Battle/Bullet : Bullet",
 			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger : SphereCollider.isTrigger=true",
 			"Battle/MonsterTrigger : SphereCollider, Rigidbody, MonsterTrigger : SphereCollider.isTrigger=true; Rigidbody.isKinematic=true; layer=12",
 			"Battle/RangeTrigger : SphereCollider, RangTrigger : SphereCollider.isTrigger=true",
 			"Battle/Tombstone",
+			"Passerby : Passerby, BehaviorTree : BehaviorTree.startWhenEnabled=true",
 			"Props/PropItem : UIToggle, PropItemShow",
 			"Props/RewardItem : RewardItem",
 			"Props/RankingItem : RankingListItemShow",
@@ -146,8 +149,13 @@ namespace Host
 		// and chase. Towers drop theirs (TowerController.Initial). BattleInfo and MonsterController start them.
 		public static readonly string[] Trees = {
 			"Monster/Monster : IsDead | IsGameOver | HasAttackTarget, Attack | FindClosedAttacker, MoveToMoveTarget | HasMoveTarget, MoveToMoveTarget | AssistTeam, MoveToMoveTarget | FindMinMine",
+			"Passerby : RandomWait, GoToRandomPosition",
 			"ComponentBuild : IsDead | IsGameOver | HasAttackTarget, Attack | FindClosedAttacker, MoveToMoveTarget | HasMoveTarget, MoveToMoveTarget",
 		};
+
+		// The models' clips that call back into Monster (animation events): "clip : Method time, Method time" (seconds of a
+		// one-second clip). Attacks hit halfway (skill CastAnimation "attack"); "die" reports the death, then its end.
+		public static readonly string[] ModelClips = { "attack : IAttack 0.5, IDamage 0.5", "die : IDead 0, OnDeadComplete 1" };
 
 		// Plain VFX prefabs under Particals/.
 		public static readonly string[] Particals = {

@@ -54,7 +54,7 @@ public class BattleTests
 			{
 				w.Game.Step(30);
 				var h = bc.heros.FirstOrDefault();
-				output.WriteLine("t " + Time.time + " hero " + (h == null ? "-" : h.transform.localPosition + " hp " + h.battleInfo.hp + " st " + h.monsterState + " mt " + (h.moveTarget != null) + " at " + (h.attackTarget != null)) + " time " + bc.labelTime.text);
+				output.WriteLine("t " + Time.time + " hero " + (h == null ? "-" : h.transform.localPosition + " hp " + h.battleInfo.hp + " st " + h.monsterState + " mt " + (h.moveTarget != null) + " at " + (h.attackTarget != null ? h.attackTarget.name + " " + h.attackTarget.hp : "-")) + " time " + bc.labelTime.text);
 			}
 			output.WriteLine("over " + bc.isGameOver + " star " + bc.star);
 			output.WriteLine(w.Show());

@@ -158,6 +158,30 @@ public class HomeBaseTests
 		}
 	}
 
+	[Fact]
+	public void SpeedUpsWithTooFewGems_Show10009AndSendNothing()
+	{
+		using (var w = TestWorld.Start(p => p.Diamond = 0))
+		{
+			Dig(w, 10, 6);
+			TapMenu(w, "button_cdreduce");
+			w.Confirm();
+			Assert.True(w.Shows(10009), w.Show());
+			w.Run(1);
+			Assert.True(w.Player.Digging.ContainsKey((10, 6)));
+			Assert.Equal(GroundState.Opening, Tile(10, 6).isOpen);
+
+			var mine = Comp(Of(w.Player, 3001).OwnID);
+			mine.Click(null);
+			StartUpgrade(w, mine, 0);
+			TapMenu(w, "button_cdreduce");
+			Assert.True(w.Shows(10009), w.Show());
+			w.Run(1);
+			Assert.True(mine.IsUpgrading);
+			Assert.True(Of(w.Player, 3001).UpgradeEnd > 0);
+		}
+	}
+
 	// J8
 	[Fact]
 	public void BombTheGemRock_UsesItem1001AndOpensTheTile()
@@ -492,12 +516,30 @@ public class HomeBaseTests
 	[Fact]
 	public void ProductionBarRunsUntilTheRecipeEnds_ThenTheDoneIconShows()
 	{
-		using (var w = TestWorld.Start(p => p.Productions[Of(p, 14001).OwnID] = new GameServer.Production { ProductID = "40001", End = 20 }))   // server seconds: about 19 s left at login
+		using (var w = TestWorld.Start(p => p.Productions[Of(p, 14001).OwnID] = new GameServer.Production { ProductID = "40001", End = 40 }))   // server seconds: about 38 s left at login
 		{
 			var bc = Comp(Of(w.Player, 14001).OwnID);
 			Assert.True(bc.produceTimer != null && bc.produceTimer.gameObject.activeSelf, w.Show());
-			Assert.True(w.RunUntil(() => !bc.produceTimer.gameObject.activeSelf, 30), w.Show());
+			Assert.True(w.RunUntil(() => !bc.produceTimer.gameObject.activeSelf, 50), w.Show());
 			Assert.Contains(bc.GetComponentsInChildren<UISprite>(), s => s.spriteName == "icon_training");
+		}
+	}
+
+	[Fact]
+	public void IncubateWithTooLittleGold_SendsNothing()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 100))
+		{
+			var hatchery = Comp(Of(w.Player, 10001).OwnID);
+			hatchery.Click(null);
+			TapMenu(w, "button_evolution");
+			var hc = CompDetailGridContoller.mIns.hatchController;
+			Assert.Equal("button_common4", hc.HatchButtonSprite.spriteName);
+			hc.Hatach();
+			w.Run(1);
+			Assert.Equal(0, hc.LocalEgg.RemainUpgradeTime);
+			Assert.Equal(0, Of(w.Player, 11001).UpgradeEnd);
+			Assert.Equal(100, LocalValue.mIns.gold);
 		}
 	}
 

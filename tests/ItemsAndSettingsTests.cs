@@ -194,4 +194,27 @@ public class ItemsAndSettingsTests
 			Assert.True(Errors() == "", Errors());
 		}
 	}
+
+	[Fact]
+	public void B7_EnteringTheMap_PaysTheBonus_OpensTheMailbox_CountsTheShieldDown_SendsPassersBy()
+	{
+		using (var w = TestWorld.Start(p => { p.Iron = 100; p.Bonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "IronEtc", 150 } }); p.ProtectEnd = 600; }))
+		{
+			Assert.True(w.RunUntil(() => LocalValue.mIns.ore == 250, 5), LocalValue.mIns.ore + " " + Errors());
+			Assert.Equal(250, w.Player.Iron);
+			Assert.True(w.RunUntil(() => NoticeController.mIns.body.activeSelf, 3), w.Show());
+
+			var shield = TopInfoController.mIns.labelShiledTime;
+			string before = shield.text;
+			w.Run(1.1f);
+			Assert.NotEqual(before, shield.text);
+			Assert.NotEqual(MLocalization.instance.Get("protectBuy_10005"), shield.text);
+
+			var passers = PasserbyController.mIns.GetComponentsInChildren<Passerby>();
+			Assert.Equal(PasserbyController.mIns.heroCount, passers.Length);
+			var start = passers.Select(p => p.transform.localPosition).ToArray();
+			Assert.True(w.RunUntil(() => passers.Where((p, i) => p.transform.localPosition != start[i]).Any(), 8), Errors());
+			Assert.True(Errors() == "", Errors());
+		}
+	}
 }

@@ -46,7 +46,7 @@ public class MonsterTests
 		return item.mBuildingInfo;
 	}
 
-	// A building tapped on the map (its round menu), then its work panel (J22-J25).
+	// A building tapped on the map (its round menu), then its work panel (J22-J24).
 	static BuildComponent OpenWork(TestWorld w, int ownID)
 	{
 		var bc = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.buildID == ownID);
@@ -71,6 +71,8 @@ public class MonsterTests
 			Assert.True(800 == LocalValue.mIns.spring, LocalValue.mIns.spring + Errors());
 			Assert.Equal(800, w.Player.Power);
 			Assert.True(LocalValue.mIns.monsterStorage[0].roleValue.newCall);
+			w.Run(2);
+			Assert.Contains("summonMonsterSuccessed/name: ", w.Show());
 		}
 	}
 
@@ -237,10 +239,11 @@ public class MonsterTests
 	[Fact]
 	public void J22_WhileProducing_MonstersCannotSwap()
 	{
-		int training = 0;
+		int training = 0, altar = 0;
 		using (var w = TestWorld.Start(p =>
 		{
 			training = BuildingOf(p, 14001);
+			altar = BuildingOf(p, 19001);
 			Monsters(p, (Target, 101, 1, 0f, training), (Food, 102, 1, 0f, 0));
 			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = 3600 };
 		}))
@@ -250,6 +253,17 @@ public class MonsterTests
 			Assert.True(w.Shows(10029), w.Show());
 			w.Run(0.5f);
 			Assert.Empty(SmithyManage.mIns.grid.GetComponentsInChildren<SmithyMonsterItem>());
+
+			// nor can a monster whose building is producing be taken to another one
+			w.Do("call SmithyManage.Hide");
+			OpenWork(w, altar);
+			Tap(w, SmithyManage.mIns.upgradeMonsterItem[0].OnClick);
+			w.Run(0.5f);
+			var busy = SmithyManage.mIns.grid.GetComponentsInChildren<SmithyMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Target);
+			Tap(w, busy.OnClick);
+			Assert.True(w.Shows(10029), w.Show());
+			Assert.Null(SmithyManage.mIns.upgradeMonsterItem[0].mBuildingInfo);
+			Assert.Equal(training, Stored(Target).roleValue.homeID);
 		}
 	}
 

@@ -349,7 +349,17 @@ namespace GameServer
 					.Select(x => (object)D("ProductID", x.Value.ProductID, "Time", (float)Math.Max(0, x.Value.End - now), "ownID", x.Key))),
 				"soilNum", p.Open.Count,
 				"tutorial", Arr(p.Tutorial.Select(t => (object)D("id", t.Key, "status", t.Value))),
-				"protectCD", Arr(p.ProtectCD.Where(c => c.Value > now).Select(c => (object)D("id", c.Key, "time", Left(c.Value, now)))));
+				"protectCD", Arr(p.ProtectCD.Where(c => c.Value > now).Select(c => (object)D("id", c.Key, "time", Left(c.Value, now)))),
+				"bonus", Arr(PayBonus(p)));
+		}
+
+		static List<object> PayBonus(Player p)
+		{
+			List<object> paid = p.Bonus.Cast<object>().ToList();
+			Func<Dictionary<string, object>, string, int> n = (b, k) => b.TryGetValue(k, out object v) ? Convert.ToInt32(v) : 0;
+			foreach (Dictionary<string, object> b in p.Bonus) p.Add(n(b, "GoldEtc"), n(b, "IronEtc"), n(b, "PowerEtc"), n(b, "DiamondEtc"));
+			p.Bonus.Clear();
+			return paid;
 		}
 
 		static Dictionary<string, object> MonsterDict(Monster m, params object[] more)

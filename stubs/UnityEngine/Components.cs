@@ -40,7 +40,6 @@ namespace UnityEngine
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_Progress; } }
 		public bool allowSceneActivation { get; set; }
-		public int priority { get; set; }
 		public AsyncOperation() { allowSceneActivation = true; }
 	}
 
@@ -63,11 +62,6 @@ namespace UnityEngine
 			if (!Hit(ray, out d, out n) || d > maxDistance) return false;
 			hitInfo = new RaycastHit(this, ray.GetPoint(d), n, d);
 			return true;
-		}
-		public Vector3 ClosestPointOnBounds(Vector3 position)
-		{
-			Bounds b = bounds;
-			return Vector3.Max(b.min, Vector3.Min(b.max, position));
 		}
 
 		internal virtual bool Hit(Ray ray, out float distance, out Vector3 normal)
@@ -178,7 +172,6 @@ namespace UnityEngine
 			return s;
 		}
 		public int renderQueue { get; set; }
-		public bool isSupported { get { return true; } }
 		public Shader() { renderQueue = 2000; }
 	}
 
@@ -186,17 +179,12 @@ namespace UnityEngine
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
 		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public static Texture2D whiteTexture { get { return new Texture2D(4, 4) { name = "white" }; } }
-		public static Texture2D blackTexture { get { return new Texture2D(4, 4) { name = "black" }; } }
-		public Color GetPixel(int x, int y) { return Color.white; }
-		public void SetPixel(int x, int y, Color color) { }
 		public void Apply() { }
 	}
 
@@ -223,25 +211,16 @@ namespace UnityEngine
 		}
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return (Vector2)GetVector("_MainTex_ST_Offset"); } set { SetVector("_MainTex_ST_Offset", value); } }
-		public Vector2 mainTextureScale
-		{
-			get { return m_Props.ContainsKey("_MainTex_ST_Scale") ? (Vector2)GetVector("_MainTex_ST_Scale") : Vector2.one; }
-			set { SetVector("_MainTex_ST_Scale", value); }
-		}
 
-		public bool HasProperty(string propertyName) { return true; }
 		public void SetColor(string propertyName, Color color) { m_Props[propertyName] = color; }
 		public Color GetColor(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white; }
 		public void SetFloat(string propertyName, float value) { m_Props[propertyName] = value; }
 		public float GetFloat(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f; }
-		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
 		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
 		public void SetVector(string propertyName, Vector4 vector) { m_Props[propertyName] = vector; }
 		public Vector4 GetVector(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is Vector4 ? (Vector4)v : Vector4.zero; }
 		public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) ? v as Texture : null; }
-		public void CopyPropertiesFromMaterial(Material mat) { foreach (KeyValuePair<string, object> kv in mat.m_Props) m_Props[kv.Key] = kv.Value; }
 	}
 
 	public class Renderer : Component
@@ -251,13 +230,6 @@ namespace UnityEngine
 		bool m_Instanced;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isVisible { get { return m_Enabled && gameObject.Live; } }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; }
-		public int lightmapIndex { get; set; }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
 		public Material sharedMaterial
@@ -288,20 +260,13 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	/// <summary>A camera with a plain orthographic mapping between screen and world (Screen.width/height, orthographicSize).</summary>
 	public class Camera : Behaviour
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
-		public int cullingMask = -1;
-		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
 		public static Camera main
@@ -318,21 +283,8 @@ namespace UnityEngine
 			}
 		}
 		public static Camera current { get { return main; } }
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> l = new List<Camera>();
-				foreach (GameObject go in PlayerLoop.LiveObjects())
-					foreach (Camera c in go.GetComponents<Camera>()) if (c.enabled) l.Add(c);
-				return l.ToArray();
-			}
-		}
 
 		public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
-		public Rect pixelRect { get { return new Rect(0f, 0f, Screen.width, Screen.height); } }
 
 		public Vector3 ViewportToWorldPoint(Vector3 position)
 		{
@@ -354,7 +306,6 @@ namespace UnityEngine
 			return new Ray(ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane)), transform.forward);
 		}
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
-		public void Render() { }
 	}
 
 	// ------------------------------------------------------------------ legacy animation (state only)
@@ -362,15 +313,24 @@ namespace UnityEngine
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	public class AnimationClip : Object
 	{
+		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 		public float length { get; set; }
 		public float frameRate { get; set; }
 		public WrapMode wrapMode { get; set; }
 		public bool legacy { get; set; }
 		public AnimationClip() { frameRate = 30f; legacy = true; }
+		public AnimationEvent[] events { get { return m_Events.ToArray(); } set { m_Events.Clear(); m_Events.AddRange(value); } }
+		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); }
+	}
+
+	/// <summary>A call a clip makes at a time of its own: SendMessage(functionName) to the Animation's object when played past it.</summary>
+	public class AnimationEvent
+	{
+		public float time { get; set; }
+		public string functionName { get; set; }
 	}
 
 	public class AnimationState
@@ -383,7 +343,6 @@ namespace UnityEngine
 		public float weight { get; set; }
 		public int layer { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public float length { get { return clip != null ? clip.length : 0f; } }
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float normalizedTime { get { return length > 0f ? m_Time / length : 0f; } set { m_Time = value * length; } }
@@ -405,7 +364,6 @@ namespace UnityEngine
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public bool animatePhysics { get; set; }
 
 		public AnimationState this[string name] { get { return State(name, true); } }
 
@@ -430,10 +388,7 @@ namespace UnityEngine
 			AddState(clip, newName);
 		}
 		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
 		public AnimationClip GetClip(string name) { AnimationState s = State(name, false); return s != null ? s.clip : null; }
-		public int GetClipCount() { return m_States.Count; }
 
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
 		public bool Play(PlayMode mode)
@@ -466,14 +421,8 @@ namespace UnityEngine
 			Play(animation, mode);
 			return State(animation, false);
 		}
-		public AnimationState CrossFadeQueued(string animation, float fadeLength = 0.3f, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-		{
-			return PlayQueued(animation, queue, mode);
-		}
 		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.m_Time = 0f; } }
 		public void Stop(string name) { AnimationState s = State(name, false); if (s != null) { s.enabled = false; s.m_Time = 0f; } }
-		public void Rewind() { foreach (AnimationState s in m_States) s.m_Time = 0f; }
-		public void Rewind(string name) { AnimationState s = State(name, false); if (s != null) s.m_Time = 0f; }
 		public void Sample() { }
 		public bool IsPlaying(string name) { AnimationState s = State(name, false); return s != null && s.enabled; }
 		public bool isPlaying { get { foreach (AnimationState s in m_States) if (s.enabled) return true; return false; } }
@@ -490,7 +439,12 @@ namespace UnityEngine
 			foreach (AnimationState s in m_States.ToArray())
 			{
 				if (!s.enabled) continue;
+				float from = s.m_Time;
 				s.m_Time += deltaTime * s.speed;
+				if (s.clip != null)
+					foreach (AnimationEvent e in s.clip.m_Events.ToArray())
+						if (e.time >= Mathf.Min(from, s.m_Time) && (e.time < Mathf.Max(from, s.m_Time) || (e.time == from && from == 0f) || (s.m_Time >= s.length && e.time <= s.length && from < s.length)))
+							m_GameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
 				WrapMode w = s.wrapMode;
 				if (w == WrapMode.Loop || w == WrapMode.PingPong || w == WrapMode.ClampForever) continue;
 				if ((s.speed >= 0f && s.m_Time >= s.length) || (s.speed < 0f && s.m_Time <= 0f))
@@ -519,16 +473,12 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get; set; }
-		public int samples { get; set; }
-		public int channels { get; set; }
-		public int frequency { get; set; }
 	}
 
 	public class AudioSource : Behaviour
 	{
 		[SerializeField] AudioClip m_Clip;
 		[SerializeField] float m_Volume = 1f;
-		[SerializeField] float m_Pitch = 1f;
 		[SerializeField] bool m_Mute;
 		[SerializeField] bool m_Loop;
 		[SerializeField] bool m_PlayOnAwake = true;
@@ -537,7 +487,6 @@ namespace UnityEngine
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
@@ -549,19 +498,16 @@ namespace UnityEngine
 			get
 			{
 				if (!m_Playing) return false;
-				if (!m_Loop && m_Clip != null && m_Clip.length > 0f && Time.time - m_StartTime >= m_Clip.length / Mathf.Max(m_Pitch, 0.01f)) m_Playing = false;
+				if (!m_Loop && m_Clip != null && m_Clip.length > 0f && Time.time - m_StartTime >= m_Clip.length) m_Playing = false;
 				return m_Playing;
 			}
 		}
 		public void Play() { m_Playing = m_Clip != null; m_StartTime = Time.time; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); m_StartTime += delay; }
 		public void Stop() { m_Playing = false; }
 		public void Pause() { m_Playing = false; }
 		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 
 	public class AudioListener : Behaviour

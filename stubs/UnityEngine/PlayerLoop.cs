@@ -553,19 +553,33 @@ namespace UnityEngine
 		static void RunTriggers()
 		{
 			List<Collider> all = new List<Collider>();
+			HashSet<GameObject> withBody = new HashSet<GameObject>();
 			foreach (GameObject go in LiveObjects())
 				foreach (Component c in go.m_Components)
+				{
 					if (c is Collider && ((Collider)c).m_Enabled && !c.m_Destroyed) all.Add((Collider)c);
+					else if (c is Rigidbody && !c.m_Destroyed) withBody.Add(go);
+				}
+			if (withBody.Count == 0 && s_TriggerPairs.Count == 0) return;
+			// a pair gets messages only when one of the two has a Rigidbody (on it or a parent), as in Unity
+			List<int> bodies = new List<int>();
+			bool[] body = new bool[all.Count];
+			for (int i = 0; i < all.Count; i++)
+			{
+				for (Transform t = all[i].m_GameObject.m_Transform; t != null && !body[i]; t = t.m_Parent) body[i] = withBody.Contains(t.m_GameObject);
+				if (body[i]) bodies.Add(i);
+			}
 			HashSet<long> now = new HashSet<long>();
 			for (int i = 0; i < all.Count; i++)
 			{
 				Collider a = all[i];
 				if (!a.isTrigger) continue;
-				for (int j = 0; j < all.Count; j++)
+				int count = body[i] ? all.Count : bodies.Count;
+				for (int k = 0; k < count; k++)
 				{
+					int j = body[i] ? k : bodies[k];
 					Collider b = all[j];
 					if (i == j || a.m_GameObject == b.m_GameObject || (b.isTrigger && j < i)) continue;
-					if (a.m_GameObject.GetComponentInParent<Rigidbody>() == null && b.m_GameObject.GetComponentInParent<Rigidbody>() == null) continue;
 					if (!a.Overlaps(b)) continue;
 					long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
 					now.Add(key);

@@ -52,7 +52,6 @@ public class PinchGesture : ContinuousGesture
 
 public class TapGesture : Gesture
 {
-	public int Taps = 1;
 }
 
 public static class FingerGesturesDistance
@@ -84,59 +83,57 @@ public abstract class GestureRecognizer : MonoBehaviour
 	}
 }
 
-public class DragRecognizer : GestureRecognizer
+/// <summary>A recognizer of a gesture that goes on over several steps (drag, pinch).</summary>
+public abstract class ContinuousGestureRecognizer<T> : GestureRecognizer where T : ContinuousGesture, new()
 {
-	DragGesture mGesture;
-
-	protected override string DefaultMessageName { get { return "OnDrag"; } }
+	T mGesture;
 
 	/// <summary>The gesture under way (or last ended).</summary>
-	public DragGesture Gesture { get { return mGesture; } }
+	public T Gesture { get { return mGesture; } }
 
-	/// <summary>A drag step at the screen position that moved by deltaMove; Started begins a new gesture.</summary>
-	public DragGesture Fire(ContinuousGesturePhase phase, Vector2 position, Vector2 deltaMove, GameObject selection = null)
+	/// <summary>One step at the screen position: Started (or the first step) begins a new gesture at startPosition.</summary>
+	protected T Step(ContinuousGesturePhase phase, Vector2 position, Vector2 startPosition, GameObject selection)
 	{
 		if (phase == ContinuousGesturePhase.Started || mGesture == null)
 		{
-			mGesture = new DragGesture();
-			mGesture.StartPosition = position - deltaMove;
+			mGesture = new T();
+			mGesture.StartPosition = startPosition;
 			mGesture.StartTime = Time.time;
 			mGesture.Selection = selection;
 		}
 		mGesture.Phase = phase;
 		mGesture.Position = position;
-		mGesture.DeltaMove = deltaMove;
-		mGesture.TotalMove = position - mGesture.StartPosition;
-		Send(mGesture);
 		return mGesture;
 	}
 }
 
-public class PinchRecognizer : GestureRecognizer
+public class DragRecognizer : ContinuousGestureRecognizer<DragGesture>
 {
-	PinchGesture mGesture;
+	protected override string DefaultMessageName { get { return "OnDrag"; } }
 
+	/// <summary>A drag step at the screen position that moved by deltaMove; Started begins a new gesture.</summary>
+	public DragGesture Fire(ContinuousGesturePhase phase, Vector2 position, Vector2 deltaMove, GameObject selection = null)
+	{
+		DragGesture gesture = Step(phase, position, position - deltaMove, selection);
+		gesture.DeltaMove = deltaMove;
+		gesture.TotalMove = position - gesture.StartPosition;
+		Send(gesture);
+		return gesture;
+	}
+}
+
+public class PinchRecognizer : ContinuousGestureRecognizer<PinchGesture>
+{
 	protected override string DefaultMessageName { get { return "OnPinch"; } }
-
-	public PinchGesture Gesture { get { return mGesture; } }
 
 	/// <summary>A pinch step centred at the screen position whose finger gap changed by delta.</summary>
 	public PinchGesture Fire(ContinuousGesturePhase phase, Vector2 position, float delta, GameObject selection = null)
 	{
-		if (phase == ContinuousGesturePhase.Started || mGesture == null)
-		{
-			mGesture = new PinchGesture();
-			mGesture.StartPosition = position;
-			mGesture.StartTime = Time.time;
-			mGesture.Selection = selection;
-			mGesture.Gap = 0f;
-		}
-		mGesture.Phase = phase;
-		mGesture.Position = position;
-		mGesture.Delta = delta;
-		mGesture.Gap += delta;
-		Send(mGesture);
-		return mGesture;
+		PinchGesture gesture = Step(phase, position, position, selection);
+		gesture.Delta = delta;
+		gesture.Gap += delta;
+		Send(gesture);
+		return gesture;
 	}
 }
 

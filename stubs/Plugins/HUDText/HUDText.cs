@@ -54,8 +54,6 @@ public class HUDText : MonoBehaviour
 		entries.Add(e);
 	}
 
-	public bool isVisible { get { return entries.Count != 0; } }
-
 	void Update()
 	{
 		float now = Time.time;

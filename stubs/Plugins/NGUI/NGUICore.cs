@@ -18,8 +18,6 @@ public class EventDelegate
 
 	public EventDelegate(Callback call) { mCallback = call; }
 
-	public bool isValid { get { return mCallback != null; } }
-
 	public void Set(Callback call) { mCallback = call; }
 
 	public bool Execute()
@@ -52,13 +50,6 @@ public class EventDelegate
 			if (del.oneShot) list.RemoveAt(at);
 			del.Execute();
 		}
-	}
-
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list == null) return false;
-		foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
-		return false;
 	}
 
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }

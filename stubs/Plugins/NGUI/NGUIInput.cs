@@ -328,7 +328,6 @@ public class UIButton : UIButtonColor
 public class UIButtonScale : MonoBehaviour
 {
 	public Transform tweenTarget;
-	public Vector3 hover = new Vector3(1.1f, 1.1f, 1.1f);
 	public Vector3 pressed = new Vector3(1.05f, 1.05f, 1.05f);
 	public float duration = 0.2f;
 }
@@ -364,12 +363,6 @@ public class UIToggle : MonoBehaviour
 			if (!mStarted) startsActive = value;
 			else if (group == 0 || value || optionCanBeNone) Set(value);
 		}
-	}
-
-	public bool isChecked
-	{
-		get { return value; }
-		set { this.value = value; }
 	}
 
 	/// <summary>The active toggle of the group, or null.</summary>
@@ -473,7 +466,6 @@ public class UISlider : UIProgressBar
 
 public class UIScrollBar : UISlider
 {
-	public float barSize = 1f;
 }
 
 public class UIInput : MonoBehaviour
@@ -487,7 +479,6 @@ public class UIInput : MonoBehaviour
 	public string savedAs;
 
 	public List<EventDelegate> onChange = new List<EventDelegate>();
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 
 	[SerializeField] string mValue = "";
 	[SerializeField] string mDefaultText;
@@ -546,15 +537,6 @@ public class UIInput : MonoBehaviour
 	{
 		if (label == null) return;
 		label.text = string.IsNullOrEmpty(mValue) ? (mDefaultText ?? label.text) : mValue;
-	}
-
-	/// <summary>The player pressed enter: runs onSubmit.</summary>
-	public void Submit()
-	{
-		UIInput prev = current;
-		current = this;
-		try { EventDelegate.Execute(onSubmit); }
-		finally { current = prev; }
 	}
 }
 

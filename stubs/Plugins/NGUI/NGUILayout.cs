@@ -3,30 +3,16 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class UIGrid : MonoBehaviour
+/// <summary>What UIGrid and UITable share: they lay their children out at Start, and again at the
+/// next Update once repositionNow is set; onReposition follows each layout.</summary>
+public abstract class UIChildLayout : MonoBehaviour
 {
 	public delegate void OnReposition();
 
-	public enum Arrangement { Horizontal, Vertical }
-
-	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public Sorting sorting = Sorting.None;
-	public int maxPerLine = 0;
-	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool animateSmoothly = false;
-
-	/// <summary>Inactive children take no cell.</summary>
+	/// <summary>Inactive children take no place.</summary>
 	public bool hideInactive = true;
 
-	public bool keepWithinPanel = false;
-
 	public OnReposition onReposition;
-
-	/// <summary>Orders the children before they are laid out (with sorting Custom, or None).</summary>
-	public BetterList<Transform>.CompareFunc onCustomSort;
 
 	protected bool mReposition;
 	protected bool mStarted;
@@ -51,6 +37,37 @@ public class UIGrid : MonoBehaviour
 	{
 		if (mReposition) Reposition();
 	}
+
+	/// <summary>Lays the children out now (before Start: at Start).</summary>
+	public void Reposition()
+	{
+		if (!mStarted)
+		{
+			mReposition = true;
+			return;
+		}
+		mReposition = false;
+		Lay();
+		if (onReposition != null) onReposition();
+	}
+
+	protected abstract void Lay();
+}
+
+public class UIGrid : UIChildLayout
+{
+	public enum Arrangement { Horizontal, Vertical }
+
+	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public Sorting sorting = Sorting.None;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+
+	/// <summary>Orders the children before they are laid out (with sorting Custom, or None).</summary>
+	public BetterList<Transform>.CompareFunc onCustomSort;
 
 	public static int SortByName(Transform a, Transform b) { return string.CompareOrdinal(a.name, b.name); }
 
@@ -92,14 +109,8 @@ public class UIGrid : MonoBehaviour
 	}
 
 	/// <summary>Puts each child in its cell: rows of maxPerLine (columns when vertical), from the top left.</summary>
-	public virtual void Reposition()
+	protected override void Lay()
 	{
-		if (!mStarted)
-		{
-			mReposition = true;
-			return;
-		}
-		mReposition = false;
 		List<Transform> list = GetChildList();
 		int x = 0;
 		int y = 0;
@@ -116,46 +127,17 @@ public class UIGrid : MonoBehaviour
 				++y;
 			}
 		}
-		if (onReposition != null) onReposition();
 	}
 }
 
-public class UITable : MonoBehaviour
+public class UITable : UIChildLayout
 {
-	public delegate void OnReposition();
-
 	public enum Direction { Down, Up }
 
 	public int columns = 0;
 	public Direction direction = Direction.Down;
 	public Vector2 padding = Vector2.zero;
 	public bool sorting = false;
-	public bool hideInactive = true;
-
-	public OnReposition onReposition;
-
-	protected bool mReposition;
-	protected bool mStarted;
-
-	public bool repositionNow
-	{
-		get { return mReposition; }
-		set
-		{
-			if (value) { mReposition = true; enabled = true; }
-		}
-	}
-
-	protected virtual void Start()
-	{
-		mStarted = true;
-		Reposition();
-	}
-
-	protected virtual void Update()
-	{
-		if (mReposition) Reposition();
-	}
 
 	static Vector2 SizeOf(Transform t)
 	{
@@ -165,14 +147,8 @@ public class UITable : MonoBehaviour
 	}
 
 	/// <summary>Places the children in rows of `columns` (0: one row), each row as tall as its tallest child.</summary>
-	public virtual void Reposition()
+	protected override void Lay()
 	{
-		if (!mStarted)
-		{
-			mReposition = true;
-			return;
-		}
-		mReposition = false;
 		List<Transform> list = new List<Transform>();
 		for (int i = 0; i < transform.childCount; ++i)
 		{
@@ -199,7 +175,6 @@ public class UITable : MonoBehaviour
 				rowHeight = 0f;
 			}
 		}
-		if (onReposition != null) onReposition();
 	}
 }
 
@@ -239,8 +214,6 @@ public class UIScrollView : MonoBehaviour
 	protected bool mDragStarted = false;
 
 	public UIPanel panel { get { return mPanel; } }
-
-	public bool isDragging { get { return mPressed && mDragStarted; } }
 
 	/// <summary>Bounds of the content's widgets in the scroll view's space.</summary>
 	public virtual Bounds bounds
@@ -311,8 +284,6 @@ public class UIScrollView : MonoBehaviour
 	{
 		mShouldMove = shouldMove;
 	}
-
-	public void InvalidateBounds() { mCalculatedBounds = false; }
 
 	/// <summary>Moves the content back inside the panel when it has left it; true if it moved.</summary>
 	public bool RestrictWithinBounds(bool instant) { return RestrictWithinBounds(instant, true, true); }

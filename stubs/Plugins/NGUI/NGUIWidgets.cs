@@ -13,8 +13,6 @@ public abstract class UIRect : MonoBehaviour
 		get { if (mTrans == null) mTrans = transform; return mTrans; }
 	}
 
-	public GameObject cachedGameObject { get { return gameObject; } }
-
 	public abstract float alpha { get; set; }
 
 	/// <summary>Called each frame by the engine, and by the game to refresh a widget at once.</summary>
@@ -115,8 +113,6 @@ public class UIWidget : UIRect
 	int mNativeWidth, mNativeHeight;
 
 	public void SetDirty() { isDirty = true; }
-
-	public virtual void MarkAsChanged() { isDirty = true; }
 }
 
 public class UIBasicSprite : UIWidget
@@ -315,8 +311,6 @@ public class UIPanel : UIRect
 public class UIRoot : MonoBehaviour
 {
 	public int manualHeight = 720;
-	public int minimumHeight = 320;
-	public int maximumHeight = 1536;
 }
 
 /// <summary>Keeps a widget at a screen side; nothing to do without a screen.</summary>

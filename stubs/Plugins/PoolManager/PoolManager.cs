@@ -122,11 +122,6 @@ namespace PathologicalGames
 			return inst;
 		}
 
-		public bool IsSpawned(Transform instance)
-		{
-			return instance != null && spawnedFrom.ContainsKey(instance) && instance.gameObject.activeSelf;
-		}
-
 		/// <summary>Deactivates the instance and keeps it for the next Spawn of its prefab.</summary>
 		public void Despawn(Transform instance)
 		{
