@@ -133,7 +133,7 @@ namespace Host
 			"Battle/MonsterTrigger : SphereCollider, Rigidbody, MonsterTrigger : SphereCollider.isTrigger=true; Rigidbody.isKinematic=true; layer=12",
 			"Battle/RangeTrigger : SphereCollider, RangTrigger : SphereCollider.isTrigger=true",
 			"Battle/Tombstone",
-			"Passerby : Passerby, BehaviorTree : BehaviorTree.startWhenEnabled=true",
+			"Passerby : Passerby, Behavior : Behavior.startWhenEnabled=true",
 			"Props/PropItem : UIToggle, PropItemShow",
 			"Props/RewardItem : RewardItem",
 			"Props/RankingItem : RankingListItemShow",

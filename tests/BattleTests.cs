@@ -4,60 +4,226 @@ using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Teams and battles (J29-J37, B5, B6, B9): battle preparation, teams, friends' heroes, online raids, the offline attack
+// with its AI, the way home, defending and the shield, through the game's scenes against an in-process server stand-in.
 public class BattleTests
 {
-	readonly ITestOutputHelper output;
-	public BattleTests(ITestOutputHelper o) { output = o; }
-
-	static GameServer.Player Register(TestWorld w, string name)
+	// A second account on the same server (the opponent or friend).
+	static GameServer.Player Register(TestWorld w, string suffix)
 	{
-		var reply = w.Server.Game.Handle("user", "regUser", new GameServer.Req(new NameValueCollection { { "name", name }, { "password", "secret1" } }));
+		var reply = w.Server.Game.Handle("user", "regUser", new GameServer.Req(new NameValueCollection { { "name", w.Name + suffix }, { "password", "secret1" } }));
 		using (var doc = JsonDocument.Parse(reply))
 			return w.Server.Game.PlayerById(int.Parse(doc.RootElement.GetProperty("userid").GetString()));
 	}
 
-	[Fact]
-	public void Explore()
+	static void Tap(TestWorld w, Component c) { UICamera.Tap(c.gameObject); w.Game.Step(2); }
+
+	static TeamShow Team(int id) { return TeamController.mIns.teamShow.First(t => t.teamID == id); }
+
+	// J29: the battle button, then online or offline.
+	static void OpenPreparation(TestWorld w, bool online)
 	{
-		using (var w = TestWorld.Start(p => p.Gold = 5000))
+		Tap(w, BattleController.mIns.buttonBattleBefore);
+		var bb = BattleBeforeController.mIns;
+		Tap(w, online ? bb.buttonOnline : bb.buttonOffline);
+	}
+
+	// J33's start: the offline attack with team 1, until the defender's base is loaded in battle mode.
+	static void AttackOffline(TestWorld w)
+	{
+		OpenPreparation(w, false);
+		Tap(w, Team(1).buttonBattle);
+		Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.AttackOffline
+			&& BattleController.mIns != null && BattleController.mIns.body.activeSelf, 20), w.Show());
+		w.Game.Step(3);
+	}
+
+	[Fact]
+	public void J29_BattlePreparation_OnlineOrOffline_AndCloseRollsBackUnsavedTeams()
+	{
+		using (var w = TestWorld.Start())
 		{
-			var other = Register(w, w.Name + "d");
-			UICamera.Tap(BattleController.mIns.buttonBattleBefore.gameObject);
-			w.Game.Step(5);
-			output.WriteLine("state " + BattleBeforeController.mIns.battleBeforeState + " body " + BattleBeforeController.mIns.body.activeSelf);
-			UICamera.Tap(BattleBeforeController.mIns.buttonOffline.gameObject);
-			w.Game.Step(5);
-			foreach (var ts in TeamController.mIns.teamShow) output.WriteLine("team " + ts.teamID + " n=" + BattleBeforeController.mIns.GetTeamList(ts.teamID).Count + " btn " + ts.buttonBattle.enabled);
-			foreach (var ts in BattleBeforeController.mIns.teamShow) output.WriteLine("bb team " + ts.teamID);
-			foreach (var rv in LocalValue.mIns.roleValue) output.WriteLine("hero " + rv.ID + " team " + rv.Team + " cache " + rv.CacheTeam + " pos " + rv.Position + " vit " + rv.Vitality);
-			var t1 = TeamController.mIns.teamShow.First(t => t.teamID == 1);
-			UICamera.Tap(t1.buttonBattle.gameObject);
-			w.Game.Step(5);
-			bool ok = w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.AttackOffline && BattleController.mIns != null && BattleController.mIns.body.activeSelf, 20);
-			output.WriteLine("battle " + ok + " scene " + w.Game.Scene + " state " + LocalValue.mIns.gameState);
+			Tap(w, BattleController.mIns.buttonBattleBefore);
+			var bb = BattleBeforeController.mIns;
+			Assert.True(bb.body.activeSelf);
+			Assert.Equal(BattleBeforeState.SelectType, bb.battleBeforeState);
+
+			Tap(w, bb.buttonOnline);
+			Assert.Equal(BattleType.Online, bb.battleType);
+			Assert.Equal(BattleBeforeState.BattleBefore, bb.battleBeforeState);
+			Assert.True(TeamController.mIns.body.activeSelf);
+			Assert.True(Team(1).buttonBattle.enabled);   // the new account's hero is on team 1
+			Assert.False(Team(2).buttonBattle.enabled);  // an empty team can't go
+
+			var hero = LocalValue.mIns.roleValue[0];
+			hero.CacheTeam = 2;
+			Tap(w, bb.buttonClose);
+			Assert.Equal(1, hero.CacheTeam);
+
+			Tap(w, BattleController.mIns.buttonBattleBefore);
+			Tap(w, bb.buttonOffline);
+			Assert.Equal(BattleType.Offline, bb.battleType);
+		}
+	}
+
+	[Fact]
+	public void J30_RegroupPutsAHeroInTheTeamAndTellsTheServer()
+	{
+		GameServer.Hero spare = null;
+		using (var w = TestWorld.Start(p =>
+		{
+			var h = p.Heroes.Values.First();
+			spare = new GameServer.Hero { OwnID = h.OwnID + 100000, RoleID = h.RoleID, Team = 0, Place = 0 };
+			p.Heroes[spare.OwnID] = spare;
+		}))
+		{
+			OpenPreparation(w, false);
+			BattleBeforeController.mIns.ButtonRegroupClick();
+			w.Game.Step(2);
+			var card = UnGroupHeroController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Single();
+			Tap(w, card);
+			Assert.Equal(1, card.roleValue.CacheTeam);
+			Assert.Equal(2, card.roleValue.Position);
+			Tap(w, UnGroupHeroController.mIns.buttonSure);
+			Assert.Equal(1, card.roleValue.Team);
+			Assert.True(w.RunUntil(() => spare.Team == 1), w.Show());
+			Assert.Equal(2, spare.Place);
+			Assert.Equal(2, BattleBeforeController.mIns.GetTeamList(1).Count);
+		}
+	}
+
+	[Fact]
+	public void J31_BorrowAFriendsHero_FromAnotherPlayer()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var friend = Register(w, "f");
+			OpenPreparation(w, false);
+			Tap(w, BattleBeforeController.mIns.buttonHire);
+			Assert.True(w.RunUntil(() => HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Length > 0), w.Show());
+			var card = HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().First();
+			Assert.True(card.isFriend);
+			Assert.Equal(friend.Name, card.roleValue.OwnerName);
+			Tap(w, card);
+			Tap(w, HireController.mIns.buttonSure);
+			Assert.Equal(1, card.roleValue.Team);
+			Assert.Contains(card.roleValue, LocalValue.mIns.friendList);
+			Assert.Contains(card.roleValue, BattleBeforeController.mIns.GetTeamList(1));
+		}
+	}
+
+	// J30/J31 checks: a friend's hero can't lead a team (10119), and a team takes one friend's hero (10108).
+	[Fact]
+	public void FriendHeroes_CantBeFirst_AndOnlyOneATeam()
+	{
+		using (var w = TestWorld.Start(p => p.Heroes.Values.First().Team = 0))
+		{
+			Register(w, "f1");
+			Register(w, "f2");
+			OpenPreparation(w, false);
+			Tap(w, BattleBeforeController.mIns.buttonHire);
+			Assert.True(w.RunUntil(() => HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Length == 2), w.Show());
+			var cards = HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>();
+			Tap(w, cards[0]);
+			Assert.True(w.Shows(10119), w.Show());
+			Assert.Equal(0, cards[0].roleValue.CacheTeam);
+
+			// with an own hero in the team, one friend goes in, the second is refused
+			LocalValue.mIns.roleValue[0].CacheTeam = 1;
+			Team(1).UpdateTeamShow();
+			Tap(w, cards[0]);
+			Assert.Equal(1, cards[0].roleValue.CacheTeam);
+			Tap(w, cards[1]);
+			Assert.True(w.Shows(10108), w.Show());
+			Assert.Equal(0, cards[1].roleValue.CacheTeam);
+		}
+	}
+
+	[Fact]
+	public void J37_BuyAShield_AddsShieldTimeAndTakesGems_ThenCoolsDown()
+	{
+		using (var w = TestWorld.Start(p => p.Diamond = 500))
+		{
+			Tap(w, TopInfoController.mIns.buttonBuyShiled);
+			var shield = ShiledController.mIns.shileds[0];
+			var row = LocalData.mIns.listShiled[0];
+			Tap(w, shield.buttonBuy);
+			Assert.Equal(500 - row.protectNum, LocalValue.mIns.gem);
+			Assert.True(w.RunUntil(() => w.Player.ProtectEnd > 0), w.Show());
+			Assert.Equal(500 - row.protectNum, w.Player.Diamond);
+			Assert.InRange(LocalValue.mIns.shiledTimer.LeftProtectTime(), row.protectTime - 5, row.protectTime);
+
+			Tap(w, shield.buttonBuy);   // cooling down: nothing happens
+			Assert.Equal(500 - row.protectNum, LocalValue.mIns.gem);
+		}
+	}
+
+	[Fact]
+	public void Shield_WithoutEnoughGems_ShowsTheGemDialogAndBuysNothing()
+	{
+		using (var w = TestWorld.Start(p => p.Diamond = 0))
+		{
+			Tap(w, TopInfoController.mIns.buttonBuyShiled);
+			Tap(w, ShiledController.mIns.shileds[0].buttonBuy);
+			Assert.True(w.Shows(10002) || w.Show().Contains("dialog"), w.Show());
+			w.Run(1);
+			Assert.Equal(0, w.Player.ProtectEnd);
+			Assert.Equal(0, LocalValue.mIns.shiledTimer.LeftProtectTime());
+		}
+	}
+
+	// J33 and B9: the heroes find the defender's buildings, fight them down (BehaviorDesigner tasks on BaseAI), and the
+	// battle ends in fight/settlement with the loot, stars and points.
+	[Fact]
+	public void J33_AttackAnotherPlayersMap_TheHeroesWinAndTheLootIsSettled()
+	{
+		using (var w = TestWorld.Start(p => { p.Gold = 5000; p.Heroes.Values.First().Level = 10; }))
+		{
+			var defender = Register(w, "d");
+			defender.Gold = 4000;
+			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001).ToList()) defender.Buildings.Remove(b.OwnID);
+			AttackOffline(w);
 			var bc = BattleController.mIns;
-			w.Game.Step(5);
-			output.WriteLine("mines " + bc.mineBattleInfo.Count + " comps " + BuildComponent.BuildComponentList.Count + " attack " + LocalValue.mIns.attackTeam.Count);
-			output.WriteLine("guide " + LocalValue.mIns.guideState + " btn active " + bc.buttonBattle.gameObject.activeInHierarchy + " enabled " + bc.buttonBattle.isEnabled + " handlers " + bc.buttonBattle.onClick.Count + " bcactive " + bc.gameObject.activeInHierarchy + " " + Host.Game.PathOf(bc.buttonBattle.gameObject) + " back " + bc.buttonBack.onClick.Count + " same " + (bc == UnityEngine.Object.FindObjectOfType<BattleController>()) + " bt " + bc.battleTime + " bm " + (BattleManager.mIns.gameObject == bc.gameObject));
-			foreach (var e in PlayerLoop.exceptions) output.WriteLine("EXC " + e.GetType().Name + " " + e.Message + " " + e.StackTrace.Split('\n')[0]);
-			output.WriteLine("started " + typeof(MonoBehaviour).GetField("m_Started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc) + " live " + typeof(MonoBehaviour).GetField("m_Live", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc));
-			var beh = (System.Collections.IList)typeof(PlayerLoop).GetField("s_Behaviours", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-			output.WriteLine("inloop " + beh.Contains(bc) + " n " + beh.Count + " tmpl " + typeof(GameObject).GetField("m_Template", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc.gameObject) + " destroyed " + typeof(UnityEngine.Object).GetField("m_Destroyed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bc));
-			output.WriteLine("handlers now " + bc.buttonBattle.onClick.Count + " bt " + bc.battleTime);
-			UICamera.Tap(bc.buttonBattle.gameObject);
-			output.WriteLine("heroes direct " + bc.heros.Count);
-			w.Game.Step(3);
-			output.WriteLine("heroes " + bc.heros.Count + " captain " + (bc.captainHero != null));
-			for (int i = 0; i < 40 && !bc.isGameOver; i++)
-			{
-				w.Game.Step(30);
-				var h = bc.heros.FirstOrDefault();
-				output.WriteLine("t " + Time.time + " hero " + (h == null ? "-" : h.transform.localPosition + " hp " + h.battleInfo.hp + " st " + h.monsterState + " mt " + (h.moveTarget != null) + " at " + (h.attackTarget != null ? h.attackTarget.name + " " + h.attackTarget.hp : "-")) + " time " + bc.labelTime.text);
-			}
-			output.WriteLine("over " + bc.isGameOver + " star " + bc.star);
-			output.WriteLine(w.Show());
+			Assert.Equal(1, bc.mineBattleInfo.Count);   // the heart
+			Tap(w, bc.buttonBattle);
+			Assert.Single(bc.heros);
+			Assert.True(w.RunUntil(() => bc.isGameOver, 60), w.Show());
+			Assert.Equal(3, bc.star);
+			Assert.True(bc.goldRob > 0);
+			Assert.True(w.RunUntil(() => w.Player.Fights == 1), w.Show());
+			Assert.Equal(1, w.Player.Wins);
+			Assert.Equal(5000 + bc.goldRob, w.Player.Gold);
+			Assert.Equal(4000 - bc.goldRob, defender.Gold);
+			Assert.True(BattleResultController.mIns.body.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void AttackWithAnEmptyTeam_Shows10107()
+	{
+		using (var w = TestWorld.Start())
+		{
+			Register(w, "d");
+			OpenPreparation(w, false);
+			LocalValue.mIns.roleValue[0].Team = 0;
+			BattleBeforeController.mIns.AttackOffline(Team(1));
+			w.Game.Step(2);
+			Assert.True(w.Shows(10107), w.Show());
+			Assert.Equal(GameState.Map, LocalValue.mIns.gameState);
+		}
+	}
+
+	[Fact]
+	public void J34_ReturnHomeFromABattle_LogsInAgain()
+	{
+		using (var w = TestWorld.Start())
+		{
+			Register(w, "d");
+			AttackOffline(w);
+			Tap(w, BattleController.mIns.buttonBack);
+			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns != null && LocalValue.mIns.gameState == GameState.Map
+				&& MapController.mIns != null && GameController.mIns != null, 30), w.Show());
 		}
 	}
 }

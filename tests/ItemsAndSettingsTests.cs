@@ -213,7 +213,7 @@ public class ItemsAndSettingsTests
 			var passers = PasserbyController.mIns.GetComponentsInChildren<Passerby>();
 			Assert.Equal(PasserbyController.mIns.heroCount, passers.Length);
 			var start = passers.Select(p => p.transform.localPosition).ToArray();
-			Assert.True(w.RunUntil(() => passers.Where((p, i) => p.transform.localPosition != start[i]).Any(), 8), Errors());
+			Assert.True(w.RunUntil(() => passers.Where((p, i) => p.transform.localPosition != start[i]).Any(), 8), string.Join(";", passers.Select(p => p.gameObject.activeInHierarchy + " " + p.passerbyState + " " + p.GetComponent<BehaviorDesigner.Runtime.Behavior>()?.enabled + " " + p.GetComponent<BehaviorDesigner.Runtime.Behavior>()?.branches.Count + " " + p.GetComponent<BehaviorDesigner.Runtime.Behavior>()?.startWhenEnabled + p.transform.localPosition)) + Errors());
 			Assert.True(Errors() == "", Errors());
 		}
 	}

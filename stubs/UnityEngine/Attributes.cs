@@ -90,7 +90,6 @@ namespace UnityEngine
 		public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
 		public void Set<FieldType>(string fieldName, FieldType val) { }
 		public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-		public void SetStatic<FieldType>(string fieldName, FieldType val) { }
 		public void Dispose() { }
 	}
 
@@ -102,6 +101,5 @@ namespace UnityEngine
 	public static class AndroidJNI
 	{
 		public static int AttachCurrentThread() { return 0; }
-		public static int DetachCurrentThread() { return 0; }
 	}
 }

@@ -214,11 +214,8 @@ namespace UnityEngine
 
 		public void SetColor(string propertyName, Color color) { m_Props[propertyName] = color; }
 		public Color GetColor(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white; }
-		public void SetFloat(string propertyName, float value) { m_Props[propertyName] = value; }
 		public float GetFloat(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f; }
 		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetVector(string propertyName, Vector4 vector) { m_Props[propertyName] = vector; }
-		public Vector4 GetVector(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is Vector4 ? (Vector4)v : Vector4.zero; }
 		public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) ? v as Texture : null; }
 	}
@@ -312,7 +309,6 @@ namespace UnityEngine
 
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
 	public class AnimationClip : Object
 	{
@@ -409,18 +405,6 @@ namespace UnityEngine
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			AnimationState s = State(animation, true);
-			if (!s.enabled) s.m_Time = 0f;
-			s.enabled = true;
-			s.weight = targetWeight;
-		}
-		public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-		{
-			Play(animation, mode);
-			return State(animation, false);
-		}
 		public void Stop() { foreach (AnimationState s in m_States) { s.enabled = false; s.m_Time = 0f; } }
 		public void Stop(string name) { AnimationState s = State(name, false); if (s != null) { s.enabled = false; s.m_Time = 0f; } }
 		public void Sample() { }
@@ -478,7 +462,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		[SerializeField] AudioClip m_Clip;
-		[SerializeField] float m_Volume = 1f;
 		[SerializeField] bool m_Mute;
 		[SerializeField] bool m_Loop;
 		[SerializeField] bool m_PlayOnAwake = true;
@@ -486,7 +469,6 @@ namespace UnityEngine
 		float m_StartTime;
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
-		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
@@ -512,7 +494,6 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		public static float volume = 1f;
 		public static bool pause;
 	}
 

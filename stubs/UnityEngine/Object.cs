@@ -127,12 +127,6 @@ namespace UnityEngine
 			m_ActiveSelf = value;
 			PlayerLoop.RefreshTree(this);
 		}
-		[Obsolete("use SetActive")]
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in m_Transform.Subtree()) t.m_GameObject.m_ActiveSelf = state;
-			PlayerLoop.RefreshTree(this);
-		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(string className)
@@ -293,7 +287,6 @@ namespace UnityEngine
 			foreach (GameObject go in PlayerLoop.LiveObjects()) if (go.name == name) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in PlayerLoop.LiveObjects()) if (go.m_Tag == tag) return go;
@@ -305,16 +298,7 @@ namespace UnityEngine
 			foreach (GameObject go in PlayerLoop.LiveObjects()) if (go.m_Tag == tag) l.Add(go);
 			return l.ToArray();
 		}
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>(); else go.AddComponent<BoxCollider>();
-			return go;
-		}
 	}
-
-	public enum PrimitiveType { Sphere = 0, Capsule = 1, Cylinder = 2, Cube = 3, Plane = 4, Quad = 5 }
 
 	public class Component : Object
 	{
@@ -377,7 +361,6 @@ namespace UnityEngine
 				if (this is MonoBehaviour) PlayerLoop.Refresh((MonoBehaviour)this);
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.Live; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -386,12 +369,9 @@ namespace UnityEngine
 		internal Action m_Update, m_LateUpdate;
 		internal bool m_UpdateLooked;
 
-		public bool useGUILayout { get; set; }
-
 		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return PlayerLoop.StartCoroutine(this, routine, null); }
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{

@@ -70,7 +70,6 @@ namespace UnityEngine
 				if (!root.m_DontDestroy) DestroyNow(root);
 			s_LoadedLevel = name;
 			s_LoadedLevelIndex = s_SceneOrder.IndexOf(name);
-			Time.s_LevelLoadTime = Time.time;
 			Build(build);
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
@@ -100,9 +99,6 @@ namespace UnityEngine
 
 		/// <summary>The scene's root objects (active or not, kept by DontDestroyOnLoad or not); templates excluded.</summary>
 		public static GameObject[] GetRootObjects() { return RootObjects().ToArray(); }
-
-		/// <summary>Names of the registered scenes, in registration order.</summary>
-		public static string[] SceneNames { get { return s_SceneOrder.ToArray(); } }
 
 		/// <summary>Queues an action (from any thread) to run on the main thread at the start of the next frame.</summary>
 		public static void Post(Action action) { if (action != null) s_Posted.Enqueue(action); }
@@ -569,6 +565,8 @@ namespace UnityEngine
 				for (Transform t = all[i].m_GameObject.m_Transform; t != null && !body[i]; t = t.m_Parent) body[i] = withBody.Contains(t.m_GameObject);
 				if (body[i]) bodies.Add(i);
 			}
+			Bounds[] box = new Bounds[all.Count];   // each shape's box once per step: pairs whose boxes miss are skipped
+			for (int i = 0; i < all.Count; i++) box[i] = all[i].bounds;
 			HashSet<long> now = new HashSet<long>();
 			for (int i = 0; i < all.Count; i++)
 			{
@@ -580,7 +578,7 @@ namespace UnityEngine
 					int j = body[i] ? k : bodies[k];
 					Collider b = all[j];
 					if (i == j || a.m_GameObject == b.m_GameObject || (b.isTrigger && j < i)) continue;
-					if (!a.Overlaps(b)) continue;
+					if (!box[i].Intersects(box[j]) || !a.Overlaps(b)) continue;
 					long key = ((long)a.GetInstanceID() << 32) | (uint)b.GetInstanceID();
 					now.Add(key);
 					string msg = s_TriggerPairs.ContainsKey(key) ? "OnTriggerStay" : "OnTriggerEnter";
@@ -688,7 +686,6 @@ namespace UnityEngine
 		}
 
 		internal static string SceneName(int index) { return index >= 0 && index < s_SceneOrder.Count ? s_SceneOrder[index] : null; }
-		internal static int SceneCount { get { return s_SceneOrder.Count; } }
 		internal static bool IsLoading { get { return s_PendingLevel != null; } }
 
 		static void RunLevelLoad()

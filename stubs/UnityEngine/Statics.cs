@@ -15,8 +15,6 @@ namespace UnityEngine
 
 	public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
-	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-
 	public static class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -26,12 +24,7 @@ namespace UnityEngine
 		/// <summary>The platform the scripts see (settable by the host; tests set Android).</summary>
 		public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; }
 		public static string version = "1.0";
-		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		/// <summary>Where PlayerPrefs and the game's files go (settable; default a folder under the temp dir).</summary>
 		public static string persistentDataPath
@@ -44,9 +37,6 @@ namespace UnityEngine
 			}
 			set { s_PersistentDataPath = value; }
 		}
-		public static string temporaryCachePath { get { string p = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(p); return p; } }
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 
 		/// <summary>The last URL OpenURL was given.</summary>
 		public static string lastOpenedURL { get; private set; }
@@ -56,8 +46,6 @@ namespace UnityEngine
 		public static void Quit() { quitRequested = true; }
 
 		public static string loadedLevelName { get { return PlayerLoop.s_LoadedLevel; } }
-		public static int loadedLevel { get { return PlayerLoop.s_LoadedLevelIndex; } }
-		public static int levelCount { get { return PlayerLoop.SceneCount; } }
 		public static bool isLoadingLevel { get { return PlayerLoop.IsLoading; } }
 		/// <summary>Loads the scene at the end of the frame (through the scene table the host registered).</summary>
 		public static void LoadLevel(string name) { PlayerLoop.RequestLoad(name, null); }
@@ -71,14 +59,11 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(PlayerLoop.SceneName(index)); }
 
 		public static event LogCallback logMessageReceived;
-		public static void RegisterLogCallback(LogCallback handler) { s_Registered = handler; }
-		static LogCallback s_Registered;
 
 		internal static void CallLog(string condition, string stackTrace, LogType type)
 		{
-			LogCallback a = logMessageReceived, b = s_Registered;
+			LogCallback a = logMessageReceived;
 			if (a != null) a(condition, stackTrace, type);
-			if (b != null) b(condition, stackTrace, type);
 		}
 
 		internal static void ResetState()
@@ -90,21 +75,14 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		static float s_TimeScale = 1f;
-		internal static float s_LevelLoadTime;
 
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime = 0.02f;
-		public static float maximumDeltaTime = 0.3333333f;
-		public static float fixedTime { get { return time; } }
-		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Mathf.Max(0f, value); } }
 
 		internal static void Advance(float dt)
 		{
@@ -112,7 +90,7 @@ namespace UnityEngine
 			unscaledDeltaTime = dt;
 			unscaledTime += dt;
 			realtimeSinceStartup += dt;
-			deltaTime = dt * s_TimeScale;
+			deltaTime = dt;
 			time += deltaTime;
 		}
 
@@ -120,8 +98,6 @@ namespace UnityEngine
 		{
 			time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
-			s_TimeScale = 1f;
-			s_LevelLoadTime = 0f;
 		}
 	}
 
@@ -129,9 +105,6 @@ namespace UnityEngine
 	{
 		public static int width = 960;
 		public static int height = 640;
-		public static float dpi = 160f;
-		public static bool fullScreen = true;
-		public static int sleepTimeout;
 	}
 
 	/// <summary>Input the host sets: the mouse position and buttons (edges computed frame by frame) and any key.</summary>
@@ -141,27 +114,14 @@ namespace UnityEngine
 		static bool s_AnyKeyWanted, s_AnyKeyNow, s_AnyKeyBefore;
 
 		public static Vector3 mousePosition { get; set; }
-		public static bool multiTouchEnabled { get; set; }
-		public static int touchCount { get { return 0; } }
 
 		/// <summary>Host: holds or releases a mouse button from the next frame on.</summary>
 		public static void SetMouseButton(int button, bool down) { s_Wanted[button] = down; }
 		/// <summary>Host: holds or releases "any key" from the next frame on.</summary>
 		public static void SetAnyKey(bool down) { s_AnyKeyWanted = down; }
 
-		public static bool GetMouseButton(int button) { return s_Now[button]; }
-		public static bool GetMouseButtonDown(int button) { return s_Now[button] && !s_Before[button]; }
 		public static bool GetMouseButtonUp(int button) { return !s_Now[button] && s_Before[button]; }
 		public static bool anyKey { get { return s_AnyKeyNow || s_Now[0] || s_Now[1] || s_Now[2]; } }
-		public static bool anyKeyDown
-		{
-			get { return (s_AnyKeyNow && !s_AnyKeyBefore) || GetMouseButtonDown(0) || GetMouseButtonDown(1) || GetMouseButtonDown(2); }
-		}
-		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
 
 		internal static void NextFrame()
 		{
@@ -182,7 +142,6 @@ namespace UnityEngine
 	{
 		/// <summary>When true, Log and LogWarning print nothing (LogError and exceptions still print).</summary>
 		public static bool quiet;
-		public static bool isDebugBuild { get { return true; } }
 
 		public static void Log(object message) { Write(message, LogType.Log); }
 		public static void Log(object message, Object context) { Write(message, LogType.Log); }
@@ -192,14 +151,6 @@ namespace UnityEngine
 		public static void LogError(object message, Object context) { Write(message, LogType.Error); }
 		public static void LogException(Exception exception) { Write(exception, LogType.Exception); }
 		public static void LogException(Exception exception, Object context) { Write(exception, LogType.Exception); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
-		public static void Break() { }
 
 		static void Write(object message, LogType type)
 		{
@@ -238,7 +189,6 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public const int AllLayers = -1;
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
 		static List<Collider> Colliders(int layerMask)
 		{
@@ -307,10 +257,6 @@ namespace UnityEngine
 			foreach (Collider c in Colliders(layerMask)) if (c.OverlapsSphere(position, radius)) l.Add(c);
 			return l.ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapSphere(position, radius, layerMask).Length > 0;
-		}
 	}
 
 	/// <summary>Resources.Load: a prefab from the host's table, else a TextAsset from a file under rootPath (.json .txt .bytes).</summary>
@@ -328,7 +274,6 @@ namespace UnityEngine
 		public static void RegisterPrefab(string path, Func<GameObject> build) { s_Prefabs[Norm(path)] = build; s_Templates.Remove(Norm(path)); }
 		/// <summary>Host: any other asset (AudioClip, Texture, Material...) at path.</summary>
 		public static void RegisterAsset(string path, Object asset) { s_Assets[Norm(path)] = asset; }
-		public static bool HasPrefab(string path) { return s_Prefabs.ContainsKey(Norm(path)); }
 
 		static string Norm(string path) { return (path ?? "").Replace('\\', '/').Trim('/'); }
 
@@ -455,8 +400,6 @@ namespace UnityEngine
 		}
 
 		public static void SetString(string key, string value) { Set(key, "s", value ?? ""); }
-		public static void SetInt(string key, int value) { Set(key, "i", value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Set(key, "f", value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { string[] v = Get(key); return v != null && v[0] == "s" ? v[1] : defaultValue; }
 		public static int GetInt(string key) { return GetInt(key, 0); }
@@ -473,7 +416,6 @@ namespace UnityEngine
 			float r;
 			return v != null && v[0] == "f" && float.TryParse(v[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out r) ? r : defaultValue;
 		}
-		public static bool HasKey(string key) { return Get(key) != null; }
 		public static void DeleteKey(string key) { lock (s_Lock) { if (Values.Remove(key)) Save(); } }
 		public static void DeleteAll() { lock (s_Lock) { Values.Clear(); Save(); } }
 		public static void Save()
