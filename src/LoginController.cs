@@ -249,7 +249,7 @@ public class LoginController : MonoBehaviour
                         if (bi != null)
                         {
                             bi.BuiltCD = int.Parse(ntFini[i]["time"].ToString());
-                            bi.recodUpgradeTime = (int)Time.realtimeSinceStartup;
+                            bi.RecoredBuiltTime = (int)Time.realtimeSinceStartup;
                         }
                         else
                         {
