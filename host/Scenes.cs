@@ -52,7 +52,9 @@ namespace Host
 			"UI Root (2D)/Dialogs : DialogController",
 			"UI Root (2D)/Top : TopInfoController",
 			"UI Root (2D)/TrapBar : TweenPosition, TrapBarController",
-			"UI Root (2D)/Menu : MenuController, HideMenu",
+			"UI Root (2D)/Menu/OnFarm : UIEventListener",
+			"UI Root (2D)/Menu/HideMuen : UIEventListener",
+			"UI Root (2D)/Menu : MenuController, HideMenu : MenuController.toggleFarm=UI Root (2D)/Menu/OnFarm; MenuController.HideMenutoggleFarm=UI Root (2D)/Menu/HideMuen",
 			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=[2]; CompDetailGridContoller.upgradePanel=[2]; CompDetailGridContoller.monsterCantUpgradePanel=UI Root (2D)/Monster/CantUpgrade",
 			"UI Root (2D)/Notice : NoticeController, NoticeItemController : NoticeController.uiGridObj=+UIGrid; NoticeController.pfbNoticItem=@Props/NoticeItem; NoticeItemController.uiGridObj=+UIGrid; NoticeItemController.pfbNoticItem=@Props/NoticeAward",
 			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, ArrowController",
@@ -182,7 +184,7 @@ namespace Host
 		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider",
 			"Monster : Animation" };
 		// Blanks a field needs beyond its type, wherever it is filled (same value forms as the scene lines).
-		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase" };
+		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase" };
 		// Abstract field types: what their blank is made of.
 		public static readonly string[] Concrete = { "UITweener : TweenScale", "Collider : BoxCollider", "Renderer : MeshRenderer",
 			"UIWidget : UISprite" };

@@ -14,6 +14,7 @@ public class MenuController : MonoBehaviour {
     private void Awake()
     {
         mIns = this;
+        toggleFarm.onClick += OnToggleFarm;
         HideMenutoggleFarm.onClick += OnToggleFarm;
     }
 

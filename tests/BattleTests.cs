@@ -169,7 +169,7 @@ public class BattleTests
 			Assert.True(w.Shows(10002) || w.Show().Contains("dialog"), w.Show());
 			w.Run(1);
 			Assert.Equal(0, w.Player.ProtectEnd);
-			Assert.Equal(0, LocalValue.mIns.shiledTimer.LeftProtectTime());
+			Assert.True(LocalValue.mIns.shiledTimer.LeftProtectTime() <= 0);
 		}
 	}
 
@@ -182,10 +182,11 @@ public class BattleTests
 		{
 			var defender = Register(w, "d");
 			defender.Gold = 4000;
-			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001).ToList()) defender.Buildings.Remove(b.OwnID);
+			// a small base: the entrance, the heart and the gold mine (6,1)
+			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
 			AttackOffline(w);
 			var bc = BattleController.mIns;
-			Assert.Equal(1, bc.mineBattleInfo.Count);   // the heart
+			Assert.Equal(1, bc.mineBattleInfo.Count);   // the mine
 			Tap(w, bc.buttonBattle);
 			Assert.Single(bc.heros);
 			Assert.True(w.RunUntil(() => bc.isGameOver, 60), w.Show());

@@ -338,6 +338,42 @@ public class HomeBaseTests
 		}
 	}
 
+	// J11, B2: three storages (12001: 400 gold) under construction at login take all three farmers; the first one's
+	// timer ends with build/finish, the second is sped up, the third cancelled.
+	[Fact]
+	public void ConstructionAtLogin_TimerEnds_SpeedUpPaysGems_CancelRefundsHalfAndRemovesIt()
+	{
+		using (var w = TestWorld.Start(p =>
+		{
+			p.TotalFarmers = 3;
+			foreach (int x in new[] { 7, 8, 11 })
+				p.Buildings[9100 + x] = new GameServer.Building { OwnID = 9100 + x, TypeID = 12001, X = x, Y = 1, BuildEnd = x == 7 ? 30 : 600 };
+		}))
+		{
+			BuildComponent timed = Comp(9107), fast = Comp(9108), cancelled = Comp(9111);
+			Assert.True(timed.isBuilding && fast.isBuilding && cancelled.componentBuildTimer.gameObject.activeSelf, w.Show());
+			Assert.Equal(0, LocalValue.mIns.currentFarmer);
+			Assert.True(w.RunUntil(() => !timed.isBuilding && LocalValue.mIns.currentFarmer == 1, 40), w.Show());
+			Assert.True(w.RunUntil(() => w.Player.Buildings[9107].BuildEnd == 0), w.Show());
+
+			fast.Click(null);
+			CompDetailGridContoller.mIns.SpeedUp();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => !fast.isBuilding && !fast.componentBuildTimer.gameObject.activeSelf, 5), w.Show());
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gem < 500 && w.Player.Diamond == LocalValue.mIns.gem), w.Show());
+			Assert.Equal(0, w.Player.Buildings[9108].BuildEnd);
+			Assert.Equal(2, LocalValue.mIns.currentFarmer);
+
+			cancelled.Click(null);
+			CompDetailGridContoller.mIns.CancelUpgrade();
+			w.Confirm();
+			Assert.True(w.RunUntil(() => Comp(9111) == null && LocalValue.mIns.gold == 3200), w.Show());
+			Assert.Equal(3, LocalValue.mIns.currentFarmer);
+			Assert.Equal(3200, w.Player.Gold);
+			Assert.False(w.Player.Buildings.ContainsKey(9111));
+		}
+	}
+
 	// J15
 	[Fact]
 	public void OpenChest_PaysItsBonusAndGoes()

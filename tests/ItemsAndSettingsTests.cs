@@ -213,7 +213,48 @@ public class ItemsAndSettingsTests
 			var passers = PasserbyController.mIns.GetComponentsInChildren<Passerby>();
 			Assert.Equal(PasserbyController.mIns.heroCount, passers.Length);
 			var start = passers.Select(p => p.transform.localPosition).ToArray();
-			Assert.True(w.RunUntil(() => passers.Where((p, i) => p.transform.localPosition != start[i]).Any(), 8), string.Join(";", passers.Select(p => p.gameObject.activeInHierarchy + " " + p.passerbyState + " " + p.GetComponent<BehaviorDesigner.Runtime.Behavior>()?.enabled + " " + p.GetComponent<BehaviorDesigner.Runtime.Behavior>()?.branches.Count + " " + p.GetComponent<BehaviorDesigner.Runtime.Behavior>()?.startWhenEnabled + p.transform.localPosition)) + Errors());
+			Assert.True(w.RunUntil(() => passers.Where((p, i) => p.transform.localPosition != start[i]).Any(), 8), Errors());
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	[Fact]
+	public void J45_PanPinchFarmToggleAndTheBuildingInfoPanel()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var pan = MyTBPan.mIns;
+			Vector3 from = pan.transform.localPosition;
+			var drag = pan.GetComponent<DragRecognizer>();
+			drag.Fire(ContinuousGesturePhase.Started, new Vector2(500, 300), Vector2.zero);
+			drag.Fire(ContinuousGesturePhase.Updated, new Vector2(400, 300), new Vector2(-100, 0));
+			Assert.True(pan.transform.localPosition.x > from.x, from + " -> " + pan.transform.localPosition);
+			drag.Fire(ContinuousGesturePhase.Ended, new Vector2(400, 300), Vector2.zero);
+
+			float size = pan.mCamera.orthographicSize;
+			var pinch = pan.GetComponent<PinchRecognizer>();
+			pinch.Fire(ContinuousGesturePhase.Started, new Vector2(500, 300), 20);
+			pinch.Fire(ContinuousGesturePhase.Updated, new Vector2(500, 300), 20);
+			w.Game.Step(2);
+			pinch.Fire(ContinuousGesturePhase.Ended, new Vector2(500, 300), 0);
+			Assert.True(pan.mCamera.orthographicSize < size, size + " -> " + pan.mCamera.orthographicSize);
+
+			UICamera.Tap(MenuController.mIns.toggleFarm.gameObject);
+			Assert.Equal(HandleType.Farm, MenuController.mIns.handleType);
+			Assert.True(HideMenu.mIns.animation.IsPlaying("digState"));
+			UICamera.Tap(MenuController.mIns.HideMenutoggleFarm.gameObject);
+			Assert.Equal(HandleType.Other, MenuController.mIns.handleType);
+			Assert.False(HideMenu.mIns.animation.IsPlaying("digState"));
+
+			var heart = w.Player.Buildings.Values.First(b => b.TypeID == 2001);
+			UICamera.Tap(MapController.mIns.maps[heart.X, heart.Y].gameObject);
+			w.Game.Step();
+			var info = UnityEngine.Object.FindObjectsOfType<CompInfoButton>().First(c => c.gameObject.activeInHierarchy && c.buttonSprite.spriteName == "button_info");
+			UICamera.Tap(info.button.gameObject);
+			w.Game.Step();
+			var panel = CompDetailGridContoller.mIns.infoPanel[0];
+			Assert.True(panel.gameObject.activeInHierarchy, w.Show());
+			Assert.Equal(LocalData.mIns.dungeonCore[0].Goldlimit.ToString(), panel.infoItem[2].vlaue.text);
 			Assert.True(Errors() == "", Errors());
 		}
 	}

@@ -310,7 +310,10 @@ namespace GameServer
 				p.Open[d.Key] = 0;
 			}
 			foreach (Building b in p.Buildings.Values.ToList())
+			{
 				if (b.UpgradeEnd > 0 && b.UpgradeEnd <= now) CompleteUpgrade(p, b);
+				if (b.BuildEnd > 0 && b.BuildEnd <= now) b.BuildEnd = 0;
+			}
 		}
 
 		Building HeartOf(Player p) => p.Buildings.Values.FirstOrDefault(b => b.TypeID == 2001 || T.Building(b.TypeID)?.Int("BuildingType") == 4);
@@ -333,6 +336,7 @@ namespace GameServer
 				"soil", Arr(p.Digging.Select(d => (object)D("inletX", d.Key.x, "inletY", d.Key.y, "time", Math.Max(1, Left(d.Value, now))))),
 				"harvest", Arr(p.Buildings.Values.Where(b => MineGain(b) > 0).Select(b => (object)D("buildID", b.OwnID, "total", Stock(b, now),
 					"time", Math.Max(1, Period() - (int)((now - b.HarvestFrom) % Period()))))),
+				"notFinish", Arr(p.Buildings.Values.Where(b => b.BuildEnd > now).Select(b => (object)D("ownID", b.OwnID, "time", Left(b.BuildEnd, now)))),
 				"notFinishUpdate", Arr(p.Buildings.Values.Where(b => b.UpgradeEnd > now).Select(b => (object)D("ownID", b.OwnID, "time", Left(b.UpgradeEnd, now)))),
 				"team", Arr(p.TeamsOut.Select(t => (object)D("TeamID", t.Key, "time", Left(t.Value, now), "IsFight", 1))),
 				"hero", Arr(p.Heroes.Values.Select(h => (object)D("OwnID", h.OwnID.ToString(), "RoleID", h.RoleID, "HeroPlace", h.Place,
@@ -516,6 +520,7 @@ namespace GameServer
 			Building b = AddBuilding(p, row.Int("BuildingID"), q.I("x"), q.I("y"));
 			string item = row.Str("ItemID");
 			if (p.ItemCount(item) > 0) p.AddItem(item, -1);
+			if (row.Int("CDtime") > 0) b.BuildEnd = Now + row.Int("CDtime");
 			return D("buildID", b.OwnID);
 		}
 
@@ -546,7 +551,8 @@ namespace GameServer
 		{
 			if (!p.Buildings.TryGetValue(q.I("id"), out Building b)) return Msg(NotAllowed);
 			p.Add(0, 0, 0, -diamond);
-			if (b.UpgradeEnd > 0) CompleteUpgrade(p, b);
+			if (b.BuildEnd > 0) b.BuildEnd = 0;
+			else if (b.UpgradeEnd > 0) CompleteUpgrade(p, b);
 			return Msg(200);
 		}
 
@@ -575,7 +581,7 @@ namespace GameServer
 			Row row = T.Building(b.TypeID);
 			if (row != null) p.Add(row.Int("GoldRequire") >> 1, row.Int("OreRequire") >> 1, row.Int("SpringRequire") >> 1, row.Int("GemRequire") >> 1);
 			if (b.UpgradeEnd > 0) b.UpgradeEnd = 0;
-			else p.Buildings.Remove(b.OwnID);   // a building still under construction goes
+			else if (b.BuildEnd > 0) p.Buildings.Remove(b.OwnID);   // a building still under construction goes
 			return Msg(200);
 		}
 

@@ -11,6 +11,7 @@ namespace GameServer
 		public int X, Y;               // top-left tile
 		public bool OnMap = true;      // false: the hatchery's egg, which has no tiles
 		public double UpgradeEnd;      // server seconds; 0 = not upgrading
+		public double BuildEnd;        // server seconds; 0 = built
 		public double HarvestFrom;     // mines: production counted since this time
 		public string BuffID;          // ore helper buff
 		public double BuffEnd;
@@ -98,6 +99,7 @@ namespace GameServer
 			int busy = 0;
 			foreach (double end in Digging.Values) if (end > now) busy++;
 			foreach (Building b in Buildings.Values) if (b.UpgradeEnd > now) busy++;
+			foreach (Building b in Buildings.Values) if (b.BuildEnd > now) busy++;
 			return busy;
 		}
 

@@ -279,7 +279,6 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera current { get { return main; } }
 
 		public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
 
@@ -494,7 +493,6 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		public static bool pause;
 	}
 
 	// ------------------------------------------------------------------ text asset

@@ -24,7 +24,6 @@ namespace UnityEngine
 		/// <summary>The platform the scripts see (settable by the host; tests set Android).</summary>
 		public static RuntimePlatform platform = RuntimePlatform.WindowsPlayer;
 		public static bool isPlaying { get { return true; } }
-		public static string version = "1.0";
 
 		/// <summary>Where PlayerPrefs and the game's files go (settable; default a folder under the temp dir).</summary>
 		public static string persistentDataPath
