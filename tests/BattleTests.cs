@@ -39,6 +39,31 @@ public class BattleTests
 		w.Game.Step(3);
 	}
 
+	// Another player's client on the server's socket: logs in (208) and sends a raid (192) with its first hero.
+	static void RaidFrom(TestWorld w, GameServer.Player attacker)
+	{
+		using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", w.Server.TcpPort))
+		{
+			var s = tcp.GetStream();
+			var id = System.Text.Encoding.UTF8.GetBytes(attacker.Id.ToString());
+			var login = new byte[8 + id.Length];
+			login[0] = 208;
+			login[5] = (byte)(id.Length + 2);
+			login[7] = (byte)id.Length;
+			Array.Copy(id, 0, login, 8, id.Length);
+			s.Write(login, 0, login.Length);
+			System.Threading.Thread.Sleep(200);
+			var raid = GameServer.Packet.Battle("{\"Heros\":[{\"ID\":\"" + attacker.Heroes.Keys.First() + "\",\"Pos\":1,\"OwnerID\":\"\"}]}");
+			s.Write(raid, 0, raid.Length);
+			System.Threading.Thread.Sleep(300);
+		}
+	}
+
+	static MDialog OpenDialog()
+	{
+		return UnityEngine.Object.FindObjectsOfType<MDialog>().FirstOrDefault(x => x.gameObject.activeInHierarchy);
+	}
+
 	[Fact]
 	public void J29_BattlePreparation_OnlineOrOffline_AndCloseRollsBackUnsavedTeams()
 	{
@@ -184,14 +209,15 @@ public class BattleTests
 			defender.Gold = 4000;
 			// a small base: the entrance, the heart and the gold mine (6,1)
 			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+			defender.Buildings.Values.First(b => b.X == 6 && b.Y == 1).HarvestFrom -= 1e7;   // a full mine
 			AttackOffline(w);
 			var bc = BattleController.mIns;
-			Assert.Equal(1, bc.mineBattleInfo.Count);   // the mine
+			Assert.Single(bc.mineBattleInfo);   // the mine
 			Tap(w, bc.buttonBattle);
 			Assert.Single(bc.heros);
 			Assert.True(w.RunUntil(() => bc.isGameOver, 60), w.Show());
 			Assert.Equal(3, bc.star);
-			Assert.True(bc.goldRob > 0);
+			Assert.True(bc.goldRob > 0, "loot " + bc.maxGoldRob);
 			Assert.True(w.RunUntil(() => w.Player.Fights == 1), w.Show());
 			Assert.Equal(1, w.Player.Wins);
 			Assert.Equal(5000 + bc.goldRob, w.Player.Gold);
@@ -225,6 +251,88 @@ public class BattleTests
 			Tap(w, BattleController.mIns.buttonBack);
 			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns != null && LocalValue.mIns.gameState == GameState.Map
 				&& MapController.mIns != null && GameController.mIns != null, 30), w.Show());
+		}
+	}
+	// J32 and B5: the team leaves on socket 192 (the server marks it out), costs gold and vitality, and when its time is up
+	// the poll asks fight/teamReturn and the reward popup pays the loot.
+	[Fact]
+	public void J32_OnlineRaid_TeamLeavesAndItsLootIsCollectedOnReturn()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 5000))
+		{
+			LocalData.mIns.configTransform["ReturnHour"] = 3;
+			var hero = LocalValue.mIns.roleValue[0];
+			int vitality = hero.Vitality, gold = LocalValue.mIns.gold;
+			OpenPreparation(w, true);
+			Tap(w, Team(1).buttonBattle);
+			Assert.Equal(gold - LocalData.mIns.config.WarMoney, LocalValue.mIns.gold);
+			Assert.Equal(vitality - LocalData.mIns.config.Healthcon, hero.Vitality);
+			Assert.True(Team(1).teamValue.isInBattle);
+			Assert.False(Team(1).buttonBattle.enabled);
+			Assert.True(w.RunUntil(() => w.Player.TeamsOut.ContainsKey(1)), w.Show());
+
+			w.Player.LootGold = 300;   // what the team robbed (J35 on the other side)
+			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && OnlineRewardController.mIns.buttonSure.gameObject.activeInHierarchy, 10), w.Show());
+			Assert.Equal(5300, w.Player.Gold);
+			int before = LocalValue.mIns.gold;
+			Tap(w, OnlineRewardController.mIns.buttonSure);
+			Assert.Equal(before + 300, LocalValue.mIns.gold);
+		}
+	}
+
+	[Fact]
+	public void OnlineRaid_TiredHeroShows10118_ShortOfGoldShows10117()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 50))
+		{
+			OpenPreparation(w, true);
+			Tap(w, Team(1).buttonBattle);
+			Assert.True(w.Shows(10117), w.Show());
+			Assert.False(Team(1).teamValue.isInBattle);
+			OpenDialog().gameObject.SetActive(false);
+
+			LocalValue.mIns.roleValue[0].Vitality = 0;
+			Tap(w, Team(1).buttonBattle);
+			Assert.True(w.Shows(10118), w.Show());
+			Assert.False(Team(1).teamValue.isInBattle);
+		}
+	}
+
+	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp), fighting loads
+	// the base in BeAttacked mode where the AI fights by itself.
+	[Fact]
+	public void J35_AttackedByAnotherPlayer_SurrenderPaysTheShare_FightStartsTheDefence()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 1000))
+		{
+			var attacker = Register(w, "a");
+			RaidFrom(w, attacker);
+			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
+			UICamera.Tap(OpenDialog().cancelButton.gameObject);
+			Assert.True(w.RunUntil(() => w.Player.Gold < 1000), w.Show());
+			Assert.Equal(w.Player.Gold, LocalValue.mIns.gold);
+			Assert.Equal(1000 - w.Player.Gold, attacker.LootGold);
+
+			RaidFrom(w, attacker);
+			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
+			w.Confirm();
+			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.BeAttacked
+				&& BattleController.mIns != null && BattleController.mIns.heros.Count == 1, 20), w.Show());
+		}
+	}
+
+	// J36: a dig's monster raid: hero/getMyMap, dialog 10115, and the fight loads the own base with the monster team.
+	[Fact]
+	public void J36_MonsterRaidAfterADig_FightLoadsTheBaseAgainstTheMonsterTeam()
+	{
+		using (var w = TestWorld.Start())
+		{
+			LocalValue.mIns.monsterTeam = LocalData.mIns.monsterTeam.First();
+			BattleManager.mIns.BeAttackByMonster(null);
+			Assert.True(w.RunUntil(() => w.Shows(10115), 10), w.Show());
+			w.Confirm();
+			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.BeAttackedByMonster
+				&& BattleController.mIns != null && BattleController.mIns.heros.Count > 0, 20), w.Show());
 		}
 	}
 }

@@ -247,12 +247,13 @@ public class ItemsAndSettingsTests
 			Assert.False(HideMenu.mIns.animation.IsPlaying("digState"));
 
 			var heart = w.Player.Buildings.Values.First(b => b.TypeID == 2001);
-			UICamera.Tap(MapController.mIns.maps[heart.X, heart.Y].gameObject);
+			BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo != null && c.mBuildingInfo.buildID == heart.OwnID).Click(null);
 			w.Game.Step();
+			Assert.True(false, string.Join(",", UnityEngine.Object.FindObjectsOfType<CompInfoButton>().Select(c => c.gameObject.activeInHierarchy + c.buttonSprite.spriteName)) + CompDetailGridContoller.mIns.mComp + Errors());
 			var info = UnityEngine.Object.FindObjectsOfType<CompInfoButton>().First(c => c.gameObject.activeInHierarchy && c.buttonSprite.spriteName == "button_info");
 			UICamera.Tap(info.button.gameObject);
 			w.Game.Step();
-			var panel = CompDetailGridContoller.mIns.infoPanel[0];
+			var panel = CompDetailGridContoller.mIns.infoPanel[1];   // the heart's (the defence's)
 			Assert.True(panel.gameObject.activeInHierarchy, w.Show());
 			Assert.Equal(LocalData.mIns.dungeonCore[0].Goldlimit.ToString(), panel.infoItem[2].vlaue.text);
 			Assert.True(Errors() == "", Errors());
