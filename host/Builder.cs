@@ -16,7 +16,7 @@ namespace Host
 		readonly Dictionary<string, string[]> extras;
 		readonly HashSet<string> startInactive, prefabFields;
 		readonly Dictionary<string, string> trees;
-		readonly Dictionary<string, string> fieldBlanks;
+		readonly Dictionary<string, string> fieldBlanks, childNames;
 		const int MaxDepth = 3;
 
 		public Builder(Settings settings)
@@ -27,6 +27,7 @@ namespace Host
 			prefabFields = new HashSet<string>(Scenes.PrefabFields);
 			trees = Scenes.Trees.Select(Split).ToDictionary(p => p[0], p => p[1]);
 			fieldBlanks = Scenes.FieldBlanks.ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
+			childNames = Scenes.ChildNames.ToDictionary(l => l.Substring(0, l.IndexOf('=')), l => l.Substring(l.IndexOf('=') + 1));
 		}
 
 		static string[] Split(string line) { return line.Split(new[] { " : " }, StringSplitOptions.None).Select(s => s.Trim()).ToArray(); }
@@ -353,7 +354,7 @@ namespace Host
 								if (arr.GetValue(i) as Object == null) arr.SetValue(Blank(ft.GetElementType(), c, f.Name + i, depth, inScene, null, template), i);
 					}
 					else if (Fillable(ft) && v as Object == null)
-						f.SetValue(c, Blank(ft, c, f.Name, depth, inScene, null, template));
+						f.SetValue(c, Blank(ft, c, childNames.TryGetValue(t.Name + "." + f.Name, out given) ? given : f.Name, depth, inScene, null, template));
 					else if (ft == typeof(AnimationClip) && v as Object == null)   // a blank clip of the stand-in's default length
 						f.SetValue(c, new AnimationClip { name = f.Name, length = Animation.defaultClipLength });
 				}

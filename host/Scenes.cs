@@ -185,6 +185,8 @@ namespace Host
 			"Monster : Animation" };
 		// Blanks a field needs beyond its type, wherever it is filled (same value forms as the scene lines).
 		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase" };
+		// Names of the child objects some blanks are made on, where the code finds them by name (InfoItem.Awake).
+		public static readonly string[] ChildNames = { "InfoItem.Icon=Sprite", "InfoItem.Propert=Name", "InfoItem.vlaue=Left" };
 		// Abstract field types: what their blank is made of.
 		public static readonly string[] Concrete = { "UITweener : TweenScale", "Collider : BoxCollider", "Renderer : MeshRenderer",
 			"UIWidget : UISprite" };

@@ -258,7 +258,7 @@ public class BattleTests
 	[Fact]
 	public void J32_OnlineRaid_TeamLeavesAndItsLootIsCollectedOnReturn()
 	{
-		using (var w = TestWorld.Start(p => p.Gold = 5000))
+		using (var w = TestWorld.Start(p => p.Gold = 1000))
 		{
 			LocalData.mIns.configTransform["ReturnHour"] = 3;
 			var hero = LocalValue.mIns.roleValue[0];
@@ -273,7 +273,7 @@ public class BattleTests
 
 			w.Player.LootGold = 300;   // what the team robbed (J35 on the other side)
 			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && OnlineRewardController.mIns.buttonSure.gameObject.activeInHierarchy, 10), w.Show());
-			Assert.Equal(5300, w.Player.Gold);
+			Assert.Equal(1300, w.Player.Gold);
 			int before = LocalValue.mIns.gold;
 			Tap(w, OnlineRewardController.mIns.buttonSure);
 			Assert.Equal(before + 300, LocalValue.mIns.gold);
@@ -289,7 +289,6 @@ public class BattleTests
 			Tap(w, Team(1).buttonBattle);
 			Assert.True(w.Shows(10117), w.Show());
 			Assert.False(Team(1).teamValue.isInBattle);
-			OpenDialog().gameObject.SetActive(false);
 
 			LocalValue.mIns.roleValue[0].Vitality = 0;
 			Tap(w, Team(1).buttonBattle);
@@ -333,6 +332,35 @@ public class BattleTests
 			w.Confirm();
 			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.BeAttackedByMonster
 				&& BattleController.mIns != null && BattleController.mIns.heros.Count > 0, 20), w.Show());
+		}
+	}
+	// B9: the battle timer: when config WarTime runs out the battle ends lost, and the settlement says so.
+	[Fact]
+	public void BattleTimer_RunningOut_EndsTheBattleLost()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 1000))
+		{
+			Register(w, "d");
+			AttackOffline(w);
+			var bc = BattleController.mIns;
+			bc.battleTime = TimeSpan.FromSeconds(2);
+			Tap(w, bc.buttonBattle);
+			Assert.True(w.RunUntil(() => bc.isGameOver, 20), w.Show());
+			Assert.True(w.RunUntil(() => w.Player.Fights == 1), w.Show());
+			Assert.Equal(0, w.Player.Wins);
+			Assert.True(BattleResultController.mIns.body.activeSelf);
+		}
+	}
+
+	// B6: with the server gone the heartbeat fails: dialog 10022 and reconnect tries; after five failures 10030.
+	[Fact]
+	public void LostConnection_Shows10022_ThenAfterFiveFailedReconnects10030()
+	{
+		using (var w = TestWorld.Start())
+		{
+			w.Server.Stop();
+			Assert.True(w.RunUntil(() => DialogController.mIns.ReconnectDialog.gameObject.activeInHierarchy, 20), w.Show());   // 10022
+			Assert.True(w.RunUntil(() => w.Shows(10030), 90), w.Show());   // tries at 1, 16, 31, 46 and 61 s
 		}
 	}
 }

@@ -249,13 +249,70 @@ public class ItemsAndSettingsTests
 			var heart = w.Player.Buildings.Values.First(b => b.TypeID == 2001);
 			BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo != null && c.mBuildingInfo.buildID == heart.OwnID).Click(null);
 			w.Game.Step();
-			Assert.True(false, string.Join(",", UnityEngine.Object.FindObjectsOfType<CompInfoButton>().Select(c => c.gameObject.activeInHierarchy + c.buttonSprite.spriteName)) + CompDetailGridContoller.mIns.mComp + Errors());
 			var info = UnityEngine.Object.FindObjectsOfType<CompInfoButton>().First(c => c.gameObject.activeInHierarchy && c.buttonSprite.spriteName == "button_info");
 			UICamera.Tap(info.button.gameObject);
 			w.Game.Step();
 			var panel = CompDetailGridContoller.mIns.infoPanel[1];   // the heart's (the defence's)
 			Assert.True(panel.gameObject.activeInHierarchy, w.Show());
 			Assert.Equal(LocalData.mIns.dungeonCore[0].Goldlimit.ToString(), panel.infoItem[2].vlaue.text);
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	[Fact]
+	public void J44_TheMissionListShowsTheOpenStep_AndItsDetailOnATap()
+	{
+		using (var w = TestWorld.Start(null, true))
+		{
+			Mission first = LocalData.mIns.mission[0];
+			UICamera.Tap(MissionShowController.mIns.buttonMissionShow.gameObject);
+			w.Run(0.5f);
+			Assert.True(MissionShowController.mIns.body.activeSelf);
+			var rows = MissionShowController.mIns.uigrid.GetComponentsInChildren<MissionShow>();
+			Assert.Single(rows);
+			Assert.Equal(MLocalization.instance.Get(first.Tutorial), rows[0].labelTitle.text);
+			UICamera.Tap(rows[0].gameObject);
+			Assert.Equal(MLocalization.instance.Get(first.TutorialDes), MissionDetailController.mIns.labelDescript.text);
+			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	[Fact]
+	public void B8_HeroVitalityComesBackAndMonsterHungerGrowsWithTime()
+	{
+		using (var w = TestWorld.Start(p => { p.Heroes.Values.First().Sp = 0; p.Monsters.Values.First().Food = 100; }))
+		{
+			RoleValue hero = LocalValue.mIns.roleValue[0];
+			RoleValue monster = LocalValue.mIns.monsterStorage.First(m => m.roleValue.ID == w.Player.Monsters.Keys.First().ToString()).roleValue;
+			int vitality = hero.Vitality;
+			float hunger = monster.HungerRate();
+			Assert.True(vitality < hero.MaxVitality);
+
+			PlayerLoop.Step(LocalData.mIns.config.Healthtime + 1f);
+			Assert.Equal(vitality + 1, hero.Vitality);
+			Assert.Equal(hunger - LocalData.mIns.configTransform["MonsterFoodReduce"] / monster.role.RoleMaxFood, monster.HungerRate(), 4);
+		}
+	}
+
+	[Fact]
+	public void B13_CosmeticLoopsRunWithoutError()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var chest = BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo != null && c.mBuildingInfo.BuildingType == 5);
+			Assert.True(chest.IsInvoking("PlayBaoXiangShake"));
+			UICamera.Tap(MenuController.mIns.toggleFarm.gameObject);
+			var clouds = new GameObject("clouds");
+			var uv = clouds.AddComponent<CloudUVAnimation>();
+			uv.uiTexture = clouds.AddComponent<UITexture>();
+			var spin = new GameObject("spin").AddComponent<RotateSelf>();
+			var arrow = new GameObject("arrow").AddComponent<RotaByDirection>();
+			arrow.transform.position = new Vector3(1, 0, 0);
+			for (int i = 0; i < 300; i++) { arrow.transform.position += new Vector3(1, 1, 0); w.Game.Step(); }
+			Assert.NotEqual(0f, uv.uiTexture.uvRect.x);
+			Assert.NotEqual(Vector3.zero, spin.transform.localEulerAngles);
+			Assert.NotEqual(Quaternion.identity, arrow.transform.rotation);
+			Assert.True(HideMenu.mIns.IsInvoking("Play"));
 			Assert.True(Errors() == "", Errors());
 		}
 	}
