@@ -39,6 +39,31 @@ public class BattleTests
 		w.Game.Step(3);
 	}
 
+	// Another player's client on the server's socket: logs in (208) and sends a raid (192) with its first hero.
+	static void RaidFrom(TestWorld w, GameServer.Player attacker)
+	{
+		using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", w.Server.TcpPort))
+		{
+			var s = tcp.GetStream();
+			var id = System.Text.Encoding.UTF8.GetBytes(attacker.Id.ToString());
+			var login = new byte[8 + id.Length];
+			login[0] = 208;
+			login[5] = (byte)(id.Length + 2);
+			login[7] = (byte)id.Length;
+			Array.Copy(id, 0, login, 8, id.Length);
+			s.Write(login, 0, login.Length);
+			System.Threading.Thread.Sleep(200);
+			var raid = GameServer.Packet.Battle("{\"Heros\":[{\"ID\":\"" + attacker.Heroes.Keys.First() + "\",\"Pos\":1,\"OwnerID\":\"\"}]}");
+			s.Write(raid, 0, raid.Length);
+			System.Threading.Thread.Sleep(300);
+		}
+	}
+
+	static MDialog OpenDialog()
+	{
+		return UnityEngine.Object.FindObjectsOfType<MDialog>().FirstOrDefault(x => x.gameObject.activeInHierarchy);
+	}
+
 	[Fact]
 	public void J29_BattlePreparation_OnlineOrOffline_AndCloseRollsBackUnsavedTeams()
 	{
@@ -247,7 +272,7 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => w.Player.TeamsOut.ContainsKey(1)), w.Show());
 
 			w.Player.LootGold = 300;   // what the team robbed
-			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && OnlineRewardController.mIns.buttonSure.gameObject.activeInHierarchy, 10), w.Show());
+			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && !Team(1).teamValue.isInBattle, 10), w.Show());
 			Assert.Equal(1300, w.Player.Gold);
 			int before = LocalValue.mIns.gold;
 			Tap(w, OnlineRewardController.mIns.buttonSure);
@@ -269,6 +294,30 @@ public class BattleTests
 			Tap(w, Team(1).buttonBattle);
 			Assert.True(w.Shows(10118), w.Show());
 			Assert.False(Team(1).teamValue.isInBattle);
+		}
+	}
+
+	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp), fighting loads
+	// the base in BeAttacked mode where the AI fights by itself.
+	[Fact]
+	public void J35_AttackedByAnotherPlayer_SurrenderPaysTheShare_FightStartsTheDefence()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 1000))
+		{
+			var attacker = Register(w, "a");
+			RaidFrom(w, attacker);
+			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
+			UICamera.Tap(OpenDialog().cancelButton.gameObject);
+			Assert.True(w.RunUntil(() => w.Player.Gold < 1000), w.Show());
+			Assert.Equal(w.Player.Gold, LocalValue.mIns.gold);
+			Assert.Equal(1000 - w.Player.Gold, attacker.LootGold);
+			Assert.True(w.RunUntil(() => OpenDialog() == null), w.Show());
+
+			RaidFrom(w, attacker);
+			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
+			w.Confirm();
+			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.BeAttacked
+				&& BattleController.mIns != null && BattleController.mIns.heros.Count == 1, 20), w.Show());
 		}
 	}
 
