@@ -226,6 +226,23 @@ public class BattleTests
 		}
 	}
 
+	// A trap that fires on the attacking hero is used up: fight/delTrap takes it off the defender's map.
+	[Fact]
+	public void TrapThatFires_IsTakenOffTheDefendersMap()
+	{
+		using (var w = TestWorld.Start(p => p.Heroes.Values.First().Level = 10))
+		{
+			var defender = Register(w, "d");
+			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+			defender.Buildings[999999] = new GameServer.Building { OwnID = 999999, TypeID = 4001, X = 7, Y = 1 };
+			AttackOffline(w);
+			Assert.Contains(BuildComponent.BuildComponentList, c => c.mBuildingInfo.BuildingType == 3 && c.GetComponent<TowerController>() != null);
+			Assert.True(defender.Buildings.ContainsKey(999999));
+			Tap(w, BattleController.mIns.buttonBattle);
+			Assert.True(w.RunUntil(() => !defender.Buildings.ContainsKey(999999), 60), w.Show());
+		}
+	}
+
 	[Fact]
 	public void AttackWithAnEmptyTeam_Shows10107()
 	{
