@@ -263,14 +263,6 @@ namespace Host
 			}
 			int plus = val.IndexOf('+');
 			var more = plus < 0 ? null : List(val.Substring(plus + 1));
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))   // "[n]" blanks, or objects by path ("a,b")
-			{
-				var e = t.GetGenericArguments()[0];
-				var items = val.StartsWith("[") ? (Array)Value(e.MakeArrayType(), val, owner, field, roots) : val.Split(',').Select(v => Value(e, v.Trim(), owner, field, roots)).ToArray();
-				var list = (System.Collections.IList)Activator.CreateInstance(t);
-				foreach (var x in items) list.Add(x);
-				return list;
-			}
 			// An array or List<T>: "[n]" blanks, or a comma-separated list of paths.
 			var elem = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 			if (elem != null && plus != 0)

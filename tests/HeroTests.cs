@@ -2,13 +2,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static TestWorld;
 
 // J26-J28: the hero jobs of MapScene (hire in the pub, level up in the hero castle, the castle's evolve and skill
 // buttons), through the host's MapScene against an in-process server stand-in.
 public class HeroTests
 {
-	static string Errors() { return string.Join("\n", PlayerLoop.exceptions.Select(e => e.ToString())); }
-
 	static HeroPub OpenPub(TestWorld w)
 	{
 		var pub = Object.FindObjectOfType<HeroPub>();

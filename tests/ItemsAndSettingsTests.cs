@@ -2,13 +2,12 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // J38-J45 and B7, B8, B13: items, mail, ranking, payment, settings, tutorial and the map's own loops, through the
 // host's MapScene against an in-process server stand-in.
 public class ItemsAndSettingsTests
 {
-	static string Errors() { return string.Join("\n", PlayerLoop.exceptions.Select(e => e.ToString())); }
-
 	static T Live<T>() where T : Component
 	{
 		return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(x => x.gameObject.activeInHierarchy);

@@ -4,14 +4,13 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // J17-J25: the monster jobs of MapScene (summon, storage, feed, medicine, evolve, work, produce, speed-up/cancel,
 // collect), through the host's MapScene against an in-process server stand-in.
 public class MonsterTests
 {
 	const int Target = 900001, Food = 900002, Other = 900003;
-
-	static string Errors() { return string.Join("\n", PlayerLoop.exceptions.Select(e => e.ToString())); }
 
 	static List<T> Live<T>() where T : Component
 	{

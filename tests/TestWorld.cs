@@ -75,6 +75,9 @@ public sealed class TestWorld : IDisposable
 		}
 	}
 
+	/// <summary>The exceptions the game's scripts threw in the frame loop, for a failing assertion's message.</summary>
+	public static string Errors() { return string.Join("\n", PlayerLoop.exceptions.Select(e => e.ToString())); }
+
 	public void Run(float seconds) { Game.Run(seconds); }
 	public bool RunUntil(Func<bool> done, float seconds = 10) { return Game.RunUntil(done, seconds); }
 	public string Show() { return Game.Show(); }

@@ -98,8 +98,7 @@ namespace GameServer
 		{
 			int busy = 0;
 			foreach (double end in Digging.Values) if (end > now) busy++;
-			foreach (Building b in Buildings.Values) if (b.UpgradeEnd > now) busy++;
-			foreach (Building b in Buildings.Values) if (b.BuildEnd > now) busy++;
+			foreach (Building b in Buildings.Values) if (b.UpgradeEnd > now || b.BuildEnd > now) busy++;
 			return busy;
 		}
 
