@@ -152,6 +152,7 @@ namespace Host
 							tile.transform.localPosition = new Vector3(c * Scenes.TileWidth, -r * Scenes.TileHeight, 0);
 							if (mapType == null) { Missing.Add("Map"); continue; }
 							tile.AddComponent<BoxCollider>();   // the tile's own collider (Map.boxCollider), which drags hit
+							tile.tag = "WayPoint";   // ground: a drag that starts on it pans the map (MyTBPan.OnDrag)
 							var m = tile.AddComponent(mapType);
 							mapType.GetField("column").SetValue(m, c);
 							mapType.GetField("row").SetValue(m, r);

@@ -18,8 +18,10 @@ namespace Host
 		public string FirstScene = Scenes.Names[0];
 		/// <summary>Real milliseconds slept after each frame, so that server replies come in within a few frames.</summary>
 		public int FrameSleep = 1;
+		/// <summary>The platform the scripts see from the first scene on (the game is an Android game).</summary>
+		public RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
 
-		// --http N --tcp N --host A --scene Name --sleep ms (the console start paces frames at 5 ms)
+		// --http N --tcp N --host A --scene Name --sleep ms --platform Android (the console start paces frames at 5 ms)
 		public static Settings FromArgs(string[] args)
 		{
 			var s = new Settings { FrameSleep = 5 };
@@ -31,6 +33,7 @@ namespace Host
 					case "--host": s.Host = args[i + 1]; break;
 					case "--scene": s.FirstScene = args[i + 1]; break;
 					case "--sleep": s.FrameSleep = int.Parse(args[i + 1]); break;
+					case "--platform": s.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), args[i + 1]); break;
 				}
 			return s;
 		}
@@ -52,6 +55,7 @@ namespace Host
 				var table = (string[])typeof(Scenes).GetField(name).GetValue(null);
 				PlayerLoop.RegisterScene(name, () => Builder.BuildScene(table));
 			}
+			Application.platform = settings.Platform;
 			PlayerLoop.LoadScene(settings.FirstScene);
 			Step();
 		}
@@ -101,7 +105,7 @@ namespace Host
 			{
 				var t = stack.Pop();
 				yield return t.gameObject;
-				foreach (Transform c in t) stack.Push(c);
+				for (int i = t.childCount - 1; i >= 0; i--) stack.Push(t.GetChild(i));   // in hierarchy order
 			}
 		}
 
@@ -119,17 +123,20 @@ namespace Host
 					case "call": return Call(rest);
 					case "tap": return Tap(rest);
 					case "input": return Input(rest);
+					case "drag": return Drag(rest);
+					case "pinch": return Pinch(float.Parse(rest, CultureInfo.InvariantCulture));
 					case "wait": Run(float.Parse(rest, CultureInfo.InvariantCulture)); return "";
 					case "show": return Show();
 					case "quit": return "";
-					default: return "unknown command: " + verb + " (call, tap, input, wait, show, quit)";
+					default: return "unknown command: " + verb + " (call, tap, input, drag, pinch, wait, show, quit)";
 				}
 			}
 			catch (TargetInvocationException e) { return "error: " + e.InnerException; }
 			catch (Exception e) { return "error: " + e.Message; }
 		}
 
-		// call <GameObjectPath or ComponentType>.<Method> [args]: a public method of a live component, as a button's onClick.
+		// call <GameObjectPath or ComponentType>.<Method> [args]: a public method of a live component, as a button's onClick,
+		// or a public static method of a class (what a plug-in's own screen calls).
 		string Call(string rest)
 		{
 			var parts = Head(rest);
@@ -137,9 +144,10 @@ namespace Host
 			var args = parts[1].Length > 0 ? parts[1].Split(' ') : new string[0];
 			int dot = target.LastIndexOf('.');
 			string what = target.Substring(0, dot), method = target.Substring(dot + 1);
-			foreach (var c in Components(what))
+			var type = Builder.FindType(what);
+			foreach (var c in Components(what).Cast<object>().Concat(type != null ? new object[] { null } : new object[0]))
 			{
-				var m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+				var m = (c == null ? type : c.GetType()).GetMethods(BindingFlags.Public | BindingFlags.Static | (c == null ? 0 : BindingFlags.Instance))
 					.FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length);
 				if (m == null) continue;
 				var ps = m.GetParameters();
@@ -150,7 +158,7 @@ namespace Host
 				Step();
 				return "";
 			}
-			return "no live component " + what + " with a public method " + method;
+			return "no live component or class " + what + " with a public method " + method;
 		}
 
 		// The first word of a command's arguments and the rest; a path with spaces is quoted: "UI Root (2D)/Game".InitBar
@@ -185,11 +193,21 @@ namespace Host
 			return go == null ? Enumerable.Empty<Component>() : go.GetComponents<Component>();
 		}
 
+		// An object by its path or the path's ending; "Name[n]" is the n-th (from 0) of the same-named siblings. Active objects
+		// come first, then hierarchy order.
 		static GameObject Find(string path)
 		{
-			var go = GameObject.Find(path);
-			if (go != null) return go;
-			return AllObjects().FirstOrDefault(g => g != null && (PathOf(g) == path || PathOf(g).EndsWith("/" + path)));
+			return AllObjects().Where(g => g != null && Matches(g.transform, path)).OrderByDescending(g => g.activeInHierarchy).FirstOrDefault();
+		}
+
+		// Whether the path ends with t's name (or "name[n]", t being the n-th of its same-named siblings), after its parent's.
+		static bool Matches(Transform t, string path)
+		{
+			if (t == null) return false;
+			var names = new List<string> { t.name };
+			if (path.EndsWith("]") && t.parent != null)
+				names.Add(t.name + "[" + t.parent.Cast<Transform>().Where(c => c.name == t.name).ToList().IndexOf(t) + "]");
+			return names.Any(own => path == own || own.EndsWith("/" + path) || path.EndsWith("/" + own) && Matches(t.parent, path.Substring(0, path.Length - own.Length - 1)));
 		}
 
 		// tap <path>: what a touch on the object's collider does: NGUI sends it OnClick.
@@ -200,6 +218,66 @@ namespace Host
 			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			Step();
 			return "";
+		}
+
+		const int FingerSteps = 5;
+
+		// drag <from> <to> [dx dy]: a finger pressed on one object, moved (by dx dy pixels, else from the one to the other on the
+		// screen) in steps over the other and lifted there, as NGUI delivers it (press, drag, release; Input's mouse follows the
+		// finger) and as FingerGestures' drag recognizers see it.
+		string Drag(string rest)
+		{
+			var parts = Head(rest);
+			var tail = Head(parts[1]);
+			GameObject from = Find(parts[0]), to = Find(tail[0]);
+			if (from == null || to == null) return "no object " + (from == null ? parts[0] : tail[0]);
+			var by = tail[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
+			Vector2 start = ScreenPoint(from), step = (by.Length == 2 ? new Vector2(by[0], by[1]) : ScreenPoint(to) - start) / FingerSteps;
+			var drags = Object.FindObjectsOfType<DragRecognizer>();
+			UnityEngine.Input.mousePosition = start;
+			UnityEngine.Input.SetMouseButton(0, true);
+			var touch = UICamera.Press(from);
+			touch.pos = touch.lastPos = start;
+			Step();
+			for (int i = 1; i <= FingerSteps; i++)
+			{
+				UnityEngine.Input.mousePosition = start + step * i;
+				UICamera.Move(step, i == FingerSteps ? to : null);
+				foreach (var d in drags)
+				{
+					if (i == 1) d.Fire(ContinuousGesturePhase.Started, start + step * i, Vector2.zero, from);
+					d.Fire(ContinuousGesturePhase.Updated, start + step * i, step, from);
+				}
+				Step();
+			}
+			UnityEngine.Input.SetMouseButton(0, false);
+			foreach (var d in drags) d.Fire(ContinuousGesturePhase.Ended, start + step * FingerSteps, Vector2.zero, from);
+			UICamera.ReleaseOver(to);
+			Step();
+			return "";
+		}
+
+		// pinch <pixels>: two fingers at the middle of the screen move apart by that much (together when negative), in steps.
+		string Pinch(float pixels)
+		{
+			var centre = new Vector2(Screen.width / 2, Screen.height / 2);
+			var pinches = Object.FindObjectsOfType<PinchRecognizer>();
+			foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Started, centre, 0f);
+			for (int i = 0; i < FingerSteps; i++)
+			{
+				foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Updated, centre, pixels / FingerSteps);
+				Step();
+			}
+			foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Ended, centre, 0f);
+			Step();
+			return "";
+		}
+
+		// Where the object shows on the screen: through the camera of its own root (the 2D UI's or the map's).
+		static Vector2 ScreenPoint(GameObject go)
+		{
+			var cam = go.transform.root.GetComponentInChildren<Camera>() ?? Camera.main;
+			return cam == null ? Vector2.zero : (Vector2)cam.WorldToScreenPoint(go.transform.position);
 		}
 
 		// input <path or Component.field> <text>: types into a UIInput.
@@ -218,6 +296,8 @@ namespace Host
 					var f = c.GetType().GetField(where.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
 					if (f != null) { input = f.GetValue(c); break; }
 				}
+			if (input is Component && !inputType.IsInstanceOfType(input))   // a label typed into through its UIInput
+				input = ((Component)input).GetComponent(inputType);
 			if (input == null) return "no input " + where;
 			inputType.GetProperty("value").SetValue(input, text);
 			Step();

@@ -1,5 +1,6 @@
 // The start: dotnet run --project host -- --http <port> --tcp <port>, then one command a line on standard input
-// (call <ObjectPathOrComponent>.<Method> [args] | tap <path> | input <path or Component.field> <text> | wait <s> | show | quit).
+// (call <ObjectPathOrComponent or Class>.<Method> [args] | tap <path> | input <path or Component.field> <text> |
+// drag <path> <path> [dx dy] | pinch <pixels> | wait <s> | show | quit).
 using System;
 
 namespace Host

@@ -24,7 +24,8 @@ namespace Host
 		public static readonly string[] LoginScene = {
 			"dontDestroy : @dontDestroy",
 			"UI Root/Dialogs : DialogController",
-			"UI Root/Login : LoginController, VersionController : VersionController.url=http://{host}:{http}/monster.apk",
+			"UI Root/Login : LoginController, VersionController : VersionController.url=http://{host}:{http}/monster.apk; LoginController.activePanel=UI Root/Login/activePanel; LoginController.uiLabelActiveCode=UI Root/Login/activePanel/uiLabelActiveCode",
+			"UI Root/Login/activePanel/uiLabelActiveCode : UILabel, UIInput",   // the activation code is typed into its label
 		};
 
 		public static readonly string[] Loading = {
@@ -46,12 +47,13 @@ namespace Host
 			"#tiles UI Root (3D)/CoverScene/Maps",
 			"UI Root (3D)/Map : MapController, AStarController",
 			"UI Root (2D) : UIRoot",
-			"UI Root (2D)/Camera : Camera, UICamera : tag=Camera2D",
+			"UI Root (2D)/Camera : Camera, UICamera : tag=Camera2D; Camera.nearClipPlane=-10",   // NGUI's UI camera: the UI at z 0 is in front of it
 			"UI Root (2D)/CameraDontDestroy : Camera : tag=CameraDontDestroy",
 			"UI Root (2D)/Game : GameController : GameController.uiSlider=[3]",
 			"UI Root (2D)/Dialogs : DialogController",
 			"UI Root (2D)/Top : TopInfoController",
-			"UI Root (2D)/TrapBar : TweenPosition, TrapBarController",
+			"UI Root (2D)/TrapBar : TweenPosition, TrapBarController : TrapBarController.TrapGrid=UI Root (2D)/TrapBar/Scroll/TrapGrid",
+			"UI Root (2D)/TrapBar/Scroll : UIScrollView",   // the trap items are pulled out of it onto the map
 			"UI Root (2D)/Menu/OnFarm : UIEventListener",
 			"UI Root (2D)/Menu/HideMuen : UIEventListener",
 			"UI Root (2D)/Menu : MenuController, HideMenu : MenuController.toggleFarm=UI Root (2D)/Menu/OnFarm; MenuController.HideMenutoggleFarm=UI Root (2D)/Menu/HideMuen",
@@ -184,7 +186,7 @@ namespace Host
 		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider",
 			"Monster : Animation" };
 		// Blanks a field needs beyond its type, wherever it is filled (same value forms as the scene lines).
-		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase" };
+		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase,BoxCollider" };
 		// Names of the child objects some blanks are made on, where the code finds them by name (InfoItem.Awake).
 		public static readonly string[] ChildNames = { "InfoItem.Icon=Sprite", "InfoItem.Propert=Name", "InfoItem.vlaue=Left" };
 		// Abstract field types: what their blank is made of.

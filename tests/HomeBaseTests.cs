@@ -432,29 +432,22 @@ public class HomeBaseTests
 	}
 
 
-	// A finger on the building dragged over tile (x, y) and lifted there: BuildComponent follows UICamera.lastHit while
+	static string PathOf(Component c) { return "\"" + Host.Game.PathOf(c.gameObject) + "\""; }
+
+	// A finger on the building dragged onto tile (x, y) and lifted there: BuildComponent follows UICamera.lastHit while
 	// moving and drops on the mouse-up.
 	static void DragTo(TestWorld w, BuildComponent bc, int x, int y)
 	{
-		UICamera.Press(bc.BackGround.gameObject);
-		UICamera.Move(new Vector2(10, 10), Tile(x, y).gameObject);
-		Input.SetMouseButton(0, true);
-		w.Game.Step(2);
-		Input.SetMouseButton(0, false);
-		w.Game.Step(2);
-		UICamera.ReleaseOver(Tile(x, y).gameObject);
-		w.Game.Step();
+		w.Do("drag " + PathOf(bc.BackGround) + " Maps/" + x + "|" + y);
 	}
 
-	// The trap bar's first item (trap 4001, item 2001) clicked onto the map, dragged to (x, y) and confirmed with the green tick.
+	// The trap bar opened and its first item (trap 4001, item 2001) pulled up out of it onto tile (x, y), then the green tick.
 	static BuildComponent PlaceTrap(TestWorld w, int x, int y)
 	{
-		TrapBarController.mIns.toggle.value = true;
-		w.Game.Step();
-		var item = TrapBarController.mIns.TrapGrid.GetComponentsInChildren<CommodityBase>().First(c => c.gameObject.activeSelf);
-		item.ClickBuiltNewWidget(item.mBuildingInfo);
+		w.Do("tap TrapBar/toggle", "drag TrapGrid/Prefab Maps/" + x + "|" + y + " 0 200");
 		var trap = BuildComponent.BuildComponentList.Last();
-		DropAndTick(w, trap, x, y);
+		Assert.True(trap.mBuildingInfo.BuildingID == 4001, w.Show() + TestWorld.Errors());
+		UICamera.Tap(trap.affirm[1]);
 		return trap;
 	}
 
@@ -517,15 +510,17 @@ public class HomeBaseTests
 		{
 			var store = Of(w.Player, 13001);
 			var bc = Comp(store.OwnID);
-			bc.Click(null);
+			w.Do("tap " + PathOf(bc.BackGround));
 			DragTo(w, bc, 8, 5);
 			Assert.True(w.RunUntil(() => store.X == 8 && store.Y == 5), w.Show());
 			Assert.Same(bc.mBuildingInfo, Tile(8, 5).buildingInfo);
 			Assert.Null(Tile(6, 3).buildingInfo);
 
+			w.LogIn();
+			bc = Comp(store.OwnID);
+			Assert.Same(bc.mBuildingInfo, Tile(8, 5).buildingInfo);
 			store.X = 0;    // a build/move would set it back to 8
-			w.Run(1);
-			bc.Click(null);
+			w.Do("tap " + PathOf(bc.BackGround));
 			DragTo(w, bc, 8, 5);
 			w.Run(1);
 			Assert.Equal(0, store.X);

@@ -20,9 +20,7 @@ public class ItemsAndSettingsTests
 		{
 			w.Do("call CompDetailGridContoller.PropStore");
 			w.Run(0.5f);
-			var item = UnityEngine.Object.FindObjectsOfType<PropItemShow>().First(p => p.item != null && p.item.ItemID == "5001");
-			UICamera.Tap(item.gameObject);
-			w.Game.Step();
+			w.Do("tap PropItem[5]");   // the sixth of the store's items: the gold mine helper
 			UICamera.Tap(PropController.mIns.buttonUseObj);
 			Assert.True(w.RunUntil(() => w.Player.ItemCount("5001") == 0), w.Show() + Errors());
 			w.Game.Step(3);
@@ -33,14 +31,6 @@ public class ItemsAndSettingsTests
 			Assert.False(PropController.mIns.buttonUseObj.activeSelf);
 			Assert.True(Errors() == "", Errors());
 		}
-	}
-
-	static void OnAndroid(Action action)
-	{
-		var platform = Application.platform;
-		Application.platform = RuntimePlatform.Android;
-		try { action(); }
-		finally { Application.platform = platform; }
 	}
 
 	[Fact]
@@ -103,11 +93,11 @@ public class ItemsAndSettingsTests
 	[Fact]
 	public void J41_BuyingGems_BillingAnswersUnpaid_Shows10121AndAddsNoGems()
 	{
-		using (var w = TestWorld.Start())
+		using (var w = TestWorld.Start(android: true))
 		{
 			int gem = LocalValue.mIns.gem;
 			var item = OpenPayment(w);
-			OnAndroid(() => UICamera.Tap(item.uiButtonPayment.gameObject));
+			UICamera.Tap(item.uiButtonPayment.gameObject);
 			w.Game.Step();
 			Assert.True(w.Shows(10121), w.Show());
 			w.Run(4);
@@ -121,12 +111,12 @@ public class ItemsAndSettingsTests
 	[Fact]
 	public void PaidAnswer_IsCheckedWithTheServerFirst_WhichVerifiesNoOrder()
 	{
-		using (var w = TestWorld.Start())
+		using (var w = TestWorld.Start(android: true))
 		{
 			int gem = LocalValue.mIns.gem;
 			var item = OpenPayment(w);
 			DownJoyPlugin.answerPaid = true;
-			try { OnAndroid(() => UICamera.Tap(item.uiButtonPayment.gameObject)); }
+			try { UICamera.Tap(item.uiButtonPayment.gameObject); }
 			finally { DownJoyPlugin.answerPaid = false; }
 			w.Run(2);
 			Assert.False(w.Shows(10121), w.Show());
@@ -182,15 +172,17 @@ public class ItemsAndSettingsTests
 				AudioManager.mIns.SetSoundMute(false);
 			}
 
-			int calls = DlBillingAndroid.Instance.memberCenterCalls;
-			OnAndroid(() => w.Do("call GameController.ToLogin"));
-			Assert.Equal(calls + 1, DlBillingAndroid.Instance.memberCenterCalls);
-			w.Run(1);
-			Assert.Equal("MapScene", w.Game.Scene);
-
 			w.Do("call GameController.ToLogin");
 			Assert.True(w.RunUntil(() => w.Game.Scene == "LoginScene"), w.Show());
 			Assert.True(Errors() == "", Errors());
+		}
+		using (var w = TestWorld.Start(android: true))
+		{
+			int calls = DlBillingAndroid.Instance.memberCenterCalls;
+			w.Do("call GameController.ToLogin");
+			Assert.Equal(calls + 1, DlBillingAndroid.Instance.memberCenterCalls);
+			w.Run(1);
+			Assert.Equal("MapScene", w.Game.Scene);
 		}
 	}
 
@@ -224,18 +216,11 @@ public class ItemsAndSettingsTests
 		{
 			var pan = MyTBPan.mIns;
 			Vector3 from = pan.transform.localPosition;
-			var drag = pan.GetComponent<DragRecognizer>();
-			drag.Fire(ContinuousGesturePhase.Started, new Vector2(500, 300), Vector2.zero);
-			drag.Fire(ContinuousGesturePhase.Updated, new Vector2(400, 300), new Vector2(-100, 0));
+			w.Do("drag Maps/11|2 Maps/10|2");   // the map follows the finger to the left: the camera goes right
 			Assert.True(pan.transform.localPosition.x > from.x, from + " -> " + pan.transform.localPosition);
-			drag.Fire(ContinuousGesturePhase.Ended, new Vector2(400, 300), Vector2.zero);
 
 			float size = pan.mCamera.orthographicSize;
-			var pinch = pan.GetComponent<PinchRecognizer>();
-			pinch.Fire(ContinuousGesturePhase.Started, new Vector2(500, 300), 20);
-			pinch.Fire(ContinuousGesturePhase.Updated, new Vector2(500, 300), 20);
-			w.Game.Step(2);
-			pinch.Fire(ContinuousGesturePhase.Ended, new Vector2(500, 300), 0);
+			w.Do("pinch 40");
 			Assert.True(pan.mCamera.orthographicSize < size, size + " -> " + pan.mCamera.orthographicSize);
 
 			UICamera.Tap(MenuController.mIns.toggleFarm.gameObject);

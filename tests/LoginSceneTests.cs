@@ -14,13 +14,14 @@ public class LoginSceneTests
 
 	static string NewName() { return "ls" + Environment.TickCount % 100000 + "x" + ++names; }
 
-	// The server on free ports and the game started at the logo, run until LoginScene; scenes seen go into scenes.
-	static TestWorld AtLogin(List<string> scenes = null)
+	// The server on free ports and the game started at the logo (as on Android when android), run until LoginScene; scenes
+	// seen go into scenes.
+	static TestWorld AtLogin(List<string> scenes = null, bool android = false)
 	{
 		var w = new TestWorld();
+		if (android) w.Settings.Platform = RuntimePlatform.Android;
 		w.Server.Start(0, 0);
-		w.Game = new Game();
-		w.Game.Start(new Settings { HttpPort = w.Server.HttpPort, TcpPort = w.Server.TcpPort });
+		w.StartGame();
 		Assert.True(Track(w, "LoginScene", 20, scenes), w.Show());
 		return w;
 	}
@@ -112,58 +113,45 @@ public class LoginSceneTests
 	[Fact]
 	public void ChannelLoginOnAndroid_OpensActivation_AndEveryCodeIsRefusedWith10127()
 	{
-		var platform = Application.platform;
-		Application.platform = RuntimePlatform.Android;
-		try
+		using (var w = AtLogin(android: true))
 		{
-			using (var w = AtLogin())
-			{
-				var lc = LoginController.mIns;
-				Assert.False(lc.loginPanel.activeSelf);
-				Assert.False(lc.activePanel.activeSelf);
+			var lc = LoginController.mIns;
+			Assert.False(lc.loginPanel.activeSelf);
+			Assert.False(lc.activePanel.activeSelf);
 
-				DownJoyPlugin.RaiseLogin("member" + NewName(), "sdktoken");
-				Assert.True(w.RunUntil(() => lc.activePanel.activeSelf), w.Show());
-				Assert.False(lc.loginPanel.activeSelf);
+			w.Do("call DownJoyPlugin.RaiseLogin member" + NewName() + " sdktoken");
+			Assert.True(w.RunUntil(() => lc.activePanel.activeSelf), w.Show());
+			Assert.False(lc.loginPanel.activeSelf);
 
-				lc.uiLabelActiveCode.text = "A1B2C3";
-				w.Do("call LoginController.ActiveUser");
-				Assert.True(w.RunUntil(() => w.Shows(10127)), w.Show());
-				w.Run(1);
-				Assert.Equal("LoginScene", w.Game.Scene);
-			}
+			w.Do("input LoginController.uiLabelActiveCode A1B2C3", "call LoginController.ActiveUser");
+			Assert.True(w.RunUntil(() => w.Shows(10127)), w.Show());
+			w.Run(1);
+			Assert.Equal("LoginScene", w.Game.Scene);
 		}
-		finally { Application.platform = platform; }
 	}
 
 	[Fact]
 	public void NewerVersionOnAndroid_DownloadsTheServersApkAndCallsInstall()
 	{
-		var platform = Application.platform;
-		Application.platform = RuntimePlatform.Android;
 		AndroidJavaObject.lastStaticCall = null;
-		try
+		var w = new TestWorld();
+		using (w)
 		{
-			var w = new TestWorld();
-			using (w)
-			{
-				w.Server.Game.Version = "1.0.1";
-				w.Server.Game.Apk = new byte[3000];
-				new System.Random(8).NextBytes(w.Server.Game.Apk);
-				File.Delete(Application.persistentDataPath + GameServer.Game.ApkName);
-				w.Server.Start(0, 0);
-				w.Game = new Game();
-				w.Game.Start(new Settings { HttpPort = w.Server.HttpPort, TcpPort = w.Server.TcpPort });
-				Assert.True(w.RunUntil(() => AndroidJavaObject.lastStaticCall != null, 30), w.Show());
+			w.Server.Game.Version = "1.0.1";
+			w.Server.Game.Apk = new byte[3000];
+			new System.Random(8).NextBytes(w.Server.Game.Apk);
+			File.Delete(Application.persistentDataPath + GameServer.Game.ApkName);
+			w.Server.Start(0, 0);
+			w.Settings.Platform = RuntimePlatform.Android;
+			w.StartGame();
+			Assert.True(w.RunUntil(() => AndroidJavaObject.lastStaticCall != null, 30), w.Show());
 
-				Assert.EndsWith(".InstallApk", AndroidJavaObject.lastStaticCall);
-				Assert.Equal(w.Server.Game.Apk, File.ReadAllBytes((string)AndroidJavaObject.lastStaticArgs[0]));
-				var vc = UnityEngine.Object.FindObjectOfType<VersionController>();
-				Assert.True(vc.goProgress.activeSelf);
-				Assert.Equal(1f, vc.uiSlider.value);
-			}
+			Assert.EndsWith(".InstallApk", AndroidJavaObject.lastStaticCall);
+			Assert.Equal(w.Server.Game.Apk, File.ReadAllBytes((string)AndroidJavaObject.lastStaticArgs[0]));
+			var vc = UnityEngine.Object.FindObjectOfType<VersionController>();
+			Assert.True(vc.goProgress.activeSelf);
+			Assert.Equal(1f, vc.uiSlider.value);
 		}
-		finally { Application.platform = platform; }
 	}
 
 	[Fact]

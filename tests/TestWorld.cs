@@ -19,14 +19,18 @@ public sealed class TestWorld : IDisposable
 	/// <summary>The account's state on the server (change it in the setup, before the game logs in, or between requests).</summary>
 	public GameServer.Player Player;
 	public string Name, Password = "secret1";
+	/// <summary>The start options (the server's ports are filled in at each start).</summary>
+	public readonly Settings Settings = new Settings();
 
 	/// <summary>
 	/// Starts the server, registers a new account, lets <paramref name="setup"/> change its server state, then logs the game
 	/// in to MapScene. The account has finished the tutorial (whose guide blocks most taps) unless <paramref name="tutorial"/>.
+	/// The game runs as on Android from its start when <paramref name="android"/>.
 	/// </summary>
-	public static TestWorld Start(Action<GameServer.Player> setup = null, bool tutorial = false)
+	public static TestWorld Start(Action<GameServer.Player> setup = null, bool tutorial = false, bool android = false)
 	{
 		var w = new TestWorld();
+		if (android) w.Settings.Platform = RuntimePlatform.Android;
 		try
 		{
 			w.Server.Start(0, 0);
@@ -50,13 +54,21 @@ public sealed class TestWorld : IDisposable
 	public void LogIn()
 	{
 		if (Game != null) Game.Stop();
-		Game = new Game();
-		Game.Start(new Settings { HttpPort = Server.HttpPort, TcpPort = Server.TcpPort });
+		StartGame();
 		Assert.True(Game.RunUntil(() => Game.Scene == "LoginScene", 20), Game.Show());
 		Do("input LoginController.UserName " + Name, "input LoginController.PassWord " + Password, "call LoginController.QuickLoginClick");
 		Assert.True(Game.RunUntil(() => Game.Scene == "MapScene" && GameController.mIns != null && MapController.mIns != null
 			&& HoldsServerResources(), 30), Game.Show());
 		Game.Step(2);
+	}
+
+	/// <summary>A new game process at the logo, on the server's ports.</summary>
+	public void StartGame()
+	{
+		Settings.HttpPort = Server.HttpPort;
+		Settings.TcpPort = Server.TcpPort;
+		Game = new Game();
+		Game.Start(Settings);
 	}
 
 	bool HoldsServerResources()
