@@ -63,8 +63,7 @@ public class MonsterTests
 		using (var w = TestWorld.Start(p => { p.Power = 1000; Monsters(p); }))
 		{
 			w.Do("call CompDetailGridContoller.Summon");
-			var magic = Live<SummonType>().First(s => s.cost.text == "200");
-			Tap(w, magic.BuyButtonOne);
+			w.Do("call summonType0.BuyButtonOne");   // the magic offer (the active one of the first offer's three)
 			Assert.True(w.RunUntil(() => LocalValue.mIns.monsterStorage.Count == 1), w.Show() + Errors());
 			Assert.Single(w.Player.Monsters);
 			Assert.True(800 == LocalValue.mIns.spring, LocalValue.mIns.spring + Errors());
@@ -85,7 +84,7 @@ public class MonsterTests
 			var ways = Live<SummonType>();
 			Tap(w, ways.First(s => s.cost.text == "200").BuyButtonOne);
 			Assert.True(w.Shows(10023), w.Show());
-			Tap(w, ways.First(s => s.cost.text == "20").BuyButtonTwo);
+			w.Do("call summonType1.BuyButtonTwo");   // the gems offer: the second offer's active one, not the first's hidden twin
 			Assert.True(w.Shows(10009), w.Show());
 			Tap(w, ways.First(s => s.resCost[0].text == "0/1").BuyButtonThree);
 			Assert.True(w.Shows(10024), w.Show());
