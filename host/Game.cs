@@ -105,7 +105,7 @@ namespace Host
 			{
 				var t = stack.Pop();
 				yield return t.gameObject;
-				for (int i = t.childCount - 1; i >= 0; i--) stack.Push(t.GetChild(i));   // in hierarchy order
+				foreach (Transform c in t) stack.Push(c);
 			}
 		}
 
@@ -194,7 +194,7 @@ namespace Host
 		}
 
 		// An object by its path or the path's ending; "Name[n]" is the n-th (from 0) of the same-named siblings. Active objects
-		// come first, then hierarchy order.
+		// come first.
 		static GameObject Find(string path)
 		{
 			return AllObjects().Where(g => g != null && Matches(g.transform, path)).OrderByDescending(g => g.activeInHierarchy).FirstOrDefault();

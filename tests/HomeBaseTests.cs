@@ -512,8 +512,7 @@ public class HomeBaseTests
 			var bc = Comp(store.OwnID);
 			w.Do("tap " + PathOf(bc.BackGround));
 			DragTo(w, bc, 8, 5);
-			Assert.True(w.RunUntil(() => store.X == 8 && store.Y == 5), w.Show());
-			Assert.Same(bc.mBuildingInfo, Tile(8, 5).buildingInfo);
+			Assert.True(w.RunUntil(() => store.X == 8 && store.Y == 5 && Tile(8, 5).buildingInfo == bc.mBuildingInfo), w.Show());   // the server's, then the reply's
 			Assert.Null(Tile(6, 3).buildingInfo);
 
 			w.LogIn();
