@@ -205,7 +205,7 @@ namespace Host
 		{
 			if (t == null) return false;
 			var names = new List<string> { t.name };
-			if (path.EndsWith("]") && t.parent != null)
+			if (path.EndsWith("]") && t.parent != null && path.Contains(t.name + "["))
 				names.Add(t.name + "[" + t.parent.Cast<Transform>().Where(c => c.name == t.name).ToList().IndexOf(t) + "]");
 			return names.Any(own => path == own || own.EndsWith("/" + path) || path.EndsWith("/" + own) && Matches(t.parent, path.Substring(0, path.Length - own.Length - 1)));
 		}
