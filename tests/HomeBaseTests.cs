@@ -324,8 +324,9 @@ public class HomeBaseTests
 			Assert.True(LocalValue.mIns.gem < 500);
 			Assert.True(w.RunUntil(() => w.Player.Diamond == LocalValue.mIns.gem && Of(w.Player, 3002) != null), w.Show());
 
-			var heart = Comp(Of(w.Player, 2001).OwnID);
-			heart.Click(null);
+			var heart = Comp(Of(w.Player, 2001).OwnID);   // the second panel: the tap hides the mine's round menu
+			UICamera.Tap(heart.BackGround.gameObject);
+			w.Run(1);
 			StartUpgrade(w, heart, 1);
 			TapMenu(w, "button_cancel");
 			w.Confirm();
@@ -412,9 +413,13 @@ public class HomeBaseTests
 		using (var w = TestWorld.Start())
 		{
 			var hatchery = Comp(Of(w.Player, 10001).OwnID);
-			hatchery.Click(null);
+			UICamera.Tap(Comp(Of(w.Player, 2001).OwnID).BackGround.gameObject);   // the heart's round menu first, which the next tap hides
+			w.Run(1);
+			UICamera.Tap(hatchery.BackGround.gameObject);
+			w.Run(1);
 			TapMenu(w, "button_evolution");
 			var hc = CompDetailGridContoller.mIns.hatchController;
+			Assert.True(hc.gameObject.activeInHierarchy, TestWorld.Errors());
 			hc.Hatach();
 			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 2800), w.Show());
 			Assert.True(w.RunUntil(() => hc.LocalEgg.BuildingID == 11002, 70), w.Show());

@@ -72,6 +72,11 @@ public class MonsterTests
 			Assert.True(LocalValue.mIns.monsterStorage[0].roleValue.newCall);
 			w.Run(2);
 			Assert.Contains("summonMonsterSuccessed/name: ", w.Show());
+
+			var pool = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.BuildingType == 15);   // with its "new" icon
+			UICamera.Tap(pool.BackGround.gameObject);
+			w.Game.Step();
+			Assert.True(CompDetailGridContoller.mIns.mComp == pool, w.Show() + Errors());
 		}
 	}
 
