@@ -59,13 +59,13 @@ namespace Host
 			foreach (var line in Scenes.Prefabs) Prefab(line);
 			foreach (var n in Scenes.Particals) Prefab("Particals/" + n);
 			foreach (var line in Scenes.Pool) Prefab("Pool/" + line);
-			foreach (var res in TableValues("Json/role", "RoleRes")) Prefab("Monster/" + res + " : Animation, Monster", Clips);
+			foreach (var res in TableValues("Json/role", "RoleRes")) Prefab("Monster/" + res + " : Animation, Monster : clips=ModelClips");
 			foreach (var e in TableValues("Json/skill", "CastEffect1", "CastEffect2", "CastEffect3", "CastEffect5", "HitEffect1",
 				"HitEffect2", "HitEffect3", "HitEffect4", "HitEffect5", "ThrowingEffect", "BuffEffect").Concat(TableValues("Json/buff", "BuffEffect")))
 				Prefab("Skill Particals/" + e);
 		}
 
-		void Prefab(string line, Action<GameObject> then = null)
+		void Prefab(string line)
 		{
 			var p = Split(line);
 			string path = p[0];
@@ -77,16 +77,15 @@ namespace Host
 				if (trees.TryGetValue(path, out tree)) Tree(go, tree);
 				Apply(go, p.Length > 2 ? p[2] : "", added, null);
 				foreach (var c in added) Fill(c, 0, false);
-				if (then != null) then(go);
 				return go;
 			});
 		}
 
-		// A model's clips with their events (Scenes.ModelClips), one second long.
-		static void Clips(GameObject go)
+		// An Animation's clips with their events (a table of Scenes, e.g. ModelClips), one second long.
+		static void Clips(GameObject go, string table)
 		{
 			var anim = go.GetComponent<Animation>();
-			foreach (var p in Scenes.ModelClips.Select(Split))
+			foreach (var p in ((string[])typeof(Scenes).GetField(table).GetValue(null)).Select(Split))
 			{
 				var clip = new AnimationClip { name = p[0], length = 1f };
 				foreach (var e in List(p[1]).Select(x => x.Split(' ')))
@@ -229,6 +228,7 @@ namespace Host
 				if (key == "tag") { go.tag = val; continue; }
 				if (key == "layer") { go.layer = int.Parse(val); continue; }
 				if (key == "active") { go.SetActive(bool.Parse(val)); continue; }
+				if (key == "clips") { Clips(go, val); continue; }
 				int dot = key.IndexOf('.');
 				var comp = comps.FirstOrDefault(c => c.GetType().Name == key.Substring(0, dot));
 				if (comp == null) { Missing.Add(key); continue; }

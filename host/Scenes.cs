@@ -2,7 +2,7 @@
 // Line form: "<path> : <Component>, <Component> : <setting>; <setting>"
 //   path: '/'-separated hierarchy; a scene line whose components are "@name" instantiates prefab <name> there.
 //   setting: "Comp.field=value" or "Comp.field.field=value" (through arrays: each element; "a|b|c" gives each its own); "tag=X", "layer=N",
-//   "active=false". Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B
+//   "active=false", "clips=<table>" (the Animation's clips with their events, a table below). Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B
 //   ("[n]+A": each element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
 //   "{http}", "{tcp}", "{host}" = the settings; else a plain value. Components the Game assembly lacks are skipped
 //   (reported). Every other null Inspector field gets a blank (Builder.Fill).
@@ -74,7 +74,8 @@ namespace Host
 			"UI Root (2D)/Hero/Storage/Grid : MMUIGrid",
 			"UI Root (2D)/Hero/Team/Grid : UIGrid",
 			"UI Root (2D)/Menu/HeroPub : UIToggle, BoxCollider",
-			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.uiMutex=UI Root (2D)/Menu/HeroPub; HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub",
+			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.uiMutex=UI Root (2D)/Menu/HeroPub; HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub; PubSummonSuccesedController.rotateIcon=UI Root (2D)/Pub/rotateIcon; PubSummonSuccesedController.rotateAnimation=UI Root (2D)/Pub/rotateIcon",
+			"UI Root (2D)/Pub/rotateIcon : Animation, PubRotateIconAnimationCall : clips=PubClips",
 			// The monster panels, each its own object; list items are cloned from the (inactive) Templates.
 			"UI Root (2D)/DragDropRoot : HeroDragDropRoot",
 			"UI Root (2D)/Monster/Templates :  : active=false",
@@ -164,6 +165,8 @@ namespace Host
 		// The models' clips that call back into Monster (animation events): "clip : Method time, Method time" (seconds of a
 		// one-second clip). Attacks hit halfway (skill CastAnimation "attack"); "die" reports the death, then its end.
 		public static readonly string[] ModelClips = { "attack : IAttack 0.5, IDamage 0.5", "die : IDead 0, OnDeadComplete 1" };
+		// The pub's card turning over (PubSummonSuccesedController.Show); at its end the hired hero's name and level show.
+		public static readonly string[] PubClips = { "pubLeft : PubSuccesedCall 1", "pubCenter : PubSuccesedCall 1" };
 
 		// Plain VFX prefabs under Particals/.
 		public static readonly string[] Particals = {

@@ -30,6 +30,7 @@ public class HeroTests
 			Assert.True(w.RunUntil(() => lv.roleValue.Count == heroes + 2), w.Show() + Errors());
 			w.Run(2);
 			Assert.True(Errors() == "", Errors());
+			Assert.Equal(MLocalization.instance.Get(lv.roleValue.Last().role.RoleName), pub.pubSummonSuccesed.name.text);   // the card turned over
 			Assert.Equal(heroes + 2, w.Player.Heroes.Count);
 			Assert.Equal(w.Player.Heroes.Keys.Skip(heroes).Select(k => k.ToString()), lv.roleValue.Skip(heroes).Select(r => r.ID));
 			Assert.All(lv.roleValue.Skip(heroes), r => Assert.Equal(r.role.RoleSpMax, r.Vitality));
