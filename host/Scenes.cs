@@ -67,9 +67,15 @@ namespace Host
 			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom",
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
 			"UI Root (2D)/Passerby : PasserbyController : PasserbyController.passerby=@Passerby",
-			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController",
+			// Each panel its own object, so that its blanks (body, buttonSure, buttonBack, uigrid) have paths of their own.
+			"UI Root (2D)/Battle : BattleManager, BattleController",
+			"UI Root (2D)/Battle/Before : BattleBeforeController",
 			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultController.dontDestroy=@dontDestroy",
-			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
+			"UI Root (2D)/Team : TeamController, OutTeamShowController",
+			"UI Root (2D)/Team/Hire : HireController",
+			"UI Root (2D)/Team/Regroup : UnGroupHeroController",
+			"UI Root (2D)/Team/SelectFriend : SelectFriendController",
+			"UI Root (2D)/Team/OnlineReward : OnlineRewardController",
 			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController : HeroStorageListManage.storageGrid=UI Root (2D)/Hero/Storage/Grid; HeroStorageListManage.teamGrid=UI Root (2D)/Hero/Team/Grid; HeroStorageListManage.item=@Hero/HeroItem",
 			"UI Root (2D)/Hero/Storage/Grid : MMUIGrid",
 			"UI Root (2D)/Hero/Team/Grid : UIGrid",
@@ -107,7 +113,7 @@ namespace Host
 		{
 			const string root = "UI Root (2D)/Team/Team";
 			yield return "UI Root (2D)/Team : TeamController : TeamController.teamShow=" + root + "1," + root + "2," + root + "3";
-			yield return "UI Root (2D)/Battle : BattleBeforeController : BattleBeforeController.teamShow=" + root + "1," + root + "2," + root + "3; BattleBeforeController.heroPanShow=@Pool/HeroPanShow";
+			yield return "UI Root (2D)/Battle/Before : BattleBeforeController : BattleBeforeController.teamShow=" + root + "1," + root + "2," + root + "3; BattleBeforeController.heroPanShow=@Pool/HeroPanShow";
 			yield return "UI Root (2D)/Battle : BattleManager : BattleManager.hpSlider=@Battle/HPSlider";
 			for (int t = 1; t <= 3; t++)
 			{

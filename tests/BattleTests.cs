@@ -110,7 +110,7 @@ public class BattleTests
 			Tap(w, card);
 			Assert.Equal(1, card.roleValue.CacheTeam);
 			Assert.Equal(2, card.roleValue.Position);
-			Tap(w, UnGroupHeroController.mIns.buttonSure);
+			w.Do("tap UI Root (2D)/Team/Regroup/buttonSure");   // the regroup panel's OK, by its path as the player taps it
 			Assert.Equal(1, card.roleValue.Team);
 			Assert.True(w.RunUntil(() => spare.Team == 1), w.Show());
 			Assert.Equal(2, spare.Place);
@@ -292,7 +292,7 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && !Team(1).teamValue.isInBattle, 10), w.Show());
 			Assert.Equal(1300, w.Player.Gold);
 			int before = LocalValue.mIns.gold;
-			Tap(w, OnlineRewardController.mIns.buttonSure);
+			w.Do("tap UI Root (2D)/Team/OnlineReward/buttonSure");   // the reward popup's OK
 			Assert.Equal(before + 300, LocalValue.mIns.gold);
 		}
 	}
