@@ -108,7 +108,7 @@ namespace Host
 		}.Concat(Teams()).ToArray();
 
 		// The three team panels (TeamShow, teamID 1-3) that TeamController and BattleBeforeController list, each with its five
-		// hero slots (HeroPanContainer, position 1-5).
+		// hero slots (HeroPanContainer, position 1-5); their toggles are one group (choosing a team unchooses the others).
 		static IEnumerable<string> Teams()
 		{
 			const string root = "UI Root (2D)/Team/Team";
@@ -117,7 +117,7 @@ namespace Host
 			yield return "UI Root (2D)/Battle : BattleManager : BattleManager.hpSlider=@Battle/HPSlider";
 			for (int t = 1; t <= 3; t++)
 			{
-				yield return root + t + " : TeamShow : TeamShow.teamID=" + t + "; TeamShow.heroListShow=" + root + t + "/Heroes";
+				yield return root + t + " : TeamShow : TeamShow.teamID=" + t + "; TeamShow.heroListShow=" + root + t + "/Heroes; TeamShow.toggle=+UIToggle; TeamShow.toggle.group=1";
 				yield return root + t + "/Heroes : HeroListShow : HeroListShow.containerList=" + string.Join(",", Enumerable.Range(1, 5).Select(s => root + t + "/Heroes/Slot" + s));
 				for (int s = 1; s <= 5; s++) yield return root + t + "/Heroes/Slot" + s + " : HeroPanContainer, BoxCollider : HeroPanContainer.position=" + s;
 			}

@@ -125,6 +125,8 @@ public class BattleTests
 		{
 			var friend = Register(w, "f");
 			OpenPreparation(w, false);
+			Tap(w, Team(2).toggle);   // a look at team 2, then team 1 is chosen again
+			Tap(w, Team(1).toggle);
 			Tap(w, BattleBeforeController.mIns.buttonHire);
 			Assert.True(w.RunUntil(() => HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Length > 0), w.Show());
 			var card = HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().First();
