@@ -316,10 +316,10 @@ public class BattleTests
 		}
 	}
 
-	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp), fighting loads
-	// the base in BeAttacked mode where the AI fights by itself.
+	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp); left alone, dialog
+	// 10109 accepts itself after 10 s and loads the base in BeAttacked mode where the AI fights by itself.
 	[Fact]
-	public void J35_AttackedByAnotherPlayer_SurrenderPaysTheShare_FightStartsTheDefence()
+	public void J35_AttackedByAnotherPlayer_SurrenderPaysTheShare_LeftAloneTheDefenceStarts()
 	{
 		using (var w = TestWorld.Start(p => p.Gold = 1000))
 		{
@@ -334,9 +334,8 @@ public class BattleTests
 
 			RaidFrom(w, attacker);
 			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
-			w.Confirm();
 			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.BeAttacked
-				&& BattleController.mIns != null && BattleController.mIns.heros.Count == 1, 20), w.Show());
+				&& BattleController.mIns != null && BattleController.mIns.heros.Count == 1, 30), w.Show());
 		}
 	}
 
