@@ -64,7 +64,7 @@ namespace Host
 			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=UI Root (2D)/BuildingPanels/infoPanel0,UI Root (2D)/BuildingPanels/infoPanel1; CompDetailGridContoller.upgradePanel=UI Root (2D)/BuildingPanels/upgradePanel0,UI Root (2D)/BuildingPanels/upgradePanel1; CompDetailGridContoller.hatchController=UI Root (2D)/BuildingPanels/hatchController; CompDetailGridContoller.monsterCantUpgradePanel=UI Root (2D)/Monster/CantUpgrade",
 			"UI Root (2D)/Notice : NoticeController, NoticeItemController : NoticeController.uiGridObj=+UIGrid; NoticeController.pfbNoticItem=@Props/NoticeItem; NoticeItemController.uiGridObj=+UIGrid; NoticeItemController.pfbNoticItem=@Props/NoticeAward",
 			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, ArrowController",
-			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom",
+			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom; GuidePromptController.body=./body; GuidePromptController.labelDescript=./body/labelDescript",
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
 			"UI Root (2D)/Passerby : PasserbyController : PasserbyController.passerby=@Passerby",
 			// Each panel its own object, so that its blanks (body, buttonSure, buttonBack, uigrid) have paths of their own.
