@@ -2,8 +2,9 @@
 // Line form: "<path> : <Component>, <Component> : <setting>; <setting>"
 //   path: '/'-separated hierarchy; a scene line whose components are "@name" instantiates prefab <name> there.
 //   setting: "Comp.field=value" or "Comp.field.field=value" (through arrays: each element; "a|b|c" gives each its own); "tag=X", "layer=N",
-//   "active=false", "clips=<table>" (the Animation's clips with their events, a table below). Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B
-//   ("[n]+A": each element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
+//   "active=false", "clips=<table>" (the Animation's clips with their events, ModelClips or PubClips below).
+//   Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B ("[n]+A": each
+//   element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
 //   "{http}", "{tcp}", "{host}" = the settings; else a plain value. Components the Game assembly lacks are skipped
 //   (reported). Every other null Inspector field gets a blank (Builder.Fill).
 using System.Collections.Generic;
