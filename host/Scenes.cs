@@ -2,8 +2,9 @@
 // Line form: "<path> : <Component>, <Component> : <setting>; <setting>"
 //   path: '/'-separated hierarchy; a scene line whose components are "@name" instantiates prefab <name> there.
 //   setting: "Comp.field=value" or "Comp.field.field=value" (through arrays: each element; "a|b|c" gives each its own); "tag=X", "layer=N",
-//   "active=false". Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B
-//   ("[n]+A": each element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
+//   "active=false", "clips=<table>" (the Animation's clips with their events, ModelClips or PubClips below).
+//   Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B ("[n]+A": each
+//   element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
 //   "{http}", "{tcp}", "{host}" = the settings; else a plain value. Components the Game assembly lacks are skipped
 //   (reported). Every other null Inspector field gets a blank (Builder.Fill).
 using System.Collections.Generic;
@@ -57,20 +58,33 @@ namespace Host
 			"UI Root (2D)/Menu/OnFarm : UIEventListener",
 			"UI Root (2D)/Menu/HideMuen : UIEventListener",
 			"UI Root (2D)/Menu : MenuController, HideMenu : MenuController.toggleFarm=UI Root (2D)/Menu/OnFarm; MenuController.HideMenutoggleFarm=UI Root (2D)/Menu/HideMuen",
-			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=[2]; CompDetailGridContoller.upgradePanel=[2]; CompDetailGridContoller.monsterCantUpgradePanel=UI Root (2D)/Monster/CantUpgrade",
+			// The building panels beside the round menu, which a tap on a building hides.
+			"UI Root (2D)/BuildingPanels/infoPanel0 : InfoPanel",
+			"UI Root (2D)/BuildingPanels/infoPanel1 : InfoPanel",
+			"UI Root (2D)/BuildingPanels/upgradePanel0 : UpgradePanel",
+			"UI Root (2D)/BuildingPanels/upgradePanel1 : UpgradePanel",
+			"UI Root (2D)/BuildingPanels/hatchController : HatchController",
+			"UI Root (2D)/CompDetailGrid : CompDetailGridContoller : CompDetailGridContoller.compInfoButton=[17]; CompDetailGridContoller.infoPanel=UI Root (2D)/BuildingPanels/infoPanel0,UI Root (2D)/BuildingPanels/infoPanel1; CompDetailGridContoller.upgradePanel=UI Root (2D)/BuildingPanels/upgradePanel0,UI Root (2D)/BuildingPanels/upgradePanel1; CompDetailGridContoller.hatchController=UI Root (2D)/BuildingPanels/hatchController; CompDetailGridContoller.monsterCantUpgradePanel=UI Root (2D)/Monster/CantUpgrade",
 			"UI Root (2D)/Notice : NoticeController, NoticeItemController : NoticeController.uiGridObj=+UIGrid; NoticeController.pfbNoticItem=@Props/NoticeItem; NoticeItemController.uiGridObj=+UIGrid; NoticeItemController.pfbNoticItem=@Props/NoticeAward",
 			"UI Root (2D)/Mission : MissionShowController, MissionDetailController, ArrowController",
-			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom",
+			"UI Root (2D)/GuidePrompt : GuidePromptController : GuidePromptController.anchorTop=UI Root (2D)/AnchorTop; GuidePromptController.anchorBottom=UI Root (2D)/AnchorBottom; GuidePromptController.body=./body; GuidePromptController.labelDescript=./body/labelDescript",
 			"UI Root (2D)/Vfx : PlayVfxManage, SpriteBlock",
 			"UI Root (2D)/Passerby : PasserbyController : PasserbyController.passerby=@Passerby",
-			"UI Root (2D)/Battle : BattleManager, BattleController, BattleBeforeController",
+			// Each panel its own object, so that its blanks (body, buttonSure, buttonBack, uigrid) have paths of their own.
+			"UI Root (2D)/Battle : BattleManager, BattleController",
+			"UI Root (2D)/Battle/Before : BattleBeforeController",
 			"UI Root (2D)/BattleResult : BattleResultBottomController, BattleResultController, BattleSourceController : BattleResultController.dontDestroy=@dontDestroy",
-			"UI Root (2D)/Team : TeamController, HireController, UnGroupHeroController, SelectFriendController, OutTeamShowController, OnlineRewardController",
+			"UI Root (2D)/Team : TeamController, OutTeamShowController",
+			"UI Root (2D)/Team/Hire : HireController",
+			"UI Root (2D)/Team/Regroup : UnGroupHeroController",
+			"UI Root (2D)/Team/SelectFriend : SelectFriendController",
+			"UI Root (2D)/Team/OnlineReward : OnlineRewardController",
 			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController : HeroStorageListManage.storageGrid=UI Root (2D)/Hero/Storage/Grid; HeroStorageListManage.teamGrid=UI Root (2D)/Hero/Team/Grid; HeroStorageListManage.item=@Hero/HeroItem",
 			"UI Root (2D)/Hero/Storage/Grid : MMUIGrid",
 			"UI Root (2D)/Hero/Team/Grid : UIGrid",
 			"UI Root (2D)/Menu/HeroPub : UIToggle, BoxCollider",
-			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.uiMutex=UI Root (2D)/Menu/HeroPub; HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub",
+			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.uiMutex=UI Root (2D)/Menu/HeroPub; HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub; PubSummonSuccesedController.rotateIcon=UI Root (2D)/Pub/rotateIcon; PubSummonSuccesedController.rotateAnimation=UI Root (2D)/Pub/rotateIcon",
+			"UI Root (2D)/Pub/rotateIcon : Animation, PubRotateIconAnimationCall : clips=PubClips",
 			// The monster panels, each its own object; list items are cloned from the (inactive) Templates.
 			"UI Root (2D)/DragDropRoot : HeroDragDropRoot",
 			"UI Root (2D)/Monster/Templates :  : active=false",
@@ -97,16 +111,16 @@ namespace Host
 		}.Concat(Teams()).ToArray();
 
 		// The three team panels (TeamShow, teamID 1-3) that TeamController and BattleBeforeController list, each with its five
-		// hero slots (HeroPanContainer, position 1-5).
+		// hero slots (HeroPanContainer, position 1-5); their toggles are one group (choosing a team unchooses the others).
 		static IEnumerable<string> Teams()
 		{
 			const string root = "UI Root (2D)/Team/Team";
 			yield return "UI Root (2D)/Team : TeamController : TeamController.teamShow=" + root + "1," + root + "2," + root + "3";
-			yield return "UI Root (2D)/Battle : BattleBeforeController : BattleBeforeController.teamShow=" + root + "1," + root + "2," + root + "3; BattleBeforeController.heroPanShow=@Pool/HeroPanShow";
+			yield return "UI Root (2D)/Battle/Before : BattleBeforeController : BattleBeforeController.teamShow=" + root + "1," + root + "2," + root + "3; BattleBeforeController.heroPanShow=@Pool/HeroPanShow";
 			yield return "UI Root (2D)/Battle : BattleManager : BattleManager.hpSlider=@Battle/HPSlider";
 			for (int t = 1; t <= 3; t++)
 			{
-				yield return root + t + " : TeamShow : TeamShow.teamID=" + t + "; TeamShow.heroListShow=" + root + t + "/Heroes";
+				yield return root + t + " : TeamShow : TeamShow.teamID=" + t + "; TeamShow.heroListShow=" + root + t + "/Heroes; TeamShow.toggle=+UIToggle; TeamShow.toggle.group=1";
 				yield return root + t + "/Heroes : HeroListShow : HeroListShow.containerList=" + string.Join(",", Enumerable.Range(1, 5).Select(s => root + t + "/Heroes/Slot" + s));
 				for (int s = 1; s <= 5; s++) yield return root + t + "/Heroes/Slot" + s + " : HeroPanContainer, BoxCollider : HeroPanContainer.position=" + s;
 			}
@@ -126,7 +140,7 @@ namespace Host
 			"Compnent/SpriteCantOpen : UISprite",
 			"Compnent/MinerPrefeb : UISprite",
 			"Compnent/SpriteResType : UISprite, BoxCollider, TweenPosition",
-			"Compnent/SpriteIcon : UISprite",
+			"Compnent/SpriteIcon : UISprite, TweenPosition",
 			"Compnent/Sector : UISprite",
 			"Monster/Monster : Behavior, HeroController",
 			"Hero/HeroItem : HeroItem, BoxCollider",
@@ -160,6 +174,8 @@ namespace Host
 		// The models' clips that call back into Monster (animation events): "clip : Method time, Method time" (seconds of a
 		// one-second clip). Attacks hit halfway (skill CastAnimation "attack"); "die" reports the death, then its end.
 		public static readonly string[] ModelClips = { "attack : IAttack 0.5, IDamage 0.5", "die : IDead 0, OnDeadComplete 1" };
+		// The pub's card turning over (PubSummonSuccesedController.Show); at its end the hired hero's name and level show.
+		public static readonly string[] PubClips = { "pubLeft : PubSuccesedCall 1", "pubCenter : PubSuccesedCall 1" };
 
 		// Plain VFX prefabs under Particals/.
 		public static readonly string[] Particals = {
@@ -186,7 +202,8 @@ namespace Host
 		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider",
 			"Monster : Animation" };
 		// Blanks a field needs beyond its type, wherever it is filled (same value forms as the scene lines).
-		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase,BoxCollider" };
+		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase,BoxCollider",
+			"DialogController.IsBattleDialog=+IsBattleDialog" };   // the incoming-attack dialog that accepts itself after 10 s
 		// Names of the child objects some blanks are made on, where the code finds them by name (InfoItem.Awake).
 		public static readonly string[] ChildNames = { "InfoItem.Icon=Sprite", "InfoItem.Propert=Name", "InfoItem.vlaue=Left" };
 		// Abstract field types: what their blank is made of.

@@ -110,7 +110,7 @@ public class BattleTests
 			Tap(w, card);
 			Assert.Equal(1, card.roleValue.CacheTeam);
 			Assert.Equal(2, card.roleValue.Position);
-			Tap(w, UnGroupHeroController.mIns.buttonSure);
+			w.Do("tap UI Root (2D)/Team/Regroup/buttonSure");   // the regroup panel's OK, by its path as the player taps it
 			Assert.Equal(1, card.roleValue.Team);
 			Assert.True(w.RunUntil(() => spare.Team == 1), w.Show());
 			Assert.Equal(2, spare.Place);
@@ -125,6 +125,8 @@ public class BattleTests
 		{
 			var friend = Register(w, "f");
 			OpenPreparation(w, false);
+			Tap(w, Team(2).toggle);   // a look at team 2, then team 1 is chosen again
+			Tap(w, Team(1).toggle);
 			Tap(w, BattleBeforeController.mIns.buttonHire);
 			Assert.True(w.RunUntil(() => HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Length > 0), w.Show());
 			var card = HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().First();
@@ -292,7 +294,7 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && !Team(1).teamValue.isInBattle, 10), w.Show());
 			Assert.Equal(1300, w.Player.Gold);
 			int before = LocalValue.mIns.gold;
-			Tap(w, OnlineRewardController.mIns.buttonSure);
+			w.Do("tap UI Root (2D)/Team/OnlineReward/buttonSure");   // the reward popup's OK
 			Assert.Equal(before + 300, LocalValue.mIns.gold);
 		}
 	}
@@ -314,10 +316,10 @@ public class BattleTests
 		}
 	}
 
-	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp), fighting loads
-	// the base in BeAttacked mode where the AI fights by itself.
+	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp); left alone, dialog
+	// 10109 accepts itself after 10 s and loads the base in BeAttacked mode where the AI fights by itself.
 	[Fact]
-	public void J35_AttackedByAnotherPlayer_SurrenderPaysTheShare_FightStartsTheDefence()
+	public void J35_AttackedByAnotherPlayer_SurrenderPaysTheShare_LeftAloneTheDefenceStarts()
 	{
 		using (var w = TestWorld.Start(p => p.Gold = 1000))
 		{
@@ -332,9 +334,8 @@ public class BattleTests
 
 			RaidFrom(w, attacker);
 			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
-			w.Confirm();
 			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.BeAttacked
-				&& BattleController.mIns != null && BattleController.mIns.heros.Count == 1, 20), w.Show());
+				&& BattleController.mIns != null && BattleController.mIns.heros.Count == 1, 30), w.Show());
 		}
 	}
 
