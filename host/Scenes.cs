@@ -78,7 +78,9 @@ namespace Host
 			"UI Root (2D)/Team/Hire : HireController",
 			"UI Root (2D)/Team/Regroup : UnGroupHeroController",
 			"UI Root (2D)/Team/SelectFriend : SelectFriendController",
-			"UI Root (2D)/Team/OnlineReward : OnlineRewardController",
+			// The raid reward popup: its slots and labels inside the body it shows and hides.
+			"UI Root (2D)/Team/OnlineReward/body/reward0 : Reward", "UI Root (2D)/Team/OnlineReward/body/reward1 : Reward", "UI Root (2D)/Team/OnlineReward/body/reward2 : Reward",
+			"UI Root (2D)/Team/OnlineReward : OnlineRewardController : OnlineRewardController.body=UI Root (2D)/Team/OnlineReward/body; OnlineRewardController.reward=UI Root (2D)/Team/OnlineReward/body/reward0,UI Root (2D)/Team/OnlineReward/body/reward1,UI Root (2D)/Team/OnlineReward/body/reward2; OnlineRewardController.labelTeamNum=UI Root (2D)/Team/OnlineReward/body/labelTeamNum",
 			"UI Root (2D)/Hero : HeroGoController, HeroStorageListManage, HeroUpgradeController, HeroEvolutionController, HeroCastleStateController, HeroInfoShowController, HeroSkillUpgradeController, HeroSaleController : HeroStorageListManage.storageGrid=UI Root (2D)/Hero/Storage/Grid; HeroStorageListManage.teamGrid=UI Root (2D)/Hero/Team/Grid; HeroStorageListManage.item=@Hero/HeroItem",
 			"UI Root (2D)/Hero/Storage/Grid : MMUIGrid",
 			"UI Root (2D)/Hero/Team/Grid : UIGrid",
