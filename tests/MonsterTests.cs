@@ -118,24 +118,47 @@ public class MonsterTests
 		}
 	}
 
-	[Fact]
-	public void J19_Feed_LevelsUpAndEatsTheFood()
+	// The foods tapped into the open upgrade panel (J19).
+	static void Feed(TestWorld w, params int[] foods)
 	{
-		using (var w = TestWorld.Start(p => { p.Gold = 1000; p.Iron = 1000; p.Power = 1000; Monsters(p, (Target, 101, 1, 0f, 0), (Food, 102, 1, 0f, 0)); }))
+		foreach (int id in foods)
+		{
+			Tap(w, Live<UpgradeMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == id).OnClick);
+			w.Run(1.5f);
+		}
+	}
+
+	// The foods fed, then a tap on the end screen.
+	static void Eat(TestWorld w, params int[] foods)
+	{
+		Feed(w, foods);
+		w.Do("call MonsterUpgradePanelManager.UpgradeMonster");
+		Assert.True(w.RunUntil(() => foods.All(f => Stored(f) == null)), w.Show() + Errors());
+		w.Run(1);
+		w.Do("call MonsterUpgradeEndPanel.Return");
+		w.Run(1);
+	}
+
+	// two foods of level 1 (180 exp each against 100, then 200 to the next level): +2 levels, 60 exp left, hunger +20%
+	[Fact]
+	public void J19_Feed_GivesTheLevelExpAndHungerThePanelPreviewed()
+	{
+		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 0f, 0), (Food, 102, 1, 0f, 0), (Other, 102, 1, 0f, 0))))
 		{
 			BuildingInfo bi = OpenFromPub(w, Target);
 			w.Do("call CompDetailGridContoller.MonsterUpgrade");
 			w.Run(0.5f);
-			var food = Live<UpgradeMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Food);
-			Tap(w, food.OnClick);
-			w.Run(1.5f);
+			Feed(w, Food, Other);
+			var preview = MonsterUpgradePanelManager.mIns.levelUp;
+			Assert.Equal(("+2", "+20%"), (preview[0].text, preview[3].text));
 			w.Do("call MonsterUpgradePanelManager.UpgradeMonster");
-			Assert.True(w.RunUntil(() => Stored(Food) == null), w.Show() + Errors());
-			Assert.Equal(2, bi.Level);
-			Assert.Equal(2, w.Player.Monsters[Target].Level);
-			Assert.False(w.Player.Monsters.ContainsKey(Food));
-			Assert.Equal(900, LocalValue.mIns.gold);
-			Assert.Equal(900, w.Player.Gold);
+			Assert.True(w.RunUntil(() => Stored(Food) == null && bi.Level == 3), w.Show() + Errors());
+			Assert.Equal((60, 20f), (bi.roleValue.RoleExpCurr, bi.roleValue.RoleFood));
+			var m = w.Player.Monsters[Target];
+			Assert.Equal((3, 60, 20f), (m.Level, m.Exp, m.Food));
+			Assert.False(w.Player.Monsters.ContainsKey(Other));
+			Assert.Equal(2900, LocalValue.mIns.gold);
+			Assert.Equal(2900, w.Player.Gold);
 		}
 	}
 
@@ -174,14 +197,27 @@ public class MonsterTests
 		}
 	}
 
+	// fed seven foods (10% hunger each) the monster is at 70%: the medicine panel opens instead, and the medicine empties it
 	[Fact]
-	public void J20_HungerMedicine_UsesItem1005AndOpensTheUpgrade()
+	public void J20_FedTo70PercentHunger_TheMedicineOpensTheUpgradeAgain()
 	{
-		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 100f, 0))))
+		int[] foods = Enumerable.Range(1, 7).Select(i => Food + i).ToArray();
+		using (var w = TestWorld.Start(p => Monsters(p, foods.Select(f => (f, 102, 1, 0f, 0)).Prepend((Target, 101, 1, 0f, 0)).ToArray())))
 		{
+			// the panel's storage list is built afresh only in a new session (its items are made under the hidden panel)
+			foreach (int[] meal in new[] { foods.Take(6).ToArray(), new[] { foods[6] } })
+			{
+				OpenFromPub(w, Target);
+				w.Do("call CompDetailGridContoller.MonsterUpgrade");
+				w.Run(0.5f);
+				Eat(w, meal);
+				w.LogIn();
+			}
 			BuildingInfo bi = OpenFromPub(w, Target);
 			w.Do("call CompDetailGridContoller.MonsterUpgrade");
 			w.Run(0.5f);
+			Assert.Equal(70f, w.Player.Monsters[Target].Food);
+			Assert.Contains("reduceHunger: 2", w.Show());
 			w.Do("call MonsterCantUpgradePanel.UseMedicine");
 			Assert.True(w.RunUntil(() => w.Player.ItemCount("1005") == 1 && LocalValue.mIns.dictPropItemValue["1005"].ItemCount == 1), w.Show() + Errors());
 			Assert.Equal(0f, w.Player.Monsters[Target].Food);

@@ -211,7 +211,7 @@ namespace GameServer
 		// A new account: the entrance (1001) at the top, the heart (2001) below it on open ground (columns 6-14, rows 1-5),
 		// a gold mine, a hatchery with its egg, a chest, an item store, a training ground, a monster pool, a crystal pipe and a
 		// gem rock under the soil where the tables have them; starting resources, two farmers, two monsters, one hero in
-		// team 1, a few items and a welcome mail.
+		// team 1, a few items, a welcome mail with a reward and a text mail; a chest and three undeveloped mines buried beside the open ground.
 		Player NewPlayer(string name, string password)
 		{
 			Player p = new Player { Id = ++nextUser, Name = name, Password = password, Gold = 3000, Iron = 2000, Power = 2000, Diamond = 500 };
@@ -241,6 +241,11 @@ namespace GameServer
 			}
 			Row rock = T.FirstOfType(8);   // a gem rock under the soil, for the dig bomb (item 1001)
 			if (rock != null) AddBuilding(p, rock.Int("BuildingID"), 12, 6, false);
+			// finds under the soil beside the open ground: a chest left of it, and to its right one of each undeveloped mine (found
+			// under construction)
+			foreach ((Row find, int x, int y) in new[] { (T.FirstOfType(5, r => r.Int("BuildingID") != chest?.Int("BuildingID")) ?? chest, 5, 2),
+				(T.FirstOfType(1, r => r.Int("ResType") == 1), 15, 1), (T.FirstOfType(1, r => r.Int("ResType") == 2), 15, 2), (T.FirstOfType(1, r => r.Int("ResType") == 3), 15, 3) })
+				if (find != null) p.Buried[(x, y)] = find.Int("BuildingID");
 			Row monster = MonsterRoles().FirstOrDefault();
 			if (monster != null) for (int i = 0; i < 2; i++) NewMonster(p, monster.Int("RoleID"));
 			Row hero = HeroRoles().FirstOrDefault();
@@ -254,6 +259,7 @@ namespace GameServer
 			if (T.HasItem("1001")) welcome.Items["1001"] = 1;
 			welcome.Time = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm");
 			p.Mails.Add(welcome);
+			p.Mails.Add(new Mail { Id = nextMail++, Title = "News", Sender = "Server", Content = "Dig beside your base: the soil hides chests and mines.", Time = welcome.Time });
 			return p;
 		}
 
@@ -400,6 +406,7 @@ namespace GameServer
 		{
 			(int x, int y) t = (q.I("x"), q.I("y"));
 			Building rock = BuildingAt(p, t);
+			bool blasted = q.I("dia") > 0 || rock != null && T.Building(rock.TypeID)?.Int("BuildingType") == 8;   // no farmer finished it
 			if (rock != null && T.Building(rock.TypeID)?.Int("BuildingType") == 8)
 			{
 				// a gem rock is blasted with the dig item, not paid in gems
@@ -413,22 +420,55 @@ namespace GameServer
 				// the find (bounty) is placed on the tile, which stays closed under it
 				p.Buried.Remove(t);
 				Dictionary<string, object> bounty = Message(200);
-				bounty["bounty"] = D("typeID", found, "ownID", AddBuilding(p, found, t.x, t.y, false).OwnID);
+				Building b = AddBuilding(p, found, t.x, t.y, false);
+				if (T.Building(found).Int("CDtime") > 0) b.BuildEnd = Now + T.Building(found).Int("CDtime");   // found under construction
+				bounty["bounty"] = D("typeID", found, "ownID", b.OwnID);
 				return bounty;
 			}
-			if (!p.Open.ContainsKey(t)) p.Digs++;
-			p.Open[t] = 0;
+			bool lengthened = p.Lengthened.Remove(t), counted = !lengthened && !blasted && !p.Open.ContainsKey(t) && !TutorialTile(t);
+			if (counted) p.Digs++;
 			Dictionary<string, object> answer = Message(200);
-			// Every fifth tile dug brings a monster raid (an event of type 5 from the event table).
-			Row raid = p.Digs > 0 && p.Digs % 5 == 0 ? T["event"].Where(e => e.Int("EventType") == 5)
-				.OrderBy(e => Math.Abs(e.Int("HomeLv") - HeartLevel(p))).FirstOrDefault() : null;
-			if (raid != null)
+			// Each tile dug outside the tutorial's brings the next kind of dig event in turn (table event, by EventType; of each
+			// kind the row nearest the heart's level): the farmer goes away, gold is taken, the dig lasts longer or monsters raid.
+			List<Row> kinds = T["event"].GroupBy(e => e.Int("EventType")).OrderBy(g => g.Key)
+				.Select(g => g.OrderBy(e => Math.Abs(e.Int("HomeLv") - HeartLevel(p))).First()).ToList();
+			Row ev = counted && kinds.Count > 0 ? kinds[(p.Digs - 1) % kinds.Count] : null;
+			int type = ev?.Int("EventType") ?? 0;
+			if (type == 3 || type == 4)
 			{
-				answer["event"] = D("EventId", raid.Int("EventID"));
+				// the dig goes on: the tile opens at the next digFinish, with no event of its own
+				answer["event"] = D("timeAdd", ev.Int("Atime"), "goldAdd", type == 4 ? (object)ev.Int("AGold") : null);
+				p.Add(type == 4 ? -ev.Int("AGold") : 0, 0, 0, 0);
+				p.Digging[t] = Now + ev.Int("Atime");
+				p.Lengthened.Add(t);
+				return answer;
+			}
+			p.Open[t] = 0;
+			if (type == 1)
+			{
+				answer["event"] = D("farmerDisappear", ev.Int("Atime"));
+				p.FarmerAway.Add(Now + ev.Int("Atime"));
+			}
+			else if (type == 2)
+			{
+				answer["event"] = D("goldAdd", ev.Int("AGold"));   // the game takes it off its gold (TopInfoController.DigGoldAdd)
+				p.Add(-ev.Int("AGold"), 0, 0, 0);
+			}
+			else if (type == 5)
+			{
+				answer["event"] = D("EventId", ev.Int("EventID"));
 				p.AttackedBy = 0;
+			}
+			if (ev != null && ev.Int("Jinbi") + ev.Int("TieKuang") + ev.Int("MoQuan") + ev.Int("Zuanshi") > 0)
+			{
+				answer["bonus"] = D("GoldEtc", ev.Int("Jinbi"), "IronEtc", ev.Int("TieKuang"), "PowerEtc", ev.Int("MoQuan"), "DiamondEtc", ev.Int("Zuanshi"));
+				p.Add(ev.Int("Jinbi"), ev.Int("TieKuang"), ev.Int("MoQuan"), ev.Int("Zuanshi"));
 			}
 			return answer;
 		}
+
+		/// <summary>The tiles the tutorial has the player dig (table tutorial, purpose 2 "x,y").</summary>
+		bool TutorialTile((int x, int y) t) => T["tutorial"].Any(r => r.Int("TutorialPurpose1") == 2 && r.Str("PurposeData1") == t.x + "," + t.y);
 
 		Building BuildingAt(Player p, (int x, int y) t) => p.Buildings.Values.FirstOrDefault(b =>
 		{
@@ -681,6 +721,8 @@ namespace GameServer
 					trained.Add(D("OwnID", m.OwnID.ToString(), "RoleLevel", m.Level, "RoleExpCurr", m.Exp));
 				}
 			if (trained.Count > 0) bonus["monsters"] = trained;
+			if (T.Role(recipe.Int("BonusID")) != null)   // a recipe with a bonus brings a monster of that role
+				bonus["newMonster"] = new List<object> { MonsterDict(NewMonster(p, recipe.Int("BonusID"))) };
 			Dictionary<string, object> answer = Success();
 			answer["bonus"] = bonus;
 			return answer;
@@ -733,22 +775,40 @@ namespace GameServer
 			return D("monsters", new List<object> { MonsterDict(NewMonster(p, roleID)) });
 		}
 
+		/// <summary>Feeding, reckoned as the client previews it (MonsterUpgradePanelManager.GainLevelUp/levelCalculate, GainHungerUp).</summary>
 		object Feed(Player p, Req q)
 		{
 			if (!p.Monsters.TryGetValue(q.I("id"), out Monster m)) return Failure(NotAllowed);
-			foreach (string f in (q.S("food") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
-				if (int.TryParse(f, out int id) && id != m.OwnID) p.Monsters.Remove(id);
 			Row role = T.Role(m.RoleID);
-			Row cost = T["rolegrowing"].FirstOrDefault(r => r.Int("ExpType") == role?.Int("RoleExpType") && r.Int("RoleLevel") == m.Level);
+			float exp = 0;
+			int foods = 0;
+			foreach (string f in (q.S("food") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries))
+				if (int.TryParse(f, out int id) && id != m.OwnID && p.Monsters.Remove(id, out Monster food))
+				{
+					Row fr = T.Role(food.RoleID);
+					exp += (Growing(fr, food.Level)?.Int("RoleExpAll") ?? 0) * 0.8f + (fr?.Int("RoleExp") ?? 0);
+					foods++;
+				}
+			Row cost = Growing(role, m.Level);
 			if (cost != null) p.Add(-cost.Int("RoleGold"), -cost.Int("RoleIron"), -cost.Int("RoleMagic"), -cost.Int("RoleGem"));
-			int max = role?.Int("RoleLevelMax") ?? 0;
-			if (max <= 0 || m.Level < max) m.Level++;
-			m.Exp = 0;
+			int max = Math.Min(role?.Int("RoleLevelMax") ?? 0, T["dungeon_core"].FirstOrDefault(r => r.Int("DungeonLevel") == HeartLevel(p))?.Int("Levellimit") ?? 0);
+			float have = m.Exp + exp, need = (Growing(role, m.Level)?.Int("RoleExp") ?? 0) * (role?.Float("RoleExpRate") ?? 0);
+			while (have >= need && m.Level < max)
+			{
+				have -= need;
+				m.Level++;
+				need = (Growing(role, m.Level)?.Int("RoleExp") ?? 0) * role.Float("RoleExpRate");
+			}
+			m.Exp = have >= need ? 0 : (int)have;
+			m.Food = Math.Min(m.Food + T.Config("MonsterFood", 0) * foods, role?.Float("RoleMaxFood") ?? 0);
+			m.FoodTime = (int)Now;
 			Dictionary<string, object> answer = Success();
 			answer["monster"] = D("RoleLevel", m.Level, "RoleExpCurr", m.Exp, "RoleFood", m.Food, "FoodTime", m.FoodTime,
 				"RoleSpecialSkillLevel", m.SpecialSkillLevel);
 			return answer;
 		}
+
+		Row Growing(Row role, int level) => T["rolegrowing"].FirstOrDefault(r => r.Int("ExpType") == role?.Int("RoleExpType") && r.Int("RoleLevel") == level);
 
 		object Evolve(Player p, Req q)
 		{

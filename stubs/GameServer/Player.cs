@@ -1,6 +1,7 @@
 // Stand-in for the game's server: one player's state, kept in memory and changed by the requests.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace GameServer
 {
@@ -75,6 +76,10 @@ namespace GameServer
 		public Dictionary<(int x, int y), int> Open = new Dictionary<(int, int), int>();
 		/// <summary>What a finished dig finds under a tile: (x, y) -> building type (a chest or an undeveloped mine).</summary>
 		public Dictionary<(int x, int y), int> Buried = new Dictionary<(int, int), int>();
+		/// <summary>Digs a dig event lengthened (timeAdd): they open at their next finish.</summary>
+		public HashSet<(int x, int y)> Lengthened = new HashSet<(int, int)>();
+		/// <summary>Return times of farmers a dig event sent away (farmerDisappear).</summary>
+		public List<double> FarmerAway = new List<double>();
 		/// <summary>Tiles being dug: (x, y) -> end time.</summary>
 		public Dictionary<(int x, int y), double> Digging = new Dictionary<(int, int), double>();
 		public SortedDictionary<int, Building> Buildings = new SortedDictionary<int, Building>();
@@ -97,7 +102,7 @@ namespace GameServer
 		public int Busy(double now)
 		{
 			int busy = 0;
-			foreach (double end in Digging.Values) if (end > now) busy++;
+			foreach (double end in Digging.Values.Concat(FarmerAway)) if (end > now) busy++;
 			foreach (Building b in Buildings.Values) if (b.UpgradeEnd > now || b.BuildEnd > now) busy++;
 			return busy;
 		}
