@@ -90,19 +90,51 @@ public class HomeBaseTests
 		}
 	}
 
+	// J6, J15: the new account's chest under (5,2), beside the open ground
 	[Fact]
 	public void DigThatFindsAChest_PutsTheChestOnTheTileWhichStaysClosed()
 	{
-		using (var w = TestWorld.Start(p => p.Buried[(10, 6)] = 5002))
+		using (var w = TestWorld.Start())
 		{
-			Dig(w, 10, 6);
-			Assert.True(w.RunUntil(() => BuildComponent.BuildComponentList.Exists(c => c.mBuildingInfo.BuildingID == 5002), Row(6).Cdtime + 10), w.Show());
+			Dig(w, 5, 2);
+			Assert.True(w.RunUntil(() => BuildComponent.BuildComponentList.Exists(c => c.mBuildingInfo.BuildingID == 5002), Row(2).Cdtime + 10), w.Show());
 			var chest = BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo.BuildingID == 5002);
-			Assert.Same(chest.mBuildingInfo, Tile(10, 6).buildingInfo);
-			Assert.Equal(GroundState.Close, Tile(10, 6).isOpen);
+			Assert.Same(chest.mBuildingInfo, Tile(5, 2).buildingInfo);
+			Assert.Equal(GroundState.Close, Tile(5, 2).isOpen);
 			Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == 2), w.Show());
-			Assert.Equal(10, w.Player.Buildings[chest.mBuildingInfo.buildID].X);
-			Assert.False(w.Player.Open.ContainsKey((10, 6)));
+			Assert.Equal(5, w.Player.Buildings[chest.mBuildingInfo.buildID].X);
+			Assert.False(w.Player.Open.ContainsKey((5, 2)));
+			chest.Click(null);
+			Assert.True(w.RunUntil(() => chest == null), w.Show());
+		}
+	}
+
+	// J6: the tiles dug after the tutorial's bring each kind of dig event in turn (table event): the farmer goes away for a
+	// while with a reward, gold is taken, the dig lasts longer, monsters raid.
+	[Fact]
+	public void DigEvents_FarmerAwayWithReward_GoldTaken_LongerDig_Raid()
+	{
+		using (var w = TestWorld.Start())
+		{
+			Dig(w, 9, 6);
+			Assert.True(w.RunUntil(() => Tile(9, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
+			Assert.True(w.Shows(10107), w.Show());
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 3000 - Row(6).GoldRequire + 100 && LocalValue.mIns.currentFarmer == 1), w.Show());
+			Assert.Equal((3000 - Row(6).GoldRequire + 100, 1), (w.Player.Gold, w.Player.TotalFarmers - w.Player.Busy(w.Server.Game.Now)));
+
+			int gold = LocalValue.mIns.gold;
+			Dig(w, 8, 6);
+			Assert.True(w.RunUntil(() => Tile(8, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
+			Assert.Equal(gold - Row(6).GoldRequire - 50, LocalValue.mIns.gold);
+			Assert.Equal(LocalValue.mIns.gold, w.Player.Gold);
+
+			Dig(w, 7, 6);
+			w.Run(Row(6).Cdtime + 5);
+			Assert.Equal(GroundState.Opening, Tile(7, 6).isOpen);
+			Assert.True(w.RunUntil(() => Tile(7, 6).isOpen == GroundState.Open, 40), w.Show());
+
+			Dig(w, 7, 7);
+			Assert.True(w.RunUntil(() => w.Shows(10115), Row(7).Cdtime + 10), w.Show());
 		}
 	}
 
@@ -338,39 +370,48 @@ public class HomeBaseTests
 		}
 	}
 
-	// J11, B2: three storages (12001: 400 gold) under construction at login take all three farmers; the first one's
-	// timer ends with build/finish, the second is sped up, the third cancelled.
-	[Fact]
-	public void ConstructionAtLogin_TimerEnds_SpeedUpPaysGems_CancelRefundsHalfAndRemovesIt()
+	// J11, B2: the hatchery buried at (15,1) is found under construction, which holds a farmer; after logging in again its
+	// construction is sped up (first world) or cancelled (second); a construction's timer ends with build/finish (third).
+	static BuildComponent DigUpTheHatchery(TestWorld w)
 	{
-		using (var w = TestWorld.Start(p =>
-		{
-			p.TotalFarmers = 3;
-			foreach (int x in new[] { 7, 8, 11 })
-				p.Buildings[9100 + x] = new GameServer.Building { OwnID = 9100 + x, TypeID = 12001, X = x, Y = 1, BuildEnd = x == 7 ? 30 : 600 };
-		}))
-		{
-			BuildComponent timed = Comp(9107), fast = Comp(9108), cancelled = Comp(9111);
-			Assert.True(timed.isBuilding && fast.isBuilding && cancelled.componentBuildTimer.gameObject.activeSelf, w.Show());
-			Assert.Equal(0, LocalValue.mIns.currentFarmer);
-			Assert.True(w.RunUntil(() => !timed.isBuilding && LocalValue.mIns.currentFarmer == 1, 40), w.Show());
-			Assert.True(w.RunUntil(() => w.Player.Buildings[9107].BuildEnd == 0), w.Show());
+		Dig(w, 15, 1);
+		Assert.True(w.RunUntil(() => w.Player.Buildings.Values.Any(b => b.BuildEnd > 0), Row(1).Cdtime + 10), w.Show());
+		w.LogIn();
+		var found = Comp(w.Player.Buildings.Values.First(b => b.BuildEnd > 0).OwnID);
+		Assert.True(found.isBuilding && found.componentBuildTimer.gameObject.activeSelf, w.Show());
+		Assert.Equal(1, LocalValue.mIns.currentFarmer);
+		found.Click(null);
+		return found;
+	}
 
-			fast.Click(null);
+	[Fact]
+	public void FoundHatcheryUnderConstruction_SpeedUpPaysGems_CancelRefundsHalfAndRemovesIt_TimerEnds()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var fast = DigUpTheHatchery(w);
 			CompDetailGridContoller.mIns.SpeedUp();
 			w.Confirm();
 			Assert.True(w.RunUntil(() => !fast.isBuilding && !fast.componentBuildTimer.gameObject.activeSelf, 5), w.Show());
 			Assert.True(w.RunUntil(() => LocalValue.mIns.gem < 500 && w.Player.Diamond == LocalValue.mIns.gem), w.Show());
-			Assert.Equal(0, w.Player.Buildings[9108].BuildEnd);
+			Assert.Equal(0, w.Player.Buildings[fast.mBuildingInfo.buildID].BuildEnd);
 			Assert.Equal(2, LocalValue.mIns.currentFarmer);
-
-			cancelled.Click(null);
+		}
+		using (var w = TestWorld.Start())
+		{
+			var cancelled = DigUpTheHatchery(w);
+			int gold = w.Player.Gold, id = cancelled.mBuildingInfo.buildID;
 			CompDetailGridContoller.mIns.CancelUpgrade();
 			w.Confirm();
-			Assert.True(w.RunUntil(() => Comp(9111) == null && LocalValue.mIns.gold == 3200), w.Show());
-			Assert.Equal(3, LocalValue.mIns.currentFarmer);
-			Assert.Equal(3200, w.Player.Gold);
-			Assert.False(w.Player.Buildings.ContainsKey(9111));
+			Assert.True(w.RunUntil(() => Comp(id) == null && LocalValue.mIns.gold == gold + 250), w.Show());
+			Assert.Equal(2, LocalValue.mIns.currentFarmer);
+			Assert.Equal(gold + 250, w.Player.Gold);
+			Assert.False(w.Player.Buildings.ContainsKey(id));
+		}
+		using (var w = TestWorld.Start(p => { p.TotalFarmers = 3; p.Buildings[9107] = new GameServer.Building { OwnID = 9107, TypeID = 12001, X = 7, Y = 1, BuildEnd = 30 }; }))
+		{
+			Assert.True(w.RunUntil(() => !Comp(9107).isBuilding && LocalValue.mIns.currentFarmer == 3, 40), w.Show());
+			Assert.True(w.RunUntil(() => w.Player.Buildings[9107].BuildEnd == 0), w.Show());
 		}
 	}
 

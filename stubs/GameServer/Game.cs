@@ -211,7 +211,7 @@ namespace GameServer
 		// A new account: the entrance (1001) at the top, the heart (2001) below it on open ground (columns 6-14, rows 1-5),
 		// a gold mine, a hatchery with its egg, a chest, an item store, a training ground, a monster pool, a crystal pipe and a
 		// gem rock under the soil where the tables have them; starting resources, two farmers, two monsters, one hero in
-		// team 1, a few items, a welcome mail with a reward and a text mail; a chest and three undeveloped mines buried beside the open ground.
+		// team 1, a few items, a welcome mail with a reward and a text mail; a chest and a hatchery buried beside the open ground.
 		Player NewPlayer(string name, string password)
 		{
 			Player p = new Player { Id = ++nextUser, Name = name, Password = password, Gold = 3000, Iron = 2000, Power = 2000, Diamond = 500 };
@@ -241,10 +241,9 @@ namespace GameServer
 			}
 			Row rock = T.FirstOfType(8);   // a gem rock under the soil, for the dig bomb (item 1001)
 			if (rock != null) AddBuilding(p, rock.Int("BuildingID"), 12, 6, false);
-			// finds under the soil beside the open ground: a chest left of it, and to its right one of each undeveloped mine (found
-			// under construction)
-			foreach ((Row find, int x, int y) in new[] { (T.FirstOfType(5, r => r.Int("BuildingID") != chest?.Int("BuildingID")) ?? chest, 5, 2),
-				(T.FirstOfType(1, r => r.Int("ResType") == 1), 15, 1), (T.FirstOfType(1, r => r.Int("ResType") == 2), 15, 2), (T.FirstOfType(1, r => r.Int("ResType") == 3), 15, 3) })
+			// finds under the soil beside the open ground: a chest left of it, and to its right a hatchery with its egg (found
+			// under construction, keeping a farmer busy until it is built)
+			foreach ((Row find, int x, int y) in new[] { (T.FirstOfType(5, r => r.Int("BuildingID") != chest?.Int("BuildingID")) ?? chest, 5, 2), (hatchery, 15, 1) })
 				if (find != null) p.Buried[(x, y)] = find.Int("BuildingID");
 			Row monster = MonsterRoles().FirstOrDefault();
 			if (monster != null) for (int i = 0; i < 2; i++) NewMonster(p, monster.Int("RoleID"));
@@ -422,7 +421,15 @@ namespace GameServer
 				Dictionary<string, object> bounty = Message(200);
 				Building b = AddBuilding(p, found, t.x, t.y, false);
 				if (T.Building(found).Int("CDtime") > 0) b.BuildEnd = Now + T.Building(found).Int("CDtime");   // found under construction
-				bounty["bounty"] = D("typeID", found, "ownID", b.OwnID);
+				Dictionary<string, object> find = D("typeID", found, "ownID", b.OwnID);
+				Row egg = T.Building(found).Int("BuildingType") == 10 ? T.FirstOfType(11) : null;   // a hatchery comes with its egg
+				if (egg != null)
+				{
+					Building e = AddBuilding(p, egg.Int("BuildingID"), -1, -1);
+					e.OnMap = false;
+					(find["attachID"], find["attachTYID"], find["x"], find["y"]) = (e.OwnID, e.TypeID, t.x, t.y);
+				}
+				bounty["bounty"] = find;
 				return bounty;
 			}
 			bool lengthened = p.Lengthened.Remove(t), counted = !lengthened && !blasted && !p.Open.ContainsKey(t) && !TutorialTile(t);
