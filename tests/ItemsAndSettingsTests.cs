@@ -46,19 +46,19 @@ public class ItemsAndSettingsTests
 	[Fact]
 	public void J39_TextMailIsMarkedRead_RewardMailIsClaimedAndRemoved()
 	{
-		using (var w = TestWorld.Start(p => p.Mails.Add(new GameServer.Mail { Id = 900, Title = "News", Sender = "Server", Content = "Hello", Type = 0, Time = "2026-01-01 10:00" })))
+		using (var w = TestWorld.Start())
 		{
-			var welcome = w.Player.Mails.First(m => m.Type == 1);
+			GameServer.Mail welcome = w.Player.Mails.First(m => m.Type == 1), news = w.Player.Mails.First(m => m.Type == 0);
 			int gem = LocalValue.mIns.gem, bombs = LocalValue.mIns.dictPropItemValue["1001"].ItemCount;
 			w.Do("call NoticeController.Show");
 			w.Run(0.5f);
 			var shows = UnityEngine.Object.FindObjectsOfType<NoticeItemShow>().Where(s => s.item != null).ToList();
 			Assert.Equal(2, shows.Count);
 
-			UICamera.Tap(shows.First(s => s.item.ID == "900").gameObject);
-			Assert.True(w.RunUntil(() => w.Player.Mails.First(m => m.Id == 900).Read), w.Show() + Errors());
+			UICamera.Tap(shows.First(s => s.item.ID == news.Id.ToString()).gameObject);
+			Assert.True(w.RunUntil(() => news.Read), w.Show() + Errors());
 			w.Game.Step(3);
-			Assert.True(LocalValue.mIns.dictNoticeItemValue["900"].IsRead);
+			Assert.True(LocalValue.mIns.dictNoticeItemValue[news.Id.ToString()].IsRead);
 			Assert.Equal("1", NoticeController.mIns.newMailCountTxt.text);
 
 			UICamera.Tap(shows.First(s => s.item.ID == welcome.Id.ToString()).gameObject);

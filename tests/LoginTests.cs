@@ -51,8 +51,15 @@ public class LoginTests : IDisposable
 			"input LoginController.RegPassWordVerify " + password, "call LoginController.Register");
 		Assert.True(game.RunUntil(() => game.Scene == "MapScene", 30), game.Show());
 
-		StartAtLogin();
-		Run("input LoginController.UserName " + name, "input LoginController.PassWord " + password, "call LoginController.QuickLoginClick");
+		StartAtLogin();   // a taken name and a wrong password: the server's refusals show as sentences (Json/info)
+		Run("input LoginController.RegName " + name, "input LoginController.RegPassWord " + password,
+			"input LoginController.RegPassWordVerify " + password, "call LoginController.Register");
+		Assert.True(game.RunUntil(() => game.Show().Contains("toast: That name is taken."), 10), game.Show());
+		game.Run(1);
+		Run("input LoginController.UserName " + name, "input LoginController.PassWord wrong12", "call LoginController.QuickLoginClick");
+		Assert.True(game.RunUntil(() => game.Show().Contains("toast: Wrong password."), 10), game.Show());
+		game.Run(1);
+		Run("input LoginController.PassWord " + password, "call LoginController.QuickLoginClick");
 		Assert.True(game.RunUntil(() => game.Scene == "MapScene", 30), game.Show());
 		game.Run(1);
 		var player = server.Game.PlayerById(int.Parse(LocalValue.mIns.playerID));

@@ -368,8 +368,9 @@ public class MonsterTests
 		}
 	}
 
+	// 40002 trains the workers (300 exp: level 3) and brings a monster (its BonusID role); 40102 gives item 1005 and 100 gold
 	[Fact]
-	public void J25_Collect_LevelsTheWorkersAndGivesTheItem()
+	public void J25_Collect_LevelsTheWorkersAndGivesAMonsterTheItemAndGold()
 	{
 		int training = 0, altar = 0;
 		using (var w = TestWorld.Start(p =>
@@ -377,21 +378,26 @@ public class MonsterTests
 			training = BuildingOf(p, 14001);
 			altar = BuildingOf(p, 19001);
 			Monsters(p, (Target, 101, 1, 0f, training));
-			p.Items.Remove("2001");
-			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = 0 };
-			p.Productions[altar] = new GameServer.Production { ProductID = "40101", End = 0 };
+			p.Productions[training] = new GameServer.Production { ProductID = "40002", End = 0 };
+			p.Productions[altar] = new GameServer.Production { ProductID = "40102", End = 0 };
 		}))
 		{
+			int gold = LocalValue.mIns.gold;
 			foreach (int id in new[] { training, altar })
 			{
 				var bc = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.buildID == id);
 				Tap(w, () => bc.Click(bc.gameObject));
 				Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(id)), w.Show() + Errors());
 			}
-			Assert.Equal(2, Stored(Target).Level);
-			Assert.Equal(2, w.Player.Monsters[Target].Level);
-			Assert.Equal(1, LocalValue.mIns.dictPropItemValue["2001"].ItemCount);
-			Assert.Equal(1, w.Player.ItemCount("2001"));
+			Assert.Equal(3, Stored(Target).Level);
+			Assert.Equal(3, w.Player.Monsters[Target].Level);
+			var monster = w.Player.Monsters.Values.Single(m => m.OwnID != Target);
+			Assert.Equal(101, monster.RoleID);
+			Assert.Equal(101, Stored(monster.OwnID).role.RoleID);
+			Assert.Equal(3, LocalValue.mIns.dictPropItemValue["1005"].ItemCount);
+			Assert.Equal(3, w.Player.ItemCount("1005"));
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == gold + 100), w.Show());
+			Assert.Equal(gold + 100, w.Player.Gold);
 			Assert.Empty(w.Player.Productions);
 		}
 	}
