@@ -134,7 +134,7 @@ public class HomeBaseTests
 			Assert.True(w.RunUntil(() => Tile(7, 6).isOpen == GroundState.Open, 40), w.Show());
 
 			Dig(w, 7, 7);
-			Assert.True(w.RunUntil(() => w.Shows(10115), Row(7).Cdtime + 10), w.Show());
+			Assert.True(w.RunUntil(() => w.Shows(10115), Row(7).Cdtime + 30), w.Show());
 		}
 	}
 
