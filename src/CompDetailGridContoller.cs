@@ -502,6 +502,7 @@ public class CompDetailGridContoller : BaseUI
 	public void Hatch()
 	{
         BuildComponent bc = mComp;
+        LocalValue.mIns.HatchBuildComp = bc;   // the hatchery tapped, whose egg HatchController.LocalEgg keeps in step
 
 		hatchController.Show(bc.childBuildIf);
 	}

@@ -430,23 +430,7 @@ public class HomeBaseTests
 		}
 	}
 
-	[Fact]
-	public void CollectFromFullHatchery_PlacesTheMonsterOnTheMap()
-	{
-		using (var w = TestWorld.Start(p => Of(p, 11001).TypeID = 11003))
-		{
-			int monsters = w.Player.Monsters.Count;
-			var hatchery = Comp(Of(w.Player, 10001).OwnID);
-			Assert.Equal(11003, hatchery.childBuildIf.BuildingID);
-			hatchery.Click(null);
-			Assert.True(w.RunUntil(() => hatchery.childBuildIf == null), w.Show());
-			Assert.Equal(monsters + 1, w.Player.Monsters.Count);
-			var m = w.Player.Monsters.Values.Last();
-			Assert.NotNull(Comp(m.OwnID));
-		}
-	}
-
-	// J16
+	// J16, J15
 	[Fact]
 	public void IncubateEgg_PaysGoldAndTheEggGrowsWhenTheTimerEnds_SpeedUpPaysGems()
 	{
@@ -469,6 +453,10 @@ public class HomeBaseTests
 			Assert.True(w.RunUntil(() => hc.LocalEgg.BuildingID == 11003, 5), w.Show());
 			Assert.True(LocalValue.mIns.gem < 500);
 			Assert.True(w.RunUntil(() => Of(w.Player, 11003) != null && w.Player.Diamond == LocalValue.mIns.gem), w.Show());
+			int monsters = w.Player.Monsters.Count;   // J15 in the same session: the full egg's monster comes out onto the map
+			hatchery.Click(null);
+			Assert.True(w.RunUntil(() => w.Player.Monsters.Count == monsters + 1 && hatchery.childBuildIf == null), w.Show());
+			Assert.NotNull(Comp(w.Player.Monsters.Values.Last().OwnID));
 		}
 	}
 
