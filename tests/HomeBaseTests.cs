@@ -6,7 +6,7 @@ using Xunit;
 // Home base and digging jobs (J5-J16) and what runs by itself on the clock (B1-B4), from their taps and handlers
 // through the game's own code against the server stand-in. A new account (see GameServer.Game.NewPlayer): the heart
 // 2001 at (9,1), gold mine 3001 at (6,1), hatchery 10001 at (12,1) with egg 11001, chest 5001 at (7,4), item store
-// 13001 at (6,3), a gem rock 8001 under the soil at (12,6); open ground x 6-14, y 1-5; 3000 gold, 500 gems.
+// 13001 at (6,3), a gem rock 8001 under the soil at (12,6), a chest 5002 buried at (5,2) and a hatchery 10001 at (15,1); open ground x 6-14, y 1-5; 3000 gold, 500 gems.
 public class HomeBaseTests
 {
 	static GameServer.Building Of(GameServer.Player p, int typeID) { return p.Buildings.Values.First(b => b.TypeID == typeID); }
