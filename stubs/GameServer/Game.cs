@@ -405,8 +405,8 @@ namespace GameServer
 		{
 			(int x, int y) t = (q.I("x"), q.I("y"));
 			Building rock = BuildingAt(p, t);
-			bool blasted = q.I("dia") > 0 || rock != null && T.Building(rock.TypeID)?.Int("BuildingType") == 8;   // no farmer finished it
-			if (rock != null && T.Building(rock.TypeID)?.Int("BuildingType") == 8)
+			bool isRock = rock != null && T.Building(rock.TypeID)?.Int("BuildingType") == 8, blasted = isRock || q.I("dia") > 0;   // blasted: no farmer finished it
+			if (isRock)
 			{
 				// a gem rock is blasted with the dig item, not paid in gems
 				p.Buildings.Remove(rock.OwnID);

@@ -74,7 +74,7 @@ namespace GameServer
 
 		/// <summary>Open tiles: (x, y) -> decoration id.</summary>
 		public Dictionary<(int x, int y), int> Open = new Dictionary<(int, int), int>();
-		/// <summary>What a finished dig finds under a tile: (x, y) -> building type (a chest or an undeveloped mine).</summary>
+		/// <summary>What a finished dig finds under a tile: (x, y) -> building type (a chest, a hatchery).</summary>
 		public Dictionary<(int x, int y), int> Buried = new Dictionary<(int, int), int>();
 		/// <summary>Digs a dig event lengthened (timeAdd): they open at their next finish.</summary>
 		public HashSet<(int x, int y)> Lengthened = new HashSet<(int, int)>();
