@@ -122,24 +122,47 @@ public class MonsterTests
 		}
 	}
 
-	[Fact]
-	public void J19_Feed_LevelsUpAndEatsTheFood()
+	// The foods tapped into the open upgrade panel (J19).
+	static void Feed(TestWorld w, params int[] foods)
 	{
-		using (var w = TestWorld.Start(p => { p.Gold = 1000; p.Iron = 1000; p.Power = 1000; Monsters(p, (Target, 101, 1, 0f, 0), (Food, 102, 1, 0f, 0)); }))
+		foreach (int id in foods)
+		{
+			Tap(w, Live<UpgradeMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == id).OnClick);
+			w.Run(1.5f);
+		}
+	}
+
+	// The foods fed, then a tap on the end screen.
+	static void Eat(TestWorld w, params int[] foods)
+	{
+		Feed(w, foods);
+		w.Do("call MonsterUpgradePanelManager.UpgradeMonster");
+		Assert.True(w.RunUntil(() => foods.All(f => Stored(f) == null)), w.Show() + Errors());
+		w.Run(1);
+		w.Do("call MonsterUpgradeEndPanel.Return");
+		w.Run(1);
+	}
+
+	// two foods of level 1 (180 exp each against 100, then 200 to the next level): +2 levels, 60 exp left, hunger +20%
+	[Fact]
+	public void J19_Feed_GivesTheLevelExpAndHungerThePanelPreviewed()
+	{
+		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 0f, 0), (Food, 102, 1, 0f, 0), (Other, 102, 1, 0f, 0))))
 		{
 			BuildingInfo bi = OpenFromPub(w, Target);
 			w.Do("call CompDetailGridContoller.MonsterUpgrade");
 			w.Run(0.5f);
-			var food = Live<UpgradeMonsterItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Food);
-			Tap(w, food.OnClick);
-			w.Run(1.5f);
+			Feed(w, Food, Other);
+			var preview = MonsterUpgradePanelManager.mIns.levelUp;
+			Assert.Equal(("+2", "+20%"), (preview[0].text, preview[3].text));
 			w.Do("call MonsterUpgradePanelManager.UpgradeMonster");
-			Assert.True(w.RunUntil(() => Stored(Food) == null), w.Show() + Errors());
-			Assert.Equal(2, bi.Level);
-			Assert.Equal(2, w.Player.Monsters[Target].Level);
-			Assert.False(w.Player.Monsters.ContainsKey(Food));
-			Assert.Equal(900, LocalValue.mIns.gold);
-			Assert.Equal(900, w.Player.Gold);
+			Assert.True(w.RunUntil(() => Stored(Food) == null && bi.Level == 3), w.Show() + Errors());
+			Assert.Equal((60, 20f), (bi.roleValue.RoleExpCurr, bi.roleValue.RoleFood));
+			var m = w.Player.Monsters[Target];
+			Assert.Equal((3, 60, 20f), (m.Level, m.Exp, m.Food));
+			Assert.False(w.Player.Monsters.ContainsKey(Other));
+			Assert.Equal(2900, LocalValue.mIns.gold);
+			Assert.Equal(2900, w.Player.Gold);
 		}
 	}
 
@@ -178,14 +201,27 @@ public class MonsterTests
 		}
 	}
 
+	// fed seven foods (10% hunger each) the monster is at 70%: the medicine panel opens instead, and the medicine empties it
 	[Fact]
-	public void J20_HungerMedicine_UsesItem1005AndOpensTheUpgrade()
+	public void J20_FedTo70PercentHunger_TheMedicineOpensTheUpgradeAgain()
 	{
-		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 100f, 0))))
+		int[] foods = Enumerable.Range(1, 7).Select(i => Food + i).ToArray();
+		using (var w = TestWorld.Start(p => Monsters(p, foods.Select(f => (f, 102, 1, 0f, 0)).Prepend((Target, 101, 1, 0f, 0)).ToArray())))
 		{
+			// the panel's storage list is built afresh only in a new session (its items are made under the hidden panel)
+			foreach (int[] meal in new[] { foods.Take(6).ToArray(), new[] { foods[6] } })
+			{
+				OpenFromPub(w, Target);
+				w.Do("call CompDetailGridContoller.MonsterUpgrade");
+				w.Run(0.5f);
+				Eat(w, meal);
+				w.LogIn();
+			}
 			BuildingInfo bi = OpenFromPub(w, Target);
 			w.Do("call CompDetailGridContoller.MonsterUpgrade");
 			w.Run(0.5f);
+			Assert.Equal(70f, w.Player.Monsters[Target].Food);
+			Assert.Contains("reduceHunger: 2", w.Show());
 			w.Do("call MonsterCantUpgradePanel.UseMedicine");
 			Assert.True(w.RunUntil(() => w.Player.ItemCount("1005") == 1 && LocalValue.mIns.dictPropItemValue["1005"].ItemCount == 1), w.Show() + Errors());
 			Assert.Equal(0f, w.Player.Monsters[Target].Food);
@@ -336,8 +372,9 @@ public class MonsterTests
 		}
 	}
 
+	// 40002 trains the workers (300 exp: level 3) and brings a monster (its BonusID role); 40102 gives item 1005 and 100 gold
 	[Fact]
-	public void J25_Collect_LevelsTheWorkersAndGivesTheItem()
+	public void J25_Collect_LevelsTheWorkersAndGivesAMonsterTheItemAndGold()
 	{
 		int training = 0, altar = 0;
 		using (var w = TestWorld.Start(p =>
@@ -345,21 +382,26 @@ public class MonsterTests
 			training = BuildingOf(p, 14001);
 			altar = BuildingOf(p, 19001);
 			Monsters(p, (Target, 101, 1, 0f, training));
-			p.Items.Remove("2001");
-			p.Productions[training] = new GameServer.Production { ProductID = "40001", End = 0 };
-			p.Productions[altar] = new GameServer.Production { ProductID = "40101", End = 0 };
+			p.Productions[training] = new GameServer.Production { ProductID = "40002", End = 0 };
+			p.Productions[altar] = new GameServer.Production { ProductID = "40102", End = 0 };
 		}))
 		{
+			int gold = LocalValue.mIns.gold;
 			foreach (int id in new[] { training, altar })
 			{
 				var bc = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.buildID == id);
 				Tap(w, () => bc.Click(bc.gameObject));
 				Assert.True(w.RunUntil(() => !LocalValue.mIns.workingCompDic.ContainsKey(id)), w.Show() + Errors());
 			}
-			Assert.Equal(2, Stored(Target).Level);
-			Assert.Equal(2, w.Player.Monsters[Target].Level);
-			Assert.Equal(1, LocalValue.mIns.dictPropItemValue["2001"].ItemCount);
-			Assert.Equal(1, w.Player.ItemCount("2001"));
+			Assert.Equal(3, Stored(Target).Level);
+			Assert.Equal(3, w.Player.Monsters[Target].Level);
+			var monster = w.Player.Monsters.Values.Single(m => m.OwnID != Target);
+			Assert.Equal(101, monster.RoleID);
+			Assert.Equal(101, Stored(monster.OwnID).role.RoleID);
+			Assert.Equal(3, LocalValue.mIns.dictPropItemValue["1005"].ItemCount);
+			Assert.Equal(3, w.Player.ItemCount("1005"));
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == gold + 100), w.Show());
+			Assert.Equal(gold + 100, w.Player.Gold);
 			Assert.Empty(w.Player.Productions);
 		}
 	}
