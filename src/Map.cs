@@ -552,8 +552,7 @@ public class Map : MonoBehaviour
                         {
                             string bonusString= JsonWriter.Serialize(output["bonus"]);
                             Dictionary<string, object> bonus=JsonReader.Deserialize<Dictionary<string, object>>(bonusString);
-                            BuildingInfo neighbor = MapController.mIns.NoticeNeighborConnect(row, column);
-                            MMtool.Bonus(bonus, neighbor != null ? neighbor.buildID : 0, true);
+                            MMtool.Bonus(bonus,MapController.mIns.NoticeNeighborConnect(row, column).buildID,true);
 
                         }
                         MapController.mIns.OpenGround(row, column);

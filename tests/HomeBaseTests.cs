@@ -110,17 +110,17 @@ public class HomeBaseTests
 	}
 
 	// J6: the tiles dug after the tutorial's bring each kind of dig event in turn (table event): the farmer goes away for a
-	// while with a reward, gold is taken, the dig lasts longer, monsters raid.
+	// while, gold is taken, the dig lasts longer, monsters raid.
 	[Fact]
-	public void DigEvents_FarmerAwayWithReward_GoldTaken_LongerDig_Raid()
+	public void DigEvents_FarmerAway_GoldTaken_LongerDig_Raid()
 	{
 		using (var w = TestWorld.Start())
 		{
 			Dig(w, 9, 6);
 			Assert.True(w.RunUntil(() => Tile(9, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
 			Assert.True(w.Shows(10107), w.Show());
-			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 3000 - Row(6).GoldRequire + 100 && LocalValue.mIns.currentFarmer == 1), w.Show());
-			Assert.Equal((3000 - Row(6).GoldRequire + 100, 1), (w.Player.Gold, w.Player.TotalFarmers - w.Player.Busy(w.Server.Game.Now)));
+			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 3000 - Row(6).GoldRequire && LocalValue.mIns.currentFarmer == 1), w.Show());
+			Assert.Equal((3000 - Row(6).GoldRequire, 1), (w.Player.Gold, w.Player.TotalFarmers - w.Player.Busy(w.Server.Game.Now)));
 
 			int gold = LocalValue.mIns.gold;
 			Dig(w, 8, 6);

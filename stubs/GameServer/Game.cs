@@ -466,7 +466,8 @@ namespace GameServer
 				answer["event"] = D("EventId", ev.Int("EventID"));
 				p.AttackedBy = 0;
 			}
-			if (ev != null && ev.Int("Jinbi") + ev.Int("TieKuang") + ev.Int("MoQuan") + ev.Int("Zuanshi") > 0)
+			// an event's reward comes with a tile dug beside a soil building, whose id the game shows it on (Map.DigFinishNow)
+			if (ev != null && ev.Int("Jinbi") + ev.Int("TieKuang") + ev.Int("MoQuan") + ev.Int("Zuanshi") > 0 && BesideSoil(p, t))
 			{
 				answer["bonus"] = D("GoldEtc", ev.Int("Jinbi"), "IronEtc", ev.Int("TieKuang"), "PowerEtc", ev.Int("MoQuan"), "DiamondEtc", ev.Int("Zuanshi"));
 				p.Add(ev.Int("Jinbi"), ev.Int("TieKuang"), ev.Int("MoQuan"), ev.Int("Zuanshi"));
@@ -476,6 +477,9 @@ namespace GameServer
 
 		/// <summary>The tiles the tutorial has the player dig (table tutorial, purpose 2 "x,y").</summary>
 		bool TutorialTile((int x, int y) t) => T["tutorial"].Any(r => r.Int("TutorialPurpose1") == 2 && r.Str("PurposeData1") == t.x + "," + t.y);
+
+		bool BesideSoil(Player p, (int x, int y) t) => new[] { (1, 0), (-1, 0), (0, 1), (0, -1) }
+			.Select(d => BuildingAt(p, (t.x + d.Item1, t.y + d.Item2))).Any(b => b != null && T.Building(b.TypeID).Int("BuildingType") is 101 or 102);
 
 		Building BuildingAt(Player p, (int x, int y) t) => p.Buildings.Values.FirstOrDefault(b =>
 		{
