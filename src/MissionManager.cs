@@ -10,7 +10,8 @@
  * is about: a forced mission (TutorialMust 1) keeps guideState at Guide and shows the prompt panel,
  * and a Battle purpose starts the scripted raid of the team in PurposeData1. Guide components added
  * here report clicks as GuideClick with their id. A player with no mission yet starts at the first
- * row, with a FirstLogin trigger.
+ * row, with a FirstLogin trigger. Each mission that opens or completes is reported to the server
+ * (user/tutorial: id, status), which hands the states back in the login data.
  */
 using UnityEngine;
 using System.Collections;
@@ -86,6 +87,7 @@ public class MissionManager : MonoBehaviour {
 		mv.mission = mission;
 		mv.missionState = MissionState.Running;
 		LocalValue.mIns.missionValue.Add(mv);
+		Report(mv);
 		if (mission.TutorialMust == 1 && LocalValue.mIns.guideState != GuideState.Guide) {
 			LocalValue.mIns.guideState = GuideState.Guide;
 		}
@@ -107,6 +109,7 @@ public class MissionManager : MonoBehaviour {
 		}
 		mv.missionState = MissionState.Complete;
 		LocalValue.mIns.completeMissionValue.Add(mv);
+		Report(mv);
 		if (OnMissionComplete != null) {
 			OnMissionComplete(mv);
 		}
@@ -165,6 +168,7 @@ public class MissionManager : MonoBehaviour {
 		mv.missionState = MissionState.Complete;
 		LocalValue.mIns.missionValue.Remove(mv);
 		LocalValue.mIns.completeMissionValue.Add(mv);
+		Report(mv);
 		if (OnMissionComplete != null) {
 			OnMissionComplete(mv);
 		}
@@ -225,6 +229,20 @@ public class MissionManager : MonoBehaviour {
 				GuidePromptController.mIns.Hide();
 			}
 		}
+	}
+
+	/// <summary>
+	/// Tells the server the mission's state, which the login data hands back ("tutorial": id, status).
+	/// </summary>
+	void Report(MissionValue mv) {
+		if (WebServer.mIns == null) {
+			return;
+		}
+		Hashtable t = new Hashtable();
+		t.Add("userid", LocalValue.mIns.playerID);
+		t.Add("id", mv.ID);
+		t.Add("status", (int)mv.missionState);
+		WebServer.mIns.LoadDBCode("user", "tutorial", t, null);
 	}
 
 	bool IsKnown(int id) {

@@ -62,6 +62,24 @@ public class MissionTests : IDisposable
 	}
 
 	[Fact]
+	public void J44_ProgressIsKeptByTheServerAndALoginContinuesAtTheStepReached()
+	{
+		using (TestWorld w = TestWorld.Start(null, true))
+		{
+			Mission first = LocalData.mIns.mission[0], second = LocalData.mIns.mission[1];
+			MissionManager.mIns.Trigger((ConditionType)first.TutorialTrigger1, first.TriggerData1);
+			Assert.True(w.RunUntil(() => w.Player.Tutorial.Count == 2), w.Show());
+			Assert.Equal((int)MissionState.Complete, w.Player.Tutorial[first.TutorialId]);
+			Assert.Equal((int)MissionState.Running, w.Player.Tutorial[second.TutorialId]);
+
+			w.LogIn();
+			Assert.Equal(new[] { second.TutorialId }, Ids(LocalValue.mIns.missionValue));
+			Assert.Equal(GuideState.Guide, LocalValue.mIns.guideState);
+			Assert.True(w.RunUntil(() => GuidePromptController.mIns.labelDescript.text == MLocalization.instance.Get(second.TutorialDes), 5), w.Show());
+		}
+	}
+
+	[Fact]
 	public void MeetingTheTriggerCompletesTheMissionAndOpensTheNextRow()
 	{
 		MissionManager mm = Setup(Row(1001, ConditionType.HitButton, "1002"), Row(1002, ConditionType.GuideClick, "1027"));

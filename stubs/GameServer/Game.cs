@@ -135,6 +135,7 @@ namespace GameServer
 				case "rank/getAll": return Ranking(p);
 				case "pay/check": return Message(PayNotVerified);   // no payment is ever verified here
 				case "pay/getBonus": return GiftBonus(p, q);
+				case "user/tutorial": p.Tutorial[q.I("id")] = q.I("status"); return Msg(200);
 			}
 			return Msg(NotAllowed);
 		}
