@@ -278,9 +278,9 @@ namespace Host
 			if (plus == 0) return Blank(t, owner, field, 0, roots != null, more);
 			if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && val.StartsWith("./"))
 			{
-				// a path under the owner's object ("./IconParent/Icon"), made where missing: a child the code Finds
+				// a path under the owner's object ("./IconParent/Icon"), made where missing: a child the code Finds; "./" is the object itself
 				var at = owner.transform;
-				foreach (var part in val.Substring(2).Split('/'))
+				foreach (var part in val.Substring(2).Split('/', StringSplitOptions.RemoveEmptyEntries))
 				{
 					var next = at.Find(part);
 					if (next == null) { next = new GameObject(part).transform; next.parent = at; }

@@ -185,11 +185,21 @@ namespace Host
 			return go == null ? Enumerable.Empty<Component>() : go.GetComponents<Component>();
 		}
 
+		// An object by its path or the path's ending; "Name[n]" is the n-th (from 0) of the same-named siblings. Active objects
+		// come first, then hierarchy order.
 		static GameObject Find(string path)
 		{
-			var go = GameObject.Find(path);
-			if (go != null) return go;
-			return AllObjects().FirstOrDefault(g => g != null && (PathOf(g) == path || PathOf(g).EndsWith("/" + path)));
+			return AllObjects().Where(g => g != null && Matches(g.transform, path)).OrderByDescending(g => g.activeInHierarchy).FirstOrDefault();
+		}
+
+		// Whether the path ends with t's name (or "name[n]", t being the n-th of its same-named siblings), after its parent's.
+		static bool Matches(Transform t, string path)
+		{
+			if (t == null) return false;
+			var names = new List<string> { t.name };
+			if (path.EndsWith("]") && t.parent != null)
+				names.Add(t.name + "[" + t.parent.Cast<Transform>().Where(c => c.name == t.name).ToList().IndexOf(t) + "]");
+			return names.Any(own => path == own || own.EndsWith("/" + path) || path.EndsWith("/" + own) && Matches(t.parent, path.Substring(0, path.Length - own.Length - 1)));
 		}
 
 		// tap <path>: what a touch on the object's collider does: NGUI sends it OnClick.
@@ -197,7 +207,7 @@ namespace Host
 		{
 			var go = Find(path.Trim('"'));
 			if (go == null) return "no object " + path;
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			Builder.FindType("UICamera").GetMethod("Tap").Invoke(null, new object[] { go });
 			Step();
 			return "";
 		}

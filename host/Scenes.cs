@@ -184,7 +184,8 @@ namespace Host
 		public static readonly string[] PlaceholderExtras = { "DialogButton : BoxCollider", "UIButton : BoxCollider", "UIToggle : BoxCollider",
 			"Monster : Animation" };
 		// Blanks a field needs beyond its type, wherever it is filled (same value forms as the scene lines).
-		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase" };
+		public static readonly string[] FieldBlanks = { "Monster.shadow=+UISprite", "HeroInfo.skillStars=[5]", "UpgradePanel.infoItem=[5]", "InfoPanel.infoItem=[5]", "UpgradePanel.Required=[4]", "BaseButtonBar.Prefab=+CommodityBase",
+			"CompInfoButton.button=./" };   // the round menu button takes its own taps, where a guide on it hears them too
 		// Names of the child objects some blanks are made on, where the code finds them by name (InfoItem.Awake).
 		public static readonly string[] ChildNames = { "InfoItem.Icon=Sprite", "InfoItem.Propert=Name", "InfoItem.vlaue=Left" };
 		// Abstract field types: what their blank is made of.
