@@ -33,7 +33,11 @@ public class MissionManager : MonoBehaviour {
 		mIns = this;
 	}
 
-	void Start() {
+	/// <summary>
+	/// One frame late, so the scene's other objects have started (the raid needs the map's).
+	/// </summary>
+	IEnumerator Start() {
+		yield return null;
 		if (LocalValue.mIns.missionValue.Count == 0 && LocalValue.mIns.completeMissionValue.Count == 0) {
 			if (LocalData.mIns.mission.Count > 0) {
 				OpenMission(LocalData.mIns.mission[0], false);
