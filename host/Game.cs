@@ -210,12 +210,12 @@ namespace Host
 			return names.Any(own => path == own || own.EndsWith("/" + path) || path.EndsWith("/" + own) && Matches(t.parent, path.Substring(0, path.Length - own.Length - 1)));
 		}
 
-		// tap <path>: what a touch on the object's collider does: NGUI sends it OnClick.
+		// tap <path>: what a touch on the object's collider does: NGUI's press and release, then OnClick.
 		string Tap(string path)
 		{
 			var go = Find(path.Trim('"'));
 			if (go == null) return "no object " + path;
-			go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			UICamera.Tap(go);
 			Step();
 			return "";
 		}
