@@ -61,18 +61,17 @@ public class MissionTests : IDisposable
 		}
 	}
 
-	// The last forced step (1304: the heart's upgrade button) done, the guide ends and its prompt's text leaves the screen.
+	// The last forced step (1306: tap anywhere) done, the guide ends and its prompt's text leaves the screen.
 	[Fact]
 	public void J44_TheLastForcedStepEndsTheGuideAndItsPromptGoes()
 	{
-		using (TestWorld w = TestWorld.Start(p => { p.Tutorial[1304] = 2; p.Tutorial.Remove(1306); }))
+		using (TestWorld w = TestWorld.Start(p => p.Tutorial[1306] = 2))
 		{
 			string text = GuidePromptController.mIns.labelDescript.text;
 			Assert.Contains(text, w.Show());
+			w.Run(1);
 			BuildComponent heart = BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo != null && c.mBuildingInfo.BuildingID == 2001);
 			UICamera.Tap(heart.BackGround.gameObject);
-			w.Run(0.5f);
-			w.Do("call CompDetailGridContoller.ShowUpgrade");
 			Assert.True(w.RunUntil(() => LocalValue.mIns.guideState == GuideState.Free && !w.Show().Contains(text), 5), w.Show());
 		}
 	}
