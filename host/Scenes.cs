@@ -165,10 +165,11 @@ namespace Host
 
 		// The behavior trees (Behavior Designer assets) of the fighters, from the game's tasks: "prefab : branch | branch",
 		// tried in order each frame, each branch a sequence. Heroes (Monster/Monster) walk to the nearest mine the captain's
-		// path search finds, help each other and fight what comes in range; defending monsters (ComponentBuild, type 6) fight
-		// and chase. Towers drop theirs (TowerController.Initial). BattleInfo and MonsterController start them.
+		// path search finds, help each other and fight what comes in range; with no mine left a hero waits a while before it
+		// searches again (each search restarts the captain's walk out in the guided raid); defending monsters (ComponentBuild,
+		// type 6) fight and chase. Towers drop theirs (TowerController.Initial). BattleInfo and MonsterController start them.
 		public static readonly string[] Trees = {
-			"Monster/Monster : IsDead | IsGameOver | HasAttackTarget, Attack | FindClosedAttacker, MoveToMoveTarget | HasMoveTarget, MoveToMoveTarget | AssistTeam, MoveToMoveTarget | FindMinMine",
+			"Monster/Monster : IsDead | IsGameOver | HasAttackTarget, Attack | FindClosedAttacker, MoveToMoveTarget | HasMoveTarget, MoveToMoveTarget | AssistTeam, MoveToMoveTarget | FindMinMine, HasMoveTarget | RandomWait",
 			"Passerby : RandomWait, GoToRandomPosition",
 			"ComponentBuild : IsDead | IsGameOver | HasAttackTarget, Attack | FindClosedAttacker, MoveToMoveTarget | HasMoveTarget, MoveToMoveTarget",
 		};

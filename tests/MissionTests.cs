@@ -95,6 +95,25 @@ public class MissionTests : IDisposable
 		}
 	}
 
+	// The guided raid (1023) reached at login, with the mine step 1016 built: the goblins take both mines, their captain
+	// walks back out (FighterPath.WalkComplete, GuideAttackEnd) and the tutorial moves on to 1027.
+	[Fact]
+	public void J44_TheGuidedRaidEndsAndTheTutorialMovesOn()
+	{
+		using (TestWorld w = TestWorld.Start(p =>
+		{
+			foreach (int id in new[] { 1001, 1002, 1005, 1007, 1008, 1009, 1011, 1012, 1014, 1016, 1020, 1021 }) p.Tutorial[id] = (int)MissionState.Complete;
+			p.Tutorial[1023] = (int)MissionState.Running;
+			p.Buildings[9901] = new GameServer.Building { OwnID = 9901, TypeID = 3001, X = 13, Y = 3 };
+		}, true))
+		{
+			Assert.Equal(new[] { 1023 }, Ids(LocalValue.mIns.missionValue));
+			Assert.True(w.RunUntil(() => LocalValue.mIns.missionValue.Exists(m => m.ID == 1027), 90), w.Show());
+			Assert.Equal(GuideState.Free, LocalValue.mIns.guideState);
+			Assert.Equal((int)MissionState.Complete, w.Player.Tutorial[1023]);
+		}
+	}
+
 	[Fact]
 	public void MeetingTheTriggerCompletesTheMissionAndOpensTheNextRow()
 	{
