@@ -137,7 +137,7 @@ namespace Host
 		public static readonly string[] Prefabs = {
 			"dontDestroy : WebServer, LocalValue, ClicentNet, MessageManger : WebServer.url=http://{host}:{http}/; ClicentNet.address={host}; ClicentNet.prot={tcp}; LocalValue.localData=@localData",
 			"localData : LocalData",
-			"ComponentBuild : Behavior, BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider; BuildComponent.roundGrid=+Animation; BuildComponent.Icon=./IconParent/Icon",
+			"ComponentBuild : Behavior, BuildComponent : BuildComponent.affirm=[2]+UISprite,BoxCollider; BuildComponent.roundGrid=+Animation; BuildComponent.Icon=./IconParent/Icon; BuildComponent.evolution=./Name/evolution; BuildComponent.name=./Name/name",
 			"Compnent/LittleCompnent : UISprite",
 			"Compnent/SpriteCantOpen : UISprite",
 			"Compnent/MinerPrefeb : UISprite",

@@ -94,18 +94,20 @@ public class MissionTests : IDisposable
 		}
 	}
 
-	// The guided raid (1023) reached at login, with the mine step 1016 built: the goblins take both mines, their captain
-	// walks back out (FighterPath.WalkComplete, GuideAttackEnd) and the tutorial moves on to 1027.
+	// The guided raid (1023) reached as a player does, by the regroup of 1021 after tapping the Gold Mine (its round menu
+	// lifts it onto the HUD and back): the goblins take the mine, their captain walks back out (FighterPath.WalkComplete,
+	// GuideAttackEnd) and the tutorial moves on to 1027.
 	[Fact]
 	public void J44_TheGuidedRaidEndsAndTheTutorialMovesOn()
 	{
 		using (TestWorld w = TestWorld.Start(p =>
 		{
-			foreach (int id in new[] { 1001, 1002, 1005, 1007, 1008, 1009, 1011, 1012, 1014, 1016, 1020, 1021 }) p.Tutorial[id] = (int)MissionState.Complete;
-			p.Tutorial[1023] = (int)MissionState.Running;
-			p.Buildings[9901] = new GameServer.Building { OwnID = 9901, TypeID = 3001, X = 13, Y = 3 };
+			foreach (int id in new[] { 1001, 1002, 1005, 1007, 1008, 1009, 1011, 1012, 1014, 1016, 1020 }) p.Tutorial[id] = (int)MissionState.Complete;
+			p.Tutorial[1021] = (int)MissionState.Running;
 		}, true))
 		{
+			w.Do("tap Gold Mine/BackGround", "wait 1", "tap Monster Pool/BackGround", "wait 1", "call MonsterPubManager.Hide", "tap Battle/buttonBattleBefore",
+				"wait 1", "tap Battle/Before/buttonOffline", "wait 1", "tap Battle/Before/buttonRegroup", "wait 1", "tap Team/Regroup/buttonSure", "wait 2");
 			Assert.Equal(new[] { 1023 }, Ids(LocalValue.mIns.missionValue));
 			Assert.True(w.RunUntil(() => LocalValue.mIns.missionValue.Exists(m => m.ID == 1027), 90), w.Show());
 			Assert.Equal(GuideState.Free, LocalValue.mIns.guideState);
