@@ -219,7 +219,7 @@ namespace Host
 				singletons[t] = c;
 		}
 
-		// Settings of one table line: tag, layer, active and Comp.field values.
+		// Settings of one table line: tag, layer, active, position and Comp.field values.
 		void Apply(GameObject go, string settingsText, List<Component> comps, List<GameObject> roots)
 		{
 			foreach (var s in settingsText.Split(';').Select(x => x.Trim()).Where(x => x.Length > 0))
@@ -230,6 +230,12 @@ namespace Host
 				if (key == "layer") { go.layer = int.Parse(val); continue; }
 				if (key == "active") { go.SetActive(bool.Parse(val)); continue; }
 				if (key == "clips") { Clips(go, val); continue; }
+				if (key == "position")
+				{
+					var v = val.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+					go.transform.localPosition = new Vector3(v[0], v[1], v[2]);
+					continue;
+				}
 				int dot = key.IndexOf('.');
 				var comp = comps.FirstOrDefault(c => c.GetType().Name == key.Substring(0, dot));
 				if (comp == null) { Missing.Add(key); continue; }

@@ -2,7 +2,7 @@
 // Line form: "<path> : <Component>, <Component> : <setting>; <setting>"
 //   path: '/'-separated hierarchy; a scene line whose components are "@name" instantiates prefab <name> there.
 //   setting: "Comp.field=value" or "Comp.field.field=value" (through arrays: each element; "a|b|c" gives each its own); "tag=X", "layer=N",
-//   "active=false", "clips=<table>" (the Animation's clips with their events, ModelClips or PubClips below).
+//   "active=false", "position=x,y,z" (local), "clips=<table>" (the Animation's clips with their events, ModelClips or PubClips below).
 //   Values: "@name" = prefab; "[n]" = array of n blanks; "+A,B" = a blank that also carries A and B ("[n]+A": each
 //   element does); "./a/b" = the owner's child a/b (made if missing); "x/y" = that scene object;
 //   "{http}", "{tcp}", "{host}" = the settings; else a plain value. Components the Game assembly lacks are skipped
@@ -41,7 +41,7 @@ namespace Host
 		// table order (MapController before AStarController; HudManage and the tiles before MapController.Start).
 		public static readonly string[] MapScene = new[] {
 			"MissionManager : MissionManager",
-			"UI Root (3D)/Camera : Camera, DragRecognizer, PinchRecognizer, MyTBPan, CameraShake : tag=MainCamera",
+			"UI Root (3D)/Camera : Camera, DragRecognizer, PinchRecognizer, MyTBPan, CameraShake : tag=MainCamera; position=920,-64,-9000; Camera.orthographicSize=540; MyTBPan.moveArea=UI Root (3D)/MoveArea",   // over the heart; the map's bounds stay with the map
 			"UI Root (3D)/CoverScene : UIPanel, CoverSceneMange, TapRecognizer",
 			"UI Root (3D)/CoverScene/BuildComponents",
 			"UI Root (3D)/HUD : HudManage : HudManage.ComponentBuild=@ComponentBuild; HudManage.CoverScenePanel=UI Root (3D)/CoverScene",
@@ -87,26 +87,26 @@ namespace Host
 			"UI Root (2D)/Menu/HeroPub : UIToggle, BoxCollider",
 			"UI Root (2D)/Pub : HeroPub, PubSummonSuccesedController : HeroPub.uiMutex=UI Root (2D)/Menu/HeroPub; HeroPub.pubTime=[1]; HeroPub.pubTime.heroPub=UI Root (2D)/Pub; PubSummonSuccesedController.rotateIcon=UI Root (2D)/Pub/rotateIcon; PubSummonSuccesedController.rotateAnimation=UI Root (2D)/Pub/rotateIcon",
 			"UI Root (2D)/Pub/rotateIcon : Animation, PubRotateIconAnimationCall : clips=PubClips",
-			// The monster panels, each its own object; list items are cloned from the (inactive) Templates.
+			// The monster panels, each its own object; list items are cloned from the Templates, each inactive itself, so a
+			// clone wakes only when its Init shows it in an open panel (a clone disabled under a hidden panel destroys itself).
 			"UI Root (2D)/DragDropRoot : HeroDragDropRoot",
-			"UI Root (2D)/Monster/Templates :  : active=false",
-			"UI Root (2D)/Monster/Templates/PubItem : MonsterPubItem, UIToggle",
-			"UI Root (2D)/Monster/Templates/UpgradeItem : UpgradeMonsterItem, UIToggle",
-			"UI Root (2D)/Monster/Templates/EvolutionItem : EvolutionItem, UIToggle",
-			"UI Root (2D)/Monster/Templates/SmithyItem : SmithyMonsterItem, UIToggle : SmithyMonsterItem.smithManage=UI Root (2D)/Monster/Smithy",
-			"UI Root (2D)/Monster/Templates/RecipeItem : RecipeItem, UIToggle",
+			"UI Root (2D)/Monster/Templates/PubItem : MonsterPubItem, UIToggle : active=false",
+			"UI Root (2D)/Monster/Templates/UpgradeItem : UpgradeMonsterItem, UIToggle : active=false",
+			"UI Root (2D)/Monster/Templates/EvolutionItem : EvolutionItem, UIToggle : active=false",
+			"UI Root (2D)/Monster/Templates/SmithyItem : SmithyMonsterItem, UIToggle : SmithyMonsterItem.smithManage=UI Root (2D)/Monster/Smithy; active=false",
+			"UI Root (2D)/Monster/Templates/RecipeItem : RecipeItem, UIToggle : active=false",
 			"UI Root (2D)/Monster/Pub : MonsterPubManager : MonsterPubManager.grid=+UIGrid; MonsterPubManager.item=UI Root (2D)/Monster/Templates/PubItem; MonsterPubManager.itemBack=+UISprite",
 			"UI Root (2D)/Monster/Smithy : SmithyManage : SmithyManage.grid=+UIGrid; SmithyManage.item=UI Root (2D)/Monster/Templates/SmithyItem; SmithyManage.recipeGrid=+UIGrid; SmithyManage.recipeItem=UI Root (2D)/Monster/Templates/RecipeItem; SmithyManage.monsterPropert=[3]; SmithyManage.upgradeMonsterItem=[5]+SmithyMonsterItem; SmithyManage.upgradeMonsterItem.heroItemType=Team; SmithyManage.upgradeMonsterItem.smithManage=UI Root (2D)/Monster/Smithy; SmithyManage.upgradeMonsterItem.mPlace=1|2|3|4|5; SmithyManage.workingButtom=UI Root (2D)/Monster/Smithy/Working; SmithyManage.beforeOperateButtom=UI Root (2D)/Monster/Smithy/Before",
 			"UI Root (2D)/Monster/Smithy/Working : WorkingButtom : WorkingButtom.button=[3]; WorkingButtom.earnings=[2]",
 			"UI Root (2D)/Monster/Smithy/Before : BeforeOperateButtom : BeforeOperateButtom.consumableRequired=[3]",
-			"UI Root (2D)/Monster/Templates/MineralItem : SmithyMonsterItem, UIToggle : SmithyMonsterItem.smithManage=UI Root (2D)/Monster/MineralWork",
+			"UI Root (2D)/Monster/Templates/MineralItem : SmithyMonsterItem, UIToggle : SmithyMonsterItem.smithManage=UI Root (2D)/Monster/MineralWork; active=false",
 			"UI Root (2D)/Monster/MineralWork : MineralWorkManage : MineralWorkManage.grid=+UIGrid; MineralWorkManage.item=UI Root (2D)/Monster/Templates/MineralItem; MineralWorkManage.monsterPropert=[3]; MineralWorkManage.upgradeMonsterItem=[5]+SmithyMonsterItem; MineralWorkManage.upgradeMonsterItem.heroItemType=Team; MineralWorkManage.upgradeMonsterItem.smithManage=UI Root (2D)/Monster/MineralWork; MineralWorkManage.upgradeMonsterItem.mPlace=1|2|3|4|5",
 			"UI Root (2D)/Monster/Evolution : MonsterEvolutionPanel : MonsterEvolutionPanel.grid=+UIGrid; MonsterEvolutionPanel.item=UI Root (2D)/Monster/Templates/EvolutionItem; MonsterEvolutionPanel.RightMonsterItem=UI Root (2D)/Monster/Evolution/Right; MonsterEvolutionPanel.upgradeMonsterItem=UI Root (2D)/Monster/Evolution/Right; MonsterEvolutionPanel.monsterPorpertBar=[6]",
 			"UI Root (2D)/Monster/Evolution/Right : EvolutionItem : EvolutionItem.heroItemType=InTeam",
 			"UI Root (2D)/Monster/Upgrade : MonsterUpgradePanelManager : MonsterUpgradePanelManager.Grid=+UIGrid; MonsterUpgradePanelManager.Item=UI Root (2D)/Monster/Templates/UpgradeItem; MonsterUpgradePanelManager.upgradeMonsterItem=[6]; MonsterUpgradePanelManager.upgradeMonsterItem.heroItemType=InTeam; MonsterUpgradePanelManager.levelUp=[4]; MonsterUpgradePanelManager.consumableRequired=[3]; MonsterUpgradePanelManager.monsterUpgradeEndPanel=UI Root (2D)/Monster/UpgradeEnd",
 			"UI Root (2D)/Monster/UpgradeEnd : MonsterUpgradeEndPanel : MonsterUpgradeEndPanel.monsterPorpertBar=[6]; MonsterUpgradeEndPanel.monsterFoodContribution=[6]; MonsterUpgradeEndPanel.stars=[5]; MonsterUpgradeEndPanel.monsterUpgradePanelManager=UI Root (2D)/Monster/Upgrade; MonsterUpgradeEndPanel.monsterCantUpgradePanel=UI Root (2D)/Monster/CantUpgrade",
 			"UI Root (2D)/Monster/CantUpgrade : MonsterCantUpgradePanel : MonsterCantUpgradePanel.monsterUpgradePanelManager=UI Root (2D)/Monster/Upgrade",
-			"UI Root (2D)/Monster/Info : MonsterInfoPanel",
+			"UI Root (2D)/Monster/Info : MonsterInfoPanel : MonsterInfoPanel.monsterPorpertBar=[6]; MonsterInfoPanel.leftStar=[5]; MonsterInfoPanel.rightStar=[5]",
 			"UI Root (2D)/Monster/Summon : SummonMonsterManager : SummonMonsterManager.grid=+UIGrid; SummonMonsterManager.item=@Monster/SummonItem",
 			"UI Root (2D)/Props : PropController, RankinglistController, PaymentController, ShiledController, SetManage, LoginAwardController : PropController.buttonUseObj=+UIButton; PropController.uiGridObj=+UIGrid; PropController.propItemPrefab=@Props/PropItem; RankinglistController.rankinglistItemShowPrefab=@Props/RankingItem; RankinglistController.rankingListColor=[3]; RankinglistController.labelAwardList=[3]; PaymentController.pfbPaymentItem=@Props/PaymentItem; PaymentController.pfbPayAwardItem=@Props/PayAwardItem",
 			"UI Root (2D)/Reward : RewardController : RewardController.Prefab=@Props/RewardItem",   // its children are the reward icons it clears
@@ -146,7 +146,7 @@ namespace Host
 			"Compnent/Sector : UISprite",
 			"Monster/Monster : Behavior, HeroController",
 			"Hero/HeroItem : HeroItem, BoxCollider",
-			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha; SummonMonsterItem.summonType.summonMonsterSuccessed.property=[6]",
+			"Monster/SummonItem : SummonMonsterItem : SummonMonsterItem.summonType=[3]; SummonMonsterItem.summonType.resSprite=[3]; SummonMonsterItem.summonType.resCost=[3]; SummonMonsterItem.summonType.iconTweenAlpha=+TweenAlpha; SummonMonsterItem.summonType.summonMonsterSuccessed.property=[6]; active=false",
 			"Battle/HPSlider : HPShow",
 			"Battle/Bullet : Bullet",
 			"Battle/BuffRangeTrigger : SphereCollider, BuffRangeTrigger : SphereCollider.isTrigger=true",

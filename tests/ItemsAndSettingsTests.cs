@@ -216,12 +216,19 @@ public class ItemsAndSettingsTests
 		{
 			var pan = MyTBPan.mIns;
 			Vector3 from = pan.transform.localPosition;
-			w.Do("drag Maps/11|2 Maps/10|2");   // the map follows the finger to the left: the camera goes right
-			Assert.True(pan.transform.localPosition.x > from.x, from + " -> " + pan.transform.localPosition);
+			w.Do("drag Maps/11|2 Maps/10|2", "wait 2");   // the map follows the finger a tile to the left: the camera goes right as far, and stays
+			Assert.InRange(pan.transform.localPosition.x - from.x, Host.Scenes.TileWidth - 1, Host.Scenes.TileWidth + 1);
 
+			// pinched in, then out past the whole map's width: the camera stays over the map
 			float size = pan.mCamera.orthographicSize;
-			w.Do("pinch 40");
-			Assert.True(pan.mCamera.orthographicSize < size, size + " -> " + pan.mCamera.orthographicSize);
+			foreach (var (pinch, zoomedIn) in new[] { ("pinch 40", true), ("pinch -600", false) })
+			{
+				w.Do(pinch);
+				Assert.True(zoomedIn == pan.mCamera.orthographicSize < size, pinch + ": size " + pan.mCamera.orthographicSize);
+				w.Run(2);
+				Vector3 p = pan.transform.localPosition;
+				Assert.True(p.x >= 0 && p.x <= pan.mapW && p.y <= 515 && p.y >= -LocalValue.mIns.nextGridCount * Host.Scenes.TileHeight, pinch + ": " + p);
+			}
 
 			UICamera.Tap(MenuController.mIns.toggleFarm.gameObject);
 			Assert.Equal(HandleType.Farm, MenuController.mIns.handleType);

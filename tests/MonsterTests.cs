@@ -71,6 +71,8 @@ public class MonsterTests
 			Assert.True(LocalValue.mIns.monsterStorage[0].roleValue.newCall);
 			w.Run(2);
 			Assert.Contains("summonMonsterSuccessed/name: ", w.Show());
+			w.Do("call SummonMonsterManager.Hide", "wait 1", "call CompDetailGridContoller.Summon", "wait 1");   // offered again in the same session
+			Assert.Contains(Live<SummonType>(), s => s.cost.text == "200");
 
 			var pool = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.BuildingType == 15);   // with its "new" icon
 			UICamera.Tap(pool.BackGround.gameObject);
@@ -119,6 +121,11 @@ public class MonsterTests
 			Assert.Same(bi, CompDetailGridContoller.mIns.mBi);
 			Assert.True(CompDetailGridContoller.mIns.compInfoButton[6].gameObject.activeSelf, w.Show());   // upgrade
 			Assert.True(CompDetailGridContoller.mIns.compInfoButton[8].gameObject.activeSelf, w.Show());   // evolve (level 5)
+
+			w.Do("tap compInfoButton0", "wait 1");   // its info: HP, attack and defence
+			var bars = MonsterInfoPanel.mIns.monsterPorpertBar;
+			Assert.Equal((bi.MonsterHp().ToString(), bi.MonsterAtk().ToString(), bi.MonsterDef().ToString()), (bars[0].value.text, bars[1].value.text, bars[2].value.text));
+			Assert.True(Errors() == "", Errors());
 		}
 	}
 
@@ -208,16 +215,15 @@ public class MonsterTests
 		int[] foods = Enumerable.Range(1, 7).Select(i => Food + i).ToArray();
 		using (var w = TestWorld.Start(p => Monsters(p, foods.Select(f => (f, 102, 1, 0f, 0)).Prepend((Target, 101, 1, 0f, 0)).ToArray())))
 		{
-			// the panel's storage list is built afresh only in a new session (its items are made under the hidden panel)
-			foreach (int[] meal in new[] { foods.Take(6).ToArray(), new[] { foods[6] } })
-			{
-				OpenFromPub(w, Target);
-				w.Do("call CompDetailGridContoller.MonsterUpgrade");
-				w.Run(0.5f);
-				Eat(w, meal);
-				w.LogIn();
-			}
+			// two meals in one session: the panel lists the foods left after the first; closed, the pool lists its monsters
 			BuildingInfo bi = OpenFromPub(w, Target);
+			w.Do("call CompDetailGridContoller.MonsterUpgrade");
+			w.Run(0.5f);
+			Eat(w, foods.Take(6).ToArray());
+			Eat(w, foods[6]);
+			w.Do("call MonsterUpgradePanelManager.Hide", "wait 1");
+			Tap(w, Live<MonsterPubItem>().Single(i => i.mBuildingInfo != null).OnClick);
+			w.Run(0.5f);
 			w.Do("call CompDetailGridContoller.MonsterUpgrade");
 			w.Run(0.5f);
 			Assert.Equal(70f, w.Player.Monsters[Target].Food);
