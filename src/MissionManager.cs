@@ -29,8 +29,19 @@ public class MissionManager : MonoBehaviour {
 	/// </summary>
 	public int tutorialLayer = 10;
 
+	/// <summary>
+	/// A new player's first row, when forced, holds guideState at Guide before the scene's Starts run (the mailbox
+	/// waits while the tutorial leads).
+	/// </summary>
 	void Awake() {
 		mIns = this;
+		if (IsNewPlayer() && LocalData.mIns.mission[0].TutorialMust == 1) {
+			LocalValue.mIns.guideState = GuideState.Guide;
+		}
+	}
+
+	bool IsNewPlayer() {
+		return LocalValue.mIns.missionValue.Count == 0 && LocalValue.mIns.completeMissionValue.Count == 0 && LocalData.mIns.mission.Count > 0;
 	}
 
 	/// <summary>
@@ -38,11 +49,9 @@ public class MissionManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator Start() {
 		yield return null;
-		if (LocalValue.mIns.missionValue.Count == 0 && LocalValue.mIns.completeMissionValue.Count == 0) {
-			if (LocalData.mIns.mission.Count > 0) {
-				OpenMission(LocalData.mIns.mission[0], false);
-				Trigger(ConditionType.FirstLogin, "1");
-			}
+		if (IsNewPlayer()) {
+			OpenMission(LocalData.mIns.mission[0], false);
+			Trigger(ConditionType.FirstLogin, "1");
 		} else if (LocalValue.mIns.missionValue.Count > 0) {
 			ShowPrompt(LocalValue.mIns.missionValue[0]);
 		}
@@ -95,11 +104,9 @@ public class MissionManager : MonoBehaviour {
 		if (mission.TutorialMust == 1 && LocalValue.mIns.guideState != GuideState.Guide) {
 			LocalValue.mIns.guideState = GuideState.Guide;
 		}
-		if (isDelay && mission.TutorialDelay > 0) {
-			StartCoroutine(YieldAdd(mv, mission.TutorialDelay));
-		} else {
-			MissionAdd(mv);
-		}
+		// Announced a frame later at the soonest: a step that jumps ahead opens the next one before it takes itself off
+		// missionValue, and the prompt reads missionValue[0].
+		StartCoroutine(YieldAdd(mv, isDelay ? mission.TutorialDelay : 0));
 	}
 
 	/// <summary>

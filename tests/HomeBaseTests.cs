@@ -16,7 +16,7 @@ public class HomeBaseTests
 	static bool Toast(TestWorld w, string key) { return w.Show().Contains("toast: " + MLocalization.instance.Get(key)); }
 
 	// A tap on the round menu's button that shows the sprite.
-	static void TapMenu(TestWorld w, string sprite)
+	internal static void TapMenu(TestWorld w, string sprite)
 	{
 		w.Game.Step();
 		var b = UnityEngine.Object.FindObjectsOfType<CompInfoButton>().FirstOrDefault(c => c.gameObject.activeInHierarchy && c.buttonSprite.spriteName == sprite);
@@ -110,28 +110,32 @@ public class HomeBaseTests
 	}
 
 	// J6: the tiles dug after the tutorial's bring each kind of dig event in turn (table event): the farmer goes away for a
-	// while, gold is taken, the dig lasts longer, monsters raid.
+	// while (only when one is idle: two digs at once, the second's finish has it), gold is taken, the dig lasts longer,
+	// monsters raid.
 	[Fact]
 	public void DigEvents_FarmerAway_GoldTaken_LongerDig_Raid()
 	{
 		using (var w = TestWorld.Start())
 		{
 			Dig(w, 9, 6);
-			Assert.True(w.RunUntil(() => Tile(9, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
+			Dig(w, 8, 6);
+			Assert.True(w.RunUntil(() => Tile(9, 6).isOpen == GroundState.Open && Tile(8, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
 			Assert.True(w.Shows(10107), w.Show());
-			Assert.True(w.RunUntil(() => LocalValue.mIns.gold == 3000 - Row(6).GoldRequire && LocalValue.mIns.currentFarmer == 1), w.Show());
-			Assert.Equal((3000 - Row(6).GoldRequire, 1), (w.Player.Gold, w.Player.TotalFarmers - w.Player.Busy(w.Server.Game.Now)));
+			Assert.Equal(1, LocalValue.mIns.currentFarmer);   // one back, one away
+			Assert.Contains("labelFarmer: 1/2", w.Show());
+			Assert.Equal((3000 - 2 * Row(6).GoldRequire, 1), (w.Player.Gold, w.Player.TotalFarmers - w.Player.Busy(w.Server.Game.Now)));
+			Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == 2, 70), w.Show());
 
 			int gold = LocalValue.mIns.gold;
-			Dig(w, 8, 6);
-			Assert.True(w.RunUntil(() => Tile(8, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
+			Dig(w, 7, 6);
+			Assert.True(w.RunUntil(() => Tile(7, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
 			Assert.Equal(gold - Row(6).GoldRequire - 50, LocalValue.mIns.gold);
 			Assert.Equal(LocalValue.mIns.gold, w.Player.Gold);
 
-			Dig(w, 7, 6);
+			Dig(w, 6, 6);
 			w.Run(Row(6).Cdtime + 5);
-			Assert.Equal(GroundState.Opening, Tile(7, 6).isOpen);
-			Assert.True(w.RunUntil(() => Tile(7, 6).isOpen == GroundState.Open, 40), w.Show());
+			Assert.Equal(GroundState.Opening, Tile(6, 6).isOpen);
+			Assert.True(w.RunUntil(() => Tile(6, 6).isOpen == GroundState.Open, 40), w.Show());
 
 			Dig(w, 7, 7);
 			Assert.True(w.RunUntil(() => w.Shows(10115), Row(7).Cdtime + 30), w.Show());

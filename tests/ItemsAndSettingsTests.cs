@@ -189,11 +189,11 @@ public class ItemsAndSettingsTests
 	[Fact]
 	public void B7_EnteringTheMap_PaysTheBonus_OpensTheMailbox_CountsTheShieldDown_SendsPassersBy()
 	{
-		using (var w = TestWorld.Start(p => { p.Iron = 100; p.Bonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "IronEtc", 150 } }); p.ProtectEnd = 600; }))
+		using (var w = TestWorld.Start(p => { p.Iron = 100; p.Bonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "IronEtc", 150 } }); p.ProtectEnd = 600; p.LastLoginDay = null; }))
 		{
 			Assert.True(w.RunUntil(() => LocalValue.mIns.ore == 250, 5), LocalValue.mIns.ore + " " + Errors());
 			Assert.Equal(250, w.Player.Iron);
-			Assert.True(w.RunUntil(() => NoticeController.mIns.body.activeSelf, 3), w.Show());
+			Assert.True(w.RunUntil(() => w.Show().Contains("Notice/uiGridObj/NoticeItem"), 3), w.Show());   // the day's first login: the mail
 
 			var shield = TopInfoController.mIns.labelShiledTime;
 			string before = shield.text;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -44,15 +45,18 @@ public class MissionTests : IDisposable
 		return list.ConvertAll(p => p.ID).ToArray();
 	}
 
+	// A new account's first login of the day: the first step's prompt, and no mailbox over it.
 	[Fact]
 	public void J44_NewPlayerStartsAtTheFirstStepAndMovesOnWhenItIsDone()
 	{
-		using (TestWorld w = TestWorld.Start(null, true))
+		using (TestWorld w = TestWorld.Start(p => p.LastLoginDay = null, true))
 		{
 			Mission first = LocalData.mIns.mission[0], second = LocalData.mIns.mission[1];
 			Assert.Equal(new[] { first.TutorialId }, Ids(LocalValue.mIns.missionValue));
 			Assert.Equal(GuideState.Guide, LocalValue.mIns.guideState);
 			Assert.Equal(MLocalization.instance.Get(first.TutorialDes), GuidePromptController.mIns.labelDescript.text);
+			w.Run(2);
+			Assert.DoesNotContain("Notice/uiGridObj/NoticeItem", w.Show());
 
 			MissionManager.mIns.Trigger((ConditionType)first.TutorialTrigger1, first.TriggerData1);
 			Assert.Equal(new[] { first.TutorialId }, Ids(LocalValue.mIns.completeMissionValue));
@@ -61,16 +65,20 @@ public class MissionTests : IDisposable
 		}
 	}
 
-	// The last forced step (1306: tap anywhere) done, the guide ends and its prompt's text leaves the screen.
+	// The heart's upgrade sped up at 1304 opens the last forced step (1306: tap anywhere); in the same session its tap ends
+	// the guide and the prompt's text leaves the screen.
 	[Fact]
 	public void J44_TheLastForcedStepEndsTheGuideAndItsPromptGoes()
 	{
-		using (TestWorld w = TestWorld.Start(p => p.Tutorial[1306] = 2))
+		using (TestWorld w = TestWorld.Start(p => { p.Tutorial[1304] = 2; p.Tutorial.Remove(1306); p.Buildings.Values.First(b => b.TypeID == 2001).UpgradeEnd = 3600; }))
 		{
-			string text = GuidePromptController.mIns.labelDescript.text;
-			Assert.Contains(text, w.Show());
-			w.Run(1);
 			BuildComponent heart = BuildComponent.BuildComponentList.Find(c => c.mBuildingInfo != null && c.mBuildingInfo.BuildingID == 2001);
+			UICamera.Tap(heart.BackGround.gameObject);
+			HomeBaseTests.TapMenu(w, "button_cdreduce");
+			w.Confirm();
+			string text = MLocalization.instance.Get(LocalData.mIns.mission.Find(m => m.TutorialId == 1306).TutorialDes);
+			Assert.True(w.RunUntil(() => Ids(LocalValue.mIns.missionValue).SequenceEqual(new[] { 1306 }) && w.Show().Contains(text), 10), w.Show());
+			w.Run(1);
 			UICamera.Tap(heart.BackGround.gameObject);
 			Assert.True(w.RunUntil(() => LocalValue.mIns.guideState == GuideState.Free && !w.Show().Contains(text), 5), w.Show());
 		}
@@ -124,12 +132,14 @@ public class MissionTests : IDisposable
 		mm.OnMissionComplete += mv => done.Add(mv.ID);
 		mm.OpenMission(LocalData.mIns.mission[0], false);
 		Assert.Equal(GuideState.Guide, LocalValue.mIns.guideState);
+		PlayerLoop.Step();   // announced in the next frame
 
 		mm.Trigger(ConditionType.HitButton, "1001");
 		mm.Trigger(ConditionType.ClickAny, "1002");
 		Assert.Empty(done);
 
 		mm.Trigger(ConditionType.HitButton, "1002");
+		PlayerLoop.Step();
 		Assert.Equal(new[] { 1001 }, done.ToArray());
 		Assert.Equal(new[] { 1001, 1002 }, added.ToArray());
 		Assert.Equal(new[] { 1002 }, Ids(LocalValue.mIns.missionValue));

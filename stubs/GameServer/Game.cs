@@ -414,6 +414,7 @@ namespace GameServer
 				p.AddItem("1001", -Math.Min(1, p.ItemCount("1001")));
 			}
 			else p.Add(0, 0, 0, -q.I("dia"));
+			int idle = p.TotalFarmers - p.Busy(Now);   // the game's idle farmers: this dig's comes back after the event (Map.DigFinishNow)
 			p.Digging.Remove(t);
 			if (p.Buried.TryGetValue(t, out int found) && T.Building(found) != null)
 			{
@@ -434,13 +435,15 @@ namespace GameServer
 				return bounty;
 			}
 			bool lengthened = p.Lengthened.Remove(t), counted = !lengthened && !blasted && !p.Open.ContainsKey(t) && !TutorialTile(t);
-			if (counted) p.Digs++;
 			Dictionary<string, object> answer = Message(200);
 			// Each tile dug outside the tutorial's brings the next kind of dig event in turn (table event, by EventType; of each
 			// kind the row nearest the heart's level): the farmer goes away, gold is taken, the dig lasts longer or monsters raid.
+			// A farmer goes away only when the game has one idle; else that turn waits for the next dig.
 			List<Row> kinds = T["event"].GroupBy(e => e.Int("EventType")).OrderBy(g => g.Key)
 				.Select(g => g.OrderBy(e => Math.Abs(e.Int("HomeLv") - HeartLevel(p))).First()).ToList();
-			Row ev = counted && kinds.Count > 0 ? kinds[(p.Digs - 1) % kinds.Count] : null;
+			Row ev = counted && kinds.Count > 0 ? kinds[p.Digs % kinds.Count] : null;
+			if (ev != null && ev.Int("EventType") == 1 && idle <= 0) ev = null;
+			else if (counted) p.Digs++;
 			int type = ev?.Int("EventType") ?? 0;
 			if (type == 3 || type == 4)
 			{
