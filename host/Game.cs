@@ -69,6 +69,13 @@ namespace Host
 			for (int i = 0; i < frames; i++) { PlayerLoop.Step(); System.Threading.Thread.Sleep(frameSleep); }
 		}
 
+		// One frame with the player's input inside it, where a device's touch is handled (before the frame's destroys).
+		void Frame(Action input)
+		{
+			PlayerLoop.Step(input);
+			System.Threading.Thread.Sleep(frameSleep);
+		}
+
 		public void Run(float seconds)
 		{
 			float end = Time.realtimeSinceStartup + seconds;
@@ -154,8 +161,7 @@ namespace Host
 				var values = new object[ps.Length];
 				for (int i = 0; i < ps.Length; i++)
 					values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : (ps[i].HasDefaultValue ? ps[i].DefaultValue : null);
-				m.Invoke(m.IsStatic ? null : c, values);
-				Step();
+				Frame(() => m.Invoke(m.IsStatic ? null : c, values));
 				return "";
 			}
 			return "no live component or class " + what + " with a public method " + method;
@@ -215,8 +221,7 @@ namespace Host
 		{
 			var go = Find(path.Trim('"'));
 			if (go == null) return "no object " + path;
-			UICamera.Tap(go);
-			Step();
+			Frame(() => UICamera.Tap(go));
 			return "";
 		}
 
@@ -234,26 +239,30 @@ namespace Host
 			var by = tail[1].Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 			Vector2 start = ScreenPoint(from), step = (by.Length == 2 ? new Vector2(by[0], by[1]) : ScreenPoint(to) - start) / FingerSteps;
 			var drags = Object.FindObjectsOfType<DragRecognizer>();
-			UnityEngine.Input.mousePosition = start;
-			UnityEngine.Input.SetMouseButton(0, true);
-			var touch = UICamera.Press(from);
-			touch.pos = touch.lastPos = start;
-			Step();
-			for (int i = 1; i <= FingerSteps; i++)
+			Frame(() =>
 			{
-				UnityEngine.Input.mousePosition = start + step * i;
-				UICamera.Move(step, i == FingerSteps ? to : null);
-				foreach (var d in drags)
+				UnityEngine.Input.mousePosition = start;
+				UnityEngine.Input.SetMouseButton(0, true);
+				var touch = UICamera.Press(from);
+				touch.pos = touch.lastPos = start;
+			});
+			for (int i = 1; i <= FingerSteps; i++)
+				Frame(() =>
 				{
-					if (i == 1) d.Fire(ContinuousGesturePhase.Started, start + step * i, Vector2.zero, from);
-					d.Fire(ContinuousGesturePhase.Updated, start + step * i, step, from);
-				}
-				Step();
-			}
-			UnityEngine.Input.SetMouseButton(0, false);
-			foreach (var d in drags) d.Fire(ContinuousGesturePhase.Ended, start + step * FingerSteps, Vector2.zero, from);
-			UICamera.ReleaseOver(to);
-			Step();
+					UnityEngine.Input.mousePosition = start + step * i;
+					UICamera.Move(step, i == FingerSteps ? to : null);
+					foreach (var d in drags)
+					{
+						if (i == 1) d.Fire(ContinuousGesturePhase.Started, start + step * i, Vector2.zero, from);
+						d.Fire(ContinuousGesturePhase.Updated, start + step * i, step, from);
+					}
+				});
+			Frame(() =>
+			{
+				UnityEngine.Input.SetMouseButton(0, false);
+				foreach (var d in drags) d.Fire(ContinuousGesturePhase.Ended, start + step * FingerSteps, Vector2.zero, from);
+				UICamera.ReleaseOver(to);
+			});
 			return "";
 		}
 
@@ -262,14 +271,10 @@ namespace Host
 		{
 			var centre = new Vector2(Screen.width / 2, Screen.height / 2);
 			var pinches = Object.FindObjectsOfType<PinchRecognizer>();
-			foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Started, centre, 0f);
+			Frame(() => { foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Started, centre, 0f); });
 			for (int i = 0; i < FingerSteps; i++)
-			{
-				foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Updated, centre, pixels / FingerSteps);
-				Step();
-			}
-			foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Ended, centre, 0f);
-			Step();
+				Frame(() => { foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Updated, centre, pixels / FingerSteps); });
+			Frame(() => { foreach (var p in pinches) p.Fire(ContinuousGesturePhase.Ended, centre, 0f); });
 			return "";
 		}
 
@@ -299,8 +304,7 @@ namespace Host
 			if (input is Component && !inputType.IsInstanceOfType(input))   // a label typed into through its UIInput
 				input = ((Component)input).GetComponent(inputType);
 			if (input == null) return "no input " + where;
-			inputType.GetProperty("value").SetValue(input, text);
-			Step();
+			Frame(() => inputType.GetProperty("value").SetValue(input, text));
 			return "";
 		}
 

@@ -260,20 +260,26 @@ public class BattleTests
 		}
 	}
 
+	// Back home with one message thread, the new one (the old socket closed at the tap's frame end): another player's raid
+	// still reaches the player.
 	[Fact]
 	public void J34_ReturnHomeFromABattle_LogsInAgain()
 	{
 		using (var w = TestWorld.Start())
 		{
-			Register(w, "d");
+			var other = Register(w, "d");
 			AttackOffline(w);
-			Tap(w, BattleController.mIns.buttonBack);
+			var (old, battleMap) = (MessageManger.mIns, MapController.mIns);
+			w.Do("tap Battle/buttonBack");
 			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns != null && LocalValue.mIns.gameState == GameState.Map
-				&& MapController.mIns != null && GameController.mIns != null, 30), w.Show());
+				&& MapController.mIns != battleMap && MapController.mIns != null && GameController.mIns != null && w.Server.Game.IsOnline(w.Player.Id), 30), w.Show());
+			Assert.True(MessageManger.mIns != old && MessageManger.mIns.threadRun && !old.threadRun, "the old message thread runs on");
+			RaidFrom(w, other);
+			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
 		}
 	}
-	// J32 and B5: the team leaves on socket 192 (the server marks it out), costs gold and vitality, and when its time is up
-	// the poll asks fight/teamReturn and the reward popup pays the loot.
+	// J32 and B5: the team leaves on socket 192 (the server marks it out), costs gold and vitality (kept by the server for
+	// the next login), and when its time is up the poll asks fight/teamReturn and the reward popup pays the loot.
 	[Fact]
 	public void J32_OnlineRaid_TeamLeavesAndItsLootIsCollectedOnReturn()
 	{
@@ -289,13 +295,18 @@ public class BattleTests
 			Assert.True(Team(1).teamValue.isInBattle);
 			Assert.False(Team(1).buttonBattle.enabled);
 			Assert.True(w.RunUntil(() => w.Player.TeamsOut.ContainsKey(1)), w.Show());
+			Assert.Equal((LocalValue.mIns.gold, hero.Vitality), (w.Player.Gold, w.Player.Heroes.Values.First().Sp));
 
 			w.Player.LootGold = 300;   // what the team robbed
 			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && !Team(1).teamValue.isInBattle, 10), w.Show());
-			Assert.Equal(1300, w.Player.Gold);
+			Assert.Equal(1200, w.Player.Gold);
 			int before = LocalValue.mIns.gold;
 			w.Do("tap UI Root (2D)/Team/OnlineReward/buttonSure");   // the reward popup's OK
 			Assert.Equal(before + 300, LocalValue.mIns.gold);
+
+			vitality = hero.Vitality;
+			w.LogIn();
+			Assert.Equal((1200, vitality), (LocalValue.mIns.gold, LocalValue.mIns.roleValue[0].Vitality));
 		}
 	}
 

@@ -320,7 +320,16 @@ namespace GameServer
 				if (b.UpgradeEnd > 0 && b.UpgradeEnd <= now) CompleteUpgrade(p, b);
 				if (b.BuildEnd > 0 && b.BuildEnd <= now) b.BuildEnd = 0;
 			}
+			foreach (Hero h in p.Heroes.Values)
+				while (h.SpNext > 0 && h.SpNext <= now)
+				{
+					h.Sp++;
+					h.SpNext = h.Sp < (T.Role(h.RoleID)?.Int("RoleSpMax") ?? 0) ? h.SpNext + SpEvery() : 0;
+				}
 		}
+
+		/// <summary>Seconds a hero takes to get one vitality point back (as LocalData reads config healthtime and healthrep).</summary>
+		double SpEvery() => T.Config("healthtime", 5) * T.Config("healthrep", 60);
 
 		Building HeartOf(Player p) => p.Buildings.Values.FirstOrDefault(b => b.TypeID == 2001 || T.Building(b.TypeID)?.Int("BuildingType") == 4);
 
@@ -346,7 +355,7 @@ namespace GameServer
 				"notFinishUpdate", Arr(p.Buildings.Values.Where(b => b.UpgradeEnd > now).Select(b => (object)D("ownID", b.OwnID, "time", Left(b.UpgradeEnd, now)))),
 				"team", Arr(p.TeamsOut.Select(t => (object)D("TeamID", t.Key, "time", Left(t.Value, now), "IsFight", 1))),
 				"hero", Arr(p.Heroes.Values.Select(h => (object)D("OwnID", h.OwnID.ToString(), "RoleID", h.RoleID, "HeroPlace", h.Place,
-					"HeroLevel", h.Level, "Team", h.Team, "IsLocked", h.Locked, "HeroSkillLevel", h.SkillLevel, "RoleSpCurr", h.Sp, "SpTime", 0))),
+					"HeroLevel", h.Level, "Team", h.Team, "IsLocked", h.Locked, "HeroSkillLevel", h.SkillLevel, "RoleSpCurr", h.Sp, "SpTime", Left(h.SpNext, now)))),
 				"item", Arr(p.Items.Select(i => (object)D("ItemID", i.Key, "Num", i.Value))),
 				"gift", Arr(T["gift"].Where(g => g.Int("MoneyAmount") <= p.Money && !p.GiftsTaken.Contains(g.Int("MoneyAmount")))   // reached, not claimed
 					.Select(g => (object)D("id", g.Int("MoneyAmount")))),
@@ -1039,7 +1048,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A raid (socket 192) by <paramref name="attackerId"/>: its team leaves for config ReturnHour and the raid reaches
+		/// A raid (socket 192) by <paramref name="attackerId"/>: its team leaves for config ReturnHour, for WarMoney and each
+		/// own hero's healthcon vitality (what BattleBeforeController and HeroListShow take), and the raid reaches
 		/// the first other player online without a shield. Returns the defender's id (0 = nobody) and the packet text for it.
 		/// </summary>
 		public (int defender, string json) Raid(int attackerId, string heroesJson)
@@ -1060,7 +1070,12 @@ namespace GameServer
 							Hero h = a.Heroes.TryGetValue(id, out Hero own) ? own
 								: players.Values.SelectMany(o => o.Heroes.Values).FirstOrDefault(x => x.OwnID == id);
 							if (h == null) continue;
-							if (a.Heroes.ContainsKey(id) && h.Team > 0) a.TeamsOut[h.Team] = now + T.Config("ReturnHour", 3600);
+							if (a.Heroes.ContainsKey(id))
+							{
+								if (h.Team > 0) a.TeamsOut[h.Team] = now + T.Config("ReturnHour", 3600);
+								if (h.SpNext <= 0) h.SpNext = now + SpEvery();
+								h.Sp = Math.Max(0, h.Sp - (int)T.Config("healthcon", 0));   // as HeroListShow.UseVitality
+							}
 							heroes.Add(D("OwnID", h.OwnID.ToString(), "RoleID", h.RoleID, "HeroPlace", r.Int("Pos", h.Place),
 								"HeroLevel", h.Level, "IsLocked", h.Locked));
 						}
@@ -1070,6 +1085,7 @@ namespace GameServer
 					return (0, null);
 				}
 				if (heroes.Count == 0) return (0, null);
+				a.Add(-(int)T.Config("WarMoney", 0), 0, 0, 0);   // the team has left, whether or not it finds a defender
 				Player d = players.Values.Where(o => o != a && o.ProtectEnd <= now && (IsOnline == null || IsOnline(o.Id)))
 					.OrderBy(o => o.Id).FirstOrDefault();
 				if (d == null) return (0, null);

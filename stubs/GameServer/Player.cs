@@ -43,6 +43,7 @@ namespace GameServer
 		public int Locked;
 		public int SkillLevel = 1;
 		public int Sp;
+		public double SpNext;          // when the next vitality point comes back while below RoleSpMax (0: none pending)
 	}
 
 	public class Mail

@@ -27,6 +27,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
 		static readonly ConcurrentQueue<Action> s_Posted = new ConcurrentQueue<Action>();
 		static readonly Dictionary<long, KeyValuePair<Collider, Collider>> s_TriggerPairs = new Dictionary<long, KeyValuePair<Collider, Collider>>();
+		static Action s_Input;
 		static string s_PendingLevel;
 		static AsyncOperation s_PendingOp;
 		static int s_PendingFrame;
@@ -103,6 +104,17 @@ namespace UnityEngine
 		/// <summary>Queues an action (from any thread) to run on the main thread at the start of the next frame.</summary>
 		public static void Post(Action action) { if (action != null) s_Posted.Enqueue(action); }
 
+		/// <summary>
+		/// Runs one frame with the player's input delivered after the Updates, as UICamera's Update delivers touches: what
+		/// the input destroys goes at this frame's end, before the next frame's coroutines. What it throws is thrown on
+		/// after the frame.
+		/// </summary>
+		public static void Step(Action input, float deltaTime = 1f / 30f)
+		{
+			s_Input = input;
+			Step(deltaTime);
+		}
+
 		/// <summary>Runs one frame.</summary>
 		public static void Step(float deltaTime = 1f / 30f)
 		{
@@ -140,6 +152,14 @@ namespace UnityEngine
 				if (mb.m_Update != null) Guard(mb.m_Update);
 			}
 
+			ExceptionDispatchInfo thrown = null;
+			Action input = s_Input;
+			s_Input = null;
+			if (input != null)
+			{
+				try { input(); } catch (Exception e) { thrown = ExceptionDispatchInfo.Capture(e); }
+			}
+
 			RunInvokes();
 			RunCoroutines(false);
 
@@ -157,6 +177,7 @@ namespace UnityEngine
 			RunDestroys();
 			RunLevelLoad();
 			Sweep();
+			if (thrown != null) thrown.Throw();
 		}
 
 		/// <summary>Steps frames until the given clock time (unscaled) has passed.</summary>
