@@ -30,9 +30,10 @@ public class BattleTests
 	}
 
 	// J33's start: the offline attack with team 1, until the defender's base is loaded in battle mode.
-	static void AttackOffline(TestWorld w)
+	static void AttackOffline(TestWorld w, Action<TestWorld> regroup = null)
 	{
 		OpenPreparation(w, false);
+		regroup?.Invoke(w);
 		Tap(w, Team(1).buttonBattle);
 		Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.AttackOffline
 			&& BattleController.mIns != null && BattleController.mIns.body.activeSelf, 20), w.Show());
@@ -127,16 +128,43 @@ public class BattleTests
 			OpenPreparation(w, false);
 			Tap(w, Team(2).toggle);   // a look at team 2, then team 1 is chosen again
 			Tap(w, Team(1).toggle);
-			Tap(w, BattleBeforeController.mIns.buttonHire);
-			Assert.True(w.RunUntil(() => HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Length > 0), w.Show());
-			var card = HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().First();
+			var card = Hire(w);
 			Assert.True(card.isFriend);
 			Assert.Equal(friend.Name, card.roleValue.OwnerName);
-			Tap(w, card);
-			Tap(w, HireController.mIns.buttonSure);
 			Assert.Equal(1, card.roleValue.Team);
 			Assert.Contains(card.roleValue, LocalValue.mIns.friendList);
 			Assert.Contains(card.roleValue, BattleBeforeController.mIns.GetTeamList(1));
+		}
+	}
+
+	// J31: the hire list's first friend's hero into the team shown.
+	static HeroPanShow Hire(TestWorld w)
+	{
+		Tap(w, BattleBeforeController.mIns.buttonHire);
+		Assert.True(w.RunUntil(() => HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Length > 0), w.Show());
+		var card = HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().First();
+		Tap(w, card);
+		Tap(w, HireController.mIns.buttonSure);
+		return card;
+	}
+
+	// J33's cost: the battle's fight/fight takes each own hero's healthcon vitality on the server, still taken at the next
+	// login; the friend's hero borrowed into the team loses nothing.
+	[Fact]
+	public void J33_OfflineAttack_OwnHeroesSpendVitality_TheBorrowedHeroNone()
+	{
+		using (var w = TestWorld.Start())
+		{
+			var friend = Register(w, "f");
+			int friendSp = friend.Heroes.Values.First().Sp, vitality = LocalValue.mIns.roleValue[0].Vitality;
+			AttackOffline(w, x => Hire(x));
+			Tap(w, BattleController.mIns.buttonBattle);
+			Assert.Equal(2, BattleController.mIns.heros.Count);
+			int left = vitality - LocalData.mIns.config.Healthcon;
+			Assert.True(w.RunUntil(() => w.Player.Heroes.Values.First().Sp == left), w.Show());
+			Assert.Equal(friendSp, friend.Heroes.Values.First().Sp);
+			w.LogIn();
+			Assert.Equal(left, LocalValue.mIns.roleValue[0].Vitality);
 		}
 	}
 

@@ -125,7 +125,10 @@ namespace GameServer
 				case "hero/exchange": return Exchange(p, q);
 				case "hero/getMap": return GetMap(p);
 				case "hero/getMyMap": return MapOf(p, p, null);
-				case "fight/fight": return Msg(200);
+				case "fight/fight":   // an offline attack: each own hero in heroid ("id,id,") spends its vitality
+					foreach (string id in (q.S("heroid") ?? "").Split(','))
+						if (int.TryParse(id, out int n) && p.Heroes.TryGetValue(n, out Hero h)) UseVitality(h, Now);
+					return Msg(200);
 				case "fight/settlement": return Settlement(p, q);
 				case "fight/delTrap": return DelTrap(p, q.I("trapid"));
 				case "fight/giveUp": return GiveUp(p);
@@ -329,6 +332,13 @@ namespace GameServer
 		}
 
 		/// <summary>Seconds a hero takes to get one vitality point back (as LocalData reads config healthtime and healthrep).</summary>
+		/// <summary>An own hero leaves for a battle: config healthcon vitality, as HeroListShow.UseVitality, its return starting.</summary>
+		void UseVitality(Hero h, double now)
+		{
+			if (h.SpNext <= 0) h.SpNext = now + SpEvery();
+			h.Sp = Math.Max(0, h.Sp - (int)T.Config("healthcon", 0));
+		}
+
 		double SpEvery() => T.Config("healthtime", 5) * T.Config("healthrep", 60);
 
 		Building HeartOf(Player p) => p.Buildings.Values.FirstOrDefault(b => b.TypeID == 2001 || T.Building(b.TypeID)?.Int("BuildingType") == 4);
@@ -1073,8 +1083,7 @@ namespace GameServer
 							if (a.Heroes.ContainsKey(id))
 							{
 								if (h.Team > 0) a.TeamsOut[h.Team] = now + T.Config("ReturnHour", 3600);
-								if (h.SpNext <= 0) h.SpNext = now + SpEvery();
-								h.Sp = Math.Max(0, h.Sp - (int)T.Config("healthcon", 0));   // as HeroListShow.UseVitality
+								UseVitality(h, now);
 							}
 							heroes.Add(D("OwnID", h.OwnID.ToString(), "RoleID", h.RoleID, "HeroPlace", r.Int("Pos", h.Place),
 								"HeroLevel", h.Level, "IsLocked", h.Locked));
