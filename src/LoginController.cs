@@ -314,6 +314,7 @@ public class LoginController : MonoBehaviour
                     rv.SkillLevel = int.Parse(hero[i]["HeroSkillLevel"].ToString());
                     rv.Vitality = int.Parse(hero[i]["RoleSpCurr"].ToString());
                     rv.NextAddVitalityTime = int.Parse(hero[i]["SpTime"].ToString());
+                    rv.recordVitalityTime = Time.realtimeSinceStartup;
                     LocalValue.mIns.roleValue.Add(rv);
                 }
             }

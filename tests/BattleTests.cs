@@ -148,8 +148,8 @@ public class BattleTests
 		return card;
 	}
 
-	// J33's cost: the battle's fight/fight takes each own hero's healthcon vitality on the server, still taken at the next
-	// login; the friend's hero borrowed into the team loses nothing.
+	// J33's cost: the battle's fight/fight takes each own hero's healthcon vitality on the server, the friend's hero borrowed
+	// into the team nothing; the result screen's Back, later than a point's time in the game, logs in to the vitality taken.
 	[Fact]
 	public void J33_OfflineAttack_OwnHeroesSpendVitality_TheBorrowedHeroNone()
 	{
@@ -158,12 +158,18 @@ public class BattleTests
 			var friend = Register(w, "f");
 			int friendSp = friend.Heroes.Values.First().Sp, vitality = LocalValue.mIns.roleValue[0].Vitality;
 			AttackOffline(w, x => Hire(x));
-			Tap(w, BattleController.mIns.buttonBattle);
-			Assert.Equal(2, BattleController.mIns.heros.Count);
+			var (bc, battleMap) = (BattleController.mIns, MapController.mIns);
+			bc.battleTime = TimeSpan.FromSeconds(2);
+			Tap(w, bc.buttonBattle);
+			Assert.Equal(2, bc.heros.Count);
 			int left = vitality - LocalData.mIns.config.Healthcon;
 			Assert.True(w.RunUntil(() => w.Player.Heroes.Values.First().Sp == left), w.Show());
 			Assert.Equal(friendSp, friend.Heroes.Values.First().Sp);
-			w.LogIn();
+			Assert.True(w.RunUntil(() => bc.isGameOver, 20), w.Show());
+			w.Run(LocalData.mIns.config.Healthtime);
+			w.Do("tap BattleResult/buttonBack");
+			Assert.True(w.RunUntil(() => w.Game.Scene == "MapScene" && LocalValue.mIns.gameState == GameState.Map
+				&& MapController.mIns != battleMap && MapController.mIns != null && GameController.mIns != null, 30), w.Show());
 			Assert.Equal(left, LocalValue.mIns.roleValue[0].Vitality);
 		}
 	}
