@@ -331,7 +331,6 @@ namespace GameServer
 				}
 		}
 
-		/// <summary>Seconds a hero takes to get one vitality point back (as LocalData reads config healthtime and healthrep).</summary>
 		/// <summary>An own hero leaves for a battle: config healthcon vitality, as HeroListShow.UseVitality, its return starting.</summary>
 		void UseVitality(Hero h, double now)
 		{
@@ -339,6 +338,7 @@ namespace GameServer
 			h.Sp = Math.Max(0, h.Sp - (int)T.Config("healthcon", 0));
 		}
 
+		/// <summary>Seconds a hero takes to get one vitality point back (as LocalData reads config healthtime and healthrep).</summary>
 		double SpEvery() => T.Config("healthtime", 5) * T.Config("healthrep", 60);
 
 		Building HeartOf(Player p) => p.Buildings.Values.FirstOrDefault(b => b.TypeID == 2001 || T.Building(b.TypeID)?.Int("BuildingType") == 4);
