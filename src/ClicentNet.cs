@@ -136,7 +136,7 @@ public class ClicentNet : MonoBehaviour
                 int outCount = _socket.Send(data);
                 if (outCount == 0)
                 {
-                    MessageManger.MessageSends.Enqueue(packge);
+                    lock (MessageManger.MessageSends) MessageManger.MessageSends.Enqueue(packge);
                 }
             }
         }
@@ -162,7 +162,7 @@ public class ClicentNet : MonoBehaviour
             StateObject state = new StateObject();
             state.workSocket = _socket;
             
-            _socket.BeginReceive(state.buffer, 0, StateObject.BufferSize, SocketFlags.None,
+            _socket.BeginReceive(state.buffer, 0, Datagram.HEAD_LEN, SocketFlags.None,
                             new AsyncCallback(ReciveCallback), state);
         }
         catch (Exception)
@@ -254,17 +254,21 @@ public class ClicentNet : MonoBehaviour
         }
         catch (Exception ex)
         {
-            // the socket was closed: the receive loop ends here
+            // the socket was closed or reset: the receive loop ends here (a drop while connected asks for a reconnect)
             Debug.Log("ReciveCallback: " + ex.Message);
+            DropConnection(socket);
             return;
         }
         if (bytesRead > 0)
         {
             if (so.packge.bodyLen < 0)
             {
-                if (bytesRead < Datagram.HEAD_LEN)
+                so.reciveoffset = so.reciveoffset + bytesRead;
+                if (so.reciveoffset < Datagram.HEAD_LEN)
                 {
-                    DropConnection(socket);
+                    // the head came in part: read the rest of it
+                    socket.BeginReceive(so.buffer, so.reciveoffset, Datagram.HEAD_LEN - so.reciveoffset, SocketFlags.None,
+                            new AsyncCallback(ReciveCallback), so);
                     return;
                 }
                 byte[] data = new byte[Datagram.HEAD_LEN];
@@ -280,30 +284,30 @@ public class ClicentNet : MonoBehaviour
 
                 if (so.packge.bodyLen == 0)
                 {
-                    MessageManger.MessageRecv.Enqueue(so.packge);
+                    lock (MessageManger.MessageRecv) MessageManger.MessageRecv.Enqueue(so.packge);
                     so = null;
                     MessageRecive();
                     return;
                 }
                 
                 so.reciveByte = new byte[so.packge.bodyLen];
-                int headBodyLen = Math.Min(bytesRead - Datagram.HEAD_LEN, so.packge.bodyLen);
+                int headBodyLen = Math.Min(so.reciveoffset - Datagram.HEAD_LEN, so.packge.bodyLen);
                 //保留读取body部分
                 System.Array.Copy(so.buffer, Datagram.HEAD_LEN, so.reciveByte, 0, headBodyLen);
                 //读取到body部分，继续读取，最后不足补全
 
-                if (so.packge.bodyLen > 1024)
+                if (headBodyLen < so.packge.bodyLen)
                 {
-                    so.reciveoffset = so.reciveoffset + headBodyLen;
-                    //continue
-                    socket.BeginReceive(so.buffer, 0, StateObject.BufferSize, SocketFlags.None,
+                    so.reciveoffset = headBodyLen;
+                    //continue: read no more than this packet's remaining bytes
+                    socket.BeginReceive(so.buffer, 0, Math.Min(StateObject.BufferSize, so.packge.bodyLen - so.reciveoffset), SocketFlags.None,
                             new AsyncCallback(ReciveCallback), so);
                 }
                 else
                 {
                     Stream bodyInputstream = new MemoryStream(so.reciveByte);
                     so.packge._body.ReadBody(bodyInputstream);
-                    MessageManger.MessageRecv.Enqueue(so.packge);
+                    lock (MessageManger.MessageRecv) MessageManger.MessageRecv.Enqueue(so.packge);
                     so = null;
                     MessageRecive();
                     return;
@@ -319,7 +323,7 @@ public class ClicentNet : MonoBehaviour
                 {
                     System.Array.Copy(so.buffer, 0, so.reciveByte, so.reciveoffset, bytesRead);
                     so.reciveoffset = so.reciveoffset + bytesRead;
-                    socket.BeginReceive(so.buffer, 0, StateObject.BufferSize, SocketFlags.None,
+                    socket.BeginReceive(so.buffer, 0, Math.Min(StateObject.BufferSize, so.packge.bodyLen - so.reciveoffset), SocketFlags.None,
                             new AsyncCallback(ReciveCallback), so);
                 }
                 else
@@ -329,11 +333,16 @@ public class ClicentNet : MonoBehaviour
 
                     Stream stream = new MemoryStream(so.reciveByte);
                     so.packge._body.ReadBody(stream);
-                    MessageManger.MessageRecv.Enqueue(so.packge);
+                    lock (MessageManger.MessageRecv) MessageManger.MessageRecv.Enqueue(so.packge);
                     so = null;
                     MessageRecive();
                 }
             }
+        }
+        else
+        {
+            // the server closed the connection
+            DropConnection(socket);
         }
     }
 

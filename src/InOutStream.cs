@@ -32,7 +32,7 @@ public class InOutStream {
 	public int readInt32(Stream input)
 	{
 		byte[] val =new byte[INT32_LEN];
-		input.Read (val, 0, INT32_LEN);
+		readFully (input, val, INT32_LEN);
 		if(BitConverter.IsLittleEndian){
 			Array.Reverse(val);
 		}
@@ -45,7 +45,7 @@ public class InOutStream {
 	public int readShort16(Stream input)
 	{
 		byte[] val = new byte[SHORT16_LEN];
-		input.Read (val, 0, 2);
+		readFully (input, val, 2);
 		if(BitConverter.IsLittleEndian){
 			Array.Reverse(val);
 		}
@@ -60,11 +60,23 @@ public class InOutStream {
 		int num = readShort16(input);
 
 		byte[] data = new byte[num];
-		input.Read (data, 0, num);
+		readFully (input, data, num);
 		if(!BitConverter.IsLittleEndian){
 			Array.Reverse(data);
 		}
 		return Encoding.UTF8.GetString(data, 0, num);
+	}
+
+	/**
+	 * 读满 count 个字节（流可能一次只给出一部分），直到流结束
+	 */
+	private void readFully(Stream input, byte[] data, int count)
+	{
+		int got = 0;
+		int n;
+		while (got < count && (n = input.Read (data, got, count - got)) > 0) {
+			got += n;
+		}
 	}
 
 	

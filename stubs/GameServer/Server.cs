@@ -188,12 +188,11 @@ namespace GameServer
 			c.Close();
 		}
 
-		/// <summary>One client socket. Sends are spaced out: the game drops bytes that follow a packet in the same read.</summary>
+		/// <summary>One client socket; a packet is sent whole, one send at a time.</summary>
 		class Connection
 		{
 			readonly Socket socket;
 			readonly object sendGate = new object();
-			DateTime lastSend = DateTime.MinValue;
 			public int UserId;
 
 			public Connection(Socket s) { socket = s; socket.NoDelay = true; }
@@ -215,11 +214,8 @@ namespace GameServer
 			{
 				lock (sendGate)
 				{
-					TimeSpan since = DateTime.UtcNow - lastSend;
-					if (since < TimeSpan.FromMilliseconds(200)) Thread.Sleep(TimeSpan.FromMilliseconds(200) - since);
 					try { socket.Send(packet); }
 					catch (Exception e) when (e is SocketException || e is ObjectDisposedException) { }
-					lastSend = DateTime.UtcNow;
 				}
 			}
 
@@ -257,11 +253,9 @@ namespace GameServer
 		/// <summary>208 with Infomation {msg 1, cmd 0}: login accepted.</summary>
 		public static byte[] LoginAck() => Make(208, new byte[] { 1, 0 });
 
-		/// <summary>192 with MsgPackge {strJson, carry 0}. Body lengths 1019-1024 can't be read by the game, so the text is padded past them.</summary>
+		/// <summary>192 with MsgPackge {strJson, carry 0}.</summary>
 		public static byte[] Battle(string json)
 		{
-			int n = Encoding.UTF8.GetByteCount(json);
-			if (n + 3 >= 1019 && n + 3 <= 1024) json += new string(' ', 1025 - (n + 3));
 			byte[] text = Encoding.UTF8.GetBytes(json);
 			if (text.Length > short.MaxValue) return null;
 			byte[] body = new byte[text.Length + 3];
