@@ -55,8 +55,8 @@ public class MessageManger : MonoBehaviour {
 				BattleManager.mIns.BeAttackByOtherPlayer(strJson);
 				break;
 			}
-		}catch{
-			
+		}catch(Exception e){
+			Debug.LogException(e);
 		}
 	}
 
@@ -84,13 +84,15 @@ public class MessageManger : MonoBehaviour {
                 DateTime curTime = DateTime.Now;
                 if (MessageRecv.Count > 0)
                 {
-                    Datagram dat = MessageRecv.Dequeue();
+                    Datagram dat;
+                    lock (MessageRecv) dat = MessageRecv.Dequeue();
                     recMsgObject(dat);
                 }
 
                 if (MessageManger.MessageSends.Count > 0)
                 {
-                    Datagram dat = MessageManger.MessageSends.Dequeue();
+                    Datagram dat;
+                    lock (MessageSends) dat = MessageManger.MessageSends.Dequeue();
                     ClicentNet.mIns.MessageSend(dat);
 
 					curTime = DateTime.Now;
@@ -103,7 +105,7 @@ public class MessageManger : MonoBehaviour {
 					dat.procotol = 0x00;
 					dat.bodyLen = 0;
 					startTime = curTime;
-					MessageManger.MessageSends.Enqueue(dat);
+					lock (MessageSends) MessageManger.MessageSends.Enqueue(dat);
 				}
 
             }
@@ -138,7 +140,7 @@ public class MessageManger : MonoBehaviour {
 		dataGram.bodyLen = user.GetSize ();
 		dataGram._body = user;
 
-		MessageSends.Enqueue (dataGram);
+		lock (MessageSends) MessageSends.Enqueue (dataGram);
 	}
 	//重连
 	public void Reconnect(string name){
@@ -155,7 +157,7 @@ public class MessageManger : MonoBehaviour {
 		dataGram.bodyLen = user.GetSize ();
 		dataGram._body = user;
 		
-		MessageSends.Enqueue (dataGram);
+		lock (MessageSends) MessageSends.Enqueue (dataGram);
 	}
 
 	public void SendMessage(string strJson,byte cmd){
@@ -169,14 +171,14 @@ public class MessageManger : MonoBehaviour {
 		mpg.carry = 0x00;
 		dataGram.bodyLen = mpg.GetSize ();
 		dataGram._body = mpg;
-		MessageSends.Enqueue (dataGram);
+		lock (MessageSends) MessageSends.Enqueue (dataGram);
 	}
 	
 	
     /// <summary>
-    /// 析构函数
+    /// 销毁时停止线程
     /// </summary>
-	~MessageManger(){
+	void OnDestroy(){
 		
 		threadRun = false;
 		th = null;

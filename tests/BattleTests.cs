@@ -416,7 +416,8 @@ public class BattleTests
 		}
 	}
 
-	// B6: with the server gone the heartbeat fails: dialog 10022 and reconnect tries; after five failures 10030.
+	// B6: with the server gone the connection drops: dialog 10022 and reconnect tries; after five failures 10030, whose OK
+	// goes back to the login and stops the message thread.
 	[Fact]
 	public void LostConnection_Shows10022_ThenAfterFiveFailedReconnects10030()
 	{
@@ -425,6 +426,10 @@ public class BattleTests
 			w.Server.Stop();
 			Assert.True(w.RunUntil(() => DialogController.mIns.ReconnectDialog.gameObject.activeInHierarchy, 20), w.Show());   // 10022
 			Assert.True(w.RunUntil(() => w.Shows(10030), 90), w.Show());   // tries at 1, 16, 31, 46 and 61 s
+			var old = MessageManger.mIns;
+			w.Confirm();
+			Assert.True(w.RunUntil(() => w.Game.Scene == "LoginScene", 20), w.Show());
+			Assert.False(old.threadRun, "the message thread runs on");
 		}
 	}
 }
