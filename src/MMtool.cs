@@ -179,7 +179,10 @@ public class MMtool
         {
             RewardController.mIns.RewardShow(DiamondEtc, GoldEtc, IronEtc, PowerEtc, listHeroOrMonsterAwardValue, soleID.ToString(), null, null);
 
-            LocalValue.mIns.ReapAndPay(GoldEtc, IronEtc, PowerEtc, DiamondEtc);
+            if (addMoney)
+            {
+                LocalValue.mIns.ReapAndPay(GoldEtc, IronEtc, PowerEtc, DiamondEtc);
+            }
         }
     }
 

@@ -193,6 +193,8 @@ public class ItemsAndSettingsTests
 		{
 			Assert.True(w.RunUntil(() => LocalValue.mIns.ore == 250, 5), LocalValue.mIns.ore + " " + Errors());
 			Assert.Equal(250, w.Player.Iron);
+			w.Run(4);   // the bonus shows 3 s into the map; the login's resources hold it already
+			Assert.Equal(250, LocalValue.mIns.ore);
 			Assert.True(w.RunUntil(() => w.Show().Contains("Notice/uiGridObj/NoticeItem"), 3), w.Show());   // the day's first login: the mail
 
 			var shield = TopInfoController.mIns.labelShiledTime;

@@ -163,6 +163,7 @@ namespace GameServer
 			if (p == null) return Msg(NoSuchUser);
 			if (password != p.Password && password != p.Token) return Msg(WrongPassword);
 			Settle(p);
+			PayBonus(p, false);
 			return LoginAnswer(p);
 		}
 
@@ -379,15 +380,20 @@ namespace GameServer
 				"soilNum", p.Open.Count,
 				"tutorial", Arr(p.Tutorial.Select(t => (object)D("id", t.Key, "status", t.Value))),
 				"protectCD", Arr(p.ProtectCD.Where(c => c.Value > now).Select(c => (object)D("id", c.Key, "time", Left(c.Value, now)))),
-				"bonus", Arr(PayBonus(p)));
+				"bonus", Arr(PayBonus(p, true)));
 		}
 
-		static List<object> PayBonus(Player p)
+		// Pays the rewards not yet paid (the login reports them in its resources: the game doesn't add them again); when list,
+		// hands them all over for GetInitTab's "bonus" and forgets them.
+		static List<object> PayBonus(Player p, bool list)
 		{
-			List<object> paid = p.Bonus.Cast<object>().ToList();
 			Func<Dictionary<string, object>, string, int> n = (b, k) => b.TryGetValue(k, out object v) ? Convert.ToInt32(v) : 0;
-			foreach (Dictionary<string, object> b in p.Bonus) p.Add(n(b, "GoldEtc"), n(b, "IronEtc"), n(b, "PowerEtc"), n(b, "DiamondEtc"));
+			foreach (Dictionary<string, object> b in p.Bonus.Skip(p.BonusPaid)) p.Add(n(b, "GoldEtc"), n(b, "IronEtc"), n(b, "PowerEtc"), n(b, "DiamondEtc"));
+			p.BonusPaid = p.Bonus.Count;
+			if (!list) return null;
+			List<object> paid = p.Bonus.Cast<object>().ToList();
 			p.Bonus.Clear();
+			p.BonusPaid = 0;
 			return paid;
 		}
 

@@ -91,8 +91,10 @@ namespace GameServer
 		public Dictionary<int, Production> Productions = new Dictionary<int, Production>();
 		public Dictionary<int, double> TeamsOut = new Dictionary<int, double>();   // team -> return time
 		public HashSet<int> GiftsTaken = new HashSet<int>();
-		/// <summary>Rewards ({GoldEtc, IronEtc, PowerEtc, DiamondEtc}) paid on the next file/GetInitTab ("bonus").</summary>
+		/// <summary>Rewards ({GoldEtc, IronEtc, PowerEtc, DiamondEtc}) paid at the next user/login, in the resources it reports, and
+		/// listed by the file/GetInitTab after it ("bonus"); BonusPaid of them are paid.</summary>
 		public List<Dictionary<string, object>> Bonus = new List<Dictionary<string, object>>();
+		public int BonusPaid;
 		public Dictionary<int, double> ProtectCD = new Dictionary<int, double>();
 		/// <summary>Tutorial missions the player has reached: id -> status (1 new, 2 running, 3 complete).</summary>
 		public Dictionary<int, int> Tutorial = new Dictionary<int, int>();
