@@ -39,7 +39,7 @@ public class VersionController : MonoBehaviour
             return;
         }
 
-        filename = Application.persistentDataPath + filename_android;
+        filename = Application.persistentDataPath + "/" + filename_android;
         print(filename);
         AndroidJNI.AttachCurrentThread();
         androidClass = new AndroidJavaClass("com.zalsanix.installapk.HP_MainActivity");

@@ -140,14 +140,16 @@ public class LoginSceneTests
 			w.Server.Game.Version = "1.0.1";
 			w.Server.Game.Apk = new byte[3000];
 			new System.Random(8).NextBytes(w.Server.Game.Apk);
-			File.Delete(Application.persistentDataPath + GameServer.Game.ApkName);
+			string apk = Path.Combine(Application.persistentDataPath, GameServer.Game.ApkName);   // in the game's folder
+			File.Delete(apk);
 			w.Server.Start(0, 0);
 			w.Settings.Platform = RuntimePlatform.Android;
 			w.StartGame();
 			Assert.True(w.RunUntil(() => AndroidJavaObject.lastStaticCall != null, 30), w.Show());
 
 			Assert.EndsWith(".InstallApk", AndroidJavaObject.lastStaticCall);
-			Assert.Equal(w.Server.Game.Apk, File.ReadAllBytes((string)AndroidJavaObject.lastStaticArgs[0]));
+			Assert.Equal(apk, AndroidJavaObject.lastStaticArgs[0]);
+			Assert.Equal(w.Server.Game.Apk, File.ReadAllBytes(apk));
 			var vc = UnityEngine.Object.FindObjectOfType<VersionController>();
 			Assert.True(vc.goProgress.activeSelf);
 			Assert.Equal(1f, vc.uiSlider.value);
