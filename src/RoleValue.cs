@@ -647,9 +647,9 @@ public class OperateRecipe
     public string ProductIcon;
     public string BuffAdd;//产出道具  buffid|持续时间   10024|10,1011|12   1012|15
 
-    public PropItem GetCopy()
+    public OperateRecipe GetCopy()
     {
-        return (PropItem)MemberwiseClone();
+        return (OperateRecipe)MemberwiseClone();
     }
 }
 
