@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Pathfinding.Serialization.JsonFx;
+using System.Globalization;
 
 public class LocalData : MonoBehaviour
 {
@@ -443,13 +444,13 @@ public class LocalData : MonoBehaviour
 						string[] nArray = array [i] ["value"].ToString ().Split (new char[]{ ',' });
 						for(int j = 0; j < nArray.Length; j++)
 						{
-							diamondperTransform.Add(float.Parse(nArray[j]));
+							diamondperTransform.Add(float.Parse(nArray[j], CultureInfo.InvariantCulture));
 						}
 					} else if (array [i] ["key"].ToString () == "cdtime") {
 						string[] nArray = array [i] ["value"].ToString ().Split (new char[]{ ',' });
 						for(int j = 0; j < nArray.Length; j++)
 						{
-							diamondperTimeTransform.Add(float.Parse(nArray[j]));
+							diamondperTimeTransform.Add(float.Parse(nArray[j], CultureInfo.InvariantCulture));
 						}
 					} else if (array [i] ["key"].ToString () == "BuildingDig") {
 						string[] nArray = array [i] ["value"].ToString ().Split (new char[]{ ',' });
