@@ -70,7 +70,7 @@ public class DatagramTests
 		try
 		{
 			ClicentNet net = new GameObject("net").AddComponent<ClicentNet>();
-			net.address = "127.0.0.1";
+			net.address = IPAddress.Loopback.ToString();
 			net.prot = ((IPEndPoint)listener.LocalEndpoint).Port;
 			Assert.True(net.Connect());
 			string[] sent = { new string('a', 1017), "b", new string('c', 3000) };
