@@ -363,7 +363,7 @@ public class BaseAI : MonoBehaviour {
 					//傷害反射
 					if(skill.SkillTarget==1&&skill.SkillRangeType==0){
 						if(battleInfo.role.RoleRange<=1){
-							float bai = battleInfo.BuffChangeProperty(PropertyTpye.RoleAgainst,battleInfo.role.RoleAgainst);
+							float bai = bt.BuffChangeProperty(PropertyTpye.RoleAgainst,bt.role.RoleAgainst);
 							if (bai > 0) {			
 								battleInfo.AddHP((int)(bai*damage),null);							
 							}
@@ -515,7 +515,7 @@ public class BaseAI : MonoBehaviour {
 				damage = (int)((skatk - dfdef) * (100 + _attacker.BuffChangeProperty(PropertyTpye.RoleDamageRate,_attacker.role.RoleDamageRate) + _skill.SkillRate) / 100f  * criticalRate * (100-_defencer.BuffChangeProperty(PropertyTpye.RoleDamageReduce,_defencer.role.RoleDamageReduce)) / 100f + _attacker.BuffChangeProperty(PropertyTpye.RoleSpecialDamage,_attacker.role.RoleSpecialDamage));
 			}
 			
-			if(isInvincible&&damage>0 || _defencer.isTrap) {
+			if(_defencer.baseAI.isInvincible&&damage>0 || _defencer.isTrap) {
 				return 0;
 			}
 			//伤害目标值
@@ -563,7 +563,9 @@ public class BaseAI : MonoBehaviour {
 				targetParent = transform;
 				particalObject.transform.parent = targetParent;
 				particalObject.transform.localPosition = Vector3.zero;
-				particalObject.transform.localEulerAngles = new Vector3(0,0,360-MonsterPath.CheckTurn(transform.localPosition,attackTarget.transform.localPosition));
+				if(attackTarget!=null){
+					particalObject.transform.localEulerAngles = new Vector3(0,0,360-MonsterPath.CheckTurn(transform.localPosition,attackTarget.transform.localPosition));
+				}
 				particalObject.transform.parent = null;
 			}else
 			if(pType==ParticalType.World){

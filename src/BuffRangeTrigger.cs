@@ -82,6 +82,11 @@ public class BuffRangeTrigger : MonoBehaviour
 			BattleInfo monster=other.transform.parent.GetComponent<BattleInfo>();
 			if(monster)
 			{
+				if(battleInfo.monsterTrigger==null)
+				{
+					return;
+				}
+
 				bool isEnemy=BaseAI.CheckIsEnemy(battleInfo.monsterTrigger.tag,monster.monsterTrigger.tag);
 				foreach(BuffInfo info in buffs)
 				{

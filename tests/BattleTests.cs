@@ -427,4 +427,48 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => w.Shows(10030), 90), w.Show());   // tries at 1, 16, 31, 46 and 61 s
 		}
 	}
+
+	// Issue 31: units, bullets and buffs
+
+	// A melee hit (BaseAI) and an aura (BuffRangeTrigger): an aura whose owner is new in the battle, its own trigger not yet
+	// made, lets a unit leave its range; an invincible defender takes no damage while an invincible attacker still deals it;
+	// the hit's second effect lands on a defender with no target of its own, and the defender's reflect sends the blow back.
+	[Fact]
+	public void MeleeHit_TheDefendersInvincibilityAndReflect_AndUnitsWithoutTheirOwnTarget()
+	{
+		using (var w = TestWorld.Start(p => p.Heroes.Values.First().Level = 10))
+		{
+			var defender = Register(w, "d");
+			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+			AttackOffline(w);
+			var bc = BattleController.mIns;
+			UICamera.Tap(bc.buttonBattle.gameObject);
+			var (hero, mine) = (bc.heros.Single(), bc.mineBattleInfo.Single());
+			Assert.Null(hero.battleInfo.monsterTrigger);
+			var aura = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Battle/BuffRangeTrigger"))).GetComponent<BuffRangeTrigger>();
+			aura.Initial(LocalData.mIns.skill.First(s => s.SkillID == 20002), hero.battleInfo);
+			aura.OnTriggerExit(mine.monsterTrigger.sphereColloder);
+			w.Game.Step(3);
+
+			var skill = hero.battleInfo.normalSkill;
+			mine.baseAI.isInvincible = true;
+			Assert.Equal(0, hero.CaculatDamage(hero.battleInfo, mine, skill));
+			mine.baseAI.isInvincible = false;
+			hero.isInvincible = true;
+			Assert.True(hero.CaculatDamage(hero.battleInfo, mine, skill) < 0);
+			hero.isInvincible = false;
+
+			Resources.RegisterPrefab("Skill Particals/hit31", () => new GameObject("hit31"));
+			skill.HitEffect2 = "hit31";
+			hero.battleInfo.role.RoleRange = 1;   // melee
+			mine.role.RoleAgainst = 1;            // reflects the whole blow
+			Assert.Null(mine.baseAI.attackTarget);
+			hero.skill = skill;
+			hero.attackTarget = hero.damageTarget = mine;
+			hero.hitTargets.Clear();
+			int heroHp = hero.battleInfo.hp, mineHp = mine.hp;
+			hero.IAttack();
+			Assert.True(mine.hp < mineHp && hero.battleInfo.hp < heroHp, mineHp + " " + mine.hp + " " + heroHp + " " + hero.battleInfo.hp);
+		}
+	}
 }
