@@ -506,7 +506,7 @@ public class BattleInfo : MonoBehaviour {
 	public static int BuffChangeProperty(PropertyTpye pt,float origin,RoleValue rv,int bf){
 		
 		
-		float rel = 0;
+		float rel = origin;
 		
 		BuffInfo bi = LocalData.mIns.buff.Find(p=>p.BuffID == bf);
 		

@@ -17,6 +17,8 @@ public class Bullet : MonoBehaviour
 
 	private BattleInfo attacker;
 
+	private string attackerTag;
+
 	private Skill skill;
 
 	private Vector3 lastVector3=Vector3.zero;
@@ -27,6 +29,7 @@ public class Bullet : MonoBehaviour
 		transform.position=shoot.position+new Vector3(0,0,-50);
 		damage=_damage;
 		attacker=_attacker;
+		attackerTag=_attacker.monsterTrigger.transform.tag;
 		skill=s;
 		
 		GameObject bullet=null;
@@ -59,7 +62,7 @@ public class Bullet : MonoBehaviour
 		{
 			if(monster==null)
 			{
-				return;
+				continue;
 			}
 			if(!monster.isDead)
 			{
@@ -85,7 +88,7 @@ public class Bullet : MonoBehaviour
 			}
 		}
 
-		if(skill.HitEffect3!="-1")
+		if(skill.HitEffect3!="-1" && target!=null)
 		{
 			target.baseAI.AddEffect(skill.HitEffect3,ParticalType.World,true);
 		}
@@ -109,7 +112,7 @@ public class Bullet : MonoBehaviour
 
 				foreach(Collider cl in colliders)
 				{						
-					if(cl.transform.parent!=null && BaseAI.CheckIsEnemy(attacker.monsterTrigger.transform.tag,cl.transform.tag))
+					if(cl.transform.parent!=null && BaseAI.CheckIsEnemy(attackerTag,cl.transform.tag))
 					{
 						if(s.SkillRangeAngle==360)
 						{

@@ -90,11 +90,15 @@ public class Monster : MonoBehaviour
 		if(myRenderer)
 		{
 			myRenderer.materials[0].shader=Shader.Find("Transparent/Diffuse");
-			iTween.ValueTo(gameObject,iTween.Hash("from",255,"to",0,"time",1,"onupdate","OnMaterialUpdate","oncomplete","OnDeadComplete"));
+			iTween.ValueTo(gameObject,iTween.Hash("from",255f,"to",0f,"time",1,"onupdate","OnMaterialUpdate","oncomplete","OnDeadComplete"));
+		}
+		else
+		{
+			OnDeadComplete();
 		}
 	}
 
-	void OnMaterialUpdate(int v)
+	void OnMaterialUpdate(float v)
 	{
 		myRenderer.materials[0].color=new Color32(255,255,255,(byte)v);
 	}
