@@ -172,6 +172,7 @@ public class BattleBeforeController : MonoBehaviour {
 			HeroGoController.mIns.Show(rvList);
 		} else {
 			Debug.LogError("该Team无角色"+ts.teamID);
+			return;
 		}
 
 		ts.teamValue.timeLeft = float.Parse(LocalData.mIns.configTransform["ReturnHour"].ToString());

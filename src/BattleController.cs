@@ -169,6 +169,7 @@ public class BattleController : MonoBehaviour {
 			labelTime.gameObject.SetActive(true);
 
 			deadHeroCount = 0;
+			battleTime = TimeSpan.FromSeconds(LocalData.mIns.config.WarTime);
 			labelTime.text = battleTime.ToString().Substring(3,5);
 			InvokeRepeating("TimePass",1.0f,1.0f);
 
@@ -352,7 +353,7 @@ public class BattleController : MonoBehaviour {
 
 			}
 
-			if(bi.hp <= 0){
+			if(bi!=null && bi.buildComponent != null && bi.buildComponent.mBuildingInfo!=null && bi.hp <= 0){
 				destroyBuildingCount ++;
 				point+=bi.buildComponent.mBuildingInfo.BuildingPiont;
 			}

@@ -473,6 +473,7 @@ public class BattleManager : MonoBehaviour
             else
             {
                 AnalyzeMapInfo(val);
+                attackerJson = val;
                 DialogController.mIns.DialogControllerShow(10115, FightMonster, Surrender);
             }
         });

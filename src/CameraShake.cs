@@ -86,7 +86,7 @@ public class CameraShake : MonoBehaviour {
 			if(count>=3)//防止死循环
 		 		break;
 		}
-		if(count == 3)
+		if(v.y >= 0)
 		{
 			return Vector3.zero;
 		}

@@ -37,6 +37,7 @@ public class FighterPath : MonsterPath
 
 	public void FindTarget(int posX,int posY,int range)
 	{
+		list.Clear();
 		list.Add(1);
 		list.Add(2);
 		list.Add(3);

@@ -281,11 +281,13 @@ public class MonsterAI : BaseAI
                 yield return new WaitForSeconds(finalAttackRate);
             }
         }
+        isAttackEnd = true;
         monsterState = MonsterState.Wait;
     }
     public void StopAttack()
     {
         StopCoroutine("BeginAttack");
+        isAttackEnd = true;
     }
     #endregion
 

@@ -14,7 +14,8 @@ public class RotaByDirection : MonoBehaviour
         if (Time.time - lastTime > interval)
         {
             Vector3 dir = transform.position - lastPosition;
-            transform.rotation = Quaternion.LookRotation(dir.normalized, Vector3.forward);
+            if (dir != Vector3.zero)
+                transform.rotation = Quaternion.LookRotation(dir.normalized, Vector3.forward);
             lastTime = Time.time;
             lastPosition = transform.position;
         }

@@ -35,7 +35,7 @@ public class UnitCreep : MonoBehaviour
 
         set
         {
-            if (value != _roleState)
+            if (value != _roleState || value == RoleState.Attack)
             {
                 _roleState = value;
                 if (_roleState == RoleState.Dead)
@@ -191,7 +191,7 @@ public class UnitCreep : MonoBehaviour
             }
 
             Vector3 direction = moveTarget.transform.position - this.transform.position;
-            transform.Translate(direction * moveSpeed * Time.deltaTime);
+            transform.Translate(direction * moveSpeed * Time.deltaTime, Space.World);
 
             //旋转
             Quaternion targetQuaternion = Quaternion.LookRotation(direction);
@@ -213,7 +213,7 @@ public class UnitCreep : MonoBehaviour
 
             Debug.Log("roleState:RoleState.Patrol");
             Vector3 direction = patrolTargets[patrolTargetIndex] - this.transform.position;
-            transform.Translate(direction * moveSpeed * Time.deltaTime);
+            transform.Translate(direction * moveSpeed * Time.deltaTime, Space.World);
 
             //旋转
             Quaternion targetQuaternion = Quaternion.LookRotation(direction);

@@ -159,7 +159,7 @@ public class BattleTests
 			int friendSp = friend.Heroes.Values.First().Sp, vitality = LocalValue.mIns.roleValue[0].Vitality;
 			AttackOffline(w, x => Hire(x));
 			var (bc, battleMap) = (BattleController.mIns, MapController.mIns);
-			bc.battleTime = TimeSpan.FromSeconds(2);
+			LocalData.mIns.config.WarTime = 2;
 			Tap(w, bc.buttonBattle);
 			Assert.Equal(2, bc.heros.Count);
 			int left = vitality - LocalData.mIns.config.Healthcon;
@@ -407,7 +407,7 @@ public class BattleTests
 			Register(w, "d");
 			AttackOffline(w);
 			var bc = BattleController.mIns;
-			bc.battleTime = TimeSpan.FromSeconds(2);
+			LocalData.mIns.config.WarTime = 2;
 			Tap(w, bc.buttonBattle);
 			Assert.True(w.RunUntil(() => bc.isGameOver, 20), w.Show());
 			Assert.True(w.RunUntil(() => w.Player.Fights == 1), w.Show());
@@ -426,5 +426,75 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => DialogController.mIns.ReconnectDialog.gameObject.activeInHierarchy, 20), w.Show());   // 10022
 			Assert.True(w.RunUntil(() => w.Shows(10030), 90), w.Show());   // tries at 1, 16, 31, 46 and 61 s
 		}
+	}
+
+	// Issue 31: battle flow
+	// A won battle: the hero's attack has ended (isAttackEnd, what a tower is told), and a battle begun again on the
+	// same screen has config WarTime in full, not the time the last one left.
+	[Fact]
+	public void WonBattle_TheAttackEnds_TheNextBattleHasTheFullTime()
+	{
+		using (var w = TestWorld.Start(p => p.Heroes.Values.First().Level = 10))
+		{
+			var defender = Register(w, "d");
+			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+			AttackOffline(w);
+			var bc = BattleController.mIns;
+			Tap(w, bc.buttonBattle);
+			var hero = bc.heros.Single();
+			Assert.True(w.RunUntil(() => bc.isGameOver, 60), w.Show());
+			Assert.True(hero.isAttackEnd);
+			bc.BeginClick();
+			Assert.Equal(TimeSpan.FromSeconds(LocalData.mIns.config.WarTime), bc.battleTime);
+		}
+	}
+
+	// J36: giving up to a dig's monster raid loses the share fight/giveUp takes on the server (the own base's level).
+	[Fact]
+	public void MonsterRaid_SurrenderLosesTheServersShare()
+	{
+		using (var w = TestWorld.Start(p => p.Gold = 1000))
+		{
+			BattleManager.mIns.BeAttackByMonster(null);
+			Assert.True(w.RunUntil(() => w.Shows(10115), 10), w.Show());
+			UICamera.Tap(OpenDialog().cancelButton.gameObject);
+			Assert.True(w.RunUntil(() => w.Player.Gold < 1000), w.Show());
+			w.Game.Step(2);
+			Assert.Equal(w.Player.Gold, LocalValue.mIns.gold);
+		}
+	}
+
+	// A creep (UnitCreep) attacks the enemies in its alert range one at a time, the nearest first: two within its attack
+	// range where it stands, then it walks to the third.
+	[Fact]
+	public void Creep_AttacksTheNextEnemyInRange_ThenWalksToTheLast()
+	{
+		PlayerLoop.Reset();
+		try
+		{
+			new GameObject("creep").AddComponent<UnitCreep>();
+			GameObject Enemy(Vector3 at) { var go = new GameObject("enemy") { layer = 1 }; go.AddComponent<SphereCollider>(); go.transform.position = at; return go; }
+			var (near, next, far) = (Enemy(new Vector3(1, 0, 0)), Enemy(new Vector3(0, 0, 2)), Enemy(new Vector3(0, 0, -4)));
+			Assert.True(PlayerLoop.RunUntil(() => near == null, 15));
+			Assert.True(PlayerLoop.RunUntil(() => next == null, 15));
+			Assert.True(PlayerLoop.RunUntil(() => far == null, 15));
+		}
+		finally { PlayerLoop.Reset(); }
+	}
+
+	// B13: an arrow (RotaByDirection) that stops keeps the direction it last moved in.
+	[Fact]
+	public void Arrow_StandingStill_KeepsItsDirection()
+	{
+		PlayerLoop.Reset();
+		try
+		{
+			var arrow = new GameObject("arrow").AddComponent<RotaByDirection>();
+			for (int i = 0; i < 10; i++) { arrow.transform.position += new Vector3(1, 1, 0); PlayerLoop.Step(); }
+			var facing = arrow.transform.rotation;
+			PlayerLoop.Run(1);
+			Assert.Equal(facing, arrow.transform.rotation);
+		}
+		finally { PlayerLoop.Reset(); }
 	}
 }
