@@ -212,8 +212,10 @@ public class HatchController: BaseAnimation
 						} else if (mm.ContainsKey("Time"))
 						{
 							// A "Time" reply overwrites the stored remaining time with the
-							// server's figure.
+							// server's figure, counted from now, and the countdown runs again.
 							LocalEgg.RemainUpgradeTime = (int)mm["Time"];
+							LocalEgg.recodUpgradeTime = (int)Time.realtimeSinceStartup;
+							InvokeRepeating("UpdateTime", 0f, 1f);
 						}
 					});
 
@@ -225,10 +227,10 @@ public class HatchController: BaseAnimation
 
 	public void FastHatch()
 	{
-		// The gem price comes from DiamonCost of RemainUpgradeTime; the dialog shows that price,
-		// and confirming it calls SpeedUpCallBack.
-		if (LocalValue.mIns.GemCanBuyWithDialog(LocalValue.mIns.DiamonCost(LocalEgg.RemainUpgradeTime)))
-			DialogController.mIns.DialogControllerShow(10015, SpeedUpCallBack, null, null, LocalValue.mIns.DiamonCost(LocalEgg.RemainUpgradeTime), ItemType.Gem);
+		// The gem price comes from DiamonCost of the time left (isUpgrading); the dialog shows that
+		// price, and confirming it calls SpeedUpCallBack.
+		if (LocalValue.mIns.GemCanBuyWithDialog(LocalValue.mIns.DiamonCost((int)isUpgrading(LocalEgg))))
+			DialogController.mIns.DialogControllerShow(10015, SpeedUpCallBack, null, null, LocalValue.mIns.DiamonCost((int)isUpgrading(LocalEgg)), ItemType.Gem);
 	}
 
 	public void EggFullLevel()
@@ -252,13 +254,14 @@ public class HatchController: BaseAnimation
 
 	public void SpeedUpCallBack(Hashtable hashtable)
 	{
-		// Stops the countdown so it cannot send its own finish request alongside fastFinish.
+		// Stops the countdown so it cannot send its own finish request alongside fastFinish; a
+		// refused fastFinish starts it again.
 		CancelInvoke("UpdateTime");
 
 		Hashtable ParamsTable = new Hashtable();
 		ParamsTable.Add("userid", LocalValue.mIns.playerID);
 		ParamsTable.Add("id", LocalEgg.buildID);
-		ParamsTable.Add("diamond", LocalValue.mIns.DiamonCost(LocalEgg.RemainUpgradeTime));
+		ParamsTable.Add("diamond", LocalValue.mIns.DiamonCost((int)isUpgrading(LocalEgg)));
 
 		WebServer.mIns.LoadDBCode("build", "fastFinish", ParamsTable, (string val) =>
 				{
@@ -269,12 +272,13 @@ public class HatchController: BaseAnimation
 						if (msgid != "200")
 						{
 							DialogController.mIns.DialogControllerShow(msgid);
+							InvokeRepeating("UpdateTime", 0f, 1f);
 						} else
 						{
 							// Charged before LocalEgg is replaced, so the gem cost is taken from
 							// the upgrading egg's remaining time and not from the next-level
 							// record.
-							LocalValue.mIns.ReapAndPay(0, 0, 0, -LocalValue.mIns.DiamonCost(LocalEgg.RemainUpgradeTime));
+							LocalValue.mIns.ReapAndPay(0, 0, 0, -LocalValue.mIns.DiamonCost((int)isUpgrading(LocalEgg)));
 							BuildingInfo rb = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == LocalEgg.BuildingRequire).getCopy();
 							rb.buildID = LocalEgg.buildID;
 							LocalEgg = rb;

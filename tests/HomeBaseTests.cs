@@ -457,10 +457,11 @@ public class HomeBaseTests
 
 			hc.Hatach();
 			Assert.True(w.RunUntil(() => hc.LocalEgg.RemainUpgradeTime > 0), w.Show());
+			w.Run(65);      // 55 of the 120 s left: the speed-up costs 1 gem (all 120 s would cost 2)
 			hc.FastHatch();
 			w.Confirm();
 			Assert.True(w.RunUntil(() => hc.LocalEgg.BuildingID == 11003, 5), w.Show());
-			Assert.True(LocalValue.mIns.gem < 500);
+			Assert.Equal(499, LocalValue.mIns.gem);
 			Assert.True(w.RunUntil(() => Of(w.Player, 11003) != null && w.Player.Diamond == LocalValue.mIns.gem), w.Show());
 			int monsters = w.Player.Monsters.Count;   // J15 in the same session: the full egg's monster comes out onto the map
 			hatchery.Click(null);
