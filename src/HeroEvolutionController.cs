@@ -322,6 +322,11 @@ public class HeroEvolutionController : MonoBehaviour
             labelConsumResource.transform.localPosition = new Vector3(labelConsumResourcePosition.x - delta * 4, labelConsumResourcePosition.y, labelConsumResourcePosition.z);
             spriteConsumResource.transform.localPosition = new Vector3(spriteConsumResourcePosition.x - delta * 4, spriteConsumResourcePosition.y, spriteConsumResourcePosition.z);
         }
+        else
+        {
+            labelConsumResource.transform.localPosition = labelConsumResourcePosition;
+            spriteConsumResource.transform.localPosition = spriteConsumResourcePosition;
+        }
 
         return isResourceToMeet;
     }
@@ -377,6 +382,7 @@ public class HeroEvolutionController : MonoBehaviour
                 string s = dicatt["msgid"].ToString();
                 if (s != "200")
                 {
+                    isEvolution = false;
                     DialogController.mIns.DialogControllerShow(s, null, null, null, 0, ItemType.Gem);
                     return;
                 }
@@ -389,6 +395,10 @@ public class HeroEvolutionController : MonoBehaviour
 
                 StartCoroutine(AfterEvolution());
 
+            }
+            else
+            {
+                isEvolution = false;
             }
         });
     }

@@ -96,6 +96,9 @@ public class HeroInfo : MonoBehaviour {
           front.enabled = true;
           battling.enabled = true;
         }
+      } else if (front != null && battling != null) {
+        front.enabled = false;
+        battling.enabled = false;
       }
 
       int i = rv.SkillLevel;

@@ -46,6 +46,10 @@ public class HeroInfoShowController : MonoBehaviour
 								labelSkillName.text = MLocalization.instance.Get (skill.SkillName);
 								labelSkillDescript.text = MLocalization.instance.Get (skill.SkillDescription);
 						}
+						else {
+								labelSkillName.text = string.Empty;
+								labelSkillDescript.text = string.Empty;
+						}
 						labelDamage.text = ro.Atk (rv.Level).ToString ();
 						labelHP.text = ro.Hp (rv.Level).ToString ();
 				}

@@ -107,10 +107,16 @@ public class HeroStorageListManage : MonoBehaviour
 	private void ShowStorage()
 	{
 		isAscendingSort = false;
-		popupList.value = MLocalization.instance.Get("ui_monster_10032");
+		popupList.value = "ui_monster_10032";
 		bool firstToggle = true;
 		gameObject.SetActive(true);
 		storageGrid.transform.parent.gameObject.SetActive(true);
+		// The items of an earlier opening go first, so each opening shows one set.
+		for (int i = 0; i < storageGrid.transform.childCount; i++)
+		{
+			storageGrid.transform.GetChild(i).gameObject.SetActive(false);
+			Destroy(storageGrid.transform.GetChild(i).gameObject);
+		}
 		// Example: 3 heroes produce 3 hero items plus 7 blanks; 12 heroes produce 12 items and no
 		// blanks.
 		heroCount = LocalValue.mIns.roleValue.Count;

@@ -104,7 +104,7 @@ public class HeroUpgradeController : MonoBehaviour
 
         RoleGrowing rg = LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == rlMainHero.RoleExpType && p.RoleLevel == rvMainHero.Level);
         DungeonCore dc = LocalData.mIns.dungeonCore.Find(p => p.DungeonLevel == LocalValue.mIns.heartBuilding.BuildingLevel);
-        if (rvMainHero.Level > rlMainHero.RoleLevelMax)
+        if (rvMainHero.Level >= rlMainHero.RoleLevelMax)
         {
             labelMaxLevelHint.text = MLocalization.instance.Get("ui_laboratory_10016");
             canUpgrade = false;

@@ -122,6 +122,7 @@ public class HeroTests
 			p.TeamsOut[1] = 1e6;     // back in about 11 days of the server clock
 			p.Heroes[900001] = new GameServer.Hero { OwnID = 900001, RoleID = 201, Level = 5, Sp = 10 };
 			p.Heroes[900002] = new GameServer.Hero { OwnID = 900002, RoleID = 201, Level = 1, Sp = 10 };
+			p.Heroes[900003] = new GameServer.Hero { OwnID = 900003, RoleID = 201, Level = 10, Sp = 10 };   // RoleLevelMax 10
 		}))
 		{
 			var lv = LocalValue.mIns;
@@ -151,8 +152,32 @@ public class HeroTests
 			Assert.Equal("", up.labelMaxLevelHint.text);
 			UICamera.Tap(up.buttonUpgrade.gameObject);
 			w.Run(1);
-			Assert.True(w.Player.Heroes.Values.All(h => h.Level == (h.OwnID == 900001 ? 5 : 1)));
+			Assert.True(w.Player.Heroes.Values.All(h => h.Level == (h.OwnID == 900001 ? 5 : h.OwnID == 900003 ? 10 : 1)));
+
+			UICamera.Tap(up.buttonReturn.gameObject);    // a hero at its role's top level: no next level shown
+			w.Run(1);
+			SelectHero(w, lv.roleValue.First(r => r.ID == "900003"));
+			UICamera.Tap(grid.compInfoButton[13].button.gameObject);
+			w.Run(0.5f);
+			Assert.Equal(MLocalization.instance.Get("ui_laboratory_10016"), up.labelMaxLevelHint.text);
+			Assert.False(up.labelUpgradedHP.gameObject.activeSelf);
 			Assert.True(Errors() == "", Errors());
+		}
+	}
+
+	// The hero castle opened a second time holds one item a hero (with blanks to ten); the sort popup's choice when it
+	// opens, rank, puts the higher-ranked hero (203, rank 3) before the new account's (201, rank 1).
+	[Fact]
+	public void J27_HeroCastleReopened_OneItemAHero_SortedByRank()
+	{
+		using (var w = TestWorld.Start(p => p.Heroes[900001] = new GameServer.Hero { OwnID = 900001, RoleID = 203, Level = 1, Sp = 10 }))
+		{
+			w.Do("call HeroStorageListManage.Show", "wait 1", "call HeroStorageListManage.Close", "wait 2", "call HeroStorageListManage.Show", "wait 1");
+			var items = HeroStorageListManage.mIns.storageGrid.GetComponentsInChildren<HeroItem>();
+			Assert.Equal(10, items.Length);
+			w.Do("call HeroStorageListManage.SetCurrentSelection", "wait 0.5");   // what the popup's change calls
+			var x = items.Where(i => i.rv != null).ToDictionary(i => i.rv.ID, i => i.transform.localPosition.x);
+			Assert.True(x["900001"] < x[LocalValue.mIns.roleValue[0].ID], string.Join(", ", x));
 		}
 	}
 
