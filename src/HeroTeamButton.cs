@@ -94,6 +94,9 @@ public class HeroTeamButton : MonoBehaviour
         if (teamValue != null && timeSpan.TotalSeconds > 0)
         {
             showFight.gameObject.SetActive(true);
+            // The popup whose countdown this button ran is hidden with it.
+            if (IsInvoking("UpdateFightPopTime"))
+                fightPop.Hide();
             CancelInvoke("UpdateFightPopTime");
             CancelInvoke("QuietUpdateFightPopTime");
             InvokeRepeating("QuietUpdateFightPopTime", 0, 1f);

@@ -79,14 +79,26 @@ public class HireController : MonoBehaviour
 			{
 				LocalValue.mIns.friendList.Remove(item);
 			}
+			// Cards of an earlier opening still in the grid go; cards placed on a team sit in their
+			// slots and stay.
+			for (int j = 0; j < uigrid.transform.childCount; j++)
+			{
+				uigrid.transform.GetChild(j).gameObject.SetActive(false);
+				Object.Destroy(uigrid.transform.GetChild(j).gameObject);
+			}
 			tweenPosition.PlayForward();
 			FriendInfo[] array = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<FriendInfo[]>(val);
 			for (int i = 0; i < array.Length; i++)
 			{
-				// Only the first five friends become cards, with Position numbered 1 to 5.
+				// Only the first five friends can become cards, with Position numbered 1 to 5.
 				if (i >= 5)
 				{
 					break;
+				}
+				// A friend kept on a team has its entry and card already.
+				if (LocalValue.mIns.friendList.Exists((RoleValue p) => p.ID == array[i].Ownid))
+				{
+					continue;
 				}
 				RoleValue roleValue = new RoleValue();
 				roleValue.TypeID = array[i].RoleID;

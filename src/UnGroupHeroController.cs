@@ -56,6 +56,12 @@ public class UnGroupHeroController : MonoBehaviour {
 		body.SetActive(true);
 		tweener.PlayForward();
 
+		for(int i = 0; i < uigrid.transform.childCount; i++)
+		{
+			uigrid.transform.GetChild(i).gameObject.SetActive(false);
+			Destroy(uigrid.transform.GetChild(i).gameObject);
+		}
+
 		unGroupList = LocalValue.mIns.roleValue.FindAll(p => p != null && p.Team == 0);
 
 		foreach(RoleValue _role in unGroupList)

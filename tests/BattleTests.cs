@@ -102,12 +102,13 @@ public class BattleTests
 			var h = p.Heroes.Values.First();
 			spare = new GameServer.Hero { OwnID = h.OwnID + 100000, RoleID = h.RoleID, Team = 0, Place = 0 };
 			p.Heroes[spare.OwnID] = spare;
+			p.Heroes[spare.OwnID + 1] = new GameServer.Hero { OwnID = spare.OwnID + 1, RoleID = h.RoleID };   // left out of the team
 		}))
 		{
 			OpenPreparation(w, false);
 			BattleBeforeController.mIns.ButtonRegroupClick();
 			w.Game.Step(2);
-			var card = UnGroupHeroController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Single();
+			var card = UnGroupHeroController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>().Single(c => c.roleValue.ID == spare.OwnID.ToString());
 			Tap(w, card);
 			Assert.Equal(1, card.roleValue.CacheTeam);
 			Assert.Equal(2, card.roleValue.Position);
@@ -116,6 +117,9 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => spare.Team == 1), w.Show());
 			Assert.Equal(2, spare.Place);
 			Assert.Equal(2, BattleBeforeController.mIns.GetTeamList(1).Count);
+			BattleBeforeController.mIns.ButtonRegroupClick();   // opened again: one card, the hero left out's
+			w.Game.Step(2);
+			Assert.Single(UnGroupHeroController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>());
 		}
 	}
 
@@ -125,6 +129,7 @@ public class BattleTests
 		using (var w = TestWorld.Start())
 		{
 			var friend = Register(w, "f");
+			var other = Register(w, "g");
 			OpenPreparation(w, false);
 			Tap(w, Team(2).toggle);   // a look at team 2, then team 1 is chosen again
 			Tap(w, Team(1).toggle);
@@ -134,6 +139,15 @@ public class BattleTests
 			Assert.Equal(1, card.roleValue.Team);
 			Assert.Contains(card.roleValue, LocalValue.mIns.friendList);
 			Assert.Contains(card.roleValue, BattleBeforeController.mIns.GetTeamList(1));
+
+			// opened again: the friend's hero kept on the team gets no second entry or card, the other friend's one card
+			string otherHero = other.Heroes.Keys.First().ToString();
+			var before = LocalValue.mIns.friendList.Single(r => r.ID == otherHero);
+			Tap(w, BattleBeforeController.mIns.buttonHire);
+			Assert.True(w.RunUntil(() => LocalValue.mIns.friendList.Exists(r => r.ID == otherHero && r != before)), w.Show());
+			w.Game.Step(2);
+			Assert.Single(LocalValue.mIns.friendList, r => r.ID == card.roleValue.ID);
+			Assert.Single(HireController.mIns.uigrid.GetComponentsInChildren<HeroPanShow>());
 		}
 	}
 
