@@ -301,6 +301,7 @@ public class MonsterUpgradePanelManager : MonsterUIBase
 
 		if (RGVip.RoleGold > 0) {
 			consumableRequired [i].icon.spriteName = "icon_gold";
+			consumableRequired [i].gameObject.SetActive(true);
 			consumableRequired [i].numRequired.text = RGVip.RoleGold.ToString ();
 
 			if (LocalValue.mIns.GoldCanBuy (RGVip.RoleGold)) {
@@ -314,6 +315,7 @@ public class MonsterUpgradePanelManager : MonsterUIBase
 		}
 		if (RGVip.RoleIron > 0) {
 			consumableRequired [i].icon.spriteName = "icon_iron";
+			consumableRequired [i].gameObject.SetActive(true);
 			consumableRequired [i].numRequired.text = RGVip.RoleIron.ToString ();
 
 			if (LocalValue.mIns.OreCanBuy (RGVip.RoleIron)) {
@@ -328,6 +330,7 @@ public class MonsterUpgradePanelManager : MonsterUIBase
 
 		if (RGVip.RoleMagic > 0) {
 			consumableRequired [i].icon.spriteName = "icon_magic";
+			consumableRequired [i].gameObject.SetActive(true);
 			consumableRequired [i].numRequired.text = RGVip.RoleMagic.ToString ();
 
 			if (LocalValue.mIns.SpringCanBuy (RGVip.RoleMagic)) {
@@ -342,6 +345,7 @@ public class MonsterUpgradePanelManager : MonsterUIBase
 
 		if (RGVip.RoleGem > 0) {
 			consumableRequired [i].icon.spriteName = "icon_gem";
+			consumableRequired [i].gameObject.SetActive(true);
 			consumableRequired [i].numRequired.text = RGVip.RoleGem.ToString ();
 			
 			if (LocalValue.mIns.GemCanBuy (RGVip.RoleGem)) {

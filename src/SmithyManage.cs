@@ -70,6 +70,10 @@ public class SmithyManage : OperateBase {
     }
 
     public void OperationRpe(){
+        for (int i = 0; i < recipeGrid.transform.childCount; i++) {
+            Destroy (recipeGrid.transform.GetChild (i).gameObject);
+        }
+        recipeGrid.transform.DetachChildren ();
         string[] productIds = mBuildingInfo.BuildinglistID.Split (',');
         int count = productIds.Length;
         for (int i = 0; i < count; i++) {

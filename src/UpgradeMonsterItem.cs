@@ -338,7 +338,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 		else if (this.heroItemType == HeroItemType.Storage)
 		{
 			BuffInfo buffInfo2 = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.mBuildingInfo.roleValue.passiveSkill);
-			if (buffInfo2 != null)
+			if (buffInfo2 != null && this.smithManage.highLightOperateRecipe != null)
 			{
 				if (buffInfo2.BuffBuildingtpye == -1 && buffInfo2.BuffListID == "-1")
 				{

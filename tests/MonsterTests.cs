@@ -208,6 +208,28 @@ public class MonsterTests
 		}
 	}
 
+	// a level whose growing row asks only gold hides the other cost slots; the next monster's iron cost shows again
+	[Fact]
+	public void J19_CostSlots_FollowEachMonstersCosts()
+	{
+		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 0f, 0), (Other, 101, 2, 0f, 0))))
+		{
+			var row = LocalData.mIns.RoleGrowingList.Find(g => g.ExpType == 1 && g.RoleLevel == 1);
+			row.RoleIron = row.RoleMagic = 0;
+			OpenFromPub(w, Target);
+			w.Do("call CompDetailGridContoller.MonsterUpgrade");
+			w.Run(0.5f);
+			var slots = MonsterUpgradePanelManager.mIns.consumableRequired;
+			Assert.False(slots[1].gameObject.activeSelf);
+			w.Do("call MonsterUpgradePanelManager.Hide", "wait 1");
+			Tap(w, Live<MonsterPubItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Other).OnClick);
+			w.Run(0.5f);
+			w.Do("call CompDetailGridContoller.MonsterUpgrade");
+			w.Run(0.5f);
+			Assert.Equal((true, "100"), (slots[1].gameObject.activeSelf, slots[1].numRequired.text));
+		}
+	}
+
 	// fed seven foods (10% hunger each) the monster is at 70%: the medicine panel opens instead, and the medicine empties it
 	[Fact]
 	public void J20_FedTo70PercentHunger_TheMedicineOpensTheUpgradeAgain()
@@ -275,6 +297,8 @@ public class MonsterTests
 				Assert.True(w.RunUntil(() => w.Player.Monsters[monster].BuildID == building), w.Show() + Errors());
 				Assert.Equal(building, Stored(monster).roleValue.homeID);
 				Assert.Equal(1, w.Player.Monsters[monster].Place);
+				if (work == SmithyManage.mIns)   // the swap lists the recipes anew, not beside the old ones
+					Assert.Equal(3, SmithyManage.mIns.recipeGrid.GetComponentsInChildren<RecipeItem>().Length);
 				w.Do("call " + panel + ".Close");
 				w.Run(0.5f);
 			}
@@ -309,6 +333,21 @@ public class MonsterTests
 			Assert.True(w.Shows(10029), w.Show());
 			Assert.Null(SmithyManage.mIns.upgradeMonsterItem[0].mBuildingInfo);
 			Assert.Equal(training, Stored(Target).roleValue.homeID);
+		}
+	}
+
+	// the heart's work panel lists the storage at once, no recipe highlighted: a monster with a mine buff is listed too
+	[Fact]
+	public void J22_HeartWorkPanel_ListsAMonsterWithABuff()
+	{
+		using (var w = TestWorld.Start(p => { Monsters(p, (Target, 101, 1, 0f, 0), (Other, 102, 1, 0f, 0)); p.Monsters[Target].Passive1 = 5001; }))
+		{
+			var heart = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.BuildingType == BuildType.Heart);
+			var panel = CompDetailGridContoller.mIns.mineralWorkManage;
+			panel.ShowHeart(ref heart);
+			w.Run(1);
+			Assert.True(Errors() == "", Errors());
+			Assert.Equal(2, panel.grid.GetComponentsInChildren<SmithyMonsterItem>().Count(i => i.mBuildingInfo != null));
 		}
 	}
 
