@@ -413,10 +413,12 @@ public class BeforeOperateButtom : MonoBehaviour
         {
 
             buttonSprite.spriteName = "button_common2";
+            diaButtonSprite.spriteName = "button_common6";
         }
         else
         {
             buttonSprite.spriteName = "button_common4";
+            diaButtonSprite.spriteName = "button_common4";
         }
     }
     public void Hide()

@@ -60,7 +60,7 @@ public class MonsterPubManager : BaseAnimation
     void ItemBack()
     {
         int count = Mathf.CeilToInt(uiGrid.transform.childCount / 5.0f + 8);
-        for (int i = 0; i < count; i++)
+        for (int i = itemBackGrid.transform.childCount; i < count; i++)
         {
             GameObject o = NGUITools.AddChild(itemBackGrid.gameObject, itemBack);
             o.GetComponent<UISprite>().flip = (UISprite.Flip)(i % 2);

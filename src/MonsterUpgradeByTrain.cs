@@ -38,5 +38,6 @@ public class MonsterUpgradeByTrain : BaseAnimation {
         for (int i = 0,c =vfxList.Count ; i < c; i++) {
             Destroy (vfxList[i]);
         }
+        vfxList.Clear ();
     }
 }

@@ -35,7 +35,8 @@ public class SummonMonsterManager : BaseAnimation {
 		}
 		else
 		{
-			rightA.gameObject.SetActive(false);
+			leftA.gameObject.SetActive(false);
+			rightA.gameObject.SetActive(true);
 		}
 		grid.GetComponent<UIGrid>().repositionNow = true;
 		ShowActive ();
