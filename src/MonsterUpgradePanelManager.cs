@@ -358,7 +358,7 @@ public class MonsterUpgradePanelManager : MonsterUIBase
 			i++;
 		}
 
-		for (; i<2; i++) {
+		for (; i<consumableRequired.Length; i++) {
 			consumableRequired [i].gameObject.SetActive(false);
 		}
 

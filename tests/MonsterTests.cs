@@ -220,7 +220,7 @@ public class MonsterTests
 			w.Do("call CompDetailGridContoller.MonsterUpgrade");
 			w.Run(0.5f);
 			var slots = MonsterUpgradePanelManager.mIns.consumableRequired;
-			Assert.False(slots[1].gameObject.activeSelf);
+			Assert.False(slots[1].gameObject.activeSelf || slots[2].gameObject.activeSelf);
 			w.Do("call MonsterUpgradePanelManager.Hide", "wait 1");
 			Tap(w, Live<MonsterPubItem>().First(i => i.mBuildingInfo != null && i.mBuildingInfo.buildID == Other).OnClick);
 			w.Run(0.5f);
