@@ -40,8 +40,8 @@ public class OnlineRewardController: MonoBehaviour {
     public UILabel labelTeamNum;
     public UISprite[] heros = new UISprite[5];
     /// <summary>
-    /// Set from the moment a team's popup opens until its closing tween finishes; while it is set,
-    /// new rewards only wait in the queue.
+    /// Set from the moment a team's popup opens until its closing tween finishes (or the object is
+    /// disabled while it is open); while it is set, new rewards only wait in the queue.
     /// </summary>
     private bool isShow;
     public List<TeamValue> teamValue = new List<TeamValue>();
@@ -200,6 +200,11 @@ public class OnlineRewardController: MonoBehaviour {
 
     void OnSureClick()
     {
+        // A popup already closing has been credited; a second tap must not pay it again.
+        if (tweener.direction == AnimationOrTween.Direction.Reverse)
+        {
+            return;
+        }
         foreach (var i in battleReward)
         {
             if (i.Type == ResType.Gold)
@@ -258,10 +263,11 @@ public class OnlineRewardController: MonoBehaviour {
     void OnDisable()
     {
         // If the object is disabled while the popup is open or opening, the tween is rewound so it
-        // starts from closed next time.
+        // starts from closed next time, and the popup counts as closed so the next reward shows.
         if (tweener.direction == AnimationOrTween.Direction.Forward)
         {
             tweener.ResetToBeginning();
+            isShow = false;
         }
         body.SetActive(false);
     }
