@@ -36,9 +36,9 @@ public class Guide : ConditionTrigger {
     void Start() {
         if (mCollider == null) {
             mCollider = gameObject.GetComponent<Collider>();
-            if (mCollider && originLayer == 0) {
-                originLayer = mCollider.gameObject.layer;
-            }
+        }
+        if (mCollider && originLayer == 0) {
+            originLayer = mCollider.gameObject.layer;
         }
         MissionManager.mIns.OnMissionAdd += OnMissionAdd;
         MissionManager.mIns.OnMissionComplete += OnMissionComplete;
@@ -88,6 +88,10 @@ public class Guide : ConditionTrigger {
         Invoke("YieldShow", delayShowTime);
     }
     void YieldShow() {
+        // A mission completed during the delay leaves nothing to show.
+        if (missionValue == null) {
+            return;
+        }
         if (otherShowGameObject) {
             otherShowGameObject.SetActive(true);
         }

@@ -61,6 +61,8 @@ public class GuidePromptController : MonoBehaviour {
         if (tweener.direction == AnimationOrTween.Direction.Forward) {
             tweener.ResetToBeginning();
         }
+        // A Hide whose reverse tween hasn't ended leaves TweenFinish pending; it would hide this show.
+        EventDelegate.Remove(tweener.onFinished, TweenFinish);
         tweener.PlayForward();
         if (mv != null) {
             string t = MLocalization.instance.Get(mv.mission.TutorialDes);
