@@ -59,7 +59,8 @@ public class CoverSceneMange : MonoBehaviour
 	
 		public void ExecuteOppositeDelegate (GameObject go)
 		{
-				BuildCompOppositeCall(go);
+				if (BuildCompOppositeCall != null)
+						BuildCompOppositeCall(go);
 		}
 	
 		#endregion
@@ -78,7 +79,8 @@ public class CoverSceneMange : MonoBehaviour
 	
 		public void ExecuteMoveDelegate (GameObject go)
 		{
-				BuildComponentMoveCall(go);
+				if (BuildComponentMoveCall != null)
+						BuildComponentMoveCall(go);
 		}
 	
 		#endregion
@@ -98,7 +100,8 @@ public class CoverSceneMange : MonoBehaviour
 	
 		public void ExecuteNotMoveDelegate (GameObject go)
 		{
-				BuildComponentNotMoveCall(go);
+				if (BuildComponentNotMoveCall != null)
+						BuildComponentNotMoveCall(go);
 		}
 	
 		#endregion
@@ -117,7 +120,8 @@ public class CoverSceneMange : MonoBehaviour
 	
 		public void ExecuteCompCancelDelegate (GameObject go)
 		{
-				BuildCompCancelCall(go);
+				if (BuildCompCancelCall != null)
+						BuildCompCancelCall(go);
 		}
 
 		#endregion

@@ -77,6 +77,9 @@ public class MDialog : MonoBehaviour
 
            if (confirmButton != null)
          {
+             // A Boom show takes Hide off the confirm button; each show puts it back once.
+             confirmButton.onClick -= Hide;
+             confirmButton.onClick += Hide;
              confirmButton.onClick += confirm;
              confirmButton.SetHashtable(hashtable);
          }

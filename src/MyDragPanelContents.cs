@@ -132,6 +132,10 @@ public class MyDragPanelContents : MonoBehaviour
                     mPlane = new Plane((mPanel != null ? mPanel.cachedTransform.rotation : trans.rotation) * Vector3.back, UICamera.lastHit.point);
                 }
             }
+            else if (mPressed && mTouchID == UICamera.currentTouchID)
+            {
+                mPressed = false;
+            }
         }
         else if (mPressed && mTouchID == UICamera.currentTouchID)
         {
