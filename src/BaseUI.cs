@@ -99,8 +99,8 @@ public class BaseUI : MonoBehaviour
 		public void ScalePlayReverse ()
 		{
 				if (tweenScale != null) {
-						tweenScale.ResetToBeginning();
 						tweenScale.PlayReverse();
+						tweenScale.ResetToBeginning();
 				}
 		}
 	

@@ -35,7 +35,7 @@ public class LoginAwardController : MonoBehaviour
         yield return null;
         animation["pubPanel"].speed = 1;
         animation.Play("pubPanel");
-        yield return new WaitForSeconds(animation["pubPanel"].time);
+        yield return new WaitForSeconds(animation["pubPanel"].length);
         SetUI();
     }
 

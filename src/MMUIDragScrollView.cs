@@ -15,6 +15,9 @@ public class MMUIDragScrollView : UIDragScrollView
 
 		bool nextChoose = true;
 		endPos = scrollView.gameObject.transform.localPosition.x;
+		// No sideways movement turns no page.
+		if(endPos == startPos)
+			return;
 
 		if(endPos - startPos >0)
 			nextChoose = false;

@@ -274,6 +274,8 @@ public class NoticeItemController : MonoBehaviour
 
     private void OnConfirm()
     {
+        NoticeItemShow TempNoticeItemShow = noticeItemShow;
+
         System.Collections.Hashtable hashtable = new System.Collections.Hashtable();
         hashtable.Add("userid", LocalValue.mIns.playerID);
         hashtable.Add("id", noticeItemValue.ID);
@@ -300,7 +302,7 @@ public class NoticeItemController : MonoBehaviour
             labelConfirm.color = Color.grey;
             labelConfirm.text = MLocalization.instance.Get("ui_chongzhi_10007");
 
-            NoticeController.mIns.RemoveNoticeItem(noticeItemShow);
+            NoticeController.mIns.RemoveNoticeItem(TempNoticeItemShow);
             OnClose();
             if (LocalValue.mIns.dictNoticeItemValue.Count < 1)
             {

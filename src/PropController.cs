@@ -155,7 +155,7 @@ public class PropController : MonoBehaviour {
 						{
 							dictPropItem[id].ItemCount=num;
 						}
-						if (dictPropItem[id].ItemCount>dictPropItem[id].ItemCount)
+						if (dictPropItem[id].ItemCount>LocalData.mIns.dictPropItem[id].ItemCount)
 						{
 							dictPropItem[id].ItemCount=LocalData.mIns.dictPropItem[id].ItemCount;
 						}

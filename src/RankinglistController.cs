@@ -163,8 +163,8 @@ public class RankinglistController : MonoBehaviour
                         }
                     }
                     rankingLists.Add(rankingList);
+                    OnButtonClick(RankingListType.Person);
                 }
-                OnButtonClick(RankingListType.Person);
             });
         }
 	}
