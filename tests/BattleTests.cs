@@ -335,7 +335,7 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => !w.Player.TeamsOut.ContainsKey(1) && !Team(1).teamValue.isInBattle, 10), w.Show());
 			Assert.Equal(1200, w.Player.Gold);
 			int before = LocalValue.mIns.gold;
-			w.Do("tap UI Root (2D)/Team/OnlineReward/buttonSure");   // the reward popup's OK
+			w.Do("tap UI Root (2D)/Team/OnlineReward/buttonSure", "tap UI Root (2D)/Team/OnlineReward/buttonSure");   // the reward popup's OK, tapped again as it closes
 			Assert.Equal(before + 300, LocalValue.mIns.gold);
 
 			vitality = hero.Vitality;

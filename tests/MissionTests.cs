@@ -84,6 +84,35 @@ public class MissionTests : IDisposable
 		}
 	}
 
+	// The prompt shown again before its Hide has played out stays up. A guide whose collider is given before Start (as the
+	// Inspector does), its step done while the guide waits to show: no arrow, and the collider keeps its own layer.
+	[Fact]
+	public void J44_APromptShownAgainStays_AGuideWhoseStepIsDoneFirstShowsNothing()
+	{
+		using (TestWorld w = TestWorld.Start(null, true))
+		{
+			Mission first = LocalData.mIns.mission[0];
+			GuidePromptController.mIns.Hide();
+			GuidePromptController.mIns.Show(LocalValue.mIns.missionValue[0]);
+			w.Run(2);
+			Assert.True(GuidePromptController.mIns.body.activeSelf);
+
+			GameObject target = new GameObject("guideTarget"), button = new GameObject("guideButton");
+			button.layer = 5;
+			Guide guide = target.AddComponent<Guide>();
+			guide.mCollider = button.AddComponent<BoxCollider>();
+			guide.conditionType = (ConditionType)first.TutorialTrigger1;
+			guide.param = first.TriggerData1;
+			guide.isDestroy = guide.isMoveCamera = false;
+			guide.delayShowTime = 1;
+			w.Game.Step();
+			MissionManager.mIns.Trigger((ConditionType)first.TutorialTrigger1, first.TriggerData1);
+			w.Run(2);
+			Assert.Equal(5, button.layer);
+			Assert.False(ArrowController.mIns.body.activeSelf);
+		}
+	}
+
 	[Fact]
 	public void J44_ProgressIsKeptByTheServerAndALoginContinuesAtTheStepReached()
 	{
