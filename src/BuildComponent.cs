@@ -1703,7 +1703,7 @@ public class BuildComponent : MonoBehaviour
         {
             if ((WidthNum >> 1) > 0)
             {
-                iColumn = WidthNum;
+                iColumn = (WidthNum >> 1) - 1;
             }
         }
 
