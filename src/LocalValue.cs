@@ -193,7 +193,7 @@ public class LocalValue : MonoBehaviour {
     public void UpdateTopBar()
     {
         //含存储的最大金矿数
-        DungeonCore curDungeonCore = LocalData.mIns.dungeonCore.Find(p => p.DungeonLevel == mHeartBuilding.BuildingLevel);
+        DungeonCore curDungeonCore = LocalData.mIns.dungeonCore.Find(p => mHeartBuilding != null && p.DungeonLevel == mHeartBuilding.BuildingLevel);
         if (curDungeonCore == null)
         {
             curDungeonCore = LocalData.mIns.dungeonCore[0];
@@ -203,9 +203,9 @@ public class LocalValue : MonoBehaviour {
         {   //顶部栏含存储
             if (gold > GoldMax)
                 gold = GoldMax;
-            if (ore > curDungeonCore.Ironlimit)
+            if (ore > OreMax)
                 ore = OreMax;
-            if (spring > curDungeonCore.Powerlimit)
+            if (spring > SpringMax)
                 spring = SpringMax;
             mgc.labelGoldMax.text = GoldMax.ToString();
             mgc.labelOreMax.text = OreMax.ToString();
@@ -235,7 +235,7 @@ public class LocalValue : MonoBehaviour {
         get
         {
             BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12&&p.ResType==(int)ResType.Gold);//金库
-            DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => p.DungeonLevel == mHeartBuilding.BuildingLevel);
+            DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => mHeartBuilding != null && p.DungeonLevel == mHeartBuilding.BuildingLevel);
             if (dungeoncore == null)
             { return LocalData.mIns.dungeonCore[0].Goldlimit + (Bg != null ? Bg.ResStorage : 0); }
             if (Bg != null)
@@ -254,7 +254,7 @@ public class LocalValue : MonoBehaviour {
         get
         {
             BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12 && p.ResType == (int)ResType.Iron);
-            DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => p.DungeonLevel == mHeartBuilding.BuildingLevel);
+            DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => mHeartBuilding != null && p.DungeonLevel == mHeartBuilding.BuildingLevel);
             if (dungeoncore == null)
             { return LocalData.mIns.dungeonCore[0].Ironlimit + (Bg != null ? Bg.ResStorage : 0); }
             if (Bg != null)
@@ -271,7 +271,7 @@ public class LocalValue : MonoBehaviour {
         get
         {
             BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12 && p.ResType == (int)ResType.Spring);
-            DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => p.DungeonLevel == mHeartBuilding.BuildingLevel);
+            DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => mHeartBuilding != null && p.DungeonLevel == mHeartBuilding.BuildingLevel);
             if (dungeoncore == null)
             { return LocalData.mIns.dungeonCore[0].Powerlimit + (Bg != null ? Bg.ResStorage : 0); }
             if (Bg != null)

@@ -26,7 +26,7 @@ public class SpriteBlock : MonoBehaviour
 			- new Vector3 (0, 0, -transform.localPosition.z);
 
         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, -3f);
-        if(b.BuildingRequire==-1){
+        if(b != null && b.BuildingRequire==-1){
 			sprite.enabled = false;
 		}else{
             sprite.enabled = true;
