@@ -126,6 +126,6 @@ public class TopInfoController : MonoBehaviour {
 
 	public void DigGoldAdd(int _count)
 	{
-		LocalValue.mIns.gold -= _count;
+		LocalValue.mIns.gold += _count;
 	}
 }

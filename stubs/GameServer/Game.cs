@@ -456,7 +456,7 @@ namespace GameServer
 			bool lengthened = p.Lengthened.Remove(t), counted = !lengthened && !blasted && !p.Open.ContainsKey(t) && !TutorialTile(t);
 			Dictionary<string, object> answer = Message(200);
 			// Each tile dug outside the tutorial's brings the next kind of dig event in turn (table event, by EventType; of each
-			// kind the row nearest the heart's level): the farmer goes away, gold is taken, the dig lasts longer or monsters raid.
+			// kind the row nearest the heart's level): the farmer goes away, gold is found, the dig lasts longer or monsters raid.
 			// A farmer goes away only when the game has one idle; else that turn waits for the next dig.
 			List<Row> kinds = T["event"].GroupBy(e => e.Int("EventType")).OrderBy(g => g.Key)
 				.Select(g => g.OrderBy(e => Math.Abs(e.Int("HomeLv") - HeartLevel(p))).First()).ToList();
@@ -468,7 +468,7 @@ namespace GameServer
 			{
 				// the dig goes on: the tile opens at the next digFinish, with no event of its own
 				answer["event"] = D("timeAdd", ev.Int("Atime"), "goldAdd", type == 4 ? (object)ev.Int("AGold") : null);
-				p.Add(type == 4 ? -ev.Int("AGold") : 0, 0, 0, 0);
+				p.Add(type == 4 ? ev.Int("AGold") : 0, 0, 0, 0);
 				p.Digging[t] = Now + ev.Int("Atime");
 				p.Lengthened.Add(t);
 				return answer;
@@ -481,8 +481,8 @@ namespace GameServer
 			}
 			else if (type == 2)
 			{
-				answer["event"] = D("goldAdd", ev.Int("AGold"));   // the game takes it off its gold (TopInfoController.DigGoldAdd)
-				p.Add(-ev.Int("AGold"), 0, 0, 0);
+				answer["event"] = D("goldAdd", ev.Int("AGold"));   // the game adds it to its gold (TopInfoController.DigGoldAdd)
+				p.Add(ev.Int("AGold"), 0, 0, 0);
 			}
 			else if (type == 5)
 			{
