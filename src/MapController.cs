@@ -205,6 +205,7 @@ public class MapController : MonoBehaviour {
 					if (backMessageValue.ContainsKey ("msgid")) {
 						string msgid = backMessageValue ["msgid"].ToString ();
 						if(msgid!="200"){
+							maps [_column, _row].isOpen = GroundState.Close;
 							DialogController.mIns.DialogControllerShow(msgid,null,null,null,0,ItemType.Gem);
 						}
 						if (msgid == "200") {
@@ -222,6 +223,8 @@ public class MapController : MonoBehaviour {
 							CompDetailGridContoller.mIns.ShowRoundButton (ref openMap, ref openComponent, ref openRole, ref openInfo);
 						}
 					}
+				} else {
+					maps [_column, _row].isOpen = GroundState.Close;
 				}
 			});
 		} else {
