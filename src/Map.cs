@@ -844,8 +844,8 @@ public class Map : MonoBehaviour
 				willOpenBorder.transform.localPosition = new Vector3((MapController.mIns.widthy * (x-1) / 2),-MapController.mIns.height * (y-1) / 2);
 				willOpenBorder.transform.localEulerAngles=Vector3.zero;
 				willOpenBorder.transform.localScale=new Vector3(1,1,1);
-				uiSprite.width = y * MapController.mIns.widthy;
-				uiSprite.height = x * MapController.mIns.height;
+				uiSprite.width = x * MapController.mIns.widthy;
+				uiSprite.height = y * MapController.mIns.height;
                 if (buildingInfo.BuildingID == 3001)
                         uiSprite.color =new Color32(255,171,0,255);
                 else if(buildingInfo.BuildingID == 3101)
@@ -961,7 +961,8 @@ public class Map : MonoBehaviour
 					_buildCompVfx=Instantiate(Resources.Load(PathString.Component_LevelUp3)) as GameObject;
                 }
 				_buildCompVfx.transform.parent=HudManage.mIns.VfxScene.transform;
-                _buildCompVfx.transform.localPosition = new Vector3(buildComponent.transform.position.x, buildComponent.transform.position.y, 0);
+                if (buildComponent != null)
+                    _buildCompVfx.transform.localPosition = new Vector3(buildComponent.transform.position.x, buildComponent.transform.position.y, 0);
 				Destroy(_buildCompVfx,2);
                 if (buildComponent != null)
                 {
@@ -1116,7 +1117,10 @@ public class Map : MonoBehaviour
 		spriteBack.enabled=false;
 		edge=0;
 		if(farmingColdDownT!=null && farmingColdDownT.gameObject.activeInHierarchy)
+		{
 			PoolManager.Pools["Pool"].Despawn(farmingColdDownT);
+			farmingColdDownT=null;
+		}
 		if(farmer!=null && farmer.gameObject.activeInHierarchy)
 			PoolManager.Pools["Pool"].Despawn(farmer);
         
