@@ -84,7 +84,8 @@ public class UpgradePanel : BaseAnimation
 		}
 		else
 		{				
-			mBuildComponent.UpdateCompDetailGridContoller();
+			if(mBuildComponent != null)
+				mBuildComponent.UpdateCompDetailGridContoller();
 			ShowInactive();
 		}
 	}
