@@ -110,10 +110,10 @@ public class HomeBaseTests
 	}
 
 	// J6: the tiles dug after the tutorial's bring each kind of dig event in turn (table event): the farmer goes away for a
-	// while (only when one is idle: two digs at once, the second's finish has it), gold is taken, the dig lasts longer,
+	// while (only when one is idle: two digs at once, the second's finish has it), gold is found, the dig lasts longer,
 	// monsters raid.
 	[Fact]
-	public void DigEvents_FarmerAway_GoldTaken_LongerDig_Raid()
+	public void DigEvents_FarmerAway_GoldFound_LongerDig_Raid()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -129,7 +129,7 @@ public class HomeBaseTests
 			int gold = LocalValue.mIns.gold;
 			Dig(w, 7, 6);
 			Assert.True(w.RunUntil(() => Tile(7, 6).isOpen == GroundState.Open, Row(6).Cdtime + 10), w.Show());
-			Assert.Equal(gold - Row(6).GoldRequire - 50, LocalValue.mIns.gold);
+			Assert.Equal(gold - Row(6).GoldRequire + 50, LocalValue.mIns.gold);
 			Assert.Equal(LocalValue.mIns.gold, w.Player.Gold);
 
 			Dig(w, 6, 6);
@@ -165,6 +165,23 @@ public class HomeBaseTests
 			w.Run(1);
 			Assert.Empty(w.Player.Digging);
 			Assert.Equal(GroundState.Close, Tile(10, 6).isOpen);
+		}
+	}
+
+	// J6: a dig the server refuses (the tile already digging there) shows its message and leaves the tile to be dug again.
+	[Fact]
+	public void DigRefusedByTheServer_ShowsItsMessage_TheTileCanBeDugAgain()
+	{
+		using (var w = TestWorld.Start())
+		{
+			w.Player.Digging[(10, 6)] = w.Server.Game.Now + 60;
+			UICamera.Tap(Tile(10, 6).gameObject);
+			TapMenu(w, "button_dig0");
+			Assert.True(w.RunUntil(() => w.Shows(GameServer.Game.NotAllowed)), w.Show());
+			Assert.Equal(GroundState.Close, Tile(10, 6).isOpen);
+			w.Player.Digging.Remove((10, 6));
+			Dig(w, 10, 6);
+			Assert.Equal(GroundState.Opening, Tile(10, 6).isOpen);
 		}
 	}
 
@@ -620,6 +637,35 @@ public class HomeBaseTests
 			var mine = Comp(Of(w.Player, 3001).OwnID);
 			int start = mine.resCount;
 			Assert.True(w.RunUntil(() => mine.resCount == start + 5, 70), w.Show());
+		}
+	}
+
+	// B7: iron and magic above the heart's limits but within the limits their storages raise are kept as the server has them.
+	[Fact]
+	public void OreAndMagicWithinTheStoragesLimits_KeptAtLogin()
+	{
+		using (var w = TestWorld.Start(p =>
+		{
+			p.Buildings[9101] = new GameServer.Building { OwnID = 9101, TypeID = 12101, X = 8, Y = 5 };
+			p.Buildings[9201] = new GameServer.Building { OwnID = 9201, TypeID = 12201, X = 10, Y = 5 };
+			p.Iron = 5500;
+			p.Power = 3500;
+		}))
+		{
+			Assert.Equal((7000, 5000), (LocalValue.mIns.OreMax, LocalValue.mIns.SpringMax));
+			Assert.Equal((5500, 3500), (LocalValue.mIns.ore, LocalValue.mIns.spring));
+			Assert.Contains("labelOre: 5500", w.Show());
+		}
+	}
+
+	// B7: a building two tiles wide on the map's last two columns is set up over its own tiles at login.
+	[Fact]
+	public void WideBuildingOnTheLastColumns_StandsOverItsTiles()
+	{
+		using (var w = TestWorld.Start(p => Of(p, 10001).X = 19))
+		{
+			var hatchery = Comp(Of(w.Player, 10001).OwnID);
+			Assert.Equal(Tile(19, 1).transform.localPosition.x + MapController.mIns.widthy / 2, hatchery.transform.localPosition.x);
 		}
 	}
 }
