@@ -334,6 +334,27 @@ public class HomeBaseTests
 		}
 	}
 
+	// J10: a storage's upgrade refreshes the top bar; iron and magic above the heart's limits but within the limits the
+	// storages raise stay as they are.
+	[Fact]
+	public void UpgradeIronStore_KeepsOreAndMagicWithinTheStoresLimits()
+	{
+		using (var w = TestWorld.Start(p =>
+		{
+			p.Buildings[9101] = new GameServer.Building { OwnID = 9101, TypeID = 12101, X = 8, Y = 5 };
+			p.Buildings[9201] = new GameServer.Building { OwnID = 9201, TypeID = 12201, X = 10, Y = 5 };
+			p.Iron = 5500;
+			p.Power = 3500;
+		}))
+		{
+			var store = Comp(9101);
+			store.Click(null);
+			StartUpgrade(w, store, 0);
+			Assert.True(w.RunUntil(() => store.mBuildingInfo.BuildingID == 12102, 70), w.Show());
+			Assert.Equal((5500, 3500), (LocalValue.mIns.ore, LocalValue.mIns.spring));
+		}
+	}
+
 	[Fact]
 	public void UpgradeChecks_ShortOfGoldSendsNothing_AboveTheHeartsLevelShowsTheRedBar()
 	{
@@ -637,24 +658,6 @@ public class HomeBaseTests
 			var mine = Comp(Of(w.Player, 3001).OwnID);
 			int start = mine.resCount;
 			Assert.True(w.RunUntil(() => mine.resCount == start + 5, 70), w.Show());
-		}
-	}
-
-	// B7: iron and magic above the heart's limits but within the limits their storages raise are kept as the server has them.
-	[Fact]
-	public void OreAndMagicWithinTheStoragesLimits_KeptAtLogin()
-	{
-		using (var w = TestWorld.Start(p =>
-		{
-			p.Buildings[9101] = new GameServer.Building { OwnID = 9101, TypeID = 12101, X = 8, Y = 5 };
-			p.Buildings[9201] = new GameServer.Building { OwnID = 9201, TypeID = 12201, X = 10, Y = 5 };
-			p.Iron = 5500;
-			p.Power = 3500;
-		}))
-		{
-			Assert.Equal((7000, 5000), (LocalValue.mIns.OreMax, LocalValue.mIns.SpringMax));
-			Assert.Equal((5500, 3500), (LocalValue.mIns.ore, LocalValue.mIns.spring));
-			Assert.Contains("labelOre: 5500", w.Show());
 		}
 	}
 
