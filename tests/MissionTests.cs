@@ -85,9 +85,9 @@ public class MissionTests : IDisposable
 	}
 
 	// The prompt shown again before its Hide has played out stays up. A guide whose collider is given before Start (as the
-	// Inspector does), its step done while the guide waits to show: no arrow, and the collider keeps its own layer.
+	// Inspector does): its step done, the collider is back on its own layer.
 	[Fact]
-	public void J44_APromptShownAgainStays_AGuideWhoseStepIsDoneFirstShowsNothing()
+	public void J44_APromptShownAgainStays_AGuideGivenItsColliderRestoresItsLayer()
 	{
 		using (TestWorld w = TestWorld.Start(null, true))
 		{
@@ -105,11 +105,11 @@ public class MissionTests : IDisposable
 			guide.param = first.TriggerData1;
 			guide.isDestroy = guide.isMoveCamera = false;
 			guide.delayShowTime = 1;
-			w.Game.Step();
-			MissionManager.mIns.Trigger((ConditionType)first.TutorialTrigger1, first.TriggerData1);
 			w.Run(2);
+			Assert.Equal(MissionManager.mIns.tutorialLayer, button.layer);
+			MissionManager.mIns.Trigger((ConditionType)first.TutorialTrigger1, first.TriggerData1);
+			w.Run(1);
 			Assert.Equal(5, button.layer);
-			Assert.False(ArrowController.mIns.body.activeSelf);
 		}
 	}
 
