@@ -29,6 +29,14 @@ public class BattleTests
 		Tap(w, online ? bb.buttonOnline : bb.buttonOffline);
 	}
 
+	// A second player whose base is small: the entrance, the heart and the gold mine (6,1).
+	static GameServer.Player SmallBase(TestWorld w)
+	{
+		var defender = Register(w, "d");
+		foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+		return defender;
+	}
+
 	// J33's start: the offline attack with team 1, until the defender's base is loaded in battle mode.
 	static void AttackOffline(TestWorld w, Action<TestWorld> regroup = null)
 	{
@@ -255,10 +263,8 @@ public class BattleTests
 	{
 		using (var w = TestWorld.Start(p => { p.Gold = 5000; p.Heroes.Values.First().Level = 10; }))
 		{
-			var defender = Register(w, "d");
+			var defender = SmallBase(w);
 			defender.Gold = 4000;
-			// a small base: the entrance, the heart and the gold mine (6,1)
-			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
 			defender.Buildings.Values.First(b => b.X == 6 && b.Y == 1).HarvestFrom -= 1e7;   // a full mine
 			AttackOffline(w);
 			var bc = BattleController.mIns;
@@ -282,8 +288,7 @@ public class BattleTests
 	{
 		using (var w = TestWorld.Start(p => p.Heroes.Values.First().Level = 10))
 		{
-			var defender = Register(w, "d");
-			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+			var defender = SmallBase(w);
 			defender.Buildings[999999] = new GameServer.Building { OwnID = 999999, TypeID = 4001, X = 7, Y = 1 };
 			AttackOffline(w);
 			Assert.Contains(BuildComponent.BuildComponentList, c => c.mBuildingInfo.BuildingType == 3 && c.GetComponent<TowerController>() != null);
@@ -457,8 +462,7 @@ public class BattleTests
 	{
 		using (var w = TestWorld.Start(p => p.Heroes.Values.First().Level = 10))
 		{
-			var defender = Register(w, "d");
-			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+			var defender = SmallBase(w);
 			AttackOffline(w);
 			var bc = BattleController.mIns;
 			UICamera.Tap(bc.buttonBattle.gameObject);
@@ -499,8 +503,7 @@ public class BattleTests
 	{
 		using (var w = TestWorld.Start(p => p.Heroes.Values.First().Level = 10))
 		{
-			var defender = Register(w, "d");
-			foreach (var b in defender.Buildings.Values.Where(b => b.TypeID != 1001 && b.TypeID != 2001 && (b.X != 6 || b.Y != 1)).ToList()) defender.Buildings.Remove(b.OwnID);
+			var defender = SmallBase(w);
 			AttackOffline(w);
 			var bc = BattleController.mIns;
 			Tap(w, bc.buttonBattle);
