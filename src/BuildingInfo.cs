@@ -195,8 +195,8 @@ public class BuildingInfo
 
     public int BuffChangeProduce(int homeID)
     {
-        int num = this.MonsterProduce();
-        int num2 = num;
+        int produce = this.MonsterProduce();
+        int result = produce;
         BuffInfo buffInfo = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.roleValue.passiveSkill);
         if (buffInfo != null)
         {
@@ -205,26 +205,26 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == (-1).ToString())
                 {
-                    num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
-                    return num2;
+                    result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
+                    return result;
                 }
             }
             if (buildingInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
             }
             else if (LocalValue.mIns.workingCompDic.ContainsKey(homeID) && buffInfo.BuffListID == LocalValue.mIns.workingCompDic[homeID].productID)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
             }
         }
-        return num2;
+        return result;
     }
 
     public int TestBuffChangeProduce(string productID)
     {
-        int num = this.MonsterProduce();
-        int num2 = num;
+        int produce = this.MonsterProduce();
+        int result = produce;
         BuffInfo buffInfo = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.roleValue.passiveSkill);
         if (buffInfo != null)
         {
@@ -233,20 +233,20 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == (-1).ToString())
                 {
-                    num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
-                    return num2;
+                    result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
+                    return result;
                 }
             }
             if (buildingInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
             }
             else if (buffInfo.BuffListID == productID)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
             }
         }
-        return num2;
+        return result;
     }
 
     public bool TestBuffAddToCompProduce(string productID)
@@ -293,8 +293,8 @@ public class BuildingInfo
 
     public int BuffChangeResearch(int homeID)
     {
-        int num = this.MonsterResearch();
-        int num2 = num;
+        int research = this.MonsterResearch();
+        int result = research;
         BuffInfo buffInfo = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.roleValue.passiveSkill);
         if (buffInfo != null)
         {
@@ -303,20 +303,20 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == (-1).ToString())
                 {
-                    num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Research, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
-                    return num2;
+                    result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
+                    return result;
                 }
             }
             if (buildingInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Research, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
             }
             else if (LocalValue.mIns.workingCompDic.ContainsKey(homeID) && buffInfo.BuffListID == LocalValue.mIns.workingCompDic[homeID].productID)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Research, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
             }
         }
-        return num2;
+        return result;
     }
 
     public bool TestBuffAddToCompResearch(string productID)
@@ -353,8 +353,8 @@ public class BuildingInfo
 
     public int TestBuffChangerResearch(string productID)
     {
-        int num = this.MonsterResearch();
-        int num2 = num;
+        int research = this.MonsterResearch();
+        int result = research;
         BuffInfo buffInfo = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.roleValue.passiveSkill);
         if (buffInfo != null)
         {
@@ -363,20 +363,20 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == (-1).ToString())
                 {
-                    num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Research, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
-                    return num2;
+                    result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
+                    return result;
                 }
             }
             if (buildingInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Research, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
             }
             else if (buffInfo.BuffListID == productID)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Research, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
             }
         }
-        return num2;
+        return result;
     }
 
     public int MonsterCreation()
@@ -391,8 +391,8 @@ public class BuildingInfo
 
     public int BuffChangeCreation(int homeID)
     {
-        int num = this.MonsterCreation();
-        int num2 = num;
+        int creation = this.MonsterCreation();
+        int result = creation;
         BuffInfo buffInfo = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.roleValue.passiveSkill);
         if (buffInfo != null)
         {
@@ -401,26 +401,26 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == (-1).ToString())
                 {
-                    num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
-                    return num2;
+                    result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
+                    return result;
                 }
             }
             if (buildingInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
             }
             else if (LocalValue.mIns.workingCompDic.ContainsKey(homeID) && buffInfo.BuffListID == LocalValue.mIns.workingCompDic[homeID].productID)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
             }
         }
-        return num2;
+        return result;
     }
 
     public int TestBuffChangerCreation(string productID)
     {
-        int num = this.MonsterCreation();
-        int num2 = num;
+        int creation = this.MonsterCreation();
+        int result = creation;
         BuffInfo buffInfo = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.roleValue.passiveSkill);
         if (buffInfo != null)
         {
@@ -429,20 +429,20 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == (-1).ToString())
                 {
-                    num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
-                    return num2;
+                    result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
+                    return result;
                 }
             }
             if (buildingInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
             }
             else if (buffInfo.BuffListID == productID)
             {
-                num2 = num2 + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, (float)num, this.roleValue, this.roleValue.passiveSkill) - num;
+                result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
             }
         }
-        return num2;
+        return result;
     }
 
     public bool TestBuffAddToCompCreation(string productID)
