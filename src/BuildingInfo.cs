@@ -203,7 +203,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
                     return result;
@@ -231,7 +231,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == this.roleValue.homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Produce, produce, this.roleValue, this.roleValue.passiveSkill) - produce;
                     return result;
@@ -257,7 +257,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == this.roleValue.homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     bool result = true;
                     return result;
@@ -301,7 +301,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
                     return result;
@@ -327,7 +327,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == this.roleValue.homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     bool result = true;
                     return result;
@@ -361,7 +361,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == this.roleValue.homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Research, research, this.roleValue, this.roleValue.passiveSkill) - research;
                     return result;
@@ -399,7 +399,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
                     return result;
@@ -427,7 +427,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == this.roleValue.homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     result = result + BattleInfo.BuffChangeProperty(PropertyTpye.Creation, creation, this.roleValue, this.roleValue.passiveSkill) - creation;
                     return result;
@@ -453,7 +453,7 @@ public class BuildingInfo
             BuildingInfo buildingInfo = LocalValue.mIns.buildingInfo.Find((BuildingInfo p) => p.buildID == this.roleValue.homeID);
             if (buffInfo.BuffBuildingtpye == -1)
             {
-                if (buffInfo.BuffListID == (-1).ToString())
+                if (buffInfo.BuffListID == "-1")
                 {
                     bool result = true;
                     return result;
