@@ -259,8 +259,7 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == "-1")
                 {
-                    bool result = true;
-                    return result;
+                    return true;
                 }
             }
             string[] PropertyTpye = buffInfo.PropertyTpye1.Split(new char[]
@@ -269,13 +268,11 @@ public class BuildingInfo
             });
             if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(PropertyTpye, (string p) => p == "15"))
             {
-                bool result = true;
-                return result;
+                return true;
             }
             if (buffInfo.BuffListID == productID)
             {
-                bool result = true;
-                return result;
+                return true;
             }
         }
         return false;
@@ -329,8 +326,7 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == "-1")
                 {
-                    bool result = true;
-                    return result;
+                    return true;
                 }
             }
             string[] PropertyTpye = buffInfo.PropertyTpye1.Split(new char[]
@@ -339,13 +335,11 @@ public class BuildingInfo
             });
             if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(PropertyTpye, (string p) => p == "16"))
             {
-                bool result = true;
-                return result;
+                return true;
             }
             if (buffInfo.BuffListID == productID)
             {
-                bool result = true;
-                return result;
+                return true;
             }
         }
         return false;
@@ -455,8 +449,7 @@ public class BuildingInfo
             {
                 if (buffInfo.BuffListID == "-1")
                 {
-                    bool result = true;
-                    return result;
+                    return true;
                 }
             }
             string[] PropertyTpye = buffInfo.PropertyTpye1.Split(new char[]
@@ -465,13 +458,11 @@ public class BuildingInfo
             });
             if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(PropertyTpye, (string p) => p == "17"))
             {
-                bool result = true;
-                return result;
+                return true;
             }
             if (buffInfo.BuffListID == productID)
             {
-                bool result = true;
-                return result;
+                return true;
             }
         }
         return false;
