@@ -262,11 +262,11 @@ public class BuildingInfo
                     return true;
                 }
             }
-            string[] PropertyTpye = buffInfo.PropertyTpye1.Split(new char[]
+            string[] propertyTypes = buffInfo.PropertyTpye1.Split(new char[]
             {
                 ','
             });
-            if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(PropertyTpye, (string p) => p == "15"))
+            if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(propertyTypes, (string p) => p == "15"))
             {
                 return true;
             }
@@ -329,11 +329,11 @@ public class BuildingInfo
                     return true;
                 }
             }
-            string[] PropertyTpye = buffInfo.PropertyTpye1.Split(new char[]
+            string[] propertyTypes = buffInfo.PropertyTpye1.Split(new char[]
             {
                 ','
             });
-            if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(PropertyTpye, (string p) => p == "16"))
+            if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(propertyTypes, (string p) => p == "16"))
             {
                 return true;
             }
@@ -452,11 +452,11 @@ public class BuildingInfo
                     return true;
                 }
             }
-            string[] PropertyTpye = buffInfo.PropertyTpye1.Split(new char[]
+            string[] propertyTypes = buffInfo.PropertyTpye1.Split(new char[]
             {
                 ','
             });
-            if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(PropertyTpye, (string p) => p == "17"))
+            if (buildingInfo != null && buffInfo != null && buffInfo.BuffBuildingtpye == buildingInfo.BuildingType && Array.Exists<string>(propertyTypes, (string p) => p == "17"))
             {
                 return true;
             }
