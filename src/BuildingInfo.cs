@@ -144,7 +144,7 @@ public class BuildingInfo
     public BuildingInfo(RoleValue rv)
     {
         this.roleValue = rv;
-        this.BuildingType = 6;
+        this.BuildingType = BuildType.Monster;
         this.BuildingMove = 0;
         this.BuildingName = this.role.RoleName;
         this.BuildingID = rv.role.RoleID;

@@ -234,7 +234,7 @@ public class LocalValue : MonoBehaviour {
     {
         get
         {
-            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12&&p.ResType==(int)ResType.Gold);//金库
+            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == BuildType.Storage&&p.ResType==(int)ResType.Gold);//金库
             DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => mHeartBuilding != null && p.DungeonLevel == mHeartBuilding.BuildingLevel);
             if (dungeoncore == null)
             { return LocalData.mIns.dungeonCore[0].Goldlimit + (Bg != null ? Bg.ResStorage : 0); }
@@ -253,7 +253,7 @@ public class LocalValue : MonoBehaviour {
     {
         get
         {
-            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12 && p.ResType == (int)ResType.Iron);
+            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == BuildType.Storage && p.ResType == (int)ResType.Iron);
             DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => mHeartBuilding != null && p.DungeonLevel == mHeartBuilding.BuildingLevel);
             if (dungeoncore == null)
             { return LocalData.mIns.dungeonCore[0].Ironlimit + (Bg != null ? Bg.ResStorage : 0); }
@@ -270,7 +270,7 @@ public class LocalValue : MonoBehaviour {
     {
         get
         {
-            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == 12 && p.ResType == (int)ResType.Spring);
+            BuildingInfo Bg = mIns.buildingInfo.Find(p => p.BuildingType == BuildType.Storage && p.ResType == (int)ResType.Spring);
             DungeonCore dungeoncore = LocalData.mIns.dungeonCore.Find(p => mHeartBuilding != null && p.DungeonLevel == mHeartBuilding.BuildingLevel);
             if (dungeoncore == null)
             { return LocalData.mIns.dungeonCore[0].Powerlimit + (Bg != null ? Bg.ResStorage : 0); }

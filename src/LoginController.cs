@@ -137,7 +137,7 @@ public class LoginController : MonoBehaviour
                     //浮空岛为主城
                     if (LocalValue.mIns.heartBuilding == null)
                     {
-                        if (bi.BuildingType == 4 || bi.BuildingID == 2001) LocalValue.mIns.heartBuilding = bi;
+                        if (bi.BuildingType == BuildType.Heart || bi.BuildingID == 2001) LocalValue.mIns.heartBuilding = bi;
                     }
 
                     if (bui[i].ContainsKey("buffID"))

@@ -720,7 +720,7 @@ public class MMtool
     /// </summary>
     public static void NoHomeMonsterReCall()
     {
-        BuildComponent.BuildComponentList.FindAll(p => (p.mBuildingInfo != null && p.mBuildingInfo.BuildingType == 6 && p.mBuildingInfo.roleValue.homeID == 0) || (p.mBuildingInfo != null && p.mBuildingInfo.BuildingType == 6 && !LocalValue.mIns.monsterStorage.Contains(p.mBuildingInfo))).ForEach(p =>
+        BuildComponent.BuildComponentList.FindAll(p => (p.mBuildingInfo != null && p.mBuildingInfo.BuildingType == BuildType.Monster && p.mBuildingInfo.roleValue.homeID == 0) || (p.mBuildingInfo != null && p.mBuildingInfo.BuildingType == BuildType.Monster && !LocalValue.mIns.monsterStorage.Contains(p.mBuildingInfo))).ForEach(p =>
         {
             p.MonsterRecall();
         });
@@ -732,7 +732,7 @@ public class MMtool
     public static bool MonsterCanEaten(BuildingInfo mBuildingInfo)
     {
         BuildingInfo home = LocalValue.mIns.buildingInfo.Find(p => p.buildID == mBuildingInfo.roleValue.homeID);
-        if (home != null && home.BuildingType == 10)
+        if (home != null && home.BuildingType == BuildType.Hatching)
         {
             return false;
         }
