@@ -39,10 +39,10 @@ public class Datagram : InOutStream
 
 		switch (cmd) {
 
-		case 208:
-		case 126:
+		case (int)MsgEntity.login:
+		case (int)MsgEntity.reconnect:
 			return new Infomation ();
-		case 192:
+		case (int)MsgEntity.battle:
 			return new MsgPackge ();
 		default:
 			return null;

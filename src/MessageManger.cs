@@ -101,7 +101,7 @@ public class MessageManger : MonoBehaviour {
 				TimeSpan ts = curTime - startTime;
 				if(ts.Seconds>= 4){
 					Datagram dat = new Datagram();
-					dat.cmd = (int)255;
+					dat.cmd = 255;
 					dat.procotol = 0x00;
 					dat.bodyLen = 0;
 					startTime = curTime;
