@@ -57,14 +57,14 @@ public class InOutStream {
 	 */
 	public string readString(Stream input)
 	{
-		int num = readShort16(input);
+		int length = readShort16(input);
 
-		byte[] data = new byte[num];
-		readFully (input, data, num);
+		byte[] data = new byte[length];
+		readFully (input, data, length);
 		if(!BitConverter.IsLittleEndian){
 			Array.Reverse(data);
 		}
-		return Encoding.UTF8.GetString(data, 0, num);
+		return Encoding.UTF8.GetString(data, 0, length);
 	}
 
 	/**
