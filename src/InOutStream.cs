@@ -22,7 +22,7 @@ public class InOutStream {
 	 */
 	public int readByte(Stream input)
 	{
-		return (int)input.ReadByte ();
+		return input.ReadByte ();
 
 	}
 	

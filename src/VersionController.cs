@@ -147,14 +147,14 @@ public class VersionController : MonoBehaviour
 
             print("download lengh:" + totalDownloadedByte + "realLength:" + realDownloadedByte);
             byte[] by = new byte[1024 * 800];
-            int osize = st.Read(by, 0, (int)by.Length);
+            int osize = st.Read(by, 0, by.Length);
             while (osize > 0)
             {
                 realDownloadedByte = realDownloadedByte + osize;
                 float progress = 1f * realDownloadedByte / totalDownloadedByte;
                 Thread.GetDomain().SetData("progress", progress);
                 so.Write(by, 0, osize);
-                osize = st.Read(by, 0, (int)by.Length);
+                osize = st.Read(by, 0, by.Length);
             }
 
             so.Close();
