@@ -371,42 +371,42 @@ public class RoleGrowing
 
     public int QuintictRealityRoleGem(int levelTime,float roleExpRate)
     {
-        int num = 0;
+        int total = 0;
         for (int i = 0; i < levelTime; i++)
         {
-            num += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel+i).RoleGem;
+            total += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel+i).RoleGem;
         }
-        return (int)(num * roleExpRate);
+        return (int)(total * roleExpRate);
     }
 
     public int QuintictRealityRoleGold(int levelTime,float roleExpRate)
     {
-        int num = 0;
+        int total = 0;
         for (int i = 0; i < levelTime; i++)
         {
-            num += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel + i).RoleGold;
+            total += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel + i).RoleGold;
         }
-        return (int)(num * roleExpRate);
+        return (int)(total * roleExpRate);
     }
 
     public int QuintictRealityRoleIron(int levelTime, float roleExpRate)
     {
-        int num = 0;
+        int total = 0;
         for (int i = 0; i < levelTime; i++)
         {
-            num += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel + i).RoleIron;
+            total += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel + i).RoleIron;
         }
-        return (int)(num * roleExpRate);
+        return (int)(total * roleExpRate);
     }
 
     public int QuintictRealityRoleMagic(int levelTime, float roleExpRate)
     {
-        int num = 0;
+        int total = 0;
         for (int i = 0; i < levelTime; i++)
         {
-            num += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel + i).RoleMagic;
+            total += LocalData.mIns.RoleGrowingList.Find(p => p.ExpType == ExpType && p.RoleLevel == RoleLevel + i).RoleMagic;
         }
-        return (int)(num * roleExpRate);
+        return (int)(total * roleExpRate);
     }
 }
 
