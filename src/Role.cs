@@ -181,14 +181,14 @@ public class Role
 
     public int Formula(int basePropert, float grow, int level)
     {
-        float num = 297f / (float)(298 - level);
+        float growScale = 297f / (298 - level);
         if (this.RoleType == 0)
         {
             return basePropert;
         }
         if (this.RoleType == 1 || this.RoleType == 2)
         {
-            return (int)((float)basePropert + (float)(level - 1) * grow * num);
+            return (int)(basePropert + (level - 1) * grow * growScale);
         }
         Debug.LogError("血量计算错误;");
         return -1;
