@@ -59,7 +59,7 @@ public class ClicentNet : MonoBehaviour
             IPEndPoint remoteEP = new IPEndPoint(ipAddress, remotPort);
             socket = new Socket(remoteEP.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             
-            socket.BeginConnect(remoteEP, new AsyncCallback(ConnectError), _socket);
+            socket.BeginConnect(remoteEP, new AsyncCallback(ConnectCallback), _socket);
 
         }catch (FormatException)
         {
@@ -172,7 +172,7 @@ public class ClicentNet : MonoBehaviour
     }
 
     // 异步连接
-    private void ConnectError(IAsyncResult ar)
+    private void ConnectCallback(IAsyncResult ar)
     {
         if (!_socket.Connected)
         {
