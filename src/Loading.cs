@@ -19,7 +19,6 @@ public class Loading : MonoBehaviour
 
     IEnumerator LoadLevel()
     {
-        float time = Time.time;
         prgoress.value = 0;
         while (!LoginController.canLoadingMapScene)
         {
@@ -48,7 +47,6 @@ public class Loading : MonoBehaviour
 
     IEnumerator AndroidLoadLevel()
     {
-        float time = Time.time;
         prgoress.value = 0;
         while (!LoginController.canLoadingMapScene)
         {
