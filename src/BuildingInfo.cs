@@ -504,8 +504,7 @@ public class BuildingInfo
         });
         for (int i = 0; i < array.Length; i++)
         {
-            string value = array[i];
-            if (this.BuildingType == int.Parse(value))
+            if (this.BuildingType == int.Parse(array[i]))
             {
                 return true;
             }
@@ -521,8 +520,7 @@ public class BuildingInfo
         });
         for (int i = 0; i < array.Length; i++)
         {
-            string value = array[i];
-            if (this.BuildingType == int.Parse(value))
+            if (this.BuildingType == int.Parse(array[i]))
             {
                 return true;
             }
