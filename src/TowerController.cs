@@ -20,10 +20,10 @@ public class TowerController : BaseAI
         {
             UnityEngine.Object.Destroy(this.behavior);
         }
-        Transform transform = base.transform.FindChild("IconParent/Icon");
-        if (transform)
+        Transform iconTransform = base.transform.FindChild("IconParent/Icon");
+        if (iconTransform)
         {
-            this.body = transform.gameObject;
+            this.body = iconTransform.gameObject;
             base.Initial(rv, ro, pos, tag);
             this.battleInfo.hitTransform = base.transform;
         }
@@ -119,12 +119,12 @@ public class TowerController : BaseAI
             this.hitTargets = base.GetTargets(this.skill);
             foreach (BattleInfo bi in this.hitTargets)
             {
-                BaseAI component = bi.transform.GetComponent<BaseAI>();
-                if (component != null)
+                BaseAI targetAI = bi.transform.GetComponent<BaseAI>();
+                if (targetAI != null)
                 {
                     this.AddBuff();
-                    this.attackTarget = component.battleInfo;
-                    component.battleInfo.AddHP(base.CaculatDamage(this.battleInfo, this.attackTarget, this.skill), null);
+                    this.attackTarget = targetAI.battleInfo;
+                    targetAI.battleInfo.AddHP(base.CaculatDamage(this.battleInfo, this.attackTarget, this.skill), null);
                 }
                 if (bi != null && !bi.isDead)
                 {
@@ -170,10 +170,10 @@ public class TowerController : BaseAI
         {
             UnityEngine.Object.Destroy(this.resourcePartical);
         }
-        GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("Particals/Component_die")) as GameObject;
-        gameObject.transform.parent = base.transform;
-        gameObject.transform.localPosition = new Vector3(0f, 0f, -30f);
-        UnityEngine.Object.Destroy(gameObject, 0.5f);
+        GameObject dieEffect = UnityEngine.Object.Instantiate(Resources.Load("Particals/Component_die")) as GameObject;
+        dieEffect.transform.parent = base.transform;
+        dieEffect.transform.localPosition = new Vector3(0f, 0f, -30f);
+        UnityEngine.Object.Destroy(dieEffect, 0.5f);
         base.OnDeath(bt);
     }
 }
