@@ -39,7 +39,7 @@ public class TowerController : BaseAI
         yield return 1;
         if (this.battleInfo.buildComponent.resCount > 0)
         {
-            this.battleInfo.onHPChange += new BattleInfo.HPHandler(this.OnHPChange);
+            this.battleInfo.onHPChange += this.OnHPChange;
         }
         yield break;
     }
@@ -48,15 +48,15 @@ public class TowerController : BaseAI
     {
         if (_bi != null && this.resourcePartical == null && _hp > 0)
         {
-            if (_bi.ResType == 3)
+            if (_bi.ResType == (int)ResType.Spring)
             {
                 this.resourcePartical = UnityEngine.Object.Instantiate(Resources.Load("Particals/Magicmine_hit")) as GameObject;
             }
-            else if (_bi.ResType == 1)
+            else if (_bi.ResType == (int)ResType.Gold)
             {
                 this.resourcePartical = UnityEngine.Object.Instantiate(Resources.Load("Particals/Goldmine_hit")) as GameObject;
             }
-            else if (_bi.ResType == 2)
+            else if (_bi.ResType == (int)ResType.Iron)
             {
                 this.resourcePartical = UnityEngine.Object.Instantiate(Resources.Load("Particals/Ironmine_hit")) as GameObject;
             }
