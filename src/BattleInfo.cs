@@ -148,7 +148,7 @@ public class BattleInfo : MonoBehaviour {
 	public bool isTrap{
 		get{
 			if(buildComponent != null)
-				return buildComponent.mBuildingInfo.BuildingType == 3;
+				return buildComponent.mBuildingInfo.BuildingType == BuildType.Trap;
 			return false;
 		}
 	}
@@ -306,7 +306,7 @@ public class BattleInfo : MonoBehaviour {
 		if(bi != null){
 
 
-			if(baseAI.isInvincible && bi.BuffType == 1)
+			if(baseAI.isInvincible && bi.BuffType == (int)BuffType.Enemy)
 				return;
 
 			//查找是否有相同buff
@@ -438,7 +438,7 @@ public class BattleInfo : MonoBehaviour {
 	/// </summary>
 	public void MoveDebuff(){
 		for(int i=0;i<buffs.Count;i++){
-			if(buffs[i].buffInfo.BuffType == 1){
+			if(buffs[i].buffInfo.BuffType == (int)BuffType.Enemy){
 				RemoveBuff(buffs[i].buffInfo);
 			}
 
