@@ -361,7 +361,7 @@ public class BaseAI : MonoBehaviour {
 					other.battleInfo.AddHP(damage,battleInfo);
 										
 					//傷害反射
-					if(skill.SkillTarget==1&&skill.SkillRangeType==0){
+					if(skill.SkillTarget==(int)SkillTarget.Enemy&&skill.SkillRangeType==0){
 						if(battleInfo.role.RoleRange<=1){
 							float bai = bt.BuffChangeProperty(PropertyTpye.RoleAgainst,bt.role.RoleAgainst);
 							if (bai > 0) {			
@@ -480,10 +480,10 @@ public class BaseAI : MonoBehaviour {
 	}
 	
 	public BattleInfo GetTarget(Skill s){
-		if(s.SkillTarget==0){
+		if(s.SkillTarget==(int)SkillTarget.Self){
 			return battleInfo;
 		}else{
-			if(attackTarget!=null&&s.SkillTarget==1){
+			if(attackTarget!=null&&s.SkillTarget==(int)SkillTarget.Enemy){
 				return attackTarget;
 			}
 		}
