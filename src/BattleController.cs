@@ -375,8 +375,7 @@ public class BattleController : MonoBehaviour {
 
 		Dictionary<string , object> mapData = new Dictionary<string , object> ();
 		mapData.Add("resourceRob",rrs);
-		string _rrs = JsonWriter.Serialize(mapData);
-		return _rrs;
+		return JsonWriter.Serialize(mapData);
 	}
 
 	/// <summary>
@@ -399,7 +398,7 @@ public class BattleController : MonoBehaviour {
 					hs.Add("data",rrs);
 
 				//战斗类型 ->int
-				hs.Add("type",(int)(byte)LocalValue.mIns.gameState);
+				hs.Add("type",(int)LocalValue.mIns.gameState);
 
 				//移动结算点功能至这里
 				hs.Add("point",point);
@@ -442,9 +441,9 @@ public class BattleController : MonoBehaviour {
 	/// Clears the heros.
 	/// </summary>
 	public void ClearHeros(){
-		foreach(HeroController father in heros){
-			if(father != null){
-				Destroy(father.gameObject);
+		foreach(HeroController hero in heros){
+			if(hero != null){
+				Destroy(hero.gameObject);
 			}
 		}
 	}
