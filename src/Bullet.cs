@@ -33,10 +33,10 @@ public class Bullet : MonoBehaviour
 		skill=s;
 		
 		GameObject bullet=null;
-		Object boj=Resources.Load("Skill Particals/"+s.ThrowingEffect) as GameObject;
-		if(boj!=null)
+		Object effectPrefab=Resources.Load("Skill Particals/"+s.ThrowingEffect) as GameObject;
+		if(effectPrefab!=null)
 		{
-			bullet=Instantiate(boj) as GameObject;
+			bullet=Instantiate(effectPrefab) as GameObject;
 		}
 		
 		if(bullet)
@@ -108,7 +108,7 @@ public class Bullet : MonoBehaviour
 			}
 			else if(s.SkillRangeType==1)//范围
 			{
-				Collider[] colliders=Physics.OverlapSphere(target.transform.position,skill.SkillRangeSize*BattleManager.mIns.rang,(int)monsterLayerMask);
+				Collider[] colliders=Physics.OverlapSphere(target.transform.position,skill.SkillRangeSize*BattleManager.mIns.rang,monsterLayerMask);
 
 				foreach(Collider cl in colliders)
 				{						
@@ -124,8 +124,8 @@ public class Bullet : MonoBehaviour
 						}
 						else
 						{
-							Quaternion socreT=Quaternion.LookRotation(cl.transform.position-transform.position);
-							if(Quaternion.Angle(socreT,transform.rotation)<s.SkillRangeAngle)
+							Quaternion lookRotation=Quaternion.LookRotation(cl.transform.position-transform.position);
+							if(Quaternion.Angle(lookRotation,transform.rotation)<s.SkillRangeAngle)
 							{	
 								BattleInfo battleInfo=cl.transform.parent.GetComponent<BattleInfo>();
 								if(battleInfo!=null)
