@@ -150,18 +150,18 @@ public class MonsterPath : MonoBehaviour {
 
 	public void CheckEndTurn(Vector3 cur,Vector3 end)
 	{
-		Vector3 worldZjL = end - cur;
+		Vector3 delta = end - cur;
 
-		float y = Mathf.Atan(worldZjL.y / worldZjL.x)  / Mathf.PI * 180;
+		float y = Mathf.Atan(delta.y / delta.x)  / Mathf.PI * 180;
 
-		if (worldZjL.x >= 0f && worldZjL.y > 0f) {
+		if (delta.x >= 0f && delta.y > 0f) {
 			y = 270 -y;
-		} else if(worldZjL.x > 0f && worldZjL.y <= 0f){
+		} else if(delta.x > 0f && delta.y <= 0f){
 			y = 270 + (Mathf.Abs (y));
-		}else if(worldZjL.x < 0f && worldZjL.y >= 0f){
+		}else if(delta.x < 0f && delta.y >= 0f){
 			y = 90 + (Mathf.Abs (y));
-		}else if(worldZjL.x <= 0f && worldZjL.y < 0f){
-			if(worldZjL.x == 0f){
+		}else if(delta.x <= 0f && delta.y < 0f){
+			if(delta.x == 0f){
 				y = 0f;
 			}else{
 				y = 90 - (Mathf.Abs (y));
@@ -173,24 +173,24 @@ public class MonsterPath : MonoBehaviour {
 	}
 
 	public static float CheckTurn(Vector3 cur,Vector3 end){
-		Vector3 worldZjL = end - cur;
+		Vector3 delta = end - cur;
 
-		float y = Mathf.Atan(worldZjL.y / worldZjL.x)  / Mathf.PI * 180;
+		float y = Mathf.Atan(delta.y / delta.x)  / Mathf.PI * 180;
 
-		if (worldZjL.x >= 0f && worldZjL.y > 0f) {
+		if (delta.x >= 0f && delta.y > 0f) {
 			
 			y = 270 -y;
 			
-		} else if(worldZjL.x > 0f && worldZjL.y <= 0f){
+		} else if(delta.x > 0f && delta.y <= 0f){
 			
 			y = 270 + (Mathf.Abs (y));
 			
-		}else if(worldZjL.x < 0f && worldZjL.y >= 0f){
+		}else if(delta.x < 0f && delta.y >= 0f){
 			
 			y = 90 + (Mathf.Abs (y));
 			
-		}else if(worldZjL.x <= 0f && worldZjL.y < 0f){
-			if(worldZjL.x == 0f){
+		}else if(delta.x <= 0f && delta.y < 0f){
+			if(delta.x == 0f){
 				y = 0f;
 			}else{
 				y = 90 - (Mathf.Abs (y));
