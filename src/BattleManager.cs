@@ -86,9 +86,9 @@ public class BattleManager : MonoBehaviour
         }
     }
 
-    void BattleSetting(bool _true)
+    void BattleSetting(bool isBattle)
     {
-        if (_true)
+        if (isBattle)
         {
             camera2D.eventReceiverMask = 1 << 11;
             camera3D.eventReceiverMask = 1 << 11;
@@ -131,8 +131,8 @@ public class BattleManager : MonoBehaviour
         print("GetOtherPlayerMap");
         WebServer.mIns.LoadDBCode("hero", "getMap", hashtable, delegate(string val)
         {
-            var temp = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<Dictionary<string, object>>(val);
-            if (temp.ContainsKey("msgid"))
+            var response = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<Dictionary<string, object>>(val);
+            if (response.ContainsKey("msgid"))
             {
                 BattleController.mIns.SetResearchButton(true);
             }
@@ -207,12 +207,12 @@ public class BattleManager : MonoBehaviour
                 var mapArray = userValueDic["mapArray"] as System.Collections.IList;
                 foreach (int[] data in mapArray)
                 {
-                    var temp = new MapTile();
-                    temp.PosX = data[0];
-                    temp.PosY = data[1];
-                    temp.LittleItem = data[2];
-                    temp.Compnent = data[3];
-                    listMapTile.Add(temp);
+                    var tile = new MapTile();
+                    tile.PosX = data[0];
+                    tile.PosY = data[1];
+                    tile.LittleItem = data[2];
+                    tile.Compnent = data[3];
+                    listMapTile.Add(tile);
                 }
             }
 
@@ -309,8 +309,7 @@ public class BattleManager : MonoBehaviour
     public HPShow AddHPSlider()
     {
         var slider = GameObject.Instantiate(hpSlider) as GameObject;
-        var hpShow = slider.GetComponent<HPShow>();
-        return hpShow;
+        return slider.GetComponent<HPShow>();
     }
 
     static int SortbyPos(RoleValue pba1, RoleValue pba2)
@@ -356,14 +355,14 @@ public class BattleManager : MonoBehaviour
     public string HeroTeamString(int _team)
     {
         string str = string.Empty;
-        var Team1Hero = LocalValue.mIns.roleValue.FindAll(p=>p.Team==_team);
-        if (Team1Hero.Count > 0)
+        var teamHeroes = LocalValue.mIns.roleValue.FindAll(p=>p.Team==_team);
+        if (teamHeroes.Count > 0)
         {
             var temDic = new Dictionary<string, object>();
             List<string> itList = new List<string>(); ;
-            for (int i = 0; i < Team1Hero.Count; i++)
+            for (int i = 0; i < teamHeroes.Count; i++)
             {
-                itList.Add(Team1Hero[i].ID);
+                itList.Add(teamHeroes[i].ID);
             }
             temDic.Add("Heros", itList);
             str = Pathfinding.Serialization.JsonFx.JsonWriter.Serialize(temDic);
@@ -465,8 +464,8 @@ public class BattleManager : MonoBehaviour
         hashtable.Add("userid", LocalValue.mIns.playerID);
         WebServer.mIns.LoadDBCode("hero", "getMyMap", hashtable, delegate(string val)
         {
-            var temp = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<Dictionary<string, object>>(val);
-            if (temp.ContainsKey("msgid"))
+            var response = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<Dictionary<string, object>>(val);
+            if (response.ContainsKey("msgid"))
             {
                 Debug.LogError("已断线,请重新链接");
             }
