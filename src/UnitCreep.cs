@@ -64,11 +64,11 @@ public class UnitCreep : MonoBehaviour
 
     void Start()
     {
-        float random = Random.Range(0.5f, 0.7f);
-        float random2 = Random.Range(1f, 1.5f);
+        float offsetX = Random.Range(0.5f, 0.7f);
+        float offsetY = Random.Range(1f, 1.5f);
         patrolTargets = new Vector3[2];
-        patrolTargets[0] = this.transform.position + new Vector3(random, random2, 0);
-        patrolTargets[1] = this.transform.position + new Vector3(-random, -random2, 0); ;
+        patrolTargets[0] = this.transform.position + new Vector3(offsetX, offsetY, 0);
+        patrolTargets[1] = this.transform.position + new Vector3(-offsetX, -offsetY, 0); ;
 
         StartCoroutine(FindTarget());
     }
