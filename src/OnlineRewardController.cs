@@ -205,19 +205,19 @@ public class OnlineRewardController: MonoBehaviour {
         {
             return;
         }
-        foreach (var i in battleReward)
+        foreach (var res in battleReward)
         {
-            if (i.Type == ResType.Gold)
+            if (res.Type == ResType.Gold)
             {
-                LocalValue.mIns.gold += i.Count;
+                LocalValue.mIns.gold += res.Count;
             }
-            if (i.Type == ResType.Iron)
+            if (res.Type == ResType.Iron)
             {
-                LocalValue.mIns.ore += i.Count;
+                LocalValue.mIns.ore += res.Count;
             }
-            if (i.Type == ResType.Spring)
+            if (res.Type == ResType.Spring)
             {
-                LocalValue.mIns.spring += i.Count;
+                LocalValue.mIns.spring += res.Count;
             }
         }
 
