@@ -125,16 +125,16 @@ public class ArrowController : MonoBehaviour {
 	{
 		// A point given for Camera3D, or any unlisted type, is returned unchanged; the others are
 		// mapped through screen space into camera3D's world.
-		Vector3 v2 = v;
+		Vector3 converted = v;
 		if(ct == CameraType.Camera2D){
 			Vector3 screen_v = camera2D.WorldToScreenPoint(v);   //UI摄像机 的世界坐标 转到 2D摄像机的屏幕坐标
-			v2 = camera3D.ScreenToWorldPoint(screen_v);
+			converted = camera3D.ScreenToWorldPoint(screen_v);
 		}
 		else if(ct == CameraType.CameraDontDestroy){//如果是箭头摄像机
 			
 			Vector3 screen_v = cameraDontDestroy.WorldToScreenPoint(v);
-			v2 = camera3D.ScreenToWorldPoint(screen_v);
+			converted = camera3D.ScreenToWorldPoint(screen_v);
 		}
-		return v2;
+		return converted;
 	}
 }
