@@ -319,12 +319,12 @@ public class CompDetailGridContoller : BaseUI
 		if (mComp != null)
 		{
 			//是怪兽
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster)
+			if (mComp.mBuildingInfo.BuildingType == BuildType.Monster)
 			{
 				BuildingInfo bi = mComp.mBuildingInfo;
 				monsterInfoPanel.Show(ref bi);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 			{
 				infoPanel[1].Show(null, mComp);
 			}
@@ -350,11 +350,11 @@ public class CompDetailGridContoller : BaseUI
 	{
 		if (mComp != null)
 		{
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+			if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 			{
 				upgradePanel[1].Show(mComp);
 			}
-			else if (mComp.mBuildingInfo.BuildingType != (int)BuildType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType != BuildType.Defence)
 			{
 				upgradePanel[0].Show(mComp);
 			}
@@ -422,7 +422,7 @@ public class CompDetailGridContoller : BaseUI
 
         BuildComponent bc = mComp;
         //如果是陷阱
-        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildType.Trap)
+        if (bc != null && bc.mBuildingInfo.BuildingType == BuildType.Trap)
 		{
             bc.Destruction();
 		}
@@ -445,7 +445,7 @@ public class CompDetailGridContoller : BaseUI
 	public void MonsterUpgrade()
 	{
         BuildComponent bc = mComp;
-        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildType.Monster)
+        if (bc != null && bc.mBuildingInfo.BuildingType == BuildType.Monster)
 		{
             BuildingInfo bi = bc.mBuildingInfo;
 
@@ -588,13 +588,13 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void OperationMonster()
 	{
-		if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Mine)
+		if (mComp.mBuildingInfo.BuildingType == BuildType.Mine)
 		{
 
 			mineralWorkManage.Show(ref mComp);
 
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 		{
 			mineralWorkManage.Show(ref mComp);
 		}
@@ -745,7 +745,7 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void ShowBuildCompButtons()
 	{
-		if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence) // 如果是防御塔
+		if (mComp.mBuildingInfo.BuildingType == BuildType.Defence) // 如果是防御塔
 		{ 
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.Summon);
@@ -763,8 +763,8 @@ public class CompDetailGridContoller : BaseUI
 
 			}
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.EnemeyDefence ||
-					mComp.mBuildingInfo.BuildingType == (int)(BuildType.Mine)) // 如果是敌防 
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.EnemeyDefence ||
+					mComp.mBuildingInfo.BuildingType == BuildType.Mine) // 如果是敌防 
 		{
 
 				SetButtonStyle(CompPopupItem.Information);
@@ -782,13 +782,13 @@ public class CompDetailGridContoller : BaseUI
 				}
 
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Trap) // 如果是陷阱
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Trap) // 如果是陷阱
 		{
             SetButtonStyle(CompPopupItem.Information);
 
             SetButtonStyle(CompPopupItem.Destruction);	
         }
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster) // 如果是怪兽
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Monster) // 如果是怪兽
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.MonsterUpgrade);
@@ -802,21 +802,21 @@ public class CompDetailGridContoller : BaseUI
 
 		}
 
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Plunder) // 如果是抢夺建筑
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Plunder) // 如果是抢夺建筑
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.PropStore);
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster_Warehouse) // 如果是怪物仓库
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Monster_Warehouse) // 如果是怪物仓库
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.Hatch);
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Reserve)//驻扎中心
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Reserve)//驻扎中心
 		{
 			SetButtonStyle(CompPopupItem.Bomb);
 		}
-		else if(mComp.mBuildingInfo.BuildingType == (int)BuildType.MosterPool)
+		else if(mComp.mBuildingInfo.BuildingType == BuildType.MosterPool)
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.MonsterPub);
@@ -970,7 +970,7 @@ public class CompDetailGridContoller : BaseUI
 				});
 			break;
 		case CompPopupItem.OperationMonster:
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Mine)
+			if (mComp.mBuildingInfo.BuildingType == BuildType.Mine)
 			{
 				go = InitButtons(8, "button_craft", "ui_menu_10015", OperationMonster);
 				//引导
@@ -979,19 +979,19 @@ public class CompDetailGridContoller : BaseUI
 
 					});
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 			{
 				InitButtons(8, "button_defence", "ui_menu_10019", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Training)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Training)
 			{
 				InitButtons(8, "button_training", "ui_menu_10016", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Altar)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Altar)
 			{
 				InitButtons(8, "button_reward", "ui_menu_10020", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.MosterPool)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.MosterPool)
 			{
 				InitButtons(8, "button_management", "ui_menu_10015", OperationMonster);
 			}

@@ -15,7 +15,7 @@ public class TrapBarController : BaseButtonBar {
     public void Init()
     {
         bool isHave = false;
-        List<BuildingInfo> list = LocalData.mIns.buildingInfoList.FindAll(p => p.BuildingType == (int)BuildType.Trap);
+        List<BuildingInfo> list = LocalData.mIns.buildingInfoList.FindAll(p => p.BuildingType == BuildType.Trap);
         for(int i=0;i<list.Count;i++)
         {
             
