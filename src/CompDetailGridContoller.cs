@@ -577,7 +577,7 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void MonsterPub()
 	{
-		MissionManager.mIns.Trigger(ConditionType.HitButton, (1005).ToString()); // 点击Monster Supply按钮
+		MissionManager.mIns.Trigger(ConditionType.HitButton, "1005"); // 点击Monster Supply按钮
 
 		//显示monsterPub信息界面
 		monsterPubManager.Show();
