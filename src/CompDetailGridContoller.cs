@@ -719,7 +719,7 @@ public class CompDetailGridContoller : BaseUI
 		lableGo.gameObject.SetActive(true);
 		lableGo.transform.localPosition = Vector3.up * 50;
 
-		if (mMap.isOpen == 0)
+		if (mMap.isOpen == GroundState.Close)
 		{
 			SetButtonStyle(CompPopupItem.DigMap);
 		}
