@@ -279,34 +279,34 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void InitEvent()
 	{
-		var btn1 = compInfoButton[0].button;
-		var btn2 = compInfoButton[1].button;
-		var btn4 = compInfoButton[3].button;
-		var btn5 = compInfoButton[4].button;
-		var btn7 = compInfoButton[6].button;
-        var btn10 = compInfoButton[8].button;
-		var btn17 = compInfoButton[13].button;
-		var btn18 = compInfoButton[14].button;
-		var btn20 = compInfoButton[16].button;
+		var infoButton = compInfoButton[0].button;
+		var upgradeButton = compInfoButton[1].button;
+		var speedUpButton = compInfoButton[3].button;
+		var cancelButton = compInfoButton[4].button;
+		var monsterUpgradeButton = compInfoButton[6].button;
+        var evolutionButton = compInfoButton[8].button;
+		var heroUpgradeButton = compInfoButton[13].button;
+		var heroEvolutionButton = compInfoButton[14].button;
+		var heroSkillButton = compInfoButton[16].button;
 
 		//info函数
-		EventDelegate.Add(btn1.onClick, ShowInfo);
+		EventDelegate.Add(infoButton.onClick, ShowInfo);
 		//SpeedUp函数
-		EventDelegate.Add(btn4.onClick, SpeedUp);
+		EventDelegate.Add(speedUpButton.onClick, SpeedUp);
 		//升级函数
-		EventDelegate.Add(btn2.onClick, ShowUpgrade);
+		EventDelegate.Add(upgradeButton.onClick, ShowUpgrade);
 		//取消升级函数
-		EventDelegate.Add(btn5.onClick, CancelUpgrade);
+		EventDelegate.Add(cancelButton.onClick, CancelUpgrade);
 		//怪兽升级函数
-		EventDelegate.Add(btn7.onClick, MonsterUpgrade);
+		EventDelegate.Add(monsterUpgradeButton.onClick, MonsterUpgrade);
 		//怪兽进化函数
-        EventDelegate.Add(btn10.onClick, MonsterEvolution);
+        EventDelegate.Add(evolutionButton.onClick, MonsterEvolution);
 		//英雄升级
-		EventDelegate.Add(btn17.onClick, HeroUpgrade);
+		EventDelegate.Add(heroUpgradeButton.onClick, HeroUpgrade);
 		//英雄进化
-		EventDelegate.Add(btn18.onClick, HeroEvolution);
+		EventDelegate.Add(heroEvolutionButton.onClick, HeroEvolution);
 		//英雄技能升级
-		EventDelegate.Add(btn20.onClick, HeroSkillUpgrade);
+		EventDelegate.Add(heroSkillButton.onClick, HeroSkillUpgrade);
 	}
 
 
