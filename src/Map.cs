@@ -218,7 +218,7 @@ public class Map : MonoBehaviour
 		}
 	}
 
-    private UISprite littleCompnent;
+    private UISprite littleSprite;
     private GameObject littleComponent;
 	private void Start()
 	{
@@ -306,17 +306,17 @@ public class Map : MonoBehaviour
 	/// <param name="i">The index.</param>
 	public void InstantiateLittle(int i)
 	{
-        if (i != 0 && littleCompnent == null)
+        if (i != 0 && littleSprite == null)
         {
             littleComponent = Instantiate(Resources.Load("Compnent/LittleCompnent")) as GameObject;
-            littleCompnent = littleComponent.GetComponent<UISprite>();
-            littleCompnent.spriteName = "road_part" + i;
+            littleSprite = littleComponent.GetComponent<UISprite>();
+            littleSprite.spriteName = "road_part" + i;
             littleComponent.transform.parent = transform;
             littleComponent.transform.localPosition = Vector3.zero;
             littleComponent.transform.localScale = new Vector3(1, 1, 1);
             littleComponent.transform.localEulerAngles = Vector3.zero;
         }
-        else if(i != 0 && littleCompnent != null)
+        else if(i != 0 && littleSprite != null)
         {
             littleComponent.SetActive(true);
         }
@@ -1126,9 +1126,9 @@ public class Map : MonoBehaviour
         
 		if(buildComponent!=null)
 			buildComponent.ClearFarmer();
-        if (littleCompnent)
+        if (littleSprite)
         {
-            littleCompnent.gameObject.SetActive(false);
+            littleSprite.gameObject.SetActive(false);
         }
 
         if (farmPartical)
