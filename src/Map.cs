@@ -531,13 +531,13 @@ public class Map : MonoBehaviour
         if (output.ContainsKey("message"))
         {
             string str = JsonWriter.Serialize(output["message"]);
-            Dictionary<string, object> ouput = JsonReader.Deserialize<Dictionary<string, object>>(str);
+            Dictionary<string, object> message = JsonReader.Deserialize<Dictionary<string, object>>(str);
             //生成奖励提示
             bool getBounty=GetBounty(output);
             //默认10为服务器强制开地
-            if (ouput.ContainsKey("msgid"))
+            if (message.ContainsKey("msgid"))
             {
-                string msgid = ouput["msgid"].ToString();
+                string msgid = message["msgid"].ToString();
                 if (msgid != "200" && msgid != "10")
                 {
                     Debug.LogWarning("digFinish" + column + "/" + row + val);
@@ -599,9 +599,9 @@ public class Map : MonoBehaviour
                     }
                     StartCoroutine(PlayVfx(PathString.Component_Destruct,0.5f));
                 }
-                if (ouput.ContainsKey("Time"))
+                if (message.ContainsKey("Time"))
                 {
-                    farmingColdDown.SetCdLeftTime((int)ouput["Time"]);
+                    farmingColdDown.SetCdLeftTime((int)message["Time"]);
                 }
             }
             else
