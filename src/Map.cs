@@ -499,7 +499,7 @@ public class Map : MonoBehaviour
             {
                 int eventid = int.Parse(eventPlayer["EventId"].ToString());
                 DigEvent de = LocalData.mIns.digEvent.Find(p => p.EventID == eventid);
-                if (de != null && de.EventType == 5)
+                if (de != null && de.EventType == (int)DigEventType.MonsterAggress)
                 {
                     LocalValue.mIns.digEvent = de;
                     LocalValue.mIns.monsterTeam = LocalData.mIns.monsterTeam.Find(p => p.TeamID == LocalValue.mIns.digEvent.TeamID);
