@@ -234,7 +234,7 @@ public class MapController : MonoBehaviour {
 	}
 
 	private byte CheckCanOpen(int _row,int _column){
-		byte temp = 0;
+		byte openSide = 0;
 		bool left = false;
 		bool right = false;
 		bool up = false;
@@ -262,16 +262,16 @@ public class MapController : MonoBehaviour {
 			}
 
 			if (up) {
-				temp = 1;
+				openSide = 1;
 			} else if (left) {
-				temp = 2;
+				openSide = 2;
 			} else if (right) {
-				temp = 3;
+				openSide = 3;
 			} else if (down) {
-				temp = 4;
+				openSide = 4;
 			}
 		}
-		if (temp == 0) {
+		if (openSide == 0) {
 			if (_row > 0 && maps [_column, _row - 1].isOpen == GroundState.Open && !maps [_column, _row - 1].walkAble && maps [_column, _row - 1].parentMap != null ) {
 				if(maps [_column, _row - 1].buildingInfo != null && maps [_column, _row - 1].buildingInfo.Block == 0)	//block == 1 ，查找中
 				maps [_column, _row - 1].parentMap.CantOpenShowByParent ();
@@ -289,7 +289,7 @@ public class MapController : MonoBehaviour {
 				maps [_column, _row + 1].parentMap.CantOpenShowByParent ();
 			}
 		}
-		return temp;
+		return openSide;
 	}
 
 	private bool IsNeighbor(int _row,int _column,out string s){
