@@ -200,9 +200,9 @@ public class UpgradePanel : BaseAnimation
 				BuildingInfo nextBi = null;
 				// A building whose BuildingRequire is -1 never gets a next level here, whatever
 				// the list holds.
-				BuildingInfo temp = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
-				if(temp != null)
-					nextBi = temp.getCopy();
+				BuildingInfo found = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
+				if(found != null)
+					nextBi = found.getCopy();
 				if(nextBi != null)
 					infoItem[0].RightVlaue.text = LocalData.mIns.role.Find(p => p.RoleID == nextBi.MonsterID).RoleHp.ToString();
 				
@@ -322,9 +322,9 @@ public class UpgradePanel : BaseAnimation
 				infoItem[0].Propert.text = MLocalization.instance.Get("ui_info_10001");
 				infoItem[0].LeftVlaue.text = LocalData.mIns.role.Find(p => p.RoleID == bc.mBuildingInfo.MonsterID).RoleHp.ToString();
 				BuildingInfo nextBi = null;
-				BuildingInfo temp = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
-				if(temp != null)
-					nextBi = temp.getCopy();
+				BuildingInfo found = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
+				if(found != null)
+					nextBi = found.getCopy();
 				if(nextBi != null)
 					infoItem[0].RightVlaue.text = LocalData.mIns.role.Find(p => p.RoleID == nextBi.MonsterID).RoleHp.ToString();
 				
