@@ -231,18 +231,18 @@ public class UpgradePanel : BaseAnimation
 					// Type 2 shows production. The recipe whose ProductID equals BuildinglistID
 					// supplies the gain for the building's resource, multiplied by 60 for display,
 					// so a GoldGain of 5 shows 300.
-					OperateRecipe currentBi = LocalData.mIns.OperateRecipeList.Find(p => p.ProductID == bc.mBuildingInfo.BuildinglistID);
+					OperateRecipe currentOr = LocalData.mIns.OperateRecipeList.Find(p => p.ProductID == bc.mBuildingInfo.BuildinglistID);
 					if(bc.mBuildingInfo.ResType == 1)
 					{
-						infoItem[1].LeftVlaue.text = (currentBi.GoldGain * 60).ToString();
+						infoItem[1].LeftVlaue.text = (currentOr.GoldGain * 60).ToString();
 					}
 					else if(bc.mBuildingInfo.ResType == 2)
 					{
-						infoItem[1].LeftVlaue.text = (currentBi.IronGain * 60).ToString();
+						infoItem[1].LeftVlaue.text = (currentOr.IronGain * 60).ToString();
 					}
 					else if(bc.mBuildingInfo.ResType == 3)
 					{
-						infoItem[1].LeftVlaue.text = (currentBi.MagicGain * 60).ToString();
+						infoItem[1].LeftVlaue.text = (currentOr.MagicGain * 60).ToString();
 					}
 					
 					if(nextBi != null)
