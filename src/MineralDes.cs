@@ -76,7 +76,7 @@ public class MineralDes : MonoBehaviour
 		string[] produceAdd = opo.ProduceAdd.Split(',');
 		string[] creationAdd = opo.CreationAdd.Split(',');
 		string[] researchAdd = opo.ResearchAdd.Split(',');
-		float addition1 = 0f;
+		float pointsAddition = 0f;
 
 		produce.gameObject.SetActive(false);
 		
@@ -85,7 +85,7 @@ public class MineralDes : MonoBehaviour
 		// one shown.
 		if (produceAdd[0] != "-1")
 		{
-			addition1 += pr / int.Parse(produceAdd[0]) * float.Parse(produceAdd[1]);
+			pointsAddition += pr / int.Parse(produceAdd[0]) * float.Parse(produceAdd[1]);
 			
 			produce.gameObject.SetActive(true);
 			spriteType.spriteName = "icon_produce";
@@ -93,21 +93,21 @@ public class MineralDes : MonoBehaviour
 		}
 		if (creationAdd[0] != "-1")
 		{
-			addition1 += c / int.Parse(creationAdd[0]) * float.Parse(creationAdd[1]);
+			pointsAddition += c / int.Parse(creationAdd[0]) * float.Parse(creationAdd[1]);
 			spriteType.spriteName = "icon_creation";
 			produceType.text = MLocalization.instance.Get("ui_product_10024");
 			produce.gameObject.SetActive(true);
 		}
 		if (researchAdd[0] != "-1")
 		{
-			addition1 += r / int.Parse(researchAdd[0]) * float.Parse(researchAdd[1]);
+			pointsAddition += r / int.Parse(researchAdd[0]) * float.Parse(researchAdd[1]);
 			spriteType.spriteName = "icon_research";
 			produceType.text = MLocalization.instance.Get("ui_product_10023")+")";
 			produce.gameObject.SetActive(true);
 		}
 	
 
-		totalProductivity.text = string.Format("+{0:0%}",addition1);
+		totalProductivity.text = string.Format("+{0:0%}",pointsAddition);
 
 		
 		string skillAddVal = "0";
@@ -136,22 +136,22 @@ public class MineralDes : MonoBehaviour
 			
 			// Output is (points percentage + helper rate + 1) × gain × 60, truncated. Example:
 			// percentage 0.5, helper "0.25", GoldGain 10 gives 1.75 × 10 × 60 = 1050.
-			output.text=((int)((addition1+float.Parse(skillAddVal)+1)*opo.GoldGain*60)).ToString();
+			output.text=((int)((pointsAddition+float.Parse(skillAddVal)+1)*opo.GoldGain*60)).ToString();
 		}
 		else if (opo.IronGain > 0)
 		{
 			icon.spriteName = "icon_iron";
-			output.text=((int)((addition1+float.Parse(skillAddVal)+1)*opo.IronGain*60)).ToString();
+			output.text=((int)((pointsAddition+float.Parse(skillAddVal)+1)*opo.IronGain*60)).ToString();
 		}
 		else if (opo.MagicGain > 0)
 		{
 			icon.spriteName = "icon_magic";
-			output.text=((int)((addition1+float.Parse(skillAddVal)+1)*opo.MagicGain*60)).ToString();
+			output.text=((int)((pointsAddition+float.Parse(skillAddVal)+1)*opo.MagicGain*60)).ToString();
 		}
 		
 		
 		// The total shown leaves out the base 1 that the output figure includes.
-		totalAddtion.text = string.Format("+{0:0%}",float.Parse(skillAddVal)+addition1);
+		totalAddtion.text = string.Format("+{0:0%}",float.Parse(skillAddVal)+pointsAddition);
 	}
 
 	/// <summary>
