@@ -694,16 +694,16 @@ public class BuildComponent : MonoBehaviour
                 ht.Add("id", mBuildingInfo.buildID);
                 WebServer.mIns.LoadDBCode("build", "openBox", ht, (string val) =>
               {
-                  Dictionary<string, object> DA = JsonReader.Deserialize<Dictionary<string, object>>(val);
-                  if (DA.ContainsKey("msgid"))
+                  Dictionary<string, object> output = JsonReader.Deserialize<Dictionary<string, object>>(val);
+                  if (output.ContainsKey("msgid"))
                   {
-                      string msgid = DA["msgid"].ToString();
+                      string msgid = output["msgid"].ToString();
                       DialogController.mIns.DialogControllerShow(msgid, null, null, null, 0, ItemType.Gem);
                   }
                   else
                   {
                       AudioManager.mIns.PlaySound(ESoundName.sound_part015);
-                      MMtool.Bonus(DA, 0, true);
+                      MMtool.Bonus(output, 0, true);
                       StartCoroutine(BoxDestructionAfterVfx(PathString.Component_Destruct, 2));
                   }
               });
