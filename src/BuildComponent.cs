@@ -779,14 +779,14 @@ public class BuildComponent : MonoBehaviour
         string[] sp = mBuildingInfo.Place.Split('|');
         int row = int.Parse(sp[0]);
         int column = int.Parse(sp[1]);
-        Vector2P rightX = new Vector2P(topLeftMap.column, topLeftMap.row);
+        Vector2P topLeft = new Vector2P(topLeftMap.column, topLeftMap.row);
         List<Vector2P> vlist = new List<Vector2P>();
 
         for (int i = 0; i < column; i++)
         {
             for (int j = 0; j < row; j++)
             {
-                Vector2P v = new Vector2P(rightX.x + j, rightX.y + i);
+                Vector2P v = new Vector2P(topLeft.x + j, topLeft.y + i);
                 vlist.Add(v);
             }
         }
