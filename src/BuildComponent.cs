@@ -1213,10 +1213,10 @@ public class BuildComponent : MonoBehaviour
         {
             foreach (RaycastHit hit in hits)
             {
-                Map ncomponent = hit.collider.gameObject.GetComponent<Map>();
-                if (ncomponent != null)
+                Map hitMap = hit.collider.gameObject.GetComponent<Map>();
+                if (hitMap != null)
                 {
-                    mapContainer = ncomponent;
+                    mapContainer = hitMap;
                     if (mapContainer == null)
                     {
                         return;
