@@ -105,10 +105,10 @@ public class TopInfoController : MonoBehaviour {
 
 	public void FarmerDisappear(float _time)
 	{
-		FarmerDisappearShow _s = Instantiate(farmerDisappearShowPre) as FarmerDisappearShow;
-		_s.FarmerDisappear(_time);
-		_s.transform.parent = uigrid.transform;
-		_s.transform.localScale = new Vector3(1,1,1);
+		FarmerDisappearShow disappearShow = Instantiate(farmerDisappearShowPre) as FarmerDisappearShow;
+		disappearShow.FarmerDisappear(_time);
+		disappearShow.transform.parent = uigrid.transform;
+		disappearShow.transform.localScale = new Vector3(1,1,1);
 
 		RePositionFarmerDisappear();
 	}		
