@@ -25,28 +25,28 @@ public class PasserbyController : MonoBehaviour
     }
     private void Initial()
     {
-        var ns = GetList();
-        for (int i = 0; i < ns.Length; i++)
+        var chosen = GetList();
+        for (int i = 0; i < chosen.Length; i++)
         {
             Passerby p = GameObject.Instantiate(passerby) as Passerby;
             p.transform.parent = transform;
             p.transform.position = initialPosition[UnityEngine.Random.Range(0, initialPosition.Length)].transform.position;
-            p.InitialAvartar(monsters[ns[i]]);
+            p.InitialAvartar(monsters[chosen[i]]);
         }
     }
     private int[] GetList()
     {
-        var ns = new List<int>();
+        var indices = new List<int>();
         var results = new int[heroCount];
         for (int i = 0; i < monsters.Length; i++)
         {
-            ns.Add(i);
+            indices.Add(i);
         }
         for (int i = 0; i < heroCount; i++)
         {
-            var n = UnityEngine.Random.Range(0, ns.Count);
-            results[i] = ns[n];
-            ns.Remove(ns[n]);
+            var n = UnityEngine.Random.Range(0, indices.Count);
+            results[i] = indices[n];
+            indices.Remove(indices[n]);
         }
         return results;
     }
