@@ -2836,8 +2836,8 @@ public class BuildComponent : MonoBehaviour
 
                                                       if (bonusTemp.ContainsKey("newMonster"))
                                                       {
-                                                          string newMonside = JsonWriter.Serialize(bonusTemp["newMonster"]);
-                                                          Dictionary<string, object>[] newMonstersSecond = JsonReader.Deserialize<Dictionary<string, object>[]>(newMonside);
+                                                          string newMonsters = JsonWriter.Serialize(bonusTemp["newMonster"]);
+                                                          Dictionary<string, object>[] newMonstersSecond = JsonReader.Deserialize<Dictionary<string, object>[]>(newMonsters);
                                                           for (int i = 0; i < newMonstersSecond.Length; i++)
                                                           {
                                                               BuildingInfo bi = LocalValue.mIns.monsterStorage.Find(p => p.buildID == int.Parse(newMonstersSecond[i]["OwnID"].ToString()));
