@@ -594,7 +594,6 @@ public class BuildComponent : MonoBehaviour
         hatchOpenEvent.onClick += Click;
         moveComponetEvent.onPress += OnPress;
         moveComponetEvent.onClick += Click;
-        UIEventListener componetClearOutEvent = UIEventListener.Get(BackGround.gameObject);
         moveComponetEvent.onDrag += Drag;
         OkButtonSprite = affirm[1].GetComponent<UISprite>();
         affirmCollider[0] = affirm[0].GetComponent<Collider>();
