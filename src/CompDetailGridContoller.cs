@@ -643,10 +643,10 @@ public class CompDetailGridContoller : BaseUI
 	{
 		Hide();
 		Map map = null;
-		BuildComponent bc2 = bc;
+		BuildComponent selectedComp = bc;
 		RoleValue rv = null;
 		BuildingInfo bi = null;
-		mIns.ShowRoundButton(ref map, ref bc2, ref rv, ref bi);
+		mIns.ShowRoundButton(ref map, ref selectedComp, ref rv, ref bi);
 	}
 
 
