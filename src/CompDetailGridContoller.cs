@@ -1128,8 +1128,8 @@ public class CompDetailGridContoller : BaseUI
 
 		UISprite uiSprite = sector.GetComponent<UISprite>();
 		uiSprite.depth = 49;
-		float temp = offsetAngle * 2 / 360;
-		uiSprite.fillAmount = (count - 1) * angle / 360 + 0.065f + temp; //0.065 校正补偿
+		float offsetFill = offsetAngle * 2 / 360;
+		uiSprite.fillAmount = (count - 1) * angle / 360 + 0.065f + offsetFill; //0.065 校正补偿
 
 		if (mapX == 20)
 		{
