@@ -1823,16 +1823,16 @@ public class BuildComponent : MonoBehaviour
     public IEnumerator PlayVfx(string path, UnityEngine.Vector3 offSet, float life = 0.0f, float delay = 0, VfxCall vfxCall = null, UISprite sprite = null)
     {
         yield return new WaitForSeconds(delay);
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = HudManage.mIns.VfxScene.transform;
-        Vfx.transform.localPosition = transform.localPosition + offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = HudManage.mIns.VfxScene.transform;
+        vfx.transform.localPosition = transform.localPosition + offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
         yield return new WaitForSeconds(life);
 
         if (life != 0)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
         if (vfxCall != null && sprite)
         {
@@ -1843,16 +1843,16 @@ public class BuildComponent : MonoBehaviour
     public IEnumerator SlectPlayVfx(string path, UnityEngine.Vector3 offSet, float life = 0.0f, float delay = 0, VfxCall vfxCall = null, UISprite sprite = null)
     {
         yield return new WaitForSeconds(delay);
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = HudManage.mIns.VfxScene.transform;
-        Vfx.transform.localPosition = new UnityEngine.Vector3(transform.localPosition.x, transform.localPosition.y, 0) + offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = HudManage.mIns.VfxScene.transform;
+        vfx.transform.localPosition = new UnityEngine.Vector3(transform.localPosition.x, transform.localPosition.y, 0) + offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
         yield return new WaitForSeconds(life);
 
         if (life != 0)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
         if (vfxCall != null && sprite)
         {
@@ -1862,17 +1862,17 @@ public class BuildComponent : MonoBehaviour
 
     public IEnumerator PlayVfx(Transform ParentTransform, string path, UnityEngine.Vector3 offSet, float life = 0.0f)
     {
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = ParentTransform;
-        Vfx.transform.localPosition = offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = ParentTransform;
+        vfx.transform.localPosition = offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
 
         yield return new WaitForSeconds(life);
 
         if (life != 0)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
     }
 
@@ -1899,34 +1899,34 @@ public class BuildComponent : MonoBehaviour
 
         if (path != null)
         {
-            GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-            Vfx.transform.parent = ParentTransform;
-            Vfx.transform.localPosition = offSet;
-            Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-            Vfx.transform.localScale = UnityEngine.Vector3.one;
-            hatchVfxGo = Vfx;
+            GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+            vfx.transform.parent = ParentTransform;
+            vfx.transform.localPosition = offSet;
+            vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+            vfx.transform.localScale = UnityEngine.Vector3.one;
+            hatchVfxGo = vfx;
 
             yield return new WaitForSeconds(life);
 
             if (life != 0)
             {
-                Destroy(Vfx);
+                Destroy(vfx);
             }
         }
     }
 
     public IEnumerator PlayVfxUnfinde(Transform ParentTransform, string path, UnityEngine.Vector3 offSet, float life = 0.0f)
     {
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = ParentTransform;
-        Vfx.transform.localPosition = offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
-        vfxGo = Vfx;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = ParentTransform;
+        vfx.transform.localPosition = offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
+        vfxGo = vfx;
         yield return new WaitForSeconds(life);
         if (life != 0f)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
     }
 
