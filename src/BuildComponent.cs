@@ -594,7 +594,6 @@ public class BuildComponent : MonoBehaviour
         hatchOpenEvent.onClick += Click;
         moveComponetEvent.onPress += OnPress;
         moveComponetEvent.onClick += Click;
-        UIEventListener componetClearOutEvent = UIEventListener.Get(BackGround.gameObject);
         moveComponetEvent.onDrag += Drag;
         OkButtonSprite = affirm[1].GetComponent<UISprite>();
         affirmCollider[0] = affirm[0].GetComponent<Collider>();
@@ -694,16 +693,16 @@ public class BuildComponent : MonoBehaviour
                 ht.Add("id", mBuildingInfo.buildID);
                 WebServer.mIns.LoadDBCode("build", "openBox", ht, (string val) =>
               {
-                  Dictionary<string, object> DA = JsonReader.Deserialize<Dictionary<string, object>>(val);
-                  if (DA.ContainsKey("msgid"))
+                  Dictionary<string, object> output = JsonReader.Deserialize<Dictionary<string, object>>(val);
+                  if (output.ContainsKey("msgid"))
                   {
-                      string msgid = DA["msgid"].ToString();
+                      string msgid = output["msgid"].ToString();
                       DialogController.mIns.DialogControllerShow(msgid, null, null, null, 0, ItemType.Gem);
                   }
                   else
                   {
                       AudioManager.mIns.PlaySound(ESoundName.sound_part015);
-                      MMtool.Bonus(DA, 0, true);
+                      MMtool.Bonus(output, 0, true);
                       StartCoroutine(BoxDestructionAfterVfx(PathString.Component_Destruct, 2));
                   }
               });
@@ -779,14 +778,14 @@ public class BuildComponent : MonoBehaviour
         string[] sp = mBuildingInfo.Place.Split('|');
         int row = int.Parse(sp[0]);
         int column = int.Parse(sp[1]);
-        Vector2P rightX = new Vector2P(topLeftMap.column, topLeftMap.row);
+        Vector2P topLeft = new Vector2P(topLeftMap.column, topLeftMap.row);
         List<Vector2P> vlist = new List<Vector2P>();
 
         for (int i = 0; i < column; i++)
         {
             for (int j = 0; j < row; j++)
             {
-                Vector2P v = new Vector2P(rightX.x + j, rightX.y + i);
+                Vector2P v = new Vector2P(topLeft.x + j, topLeft.y + i);
                 vlist.Add(v);
             }
         }
@@ -1213,10 +1212,10 @@ public class BuildComponent : MonoBehaviour
         {
             foreach (RaycastHit hit in hits)
             {
-                Map ncomponent = hit.collider.gameObject.GetComponent<Map>();
-                if (ncomponent != null)
+                Map hitMap = hit.collider.gameObject.GetComponent<Map>();
+                if (hitMap != null)
                 {
-                    mapContainer = ncomponent;
+                    mapContainer = hitMap;
                     if (mapContainer == null)
                     {
                         return;
@@ -1824,16 +1823,16 @@ public class BuildComponent : MonoBehaviour
     public IEnumerator PlayVfx(string path, UnityEngine.Vector3 offSet, float life = 0.0f, float delay = 0, VfxCall vfxCall = null, UISprite sprite = null)
     {
         yield return new WaitForSeconds(delay);
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = HudManage.mIns.VfxScene.transform;
-        Vfx.transform.localPosition = transform.localPosition + offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = HudManage.mIns.VfxScene.transform;
+        vfx.transform.localPosition = transform.localPosition + offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
         yield return new WaitForSeconds(life);
 
         if (life != 0)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
         if (vfxCall != null && sprite)
         {
@@ -1844,16 +1843,16 @@ public class BuildComponent : MonoBehaviour
     public IEnumerator SlectPlayVfx(string path, UnityEngine.Vector3 offSet, float life = 0.0f, float delay = 0, VfxCall vfxCall = null, UISprite sprite = null)
     {
         yield return new WaitForSeconds(delay);
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = HudManage.mIns.VfxScene.transform;
-        Vfx.transform.localPosition = new UnityEngine.Vector3(transform.localPosition.x, transform.localPosition.y, 0) + offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = HudManage.mIns.VfxScene.transform;
+        vfx.transform.localPosition = new UnityEngine.Vector3(transform.localPosition.x, transform.localPosition.y, 0) + offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
         yield return new WaitForSeconds(life);
 
         if (life != 0)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
         if (vfxCall != null && sprite)
         {
@@ -1863,17 +1862,17 @@ public class BuildComponent : MonoBehaviour
 
     public IEnumerator PlayVfx(Transform ParentTransform, string path, UnityEngine.Vector3 offSet, float life = 0.0f)
     {
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = ParentTransform;
-        Vfx.transform.localPosition = offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = ParentTransform;
+        vfx.transform.localPosition = offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
 
         yield return new WaitForSeconds(life);
 
         if (life != 0)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
     }
 
@@ -1900,34 +1899,34 @@ public class BuildComponent : MonoBehaviour
 
         if (path != null)
         {
-            GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-            Vfx.transform.parent = ParentTransform;
-            Vfx.transform.localPosition = offSet;
-            Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-            Vfx.transform.localScale = UnityEngine.Vector3.one;
-            hatchVfxGo = Vfx;
+            GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+            vfx.transform.parent = ParentTransform;
+            vfx.transform.localPosition = offSet;
+            vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+            vfx.transform.localScale = UnityEngine.Vector3.one;
+            hatchVfxGo = vfx;
 
             yield return new WaitForSeconds(life);
 
             if (life != 0)
             {
-                Destroy(Vfx);
+                Destroy(vfx);
             }
         }
     }
 
     public IEnumerator PlayVfxUnfinde(Transform ParentTransform, string path, UnityEngine.Vector3 offSet, float life = 0.0f)
     {
-        GameObject Vfx = Instantiate(Resources.Load(path)) as GameObject;
-        Vfx.transform.parent = ParentTransform;
-        Vfx.transform.localPosition = offSet;
-        Vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
-        Vfx.transform.localScale = UnityEngine.Vector3.one;
-        vfxGo = Vfx;
+        GameObject vfx = Instantiate(Resources.Load(path)) as GameObject;
+        vfx.transform.parent = ParentTransform;
+        vfx.transform.localPosition = offSet;
+        vfx.transform.localEulerAngles = new Vector3(0, 0, 0);
+        vfx.transform.localScale = UnityEngine.Vector3.one;
+        vfxGo = vfx;
         yield return new WaitForSeconds(life);
         if (life != 0f)
         {
-            Destroy(Vfx);
+            Destroy(vfx);
         }
     }
 
@@ -2836,8 +2835,8 @@ public class BuildComponent : MonoBehaviour
 
                                                       if (bonusTemp.ContainsKey("newMonster"))
                                                       {
-                                                          string newMonside = JsonWriter.Serialize(bonusTemp["newMonster"]);
-                                                          Dictionary<string, object>[] newMonstersSecond = JsonReader.Deserialize<Dictionary<string, object>[]>(newMonside);
+                                                          string newMonsters = JsonWriter.Serialize(bonusTemp["newMonster"]);
+                                                          Dictionary<string, object>[] newMonstersSecond = JsonReader.Deserialize<Dictionary<string, object>[]>(newMonsters);
                                                           for (int i = 0; i < newMonstersSecond.Length; i++)
                                                           {
                                                               BuildingInfo bi = LocalValue.mIns.monsterStorage.Find(p => p.buildID == int.Parse(newMonstersSecond[i]["OwnID"].ToString()));

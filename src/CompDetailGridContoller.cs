@@ -279,34 +279,34 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void InitEvent()
 	{
-		var btn1 = compInfoButton[0].button;
-		var btn2 = compInfoButton[1].button;
-		var btn4 = compInfoButton[3].button;
-		var btn5 = compInfoButton[4].button;
-		var btn7 = compInfoButton[6].button;
-        var btn10 = compInfoButton[8].button;
-		var btn17 = compInfoButton[13].button;
-		var btn18 = compInfoButton[14].button;
-		var btn20 = compInfoButton[16].button;
+		var infoButton = compInfoButton[0].button;
+		var upgradeButton = compInfoButton[1].button;
+		var speedUpButton = compInfoButton[3].button;
+		var cancelButton = compInfoButton[4].button;
+		var monsterUpgradeButton = compInfoButton[6].button;
+        var evolutionButton = compInfoButton[8].button;
+		var heroUpgradeButton = compInfoButton[13].button;
+		var heroEvolutionButton = compInfoButton[14].button;
+		var heroSkillButton = compInfoButton[16].button;
 
 		//info函数
-		EventDelegate.Add(btn1.onClick, ShowInfo);
+		EventDelegate.Add(infoButton.onClick, ShowInfo);
 		//SpeedUp函数
-		EventDelegate.Add(btn4.onClick, SpeedUp);
+		EventDelegate.Add(speedUpButton.onClick, SpeedUp);
 		//升级函数
-		EventDelegate.Add(btn2.onClick, ShowUpgrade);
+		EventDelegate.Add(upgradeButton.onClick, ShowUpgrade);
 		//取消升级函数
-		EventDelegate.Add(btn5.onClick, CancelUpgrade);
+		EventDelegate.Add(cancelButton.onClick, CancelUpgrade);
 		//怪兽升级函数
-		EventDelegate.Add(btn7.onClick, MonsterUpgrade);
+		EventDelegate.Add(monsterUpgradeButton.onClick, MonsterUpgrade);
 		//怪兽进化函数
-        EventDelegate.Add(btn10.onClick, MonsterEvolution);
+        EventDelegate.Add(evolutionButton.onClick, MonsterEvolution);
 		//英雄升级
-		EventDelegate.Add(btn17.onClick, HeroUpgrade);
+		EventDelegate.Add(heroUpgradeButton.onClick, HeroUpgrade);
 		//英雄进化
-		EventDelegate.Add(btn18.onClick, HeroEvolution);
+		EventDelegate.Add(heroEvolutionButton.onClick, HeroEvolution);
 		//英雄技能升级
-		EventDelegate.Add(btn20.onClick, HeroSkillUpgrade);
+		EventDelegate.Add(heroSkillButton.onClick, HeroSkillUpgrade);
 	}
 
 
@@ -319,12 +319,12 @@ public class CompDetailGridContoller : BaseUI
 		if (mComp != null)
 		{
 			//是怪兽
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster)
+			if (mComp.mBuildingInfo.BuildingType == BuildType.Monster)
 			{
 				BuildingInfo bi = mComp.mBuildingInfo;
 				monsterInfoPanel.Show(ref bi);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 			{
 				infoPanel[1].Show(null, mComp);
 			}
@@ -350,11 +350,11 @@ public class CompDetailGridContoller : BaseUI
 	{
 		if (mComp != null)
 		{
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+			if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 			{
 				upgradePanel[1].Show(mComp);
 			}
-			else if (mComp.mBuildingInfo.BuildingType != (int)BuildType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType != BuildType.Defence)
 			{
 				upgradePanel[0].Show(mComp);
 			}
@@ -422,7 +422,7 @@ public class CompDetailGridContoller : BaseUI
 
         BuildComponent bc = mComp;
         //如果是陷阱
-        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildType.Trap)
+        if (bc != null && bc.mBuildingInfo.BuildingType == BuildType.Trap)
 		{
             bc.Destruction();
 		}
@@ -445,7 +445,7 @@ public class CompDetailGridContoller : BaseUI
 	public void MonsterUpgrade()
 	{
         BuildComponent bc = mComp;
-        if (bc != null && bc.mBuildingInfo.BuildingType == (int)BuildType.Monster)
+        if (bc != null && bc.mBuildingInfo.BuildingType == BuildType.Monster)
 		{
             BuildingInfo bi = bc.mBuildingInfo;
 
@@ -577,7 +577,7 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void MonsterPub()
 	{
-		MissionManager.mIns.Trigger(ConditionType.HitButton, (1005).ToString()); // 点击Monster Supply按钮
+		MissionManager.mIns.Trigger(ConditionType.HitButton, "1005"); // 点击Monster Supply按钮
 
 		//显示monsterPub信息界面
 		monsterPubManager.Show();
@@ -588,13 +588,13 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void OperationMonster()
 	{
-		if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Mine)
+		if (mComp.mBuildingInfo.BuildingType == BuildType.Mine)
 		{
 
 			mineralWorkManage.Show(ref mComp);
 
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 		{
 			mineralWorkManage.Show(ref mComp);
 		}
@@ -643,10 +643,10 @@ public class CompDetailGridContoller : BaseUI
 	{
 		Hide();
 		Map map = null;
-		BuildComponent bc2 = bc;
+		BuildComponent selectedComp = bc;
 		RoleValue rv = null;
 		BuildingInfo bi = null;
-		mIns.ShowRoundButton(ref map, ref bc2, ref rv, ref bi);
+		mIns.ShowRoundButton(ref map, ref selectedComp, ref rv, ref bi);
 	}
 
 
@@ -719,7 +719,7 @@ public class CompDetailGridContoller : BaseUI
 		lableGo.gameObject.SetActive(true);
 		lableGo.transform.localPosition = Vector3.up * 50;
 
-		if (mMap.isOpen == 0)
+		if (mMap.isOpen == GroundState.Close)
 		{
 			SetButtonStyle(CompPopupItem.DigMap);
 		}
@@ -745,7 +745,7 @@ public class CompDetailGridContoller : BaseUI
 	/// </summary>
 	public void ShowBuildCompButtons()
 	{
-		if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence) // 如果是防御塔
+		if (mComp.mBuildingInfo.BuildingType == BuildType.Defence) // 如果是防御塔
 		{ 
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.Summon);
@@ -763,8 +763,8 @@ public class CompDetailGridContoller : BaseUI
 
 			}
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.EnemeyDefence ||
-					mComp.mBuildingInfo.BuildingType == (int)(BuildType.Mine)) // 如果是敌防 
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.EnemeyDefence ||
+					mComp.mBuildingInfo.BuildingType == BuildType.Mine) // 如果是敌防 
 		{
 
 				SetButtonStyle(CompPopupItem.Information);
@@ -782,13 +782,13 @@ public class CompDetailGridContoller : BaseUI
 				}
 
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Trap) // 如果是陷阱
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Trap) // 如果是陷阱
 		{
             SetButtonStyle(CompPopupItem.Information);
 
             SetButtonStyle(CompPopupItem.Destruction);	
         }
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster) // 如果是怪兽
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Monster) // 如果是怪兽
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.MonsterUpgrade);
@@ -802,21 +802,21 @@ public class CompDetailGridContoller : BaseUI
 
 		}
 
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Plunder) // 如果是抢夺建筑
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Plunder) // 如果是抢夺建筑
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.PropStore);
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Monster_Warehouse) // 如果是怪物仓库
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Monster_Warehouse) // 如果是怪物仓库
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.Hatch);
 		}
-		else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Reserve)//驻扎中心
+		else if (mComp.mBuildingInfo.BuildingType == BuildType.Reserve)//驻扎中心
 		{
 			SetButtonStyle(CompPopupItem.Bomb);
 		}
-		else if(mComp.mBuildingInfo.BuildingType == (int)BuildType.MosterPool)
+		else if(mComp.mBuildingInfo.BuildingType == BuildType.MosterPool)
 		{
 			SetButtonStyle(CompPopupItem.Information);
 			SetButtonStyle(CompPopupItem.MonsterPub);
@@ -970,7 +970,7 @@ public class CompDetailGridContoller : BaseUI
 				});
 			break;
 		case CompPopupItem.OperationMonster:
-			if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Mine)
+			if (mComp.mBuildingInfo.BuildingType == BuildType.Mine)
 			{
 				go = InitButtons(8, "button_craft", "ui_menu_10015", OperationMonster);
 				//引导
@@ -979,19 +979,19 @@ public class CompDetailGridContoller : BaseUI
 
 					});
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Defence)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Defence)
 			{
 				InitButtons(8, "button_defence", "ui_menu_10019", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Training)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Training)
 			{
 				InitButtons(8, "button_training", "ui_menu_10016", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.Altar)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.Altar)
 			{
 				InitButtons(8, "button_reward", "ui_menu_10020", OperationMonster);
 			}
-			else if (mComp.mBuildingInfo.BuildingType == (int)BuildType.MosterPool)
+			else if (mComp.mBuildingInfo.BuildingType == BuildType.MosterPool)
 			{
 				InitButtons(8, "button_management", "ui_menu_10015", OperationMonster);
 			}
@@ -1128,8 +1128,8 @@ public class CompDetailGridContoller : BaseUI
 
 		UISprite uiSprite = sector.GetComponent<UISprite>();
 		uiSprite.depth = 49;
-		float temp = offsetAngle * 2 / 360;
-		uiSprite.fillAmount = (count - 1) * angle / 360 + 0.065f + temp; //0.065 校正补偿
+		float offsetFill = offsetAngle * 2 / 360;
+		uiSprite.fillAmount = (count - 1) * angle / 360 + 0.065f + offsetFill; //0.065 校正补偿
 
 		if (mapX == 20)
 		{

@@ -218,7 +218,7 @@ public class Map : MonoBehaviour
 		}
 	}
 
-    private UISprite littleCompnent;
+    private UISprite littleSprite;
     private GameObject littleComponent;
 	private void Start()
 	{
@@ -306,17 +306,17 @@ public class Map : MonoBehaviour
 	/// <param name="i">The index.</param>
 	public void InstantiateLittle(int i)
 	{
-        if (i != 0 && littleCompnent == null)
+        if (i != 0 && littleSprite == null)
         {
             littleComponent = Instantiate(Resources.Load("Compnent/LittleCompnent")) as GameObject;
-            littleCompnent = littleComponent.GetComponent<UISprite>();
-            littleCompnent.spriteName = "road_part" + i;
+            littleSprite = littleComponent.GetComponent<UISprite>();
+            littleSprite.spriteName = "road_part" + i;
             littleComponent.transform.parent = transform;
             littleComponent.transform.localPosition = Vector3.zero;
             littleComponent.transform.localScale = new Vector3(1, 1, 1);
             littleComponent.transform.localEulerAngles = Vector3.zero;
         }
-        else if(i != 0 && littleCompnent != null)
+        else if(i != 0 && littleSprite != null)
         {
             littleComponent.SetActive(true);
         }
@@ -499,7 +499,7 @@ public class Map : MonoBehaviour
             {
                 int eventid = int.Parse(eventPlayer["EventId"].ToString());
                 DigEvent de = LocalData.mIns.digEvent.Find(p => p.EventID == eventid);
-                if (de != null && de.EventType == 5)
+                if (de != null && de.EventType == (int)DigEventType.MonsterAggress)
                 {
                     LocalValue.mIns.digEvent = de;
                     LocalValue.mIns.monsterTeam = LocalData.mIns.monsterTeam.Find(p => p.TeamID == LocalValue.mIns.digEvent.TeamID);
@@ -531,13 +531,13 @@ public class Map : MonoBehaviour
         if (output.ContainsKey("message"))
         {
             string str = JsonWriter.Serialize(output["message"]);
-            Dictionary<string, object> ouput = JsonReader.Deserialize<Dictionary<string, object>>(str);
+            Dictionary<string, object> message = JsonReader.Deserialize<Dictionary<string, object>>(str);
             //生成奖励提示
             bool getBounty=GetBounty(output);
             //默认10为服务器强制开地
-            if (ouput.ContainsKey("msgid"))
+            if (message.ContainsKey("msgid"))
             {
-                string msgid = ouput["msgid"].ToString();
+                string msgid = message["msgid"].ToString();
                 if (msgid != "200" && msgid != "10")
                 {
                     Debug.LogWarning("digFinish" + column + "/" + row + val);
@@ -599,9 +599,9 @@ public class Map : MonoBehaviour
                     }
                     StartCoroutine(PlayVfx(PathString.Component_Destruct,0.5f));
                 }
-                if (ouput.ContainsKey("Time"))
+                if (message.ContainsKey("Time"))
                 {
-                    farmingColdDown.SetCdLeftTime((int)ouput["Time"]);
+                    farmingColdDown.SetCdLeftTime((int)message["Time"]);
                 }
             }
             else
@@ -1126,9 +1126,9 @@ public class Map : MonoBehaviour
         
 		if(buildComponent!=null)
 			buildComponent.ClearFarmer();
-        if (littleCompnent)
+        if (littleSprite)
         {
-            littleCompnent.gameObject.SetActive(false);
+            littleSprite.gameObject.SetActive(false);
         }
 
         if (farmPartical)

@@ -200,9 +200,9 @@ public class UpgradePanel : BaseAnimation
 				BuildingInfo nextBi = null;
 				// A building whose BuildingRequire is -1 never gets a next level here, whatever
 				// the list holds.
-				BuildingInfo temp = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
-				if(temp != null)
-					nextBi = temp.getCopy();
+				BuildingInfo found = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
+				if(found != null)
+					nextBi = found.getCopy();
 				if(nextBi != null)
 					infoItem[0].RightVlaue.text = LocalData.mIns.role.Find(p => p.RoleID == nextBi.MonsterID).RoleHp.ToString();
 				
@@ -231,18 +231,18 @@ public class UpgradePanel : BaseAnimation
 					// Type 2 shows production. The recipe whose ProductID equals BuildinglistID
 					// supplies the gain for the building's resource, multiplied by 60 for display,
 					// so a GoldGain of 5 shows 300.
-					OperateRecipe currentBi = LocalData.mIns.OperateRecipeList.Find(p => p.ProductID == bc.mBuildingInfo.BuildinglistID);
+					OperateRecipe currentOr = LocalData.mIns.OperateRecipeList.Find(p => p.ProductID == bc.mBuildingInfo.BuildinglistID);
 					if(bc.mBuildingInfo.ResType == 1)
 					{
-						infoItem[1].LeftVlaue.text = (currentBi.GoldGain * 60).ToString();
+						infoItem[1].LeftVlaue.text = (currentOr.GoldGain * 60).ToString();
 					}
 					else if(bc.mBuildingInfo.ResType == 2)
 					{
-						infoItem[1].LeftVlaue.text = (currentBi.IronGain * 60).ToString();
+						infoItem[1].LeftVlaue.text = (currentOr.IronGain * 60).ToString();
 					}
 					else if(bc.mBuildingInfo.ResType == 3)
 					{
-						infoItem[1].LeftVlaue.text = (currentBi.MagicGain * 60).ToString();
+						infoItem[1].LeftVlaue.text = (currentOr.MagicGain * 60).ToString();
 					}
 					
 					if(nextBi != null)
@@ -322,9 +322,9 @@ public class UpgradePanel : BaseAnimation
 				infoItem[0].Propert.text = MLocalization.instance.Get("ui_info_10001");
 				infoItem[0].LeftVlaue.text = LocalData.mIns.role.Find(p => p.RoleID == bc.mBuildingInfo.MonsterID).RoleHp.ToString();
 				BuildingInfo nextBi = null;
-				BuildingInfo temp = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
-				if(temp != null)
-					nextBi = temp.getCopy();
+				BuildingInfo found = LocalData.mIns.buildingInfoList.Find(p => p.BuildingID == bc.mBuildingInfo.BuildingRequire && bc.mBuildingInfo.BuildingRequire != -1);
+				if(found != null)
+					nextBi = found.getCopy();
 				if(nextBi != null)
 					infoItem[0].RightVlaue.text = LocalData.mIns.role.Find(p => p.RoleID == nextBi.MonsterID).RoleHp.ToString();
 				
