@@ -98,8 +98,8 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 				this.icon.gameObject.SetActive(true);
 				this.icon.spriteName = this.mBuildingInfo.role.RoleIconRes;
 				this.icon.MakePixelPerfect();
-				this.icon.width = (int)((float)this.icon.width * 0.8f);
-				this.icon.height = (int)((float)this.icon.height * 0.8f);
+				this.icon.width = (int)(this.icon.width * 0.8f);
+				this.icon.height = (int)(this.icon.height * 0.8f);
 			}
 			if (this.lvBack != null)
 			{
@@ -151,17 +151,17 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 				if (this.infoButton != null)
 				{
 					this.infoButton.SetActive(true);
-					UIButton component = this.infoButton.GetComponent<UIButton>();
-					if (component != null)
+					UIButton button = this.infoButton.GetComponent<UIButton>();
+					if (button != null)
 					{
-						component.onClick.Clear();
+						button.onClick.Clear();
 						if (MonsterPubManager.mIns != null && MonsterPubManager.mIns.inPub)
 						{
-							EventDelegate.Add(component.onClick, new EventDelegate.Callback(this.PubUpgradeInfo));
+							EventDelegate.Add(button.onClick, new EventDelegate.Callback(this.PubUpgradeInfo));
 						}
 						else
 						{
-							EventDelegate.Add(component.onClick, new EventDelegate.Callback(this.Info));
+							EventDelegate.Add(button.onClick, new EventDelegate.Callback(this.Info));
 						}
 					}
 				}
@@ -337,10 +337,10 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 		}
 		else if (this.heroItemType == HeroItemType.Storage)
 		{
-			BuffInfo buffInfo2 = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.mBuildingInfo.roleValue.passiveSkill);
-			if (buffInfo2 != null && this.smithManage.highLightOperateRecipe != null)
+			BuffInfo buffInfo = LocalData.mIns.buff.Find((BuffInfo p) => p.BuffID == this.mBuildingInfo.roleValue.passiveSkill);
+			if (buffInfo != null && this.smithManage.highLightOperateRecipe != null)
 			{
-				if (buffInfo2.BuffBuildingtpye == -1 && buffInfo2.BuffListID == "-1")
+				if (buffInfo.BuffBuildingtpye == -1 && buffInfo.BuffListID == "-1")
 				{
 					if (this.monsterAddtionBack != null)
 					{
@@ -496,15 +496,15 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 
 	public void RestDeafult()
 	{
-		UIToggle component = base.GetComponent<UIToggle>();
-		if (component != null)
+		UIToggle uiToggle = base.GetComponent<UIToggle>();
+		if (uiToggle != null)
 		{
-			component.value = false;
+			uiToggle.value = false;
 		}
-		UIButtonScale component2 = base.GetComponent<UIButtonScale>();
-		if (component2 != null)
+		UIButtonScale buttonScale = base.GetComponent<UIButtonScale>();
+		if (buttonScale != null)
 		{
-			component2.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			buttonScale.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -514,7 +514,7 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 		{
 			return;
 		}
-		if (!base.enabled || this.mTouchID != -2147483648)
+		if (!base.enabled || this.mTouchID != int.MinValue)
 		{
 			return;
 		}
@@ -530,8 +530,8 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 			}
 			else if (this.restriction == UIDragDropItem.Restriction.Vertical)
 			{
-				Vector2 totalDelta2 = UICamera.currentTouch.totalDelta;
-				if (Mathf.Abs(totalDelta2.x) > Mathf.Abs(totalDelta2.y))
+				Vector2 totalDelta = UICamera.currentTouch.totalDelta;
+				if (Mathf.Abs(totalDelta.x) > Mathf.Abs(totalDelta.y))
 				{
 					return;
 				}
@@ -545,42 +545,42 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 		{
 			if (this.heroItemType == HeroItemType.InTeam)
 			{
-				GameObject gameObject = null;
+				GameObject clone = null;
 				if (this.smithManage != null && this.smithManage.item != null)
 				{
-					gameObject = NGUITools.AddChild(base.transform.parent.gameObject, this.smithManage.item);
+					clone = NGUITools.AddChild(base.transform.parent.gameObject, this.smithManage.item);
 				}
 				else
 				{
-					gameObject = NGUITools.AddChild(base.transform.parent.gameObject, base.gameObject);
+					clone = NGUITools.AddChild(base.transform.parent.gameObject, base.gameObject);
 				}
-				gameObject.transform.localPosition = base.transform.localPosition;
-				gameObject.transform.localRotation = base.transform.localRotation;
-				gameObject.transform.localScale = base.transform.localScale;
-				UIButtonColor component = gameObject.GetComponent<UIButtonColor>();
-				if (component != null)
+				clone.transform.localPosition = base.transform.localPosition;
+				clone.transform.localRotation = base.transform.localRotation;
+				clone.transform.localScale = base.transform.localScale;
+				UIButtonColor buttonColor = clone.GetComponent<UIButtonColor>();
+				if (buttonColor != null)
 				{
-					component.defaultColor = base.GetComponent<UIButtonColor>().defaultColor;
+					buttonColor.defaultColor = base.GetComponent<UIButtonColor>().defaultColor;
 				}
 				UICamera.Notify(UICamera.currentTouch.pressed, "OnPress", false);
-				UICamera.currentTouch.pressed = gameObject;
-				UICamera.currentTouch.dragged = gameObject;
-				UpgradeMonsterItem component2 = gameObject.GetComponent<UpgradeMonsterItem>();
-				component2.recordHeroItem = this;
-				MMtool.Swap<BuildingInfo>(ref component2.mBuildingInfo, ref this.mBuildingInfo);
-				component2.ListADD = this.ListADD;
-				component2.ListRemove = this.ListRemove;
-				component2.GridRefresh = this.GridRefresh;
-				component2.storageTransform = this.storageTransform;
-				component2.storageScrollView = this.storageScrollView;
-				component2.m_list = this.m_list;
-				component2.Init(ref component2.mBuildingInfo);
-				component2.HeroOnStart();
-				if (component2.infoButton != null)
+				UICamera.currentTouch.pressed = clone;
+				UICamera.currentTouch.dragged = clone;
+				UpgradeMonsterItem item = clone.GetComponent<UpgradeMonsterItem>();
+				item.recordHeroItem = this;
+				MMtool.Swap<BuildingInfo>(ref item.mBuildingInfo, ref this.mBuildingInfo);
+				item.ListADD = this.ListADD;
+				item.ListRemove = this.ListRemove;
+				item.GridRefresh = this.GridRefresh;
+				item.storageTransform = this.storageTransform;
+				item.storageScrollView = this.storageScrollView;
+				item.m_list = this.m_list;
+				item.Init(ref item.mBuildingInfo);
+				item.HeroOnStart();
+				if (item.infoButton != null)
 				{
-					component2.infoButton.SetActive(true);
+					item.infoButton.SetActive(true);
 				}
-				component2.HeroOnDragDropStart();
+				item.HeroOnDragDropStart();
 				this.Init();
 			}
 			else
@@ -615,15 +615,15 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 		Vector3 localPosition = this.mTrans.localPosition;
 		localPosition.z = 0f;
 		this.mTrans.localPosition = localPosition;
-		TweenPosition component = base.GetComponent<TweenPosition>();
-		if (component != null)
+		TweenPosition tweenPosition = base.GetComponent<TweenPosition>();
+		if (tweenPosition != null)
 		{
-			component.enabled = false;
+			tweenPosition.enabled = false;
 		}
-		SpringPosition component2 = base.GetComponent<SpringPosition>();
-		if (component2 != null)
+		SpringPosition springPosition = base.GetComponent<SpringPosition>();
+		if (springPosition != null)
 		{
-			component2.enabled = false;
+			springPosition.enabled = false;
 		}
 		NGUITools.MarkParentAsChanged(base.gameObject);
 		this.GridRefresh();
@@ -670,13 +670,13 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 		{
 			this.mCollider.enabled = true;
 		}
-		UpgradeMonsterItem component = (!surface) ? null : surface.GetComponent<UpgradeMonsterItem>();
-		if (component != null && component.heroItemType == HeroItemType.InTeam && this.heroItemType == HeroItemType.Storage)
+		UpgradeMonsterItem item = (!surface) ? null : surface.GetComponent<UpgradeMonsterItem>();
+		if (item != null && item.heroItemType == HeroItemType.InTeam && this.heroItemType == HeroItemType.Storage)
 		{
-			MMtool.Swap<BuildingInfo>(ref this.mBuildingInfo, ref component.mBuildingInfo);
+			MMtool.Swap<BuildingInfo>(ref this.mBuildingInfo, ref item.mBuildingInfo);
 			this.ListRemove(ref this.mBuildingInfo);
-			this.ListADD(ref component.mBuildingInfo);
-			component.Init(ref component.mBuildingInfo);
+			this.ListADD(ref item.mBuildingInfo);
+			item.Init(ref item.mBuildingInfo);
 			if (this.mBuildingInfo == null)
 			{
 				UnityEngine.Object.Destroy(base.gameObject);
@@ -689,10 +689,10 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 				this.RestDeafult();
 			}
 		}
-		else if (component != null && component.heroItemType == HeroItemType.InTeam && this.heroItemType == HeroItemType.InTeam)
+		else if (item != null && item.heroItemType == HeroItemType.InTeam && this.heroItemType == HeroItemType.InTeam)
 		{
-			MMtool.Swap<BuildingInfo>(ref this.mBuildingInfo, ref component.mBuildingInfo);
-			component.Init(ref component.mBuildingInfo);
+			MMtool.Swap<BuildingInfo>(ref this.mBuildingInfo, ref item.mBuildingInfo);
+			item.Init(ref item.mBuildingInfo);
 			this.Init(ref this.mBuildingInfo);
 			if (this.mBuildingInfo == null)
 			{
@@ -783,17 +783,17 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 					this.mBuildingInfo.roleValue.SetPos(upgradeMonsterItem.mPlace);
 					MMtool.Swap<BuildingInfo>(ref this.mBuildingInfo, ref upgradeMonsterItem.mBuildingInfo);
 					this.ListADD(ref upgradeMonsterItem.mBuildingInfo);
-					GameObject gameObject = UnityEngine.Object.Instantiate(base.gameObject) as GameObject;
-					gameObject.transform.position = base.transform.position;
-					gameObject.transform.parent = HeroDragDropRoot.root;
-					gameObject.transform.localRotation = Quaternion.identity;
-					gameObject.transform.localScale = Vector3.one;
+					GameObject clone = UnityEngine.Object.Instantiate(base.gameObject) as GameObject;
+					clone.transform.position = base.transform.position;
+					clone.transform.parent = HeroDragDropRoot.root;
+					clone.transform.localRotation = Quaternion.identity;
+					clone.transform.localScale = Vector3.one;
 					GameObject[] param = new GameObject[]
 					{
 						upgradeMonsterItem.gameObject,
-						gameObject
+						clone
 					};
-					iTween.MoveTo(gameObject, iTween.Hash(new object[]
+					iTween.MoveTo(clone, iTween.Hash(new object[]
 					{
 						"position",
 						upgradeMonsterItem.transform.position,
@@ -817,29 +817,29 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 		}
 		else if (this.heroItemType == HeroItemType.InTeam)
 		{
-			GameObject gameObject2 = null;
+			GameObject clone = null;
 			if (this.smithManage != null && this.smithManage.item != null)
 			{
-				gameObject2 = NGUITools.AddChild(this.storageTransform.gameObject, this.smithManage.item);
+				clone = NGUITools.AddChild(this.storageTransform.gameObject, this.smithManage.item);
 			}
 			else
 			{
-				gameObject2 = NGUITools.AddChild(this.storageTransform.gameObject, base.gameObject);
+				clone = NGUITools.AddChild(this.storageTransform.gameObject, base.gameObject);
 			}
-			gameObject2.transform.position = base.transform.position;
-			gameObject2.transform.localRotation = base.transform.localRotation;
-			gameObject2.transform.localScale = base.transform.localScale;
-			UpgradeMonsterItem component = gameObject2.GetComponent<UpgradeMonsterItem>();
-			component.recordHeroItem = this;
-			MMtool.Swap<BuildingInfo>(ref component.mBuildingInfo, ref this.mBuildingInfo);
-			component.SetToStorageGrid();
+			clone.transform.position = base.transform.position;
+			clone.transform.localRotation = base.transform.localRotation;
+			clone.transform.localScale = base.transform.localScale;
+			UpgradeMonsterItem item = clone.GetComponent<UpgradeMonsterItem>();
+			item.recordHeroItem = this;
+			MMtool.Swap<BuildingInfo>(ref item.mBuildingInfo, ref this.mBuildingInfo);
+			item.SetToStorageGrid();
 			this.RestDeafult();
-			component.ListADD = this.ListADD;
-			component.ListRemove = this.ListRemove;
-			component.GridRefresh = this.GridRefresh;
-			component.storageTransform = this.storageTransform;
-			component.storageScrollView = this.storageScrollView;
-			component.m_list = this.m_list;
+			item.ListADD = this.ListADD;
+			item.ListRemove = this.ListRemove;
+			item.GridRefresh = this.GridRefresh;
+			item.storageTransform = this.storageTransform;
+			item.storageScrollView = this.storageScrollView;
+			item.m_list = this.m_list;
 			if (base.gameObject.GetComponent<UIDragScrollView>() == null)
 			{
 				this.mDragScrollView = (base.gameObject.AddComponent("UIDragScrollView") as UIDragScrollView);
@@ -849,38 +849,38 @@ public class UpgradeMonsterItem : UIDragDropItem, IBuildingInfo
 			{
 				this.mDragScrollView.enabled = true;
 			}
-			component.HeroOnStart();
-			component.heroItemType = HeroItemType.Storage;
-			NGUITools.MarkParentAsChanged(gameObject2);
-			if (component.infoButton != null)
+			item.HeroOnStart();
+			item.heroItemType = HeroItemType.Storage;
+			NGUITools.MarkParentAsChanged(clone);
+			if (item.infoButton != null)
 			{
-				component.infoButton.SetActive(true);
+				item.infoButton.SetActive(true);
 			}
-			component.InsideInit();
+			item.InsideInit();
 			this.Init();
-			this.ListRemove(ref component.mBuildingInfo);
+			this.ListRemove(ref item.mBuildingInfo);
 			this.GridRefresh();
 		}
 	}
 
 	public void PerformanceOnClickToTeam(GameObject[] item)
 	{
-		UpgradeMonsterItem component = item[0].GetComponent<UpgradeMonsterItem>();
-		component.Init(ref component.mBuildingInfo);
-		if (component.infoButton != null)
+		UpgradeMonsterItem teamItem = item[0].GetComponent<UpgradeMonsterItem>();
+		teamItem.Init(ref teamItem.mBuildingInfo);
+		if (teamItem.infoButton != null)
 		{
-			component.infoButton.SetActive(true);
-			UIButton component2 = component.infoButton.GetComponent<UIButton>();
-			if (component2 != null)
+			teamItem.infoButton.SetActive(true);
+			UIButton button = teamItem.infoButton.GetComponent<UIButton>();
+			if (button != null)
 			{
-				component2.onClick.Clear();
+				button.onClick.Clear();
 				if (MonsterPubManager.mIns != null && MonsterPubManager.mIns.inPub)
 				{
-					EventDelegate.Add(component2.onClick, new EventDelegate.Callback(component.PubUpgradeInfo));
+					EventDelegate.Add(button.onClick, new EventDelegate.Callback(teamItem.PubUpgradeInfo));
 				}
 				else
 				{
-					EventDelegate.Add(component2.onClick, new EventDelegate.Callback(component.Info));
+					EventDelegate.Add(button.onClick, new EventDelegate.Callback(teamItem.Info));
 				}
 			}
 		}
