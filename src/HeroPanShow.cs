@@ -105,7 +105,7 @@ public class HeroPanShow : UIDragDropItem
 			spriteIcon.MakePixelPerfect();
 			// Shrinks the icon to 80% of its native size, e.g. 100x120 becomes 80x96, since the
 			// int cast truncates.
-			spriteIcon.SetDimensions((int)((float)spriteIcon.width * 0.8f), (int)((float)spriteIcon.height * 0.8f));
+			spriteIcon.SetDimensions((int)(spriteIcon.width * 0.8f), (int)(spriteIcon.height * 0.8f));
 			labelLevel.text = "Lv." + rv.Level;
 			// A non-empty OwnerName marks a borrowed hero, which shows its owner's name and hides
 			// the energy display.
@@ -114,13 +114,13 @@ public class HeroPanShow : UIDragDropItem
 				labelPlayerName.enabled = true;
 				labelPlayerName.text = roleValue.OwnerName;
 				isFriend = true;
-				energy.SetActive(value: false);
+				energy.SetActive(false);
 			}
 			else
 			{
 				labelPlayerName.enabled = false;
 				isFriend = false;
-				energy.SetActive(value: true);
+				energy.SetActive(true);
 			}
 			// Cancelling first stops repeated Show calls from stacking several one-second pollers.
 			CancelInvoke("CheckVitality");
@@ -187,15 +187,15 @@ public class HeroPanShow : UIDragDropItem
 			// Zeroing z keeps the card on the same depth as its new parent.
 			localPosition.z = 0f;
 			mTrans.localPosition = localPosition;
-			TweenPosition component = GetComponent<TweenPosition>();
-			if (component != null)
+			TweenPosition tweenPosition = GetComponent<TweenPosition>();
+			if (tweenPosition != null)
 			{
-				component.enabled = false;
+				tweenPosition.enabled = false;
 			}
-			SpringPosition component2 = GetComponent<SpringPosition>();
-			if (component2 != null)
+			SpringPosition springPosition = GetComponent<SpringPosition>();
+			if (springPosition != null)
 			{
-				component2.enabled = false;
+				springPosition.enabled = false;
 			}
 			// Tells NGUI the hierarchy changed, and asks the old grid or table to close the gap
 			// the card left.
@@ -214,13 +214,13 @@ public class HeroPanShow : UIDragDropItem
 	protected override void OnDragDropRelease(GameObject surface)
 	{
 		// The surface may be a slot, another card or nothing. Resetting mTouchID ends the drag.
-		HeroPanContainer component = (surface ? surface.GetComponent<HeroPanContainer>() : null);
+		HeroPanContainer container = (surface ? surface.GetComponent<HeroPanContainer>() : null);
 		mTouchID = int.MinValue;
 		if (mCollider != null)
 		{
 			mCollider.enabled = true;
 		}
-		if (component != null)
+		if (container != null)
 		{
 			// A drop on a slot applies the same friend rules as a tap, and a refused card returns
 			// to storage.
@@ -238,11 +238,11 @@ public class HeroPanShow : UIDragDropItem
 			{
 				// The slot's current occupant is read before moving in, then sent to storage, so a
 				// slot never holds two cards.
-				HeroPanShow heroPanShow = component.HasHeroPanShow();
-				ChangeContainer(component);
-				if (heroPanShow != null)
+				HeroPanShow occupant = container.HasHeroPanShow();
+				ChangeContainer(container);
+				if (occupant != null)
 				{
-					heroPanShow.ChangeContainer(null);
+					occupant.ChangeContainer(null);
 				}
 			}
 		}
@@ -250,15 +250,15 @@ public class HeroPanShow : UIDragDropItem
 		{
 			// A drop on a card that sits in a slot swaps the two cards. A drop on a stored card or
 			// on empty space returns this card to storage.
-			HeroPanShow heroPanShow2 = (surface ? surface.GetComponent<HeroPanShow>() : null);
-			if (heroPanShow2 != null && heroPanShow2.mContainer != null)
+			HeroPanShow otherCard = (surface ? surface.GetComponent<HeroPanShow>() : null);
+			if (otherCard != null && otherCard.mContainer != null)
 			{
 				if (TeamController.mIns.currentTeamShow.roleValue.Count == 0)
 				{
 					DialogController.mIns.DialogControllerShow(10018, null, null, null);
 					ChangeContainer(null);
 				}
-				else if ((heroPanShow2.mContainer != null && mContainer != null) || TeamController.mIns.currentTeamShow.heroListShow.CheckFriendCount() <= 0 || (TeamController.mIns.currentTeamShow.heroListShow.CheckFriendCount() > 0 && !isFriend) || (TeamController.mIns.currentTeamShow.heroListShow.CheckFriendCount() > 0 && isFriend == heroPanShow2.isFriend) || BattleBeforeController.mIns.battleBeforeState != BattleBeforeState.Hire)
+				else if ((otherCard.mContainer != null && mContainer != null) || TeamController.mIns.currentTeamShow.heroListShow.CheckFriendCount() <= 0 || (TeamController.mIns.currentTeamShow.heroListShow.CheckFriendCount() > 0 && !isFriend) || (TeamController.mIns.currentTeamShow.heroListShow.CheckFriendCount() > 0 && isFriend == otherCard.isFriend) || BattleBeforeController.mIns.battleBeforeState != BattleBeforeState.Hire)
 				{
 					// Saves this card's slot before ChangeContainer overwrites mContainer. If this
 					// card came from storage, hpc is null and the other card goes to storage. The
@@ -266,8 +266,8 @@ public class HeroPanShow : UIDragDropItem
 					// CheckFriendCount is zero, when this card is not a friend, when both cards
 					// share friend status, or outside the Hire state.
 					HeroPanContainer hpc = mContainer;
-					ChangeContainer(heroPanShow2.mContainer);
-					heroPanShow2.ChangeContainer(hpc);
+					ChangeContainer(otherCard.mContainer);
+					otherCard.ChangeContainer(hpc);
 				}
 				else
 				{
@@ -306,11 +306,11 @@ public class HeroPanShow : UIDragDropItem
 			// Glides to the slot's origin over one second, then calls OnComplete on this object.
 			iTween.MoveTo(base.gameObject, iTween.Hash("position", Vector3.zero, "time", 1f, "islocal", true, "oncomplete", "OnComplete"));
 			BattleBeforeController.mIns.GetCurrentStorage().Reposition();
-			SpringPosition component = base.gameObject.GetComponent<SpringPosition>();
-			if (component != null)
+			SpringPosition springPosition = base.gameObject.GetComponent<SpringPosition>();
+			if (springPosition != null)
 			{
 				// Removes any SpringPosition so it cannot pull against the iTween move.
-				Object.Destroy(component);
+				Object.Destroy(springPosition);
 			}
 		}
 		else
