@@ -21,8 +21,6 @@ public class HireController : MonoBehaviour
 
 	public UIGrid uigrid;
 
-	private static System.Predicate<RoleValue> no;
-
 	private void Awake()
 	{
 		mIns = this;
@@ -72,7 +70,7 @@ public class HireController : MonoBehaviour
 		// JSON text.
 		WebServer.mIns.LoadDBCode("hero", "getFriend", hashtable, delegate(string val)
 		{
-			body.SetActive(value: true);
+			body.SetActive(true);
 			// FindAll returns a separate list, so removing from friendList inside this loop is
 			// allowed. Friends still on a team (Team != 0) are kept.
 			foreach (RoleValue item in LocalValue.mIns.friendList.FindAll((RoleValue p) => p.Team == 0))
@@ -87,8 +85,8 @@ public class HireController : MonoBehaviour
 				Object.Destroy(uigrid.transform.GetChild(j).gameObject);
 			}
 			tweenPosition.PlayForward();
-			FriendInfo[] array = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<FriendInfo[]>(val);
-			for (int i = 0; i < array.Length; i++)
+			FriendInfo[] friends = Pathfinding.Serialization.JsonFx.JsonReader.Deserialize<FriendInfo[]>(val);
+			for (int i = 0; i < friends.Length; i++)
 			{
 				// Only the first five friends can become cards, with Position numbered 1 to 5.
 				if (i >= 5)
@@ -96,23 +94,23 @@ public class HireController : MonoBehaviour
 					break;
 				}
 				// A friend kept on a team has its entry and card already.
-				if (LocalValue.mIns.friendList.Exists((RoleValue p) => p.ID == array[i].Ownid))
+				if (LocalValue.mIns.friendList.Exists((RoleValue p) => p.ID == friends[i].Ownid))
 				{
 					continue;
 				}
 				RoleValue roleValue = new RoleValue();
-				roleValue.TypeID = array[i].RoleID;
-				roleValue.Level = array[i].HeroLevel;
-				roleValue.ID = array[i].Ownid;
+				roleValue.TypeID = friends[i].RoleID;
+				roleValue.Level = friends[i].HeroLevel;
+				roleValue.ID = friends[i].Ownid;
 				roleValue.Position = i + 1;
 				roleValue.isFriend = true;
-				roleValue.OwnerName = array[i].loginName;
-				roleValue.OwnerID = array[i].UserID;
-				GameObject gameObject = Object.Instantiate(BattleBeforeController.mIns.heroPanShow) as GameObject;
-				gameObject.transform.parent = uigrid.transform;
-				gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-				HeroPanShow component = gameObject.GetComponent<HeroPanShow>();
-				component.Show(roleValue);
+				roleValue.OwnerName = friends[i].loginName;
+				roleValue.OwnerID = friends[i].UserID;
+				GameObject cardObject = Object.Instantiate(BattleBeforeController.mIns.heroPanShow) as GameObject;
+				cardObject.transform.parent = uigrid.transform;
+				cardObject.transform.localScale = new Vector3(1f, 1f, 1f);
+				HeroPanShow card = cardObject.GetComponent<HeroPanShow>();
+				card.Show(roleValue);
 				LocalValue.mIns.friendList.Add(roleValue);
 			}
 			uigrid.Reposition();
@@ -130,7 +128,7 @@ public class HireController : MonoBehaviour
 
 	private void OnTweenFinish()
 	{
-		body.SetActive(value: false);
+		body.SetActive(false);
 	}
 
 	private void OnDisable()
