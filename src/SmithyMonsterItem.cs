@@ -102,26 +102,26 @@ public class SmithyMonsterItem : UpgradeMonsterItem {
 			}
 			else if(heroItemType == HeroItemType.Team)
 			{
-				GameObject gameObject = NGUITools.AddChild(storageTransform.gameObject, this.gameObject);
-				gameObject.transform.position = transform.position;
-				gameObject.transform.localRotation = transform.localRotation;
-				gameObject.transform.localScale = transform.localScale;
-				SmithyMonsterItem component = gameObject.GetComponent<SmithyMonsterItem>();
-				component.recordHeroItem = this;
-				MMtool.Swap(ref component.mBuildingInfo, ref mBuildingInfo);
-				component.ListADD = ListADD;
-				component.ListRemove = ListRemove;
-				component.GridRefresh = GridRefresh;
-				component.storageTransform = storageTransform;
-				component.storageScrollView = storageScrollView;
-				component.m_list = m_list;
-				component.SetToStorageGrid();
+				GameObject clone = NGUITools.AddChild(storageTransform.gameObject, this.gameObject);
+				clone.transform.position = transform.position;
+				clone.transform.localRotation = transform.localRotation;
+				clone.transform.localScale = transform.localScale;
+				SmithyMonsterItem item = clone.GetComponent<SmithyMonsterItem>();
+				item.recordHeroItem = this;
+				MMtool.Swap(ref item.mBuildingInfo, ref mBuildingInfo);
+				item.ListADD = ListADD;
+				item.ListRemove = ListRemove;
+				item.GridRefresh = GridRefresh;
+				item.storageTransform = storageTransform;
+				item.storageScrollView = storageScrollView;
+				item.m_list = m_list;
+				item.SetToStorageGrid();
 				RestDeafult();
-				component.HeroOnStart();
-				component.infoButton.SetActive(true);
+				item.HeroOnStart();
+				item.infoButton.SetActive(true);
 				Init();
-				ListRemove(ref component.mBuildingInfo);
-				component.InsideInit();
+				ListRemove(ref item.mBuildingInfo);
+				item.InsideInit();
 				GridRefresh();
 			}
 		}
