@@ -49,8 +49,8 @@ public class HeroListShow : MonoBehaviour
 		public HeroPanContainer NullContainer ()
 		{
 				for (int i = 0; i < containerList.Count; i++) {
-						bool b = containerList [i].HasHeroPanShow ();
-						if (!b)
+						bool occupied = containerList [i].HasHeroPanShow ();
+						if (!occupied)
 						return containerList [i];
 				}
 				return null;
