@@ -140,10 +140,10 @@ public class HatchController: BaseAnimation
 			hatchMoney.text = "error";
 			HatchButtonSprite.spriteName = "button_common4";
 		}
-		// Progress is (level - 1) / (max level - 1), where the max is the type-11 record whose
+		// Progress is (level - 1) / (max level - 1), where the max is the DragonEgg record whose
 		// BuildingRequire is -1. Example: level 3 of 5 gives 2/4 = 0.5, and the label shows 50
 		// percent.
-		uiSlider.value = ((float)(egg.BuildingLevel - 1)) / (LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == 11).getCopy().BuildingLevel - 1);
+		uiSlider.value = ((float)(egg.BuildingLevel - 1)) / (LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == (int)CompBuildingType.DragonEgg).getCopy().BuildingLevel - 1);
 		rate.text = string.Format("{0:P0}", uiSlider.value);
 	}
 
@@ -154,7 +154,7 @@ public class HatchController: BaseAnimation
 		eggFullLevel.SetActive(false);
 		beforeUpgrade.SetActive(false);
 		afterUpgrade.SetActive(true);
-		uiSlider.value = ((float)(egg.BuildingLevel - 1)) / (LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == 11).getCopy().BuildingLevel - 1);
+		uiSlider.value = ((float)(egg.BuildingLevel - 1)) / (LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == (int)CompBuildingType.DragonEgg).getCopy().BuildingLevel - 1);
 		rate.text = string.Format("{0:P0}", uiSlider.value);
 
 		afterHatchCount.text = MLocalization.instance.Get("ui_lair_" + egg.BuildingID);
@@ -236,7 +236,7 @@ public class HatchController: BaseAnimation
 	public void EggFullLevel()
 	{
 		// The full-level view always describes the max-level record rather than LocalEgg.
-		BuildingInfo hatch = LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == 11).getCopy();
+		BuildingInfo hatch = LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == (int)CompBuildingType.DragonEgg).getCopy();
 		diaryTitle.text = MLocalization.instance.Get(hatch.BuildingName);
 		diaryDes.text = MLocalization.instance.Get(hatch.Description);
 
@@ -246,7 +246,7 @@ public class HatchController: BaseAnimation
 		afterUpgrade.SetActive(false);
 		// Both numerator and denominator come from the max record, so with max level 5 this is 4/4
 		// = 1, shown as 100 percent.
-		uiSlider.value = ((float)(hatch.BuildingLevel - 1)) / (LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == 11).BuildingLevel - 1);
+		uiSlider.value = ((float)(hatch.BuildingLevel - 1)) / (LocalData.mIns.buildingInfoList.Find(p => p.BuildingRequire == -1 && p.BuildingType == (int)CompBuildingType.DragonEgg).BuildingLevel - 1);
 		rate.text = string.Format("{0:P0}", uiSlider.value);
 	}
 
