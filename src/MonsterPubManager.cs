@@ -26,7 +26,7 @@ public class MonsterPubManager : BaseAnimation
 			InitSortToggle(ref uiGrid);		
         }
 
-        BuildComponent bc = BuildComponent.BuildComponentList.Find(p => p.mBuildingInfo.BuildingType == 15);
+        BuildComponent bc = BuildComponent.BuildComponentList.Find(p => p.mBuildingInfo.BuildingType == BuildType.MosterPool);
         bc.NewMonsterKnow();
 
         SumMonsterItemNum();
@@ -72,7 +72,7 @@ public class MonsterPubManager : BaseAnimation
 
     public void Hide()
     {
-        BuildComponent bc = BuildComponent.BuildComponentList.Find(p => p.mBuildingInfo.BuildingType == 15);
+        BuildComponent bc = BuildComponent.BuildComponentList.Find(p => p.mBuildingInfo.BuildingType == BuildType.MosterPool);
         CompDetailGridContoller.mIns.RoundButtonReOpen(ref bc);
 
         ShowInactive();

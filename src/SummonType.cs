@@ -260,8 +260,8 @@ public class SummonType : MonoBehaviour
 		resSprite[2].transform.position + Vector3.up * 0.20f);
 	}
 	
-	private static System.Predicate<BuildComponent> tm = delegate(BuildComponent p){
-		return p.mBuildingInfo.BuildingType == 15;
+	private static System.Predicate<BuildComponent> isMonsterPub = delegate(BuildComponent p){
+		return p.mBuildingInfo.BuildingType == BuildType.MosterPool;
 	};
 	public void AnalyticMonster(Dictionary<string, object> output)
 	{
@@ -299,7 +299,7 @@ public class SummonType : MonoBehaviour
 				SummonType summonType = this;
 				summonMonsterSuccessed.Show(ref buildingInfo, ref summonType);
 			}
-			BuildComponent.BuildComponentList.Find(tm).ShowNewMonster();
+			BuildComponent.BuildComponentList.Find(isMonsterPub).ShowNewMonster();
 		}
 	}
 }
