@@ -46,7 +46,7 @@ public class BeforeOperateButtom : MonoBehaviour
 
         // Building types 14 and 19 get their own title and start-button keys; every other type
         // uses the general ones.
-        if (bi.BuildingType == 14)
+        if (bi.BuildingType == BuildType.Training)
         {
             operateTitle.text = MLocalization.instance.Get("ui_product_10028");//冶炼提高产量
             buttonLabel.text = MLocalization.instance.Get("ui_product_10025");//开始冶炼

@@ -106,7 +106,7 @@ public class SmithyManage : OperateBase {
 
     public void ReqOperationWorking(){
             if (beforeOperateButtom.canWorking) {
-                if (mBuildingInfo.BuildingType == 14) {
+                if (mBuildingInfo.BuildingType == BuildType.Training) {
                     List<BuildingInfo> ownMonsters = LocalValue.mIns.monsterStorage.FindAll(
                                                          p => p.roleValue.homeID == mBuildingInfo.buildID
                                                      );
