@@ -370,7 +370,7 @@ public class MonsterUpgradePanelManager : MonsterUIBase
 		if (buttonSprite.spriteName == "button_common8") {
 			if(feedList.Find(p=>p.role.RoleRank > 3) != null)
 			{
-				DialogController.mIns.DialogControllerShow((object)10025,ConfirmUpgradeMonster,null,null,0,ItemType.Gem);
+				DialogController.mIns.DialogControllerShow(10025,ConfirmUpgradeMonster,null,null,0,ItemType.Gem);
 			}
 			else
 			{
