@@ -101,23 +101,23 @@ public class HeroInfo : MonoBehaviour {
         battling.enabled = false;
       }
 
-      int i = rv.SkillLevel;
-      int j = i >> 1;
+      int skillLevel = rv.SkillLevel;
+      int fullStars = skillLevel >> 1;
 
-      for (int k = 0; k < j; k++) {
+      for (int k = 0; k < fullStars; k++) {
         skillStars[k].gameObject.SetActive (true);
         skillStars [k].spriteName = "icon_skillstar2";
       }
-      if (MMtool.IsOddNumber (i)) {
-        if (j < 5) {
-          skillStars[j].gameObject.SetActive(true);
-          skillStars [j].spriteName = "icon_skillstar1";
-          for (int l = j + 1; l < skillStars.Length; l++) {
+      if (MMtool.IsOddNumber (skillLevel)) {
+        if (fullStars < 5) {
+          skillStars[fullStars].gameObject.SetActive(true);
+          skillStars [fullStars].spriteName = "icon_skillstar1";
+          for (int l = fullStars + 1; l < skillStars.Length; l++) {
             skillStars [l].gameObject.SetActive (false);
           }
         }
       } else {
-        for (int l = j; l < skillStars.Length; l++) {
+        for (int l = fullStars; l < skillStars.Length; l++) {
           skillStars [l].gameObject.SetActive (false);
         }
       }
