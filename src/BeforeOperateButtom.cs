@@ -149,28 +149,28 @@ public class BeforeOperateButtom : MonoBehaviour
                 string[] produceAdd = orp.ProduceAdd.Split(',');
                 string[] creationAdd = orp.CreationAdd.Split(',');
                 string[] researchAdd = orp.ResearchAdd.Split(',');
-                float addition1 = 0f;
+                float totalAddition = 0f;
                 shouyiType.text = MLocalization.instance.Get("ui_product_10004");
                 if (produceAdd[0] != "-1")
                 {
-                    addition1 += pr / int.Parse(produceAdd[0]) * float.Parse(produceAdd[1]);
+                    totalAddition += pr / int.Parse(produceAdd[0]) * float.Parse(produceAdd[1]);
                     
                 }
                 if (creationAdd[0] != "-1")
                 {
-                    addition1 += c / int.Parse(creationAdd[0]) * float.Parse(creationAdd[1]);
+                    totalAddition += c / int.Parse(creationAdd[0]) * float.Parse(creationAdd[1]);
                    
                 }
                 if (researchAdd[0] != "-1")
                 {
-                    addition1 += r / int.Parse(researchAdd[0]) * float.Parse(researchAdd[1]);
+                    totalAddition += r / int.Parse(researchAdd[0]) * float.Parse(researchAdd[1]);
                     
                 }
 
                 shouyi.gameObject.SetActive(true);
                 // The percent format multiplies by 100 and keeps whole numbers, so 0.3 shows as
                 // "30%" and 0.333 as "33%".
-                addition.text =string.Format("{0:0%}",addition1);
+                addition.text =string.Format("{0:0%}",totalAddition);
             }
             else
             {
