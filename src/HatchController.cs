@@ -180,10 +180,10 @@ public class HatchController: BaseAnimation
 
 			WebServer.mIns.LoadDBCode("build", "finish", hashtable, (string val) =>
 					{
-						Dictionary<string, object> mm = JsonReader.Deserialize<Dictionary<string, object>>(val);
-						if (mm.ContainsKey("msgid"))
+						Dictionary<string, object> reply = JsonReader.Deserialize<Dictionary<string, object>>(val);
+						if (reply.ContainsKey("msgid"))
 						{
-							string msgid = mm["msgid"].ToString();
+							string msgid = reply["msgid"].ToString();
 							// Any code other than "200" only shows the matching dialog and leaves
 							// the egg as it was.
 							if (msgid != "200")
@@ -209,11 +209,11 @@ public class HatchController: BaseAnimation
 									BeforeUpgrade(LocalEgg);
 								}
 							}
-						} else if (mm.ContainsKey("Time"))
+						} else if (reply.ContainsKey("Time"))
 						{
 							// A "Time" reply overwrites the stored remaining time with the
 							// server's figure, counted from now, and the countdown runs again.
-							LocalEgg.RemainUpgradeTime = (int)mm["Time"];
+							LocalEgg.RemainUpgradeTime = (int)reply["Time"];
 							LocalEgg.recodUpgradeTime = (int)Time.realtimeSinceStartup;
 							InvokeRepeating("UpdateTime", 0f, 1f);
 						}
@@ -265,10 +265,10 @@ public class HatchController: BaseAnimation
 
 		WebServer.mIns.LoadDBCode("build", "fastFinish", ParamsTable, (string val) =>
 				{
-					Dictionary<string, object> mm = JsonReader.Deserialize<Dictionary<string, object>>(val);
-					if (mm.ContainsKey("msgid"))
+					Dictionary<string, object> reply = JsonReader.Deserialize<Dictionary<string, object>>(val);
+					if (reply.ContainsKey("msgid"))
 					{
-						string msgid = mm["msgid"].ToString();
+						string msgid = reply["msgid"].ToString();
 						if (msgid != "200")
 						{
 							DialogController.mIns.DialogControllerShow(msgid);
@@ -326,10 +326,10 @@ public class HatchController: BaseAnimation
 
 			WebServer.mIns.LoadDBCode("build", "update", ParamsTable, (string val) =>
 					{
-						Dictionary<string, object> mm = JsonReader.Deserialize<Dictionary<string, object>>(val);
-						if (mm.ContainsKey("msgid"))
+						Dictionary<string, object> reply = JsonReader.Deserialize<Dictionary<string, object>>(val);
+						if (reply.ContainsKey("msgid"))
 						{
-							string msgid = mm["msgid"].ToString();
+							string msgid = reply["msgid"].ToString();
 							if (msgid != "200")
 							{
 								DialogController.mIns.DialogControllerShow(msgid);
