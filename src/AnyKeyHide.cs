@@ -3,9 +3,9 @@ using UnityEngine;
 public class AnyKeyHide : MonoBehaviour
 {
     public UILabel name;
-    public void Show(string id,Vector3 p)
+    public void Show(string text,Vector3 p)
     {
-        name.text = id;
+        name.text = text;
         this.transform.position = p;
         this.gameObject.SetActive(true);
     }

@@ -73,9 +73,9 @@ public class DialogController : MonoBehaviour
          }
      }
 
-     public void AnyKeyHideShow(string id,Vector3 p)
+     public void AnyKeyHideShow(string text,Vector3 p)
      {
-         this.anyKeyHide.Show(id, p);
+         this.anyKeyHide.Show(text, p);
      }
 
      public void ReconnectDialogHide()
