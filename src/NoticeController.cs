@@ -115,9 +115,9 @@ public class NoticeController : MonoBehaviour
     {
         foreach (var v in LocalValue.mIns.dictNoticeItemValue)
         {
-            GameObject objec = NGUITools.AddChild(uiGridObj, pfbNoticItem);
-            objec.SetActive(true);
-            NoticeItemShow noticItem = (NoticeItemShow)objec.GetComponent<NoticeItemShow>();
+            GameObject go = NGUITools.AddChild(uiGridObj, pfbNoticItem);
+            go.SetActive(true);
+            NoticeItemShow noticItem = go.GetComponent<NoticeItemShow>();
 
             if (noticItem != null)
             {

@@ -178,9 +178,9 @@ public class NoticeItemController : MonoBehaviour
 
     private void CreatNoticeItemAwardShow(string icon, int count, bool isReplaceAtlas = true)
     {
-        GameObject objec = NGUITools.AddChild(uiGridObj, pfbNoticItem);
-        objec.SetActive(true);
-        NoticeItemAwardShow noticItemAward = (NoticeItemAwardShow)objec.GetComponent<NoticeItemAwardShow>();
+        GameObject go = NGUITools.AddChild(uiGridObj, pfbNoticItem);
+        go.SetActive(true);
+        NoticeItemAwardShow noticItemAward = go.GetComponent<NoticeItemAwardShow>();
         noticItemAward.Init(icon, count, isReplaceAtlas);
     }
 
