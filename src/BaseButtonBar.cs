@@ -30,7 +30,7 @@ public class BaseButtonBar : MonoBehaviour
 	
 		public void CloseToggle (GameObject go)
 		{
-				UIToggle activeToggle = UIToggle.GetActiveToggle(13);
+				UIToggle activeToggle = UIToggle.GetActiveToggle((int)TweenerToggleGroup.UIMutex);
 				if (activeToggle != null) {
 						activeToggle.value = false;
 				}
@@ -38,7 +38,7 @@ public class BaseButtonBar : MonoBehaviour
 	
 		public void RestCurrentTrapBarItemToggle ()
 		{
-				UIToggle activeToggle = UIToggle.GetActiveToggle(2);
+				UIToggle activeToggle = UIToggle.GetActiveToggle((int)TweenerToggleGroup.TrapBarToggleItem);
 				if (activeToggle != null) {
 						activeToggle.ForceSet(false);        
 				}
@@ -48,7 +48,7 @@ public class BaseButtonBar : MonoBehaviour
 		public void TrapBarTweenerAlpha ()
 		{
 				foreach (var item in GetComponentsInChildren<TweenAlpha>()) {
-						if (item.tweenGroup == 4) {
+						if (item.tweenGroup == (byte)TweenerToggleGroup.TrapBarAlpha) {
 								item.Toggle();
 						}
 				}

@@ -29,7 +29,7 @@ public class MDialog : MonoBehaviour
               {
                   script = item.gameObject.AddComponent<TweenAlpha>();
               }
-              script.tweenGroup = 5;
+              script.tweenGroup = (byte)TweenerToggleGroup.DialogAlpha;
               script.from = 0;
               script.to = 1;
               script.duration = 0.2f;
