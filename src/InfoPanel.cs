@@ -97,16 +97,16 @@ public class InfoPanel : BaseAnimation
 
 
 
-                if (bi.mBuildingInfo.ResType == 1)
+                if (bi.mBuildingInfo.ResType == (int)ResType.Gold)
                 {
                     infoItem[1].Icon.spriteName = "icon_gold";
                 }
-                else if (bi.mBuildingInfo.ResType==2)
+                else if (bi.mBuildingInfo.ResType==(int)ResType.Iron)
                 {
                     infoItem[1].Icon.spriteName = "icon_iron";
 
                 }
-                else if (bi.mBuildingInfo.ResType == 3)
+                else if (bi.mBuildingInfo.ResType == (int)ResType.Spring)
                 {
                     infoItem[1].Icon.spriteName = "icon_magic";
 
