@@ -173,11 +173,11 @@ public class MyDragPanelContents : MonoBehaviour
                 // (100,200), now at (104,240) gives (-4,-40), length about 40 > 10; its angles to
                 // right and left are about 96 and 84 degrees, neither under 70, so it becomes
                 // Vertical if unlocked and canDrag agrees.
-                Vector2 delt1 = startFingerPos - (Vector2)Input.mousePosition;
-                float distance = delt1.magnitude;
+                Vector2 fingerDelta = startFingerPos - (Vector2)Input.mousePosition;
+                float distance = fingerDelta.magnitude;
                 if (distance > minDistance)
                 {
-                    if (Vector2.Angle(delt1, Vector2.right) < 70 || Vector2.Angle(delt1, -Vector2.right) < 70)
+                    if (Vector2.Angle(fingerDelta, Vector2.right) < 70 || Vector2.Angle(fingerDelta, -Vector2.right) < 70)
                     {
                         dragPanelDirection = DragPanelDirection.Horizontal;
                     }
@@ -224,8 +224,8 @@ public class MyDragPanelContents : MonoBehaviour
                         offset = target.TransformDirection(offset);
                         target.position += offset;
                     }
-                    Vector2 delt1 = startFingerPos - (Vector2)Input.mousePosition;
-                    float distance = delt1.magnitude;
+                    Vector2 fingerDelta = startFingerPos - (Vector2)Input.mousePosition;
+                    float distance = fingerDelta.magnitude;
                     
                     // Past 120 pixels from the press in any direction, DragEnd fires and ReSetItem
                     // tweens the item back and sets OutOfPanel, ending the pull.
@@ -241,12 +241,12 @@ public class MyDragPanelContents : MonoBehaviour
 
         if (dragPanelDirection == DragPanelDirection.Horizontal)
         {
-            Vector2 delt1 = startFingerPos - (Vector2)Input.mousePosition;
+            Vector2 fingerDelta = startFingerPos - (Vector2)Input.mousePosition;
             // Upward screen distance. Example: pressed at y 200, now at y 330 gives -(-130) = 130
             // > 120, so an unlocked item calls DragEnd; the direction stays Horizontal, so every
             // further drag event above that line calls DragEnd again and the scroll view gets no
             // more drags.
-            float distance = -delt1.y;
+            float distance = -fingerDelta.y;
             
             if (distance > VerticalDistance && !Locked)
             {
