@@ -311,11 +311,11 @@ public class MyTBPan : MonoBehaviour
     /// <summary>
     /// 设置 是否 可以拖动 或者 缩放
     /// </summary>
-	public void CanBeDrageAndMove( bool _is)
+	public void CanBeDrageAndMove( bool enable)
 	{
 		// With both recognizers off, OnDrag and OnPinch stop arriving and camera input freezes.
-		dragRecognizer.enabled = _is;
-		pinchRecognizer.enabled = _is;
+		dragRecognizer.enabled = enable;
+		pinchRecognizer.enabled = enable;
 	}
     #region params
     public DragRecognizer dragRecognizer;
