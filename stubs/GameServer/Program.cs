@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the console start. Usage: GameServer [httpPort] [tcpPort] [version] (defaults 8080 10080 1.0.0;
-// a newer version than the game's makes it download the update, B10).
+// a newer version than the game's makes it download the update).
 using System;
 using System.Diagnostics;
 using System.Threading;
