@@ -74,7 +74,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void J29_BattlePreparation_OnlineOrOffline_AndCloseRollsBackUnsavedTeams()
+	public void BattlePreparation_OnlineOrOffline_AndCloseRollsBackUnsavedTeams()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -102,7 +102,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void J30_RegroupPutsAHeroInTheTeamAndTellsTheServer()
+	public void RegroupPutsAHeroInTheTeamAndTellsTheServer()
 	{
 		GameServer.Hero spare = null;
 		using (var w = TestWorld.Start(p =>
@@ -132,7 +132,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void J31_BorrowAFriendsHero_FromAnotherPlayer()
+	public void BorrowAFriendsHero_FromAnotherPlayer()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -173,7 +173,7 @@ public class BattleTests
 	// J33's cost: the battle's fight/fight takes each own hero's healthcon vitality on the server, the friend's hero borrowed
 	// into the team nothing; the result screen's Back, later than a point's time in the game, logs in to the vitality taken.
 	[Fact]
-	public void J33_OfflineAttack_OwnHeroesSpendVitality_TheBorrowedHeroNone()
+	public void OfflineAttack_OwnHeroesSpendVitality_TheBorrowedHeroNone()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -224,7 +224,7 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void J37_BuyAShield_AddsShieldTimeAndTakesGems_ThenCoolsDown()
+	public void BuyAShield_AddsShieldTimeAndTakesGems_ThenCoolsDown()
 	{
 		using (var w = TestWorld.Start(p => p.Diamond = 500))
 		{
@@ -259,7 +259,7 @@ public class BattleTests
 	// J33 and B9: the heroes find the defender's buildings, fight them down (BehaviorDesigner tasks on BaseAI), and the
 	// battle ends in fight/settlement with the loot, stars and points.
 	[Fact]
-	public void J33_AttackAnotherPlayersMap_TheHeroesWinAndTheLootIsSettled()
+	public void AttackAnotherPlayersMap_TheHeroesWinAndTheLootIsSettled()
 	{
 		using (var w = TestWorld.Start(p => { p.Gold = 5000; p.Heroes.Values.First().Level = 10; }))
 		{
@@ -316,7 +316,7 @@ public class BattleTests
 	// Back home with one message thread, the new one (the old socket closed at the tap's frame end): another player's raid
 	// still reaches the player.
 	[Fact]
-	public void J34_ReturnHomeFromABattle_LogsInAgain()
+	public void ReturnHomeFromABattle_LogsInAgain()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -334,7 +334,7 @@ public class BattleTests
 	// J32 and B5: the team leaves on socket 192 (the server marks it out), costs gold and vitality (kept by the server for
 	// the next login), and when its time is up the poll asks fight/teamReturn and the reward popup pays the loot.
 	[Fact]
-	public void J32_OnlineRaid_TeamLeavesAndItsLootIsCollectedOnReturn()
+	public void OnlineRaid_TeamLeavesAndItsLootIsCollectedOnReturn()
 	{
 		using (var w = TestWorld.Start(p => p.Gold = 1000))
 		{
@@ -383,7 +383,7 @@ public class BattleTests
 	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp); left alone, dialog
 	// 10109 accepts itself after 10 s and loads the base in BeAttacked mode where the AI fights by itself.
 	[Fact]
-	public void J35_AttackedByAnotherPlayer_SurrenderPaysTheShare_LeftAloneTheDefenceStarts()
+	public void AttackedByAnotherPlayer_SurrenderPaysTheShare_LeftAloneTheDefenceStarts()
 	{
 		using (var w = TestWorld.Start(p => p.Gold = 1000))
 		{
@@ -405,7 +405,7 @@ public class BattleTests
 
 	// J36: a dig's monster raid: hero/getMyMap, dialog 10115, and the fight loads the own base with the monster team.
 	[Fact]
-	public void J36_MonsterRaidAfterADig_FightLoadsTheBaseAgainstTheMonsterTeam()
+	public void MonsterRaidAfterADig_FightLoadsTheBaseAgainstTheMonsterTeam()
 	{
 		using (var w = TestWorld.Start())
 		{

@@ -17,7 +17,7 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void J26_HireByGoldAndByGems_AddsHeroesAndCharges()
+	public void HireByGoldAndByGems_AddsHeroesAndCharges()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -46,7 +46,7 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void J27_LevelUpAHero_ChargesAndRaisesTheLevel()
+	public void LevelUpAHero_ChargesAndRaisesTheLevel()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -74,7 +74,7 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void J26_PubChecks_HeroLimitShortGoldShortGems()
+	public void PubChecks_HeroLimitShortGoldShortGems()
 	{
 		using (var w = TestWorld.Start(p => { p.Gold = 100; p.Diamond = 10; }))
 		{
@@ -114,7 +114,7 @@ public class HeroTests
 	// The first hero's team is out fighting (10128); the second is at the heart's hero level limit (5); the third's
 	// price (200 gold) is more than the player has: the upgrade button is off for both.
 	[Fact]
-	public void J27_LevelUpChecks_HeroOutFightingLevelLimitShortGold()
+	public void LevelUpChecks_HeroOutFightingLevelLimitShortGold()
 	{
 		using (var w = TestWorld.Start(p =>
 		{
@@ -168,7 +168,7 @@ public class HeroTests
 	// The hero castle opened a second time holds one item a hero (with blanks to ten); the sort popup's choice when it
 	// opens, rank, puts the higher-ranked hero (203, rank 3) before the new account's (201, rank 1).
 	[Fact]
-	public void J27_HeroCastleReopened_OneItemAHero_SortedByRank()
+	public void HeroCastleReopened_OneItemAHero_SortedByRank()
 	{
 		using (var w = TestWorld.Start(p => p.Heroes[900001] = new GameServer.Hero { OwnID = 900001, RoleID = 203, Level = 1, Sp = 10 }))
 		{
@@ -183,7 +183,7 @@ public class HeroTests
 
 	// J28: the castle's skill-upgrade button and the evolve handler only tell the player the feature is not there.
 	[Fact]
-	public void J28_EvolveAndSkillUpgrade_ShowNotAvailable()
+	public void EvolveAndSkillUpgrade_ShowNotAvailable()
 	{
 		using (var w = TestWorld.Start())
 		{

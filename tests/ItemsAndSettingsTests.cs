@@ -14,7 +14,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J38_UsingTheGoldMineHelper_BuffsTheGoldMines()
+	public void UsingTheGoldMineHelper_BuffsTheGoldMines()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -34,7 +34,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J39_TextMailIsMarkedRead_RewardMailIsClaimedAndRemoved()
+	public void TextMailIsMarkedRead_RewardMailIsClaimedAndRemoved()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -64,7 +64,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J40_Rankings_ShowOwnRankAndOthers_SocietyAndFriendTabsShow10116()
+	public void Rankings_ShowOwnRankAndOthers_SocietyAndFriendTabsShow10116()
 	{
 		using (var w = TestWorld.Start(p => { p.Competitive = 1000000; p.Wins = 3; p.Fights = 4; }))
 		{
@@ -91,7 +91,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J41_BuyingGems_BillingAnswersUnpaid_Shows10121AndAddsNoGems()
+	public void BuyingGems_BillingAnswersUnpaid_Shows10121AndAddsNoGems()
 	{
 		using (var w = TestWorld.Start(android: true))
 		{
@@ -128,7 +128,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J42_TopUpGift_ClaimedOnceReached_NotBefore()
+	public void TopUpGift_ClaimedOnceReached_NotBefore()
 	{
 		using (var w = TestWorld.Start(p => p.Money = 60))
 		{
@@ -152,7 +152,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J43_SoundAndMusicToggles_LogOutBackToLogin_MemberCentreOnAndroid()
+	public void SoundAndMusicToggles_LogOutBackToLogin_MemberCentreOnAndroid()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -187,7 +187,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void B7_EnteringTheMap_PaysTheBonus_OpensTheMailbox_CountsTheShieldDown_SendsPassersBy()
+	public void EnteringTheMap_PaysTheBonus_OpensTheMailbox_CountsTheShieldDown_SendsPassersBy()
 	{
 		using (var w = TestWorld.Start(p => { p.Iron = 100; p.Bonus.Add(new System.Collections.Generic.Dictionary<string, object> { { "IronEtc", 150 } }); p.ProtectEnd = 600; p.LastLoginDay = null; }))
 		{
@@ -212,7 +212,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J45_PanPinchFarmToggleAndTheBuildingInfoPanel()
+	public void PanPinchFarmToggleAndTheBuildingInfoPanel()
 	{
 		using (var w = TestWorld.Start())
 		{
@@ -253,7 +253,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void J44_TheMissionListShowsTheOpenStep_AndItsDetailOnATap()
+	public void TheMissionListShowsTheOpenStep_AndItsDetailOnATap()
 	{
 		using (var w = TestWorld.Start(null, true))
 		{
@@ -271,7 +271,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void B8_HeroVitalityComesBackAndMonsterHungerGrowsWithTime()
+	public void HeroVitalityComesBackAndMonsterHungerGrowsWithTime()
 	{
 		using (var w = TestWorld.Start(p => { p.Heroes.Values.First().Sp = 0; p.Monsters.Values.First().Food = 100; }))
 		{
@@ -288,7 +288,7 @@ public class ItemsAndSettingsTests
 	}
 
 	[Fact]
-	public void B13_CosmeticLoopsRunWithoutError()
+	public void CosmeticLoopsRunWithoutError()
 	{
 		using (var w = TestWorld.Start())
 		{

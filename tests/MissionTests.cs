@@ -47,7 +47,7 @@ public class MissionTests : IDisposable
 
 	// A new account's first login of the day: the first step's prompt, and no mailbox over it.
 	[Fact]
-	public void J44_NewPlayerStartsAtTheFirstStepAndMovesOnWhenItIsDone()
+	public void NewPlayerStartsAtTheFirstStepAndMovesOnWhenItIsDone()
 	{
 		using (TestWorld w = TestWorld.Start(p => p.LastLoginDay = null, true))
 		{
@@ -68,7 +68,7 @@ public class MissionTests : IDisposable
 	// The heart's upgrade sped up at 1304 opens the last forced step (1306: tap anywhere); in the same session its tap ends
 	// the guide and the prompt's text leaves the screen.
 	[Fact]
-	public void J44_TheLastForcedStepEndsTheGuideAndItsPromptGoes()
+	public void TheLastForcedStepEndsTheGuideAndItsPromptGoes()
 	{
 		using (TestWorld w = TestWorld.Start(p => { p.Tutorial[1304] = 2; p.Tutorial.Remove(1306); p.Buildings.Values.First(b => b.TypeID == 2001).UpgradeEnd = 3600; }))
 		{
@@ -87,7 +87,7 @@ public class MissionTests : IDisposable
 	// The prompt shown again before its Hide has played out stays up. A guide whose collider is given before Start (as the
 	// Inspector does): its step done, the collider is back on its own layer.
 	[Fact]
-	public void J44_APromptShownAgainStays_AGuideGivenItsColliderRestoresItsLayer()
+	public void APromptShownAgainStays_AGuideGivenItsColliderRestoresItsLayer()
 	{
 		using (TestWorld w = TestWorld.Start(null, true))
 		{
@@ -114,7 +114,7 @@ public class MissionTests : IDisposable
 	}
 
 	[Fact]
-	public void J44_ProgressIsKeptByTheServerAndALoginContinuesAtTheStepReached()
+	public void ProgressIsKeptByTheServerAndALoginContinuesAtTheStepReached()
 	{
 		using (TestWorld w = TestWorld.Start(null, true))
 		{
@@ -135,7 +135,7 @@ public class MissionTests : IDisposable
 	// lifts it onto the HUD and back): the goblins take the mine, their captain walks back out (FighterPath.WalkComplete,
 	// GuideAttackEnd) and the tutorial moves on to 1027.
 	[Fact]
-	public void J44_TheGuidedRaidEndsAndTheTutorialMovesOn()
+	public void TheGuidedRaidEndsAndTheTutorialMovesOn()
 	{
 		using (TestWorld w = TestWorld.Start(p =>
 		{

@@ -58,7 +58,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J17_SummonWithMagic_AddsTheMonsterAndCharges()
+	public void SummonWithMagic_AddsTheMonsterAndCharges()
 	{
 		using (var w = TestWorld.Start(p => { p.Power = 1000; Monsters(p); }))
 		{
@@ -82,7 +82,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J17_Refused_ShortMagicGemsItemsOrFullStorage_SendsNothing()
+	public void Refused_ShortMagicGemsItemsOrFullStorage_SendsNothing()
 	{
 		// heart level 2 offers all three ways; no magic, no gems, no summon item
 		using (var w = TestWorld.Start(p => { p.Buildings.Values.First(b => b.TypeID == 2001).TypeID = 2002; p.Power = 100; p.Diamond = 0; p.Items.Clear(); Monsters(p); }))
@@ -111,7 +111,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J18_MonsterPool_ListsTheStorageAndOpensAMonstersMenu()
+	public void MonsterPool_ListsTheStorageAndOpensAMonstersMenu()
 	{
 		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 5, 0f, 0), (Food, 102, 1, 0f, 0))))
 		{
@@ -152,7 +152,7 @@ public class MonsterTests
 
 	// two foods of level 1 (180 exp each against 100, then 200 to the next level): +2 levels, 60 exp left, hunger +20%
 	[Fact]
-	public void J19_Feed_GivesTheLevelExpAndHungerThePanelPreviewed()
+	public void Feed_GivesTheLevelExpAndHungerThePanelPreviewed()
 	{
 		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 0f, 0), (Food, 102, 1, 0f, 0), (Other, 102, 1, 0f, 0))))
 		{
@@ -174,7 +174,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J19_Checks_HungerNoFoodAndRareFoodConfirmation()
+	public void Checks_HungerNoFoodAndRareFoodConfirmation()
 	{
 		// hungry: the medicine panel opens instead; without medicine it does nothing
 		using (var w = TestWorld.Start(p => { p.Items.Remove("1005"); Monsters(p, (Target, 101, 1, 100f, 0), (Food, 102, 1, 0f, 0)); }))
@@ -210,7 +210,7 @@ public class MonsterTests
 
 	// a level whose growing row asks only gold hides the other cost slots; the next monster's iron cost shows again
 	[Fact]
-	public void J19_CostSlots_FollowEachMonstersCosts()
+	public void CostSlots_FollowEachMonstersCosts()
 	{
 		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 1, 0f, 0), (Other, 101, 2, 0f, 0))))
 		{
@@ -232,7 +232,7 @@ public class MonsterTests
 
 	// fed seven foods (10% hunger each) the monster is at 70%: the medicine panel opens instead, and the medicine empties it
 	[Fact]
-	public void J20_FedTo70PercentHunger_TheMedicineOpensTheUpgradeAgain()
+	public void FedTo70PercentHunger_TheMedicineOpensTheUpgradeAgain()
 	{
 		int[] foods = Enumerable.Range(1, 7).Select(i => Food + i).ToArray();
 		using (var w = TestWorld.Start(p => Monsters(p, foods.Select(f => (f, 102, 1, 0f, 0)).Prepend((Target, 101, 1, 0f, 0)).ToArray())))
@@ -260,7 +260,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J21_Evolve_ChangesTheRoleAndEatsTheMaterial()
+	public void Evolve_ChangesTheRoleAndEatsTheMaterial()
 	{
 		using (var w = TestWorld.Start(p => Monsters(p, (Target, 101, 5, 0f, 0), (Food, 102, 1, 0f, 0))))
 		{
@@ -279,7 +279,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J22_AssignWork_SendsTheMonstersToTheTrainingGroundAndTheMine()
+	public void AssignWork_SendsTheMonstersToTheTrainingGroundAndTheMine()
 	{
 		int training = 0, mine = 0;
 		using (var w = TestWorld.Start(p => { training = BuildingOf(p, 14001); mine = BuildingOf(p, 3001); Monsters(p, (Target, 101, 1, 0f, 0), (Other, 102, 1, 0f, 0)); }))
@@ -306,7 +306,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J22_WhileProducing_MonstersCannotSwap()
+	public void WhileProducing_MonstersCannotSwap()
 	{
 		int training = 0, altar = 0;
 		using (var w = TestWorld.Start(p =>
@@ -338,7 +338,7 @@ public class MonsterTests
 
 	// the heart's work panel lists the storage at once, no recipe highlighted: a monster with a mine buff is listed too
 	[Fact]
-	public void J22_HeartWorkPanel_ListsAMonsterWithABuff()
+	public void HeartWorkPanel_ListsAMonsterWithABuff()
 	{
 		using (var w = TestWorld.Start(p => { Monsters(p, (Target, 101, 1, 0f, 0), (Other, 102, 1, 0f, 0)); p.Monsters[Target].Passive1 = 5001; }))
 		{
@@ -352,7 +352,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J23_Produce_StartsTheRecipeAndCharges()
+	public void Produce_StartsTheRecipeAndCharges()
 	{
 		int training = 0;
 		using (var w = TestWorld.Start(p => { p.Gold = 1000; training = BuildingOf(p, 14001); Monsters(p, (Target, 101, 1, 0f, training)); }))
@@ -368,7 +368,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J23_Checks_ShortGoldSendsNothing_LevelLimitAsksFirst()
+	public void Checks_ShortGoldSendsNothing_LevelLimitAsksFirst()
 	{
 		int training = 0;
 		using (var w = TestWorld.Start(p => { p.Gold = 100; training = BuildingOf(p, 14001); Monsters(p, (Target, 101, 5, 0f, training)); }))
@@ -391,7 +391,7 @@ public class MonsterTests
 	}
 
 	[Fact]
-	public void J24_SpeedUpThenCancel()
+	public void SpeedUpThenCancel()
 	{
 		int training = 0;
 		using (var w = TestWorld.Start(p =>
@@ -419,7 +419,7 @@ public class MonsterTests
 
 	// 40002 trains the workers (300 exp: level 3) and brings a monster (its BonusID role); 40102 gives item 1005 and 100 gold
 	[Fact]
-	public void J25_Collect_LevelsTheWorkersAndGivesAMonsterTheItemAndGold()
+	public void Collect_LevelsTheWorkersAndGivesAMonsterTheItemAndGold()
 	{
 		int training = 0, altar = 0;
 		using (var w = TestWorld.Start(p =>
