@@ -5,7 +5,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
-// Teams and battles (J29-J37, B5, B6, B9): battle preparation, teams, friends' heroes, online raids, the offline attack
+// Teams and battles: battle preparation, teams, friends' heroes, online raids, the offline attack
 // with its AI, the way home, defending and the shield, through the game's scenes against an in-process server stand-in.
 public class BattleTests
 {
@@ -21,7 +21,7 @@ public class BattleTests
 
 	static TeamShow Team(int id) { return TeamController.mIns.teamShow.First(t => t.teamID == id); }
 
-	// J29: the battle button, then online or offline.
+	// The battle button, then online or offline.
 	static void OpenPreparation(TestWorld w, bool online)
 	{
 		Tap(w, BattleController.mIns.buttonBattleBefore);
@@ -37,7 +37,7 @@ public class BattleTests
 		return defender;
 	}
 
-	// J33's start: the offline attack with team 1, until the defender's base is loaded in battle mode.
+	// The offline attack's start with team 1, until the defender's base is loaded in battle mode.
 	static void AttackOffline(TestWorld w, Action<TestWorld> regroup = null)
 	{
 		OpenPreparation(w, false);
@@ -159,7 +159,7 @@ public class BattleTests
 		}
 	}
 
-	// J31: the hire list's first friend's hero into the team shown.
+	// The hire list's first friend's hero into the team shown.
 	static HeroPanShow Hire(TestWorld w)
 	{
 		Tap(w, BattleBeforeController.mIns.buttonHire);
@@ -170,7 +170,7 @@ public class BattleTests
 		return card;
 	}
 
-	// J33's cost: the battle's fight/fight takes each own hero's healthcon vitality on the server, the friend's hero borrowed
+	// The offline attack's cost: the battle's fight/fight takes each own hero's healthcon vitality on the server, the friend's hero borrowed
 	// into the team nothing; the result screen's Back, later than a point's time in the game, logs in to the vitality taken.
 	[Fact]
 	public void OfflineAttack_OwnHeroesSpendVitality_TheBorrowedHeroNone()
@@ -196,7 +196,7 @@ public class BattleTests
 		}
 	}
 
-	// J30/J31 checks: a friend's hero can't lead a team (10119), and a team takes one friend's hero (10108).
+	// Team checks: a friend's hero can't lead a team (10119), and a team takes one friend's hero (10108).
 	[Fact]
 	public void FriendHeroes_CantBeFirst_AndOnlyOneATeam()
 	{
@@ -256,7 +256,7 @@ public class BattleTests
 		}
 	}
 
-	// J33 and B9: the heroes find the defender's buildings, fight them down (BehaviorDesigner tasks on BaseAI), and the
+	// The heroes find the defender's buildings, fight them down (BehaviorDesigner tasks on BaseAI), and the
 	// battle ends in fight/settlement with the loot, stars and points.
 	[Fact]
 	public void AttackAnotherPlayersMap_TheHeroesWinAndTheLootIsSettled()
@@ -331,7 +331,7 @@ public class BattleTests
 			Assert.True(w.RunUntil(() => w.Shows(10109), 10), w.Show());
 		}
 	}
-	// J32 and B5: the team leaves on socket 192 (the server marks it out), costs gold and vitality (kept by the server for
+	// The team leaves on socket 192 (the server marks it out), costs gold and vitality (kept by the server for
 	// the next login), and when its time is up the poll asks fight/teamReturn and the reward popup pays the loot.
 	[Fact]
 	public void OnlineRaid_TeamLeavesAndItsLootIsCollectedOnReturn()
@@ -380,7 +380,7 @@ public class BattleTests
 		}
 	}
 
-	// J35: another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp); left alone, dialog
+	// Another player's raid arrives on the socket; giving up pays the robbed share (fight/giveUp); left alone, dialog
 	// 10109 accepts itself after 10 s and loads the base in BeAttacked mode where the AI fights by itself.
 	[Fact]
 	public void AttackedByAnotherPlayer_SurrenderPaysTheShare_LeftAloneTheDefenceStarts()
@@ -403,7 +403,7 @@ public class BattleTests
 		}
 	}
 
-	// J36: a dig's monster raid: hero/getMyMap, dialog 10115, and the fight loads the own base with the monster team.
+	// A dig's monster raid: hero/getMyMap, dialog 10115, and the fight loads the own base with the monster team.
 	[Fact]
 	public void MonsterRaidAfterADig_FightLoadsTheBaseAgainstTheMonsterTeam()
 	{
@@ -417,7 +417,7 @@ public class BattleTests
 				&& BattleController.mIns != null && BattleController.mIns.heros.Count > 0, 20), w.Show());
 		}
 	}
-	// B9: the battle timer: when config WarTime runs out the battle ends lost, and the settlement says so.
+	// The battle timer: when config WarTime runs out the battle ends lost, and the settlement says so.
 	[Fact]
 	public void BattleTimer_RunningOut_EndsTheBattleLost()
 	{
@@ -435,7 +435,7 @@ public class BattleTests
 		}
 	}
 
-	// B6: with the server gone the connection drops: dialog 10022 and reconnect tries; after five failures 10030, whose OK
+	// With the server gone the connection drops: dialog 10022 and reconnect tries; after five failures 10030, whose OK
 	// goes back to the login and stops the message thread.
 	[Fact]
 	public void LostConnection_Shows10022_ThenAfterFiveFailedReconnects10030()
@@ -452,7 +452,7 @@ public class BattleTests
 		}
 	}
 
-	// Issue 31: units, bullets and buffs
+	// Units, bullets and buffs
 
 	// A melee hit (BaseAI) and an aura (BuffRangeTrigger): an aura whose owner is new in the battle, its own trigger not yet
 	// made, lets a unit leave its range; an invincible defender takes no damage while an invincible attacker still deals it;
@@ -495,7 +495,7 @@ public class BattleTests
 		}
 	}
 
-	// Issue 31: battle flow
+	// Battle flow
 	// A won battle: the hero's attack has ended (isAttackEnd, what a tower is told), and a battle begun again on the
 	// same screen has config WarTime in full, not the time the last one left.
 	[Fact]
@@ -515,7 +515,7 @@ public class BattleTests
 		}
 	}
 
-	// J36: giving up to a dig's monster raid loses the share fight/giveUp takes on the server (the own base's level).
+	// Giving up to a dig's monster raid loses the share fight/giveUp takes on the server (the own base's level).
 	[Fact]
 	public void MonsterRaid_SurrenderLosesTheServersShare()
 	{
@@ -548,7 +548,7 @@ public class BattleTests
 		finally { PlayerLoop.Reset(); }
 	}
 
-	// B13: an arrow (RotaByDirection) that stops keeps the direction it last moved in.
+	// An arrow (RotaByDirection) that stops keeps the direction it last moved in.
 	[Fact]
 	public void Arrow_StandingStill_KeepsItsDirection()
 	{

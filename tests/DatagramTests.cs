@@ -59,7 +59,7 @@ public class DatagramTests
 		Assert.Equal("{\"Heros\":[]}", ((MsgPackge)read._body).strJson);
 	}
 
-	// B6: ClicentNet takes each packet whole off the socket, however the stream is cut: a head split across reads, a body
+	// ClicentNet takes each packet whole off the socket, however the stream is cut: a head split across reads, a body
 	// of 1020 bytes, one longer than a read, several packets in one send; the server closing the socket ends the connection.
 	[Fact]
 	public void ClicentNet_ReadsSplitAndMergedPacketsWhole_AndSeesTheServerClose()

@@ -4,7 +4,7 @@ using Xunit;
 using Object = UnityEngine.Object;
 using static TestWorld;
 
-// J26-J28: the hero jobs of MapScene (hire in the pub, level up in the hero castle, the castle's evolve and skill
+// The hero jobs of MapScene (hire in the pub, level up in the hero castle, the castle's evolve and skill
 // buttons), through the host's MapScene against an in-process server stand-in.
 public class HeroTests
 {
@@ -181,7 +181,7 @@ public class HeroTests
 		}
 	}
 
-	// J28: the castle's skill-upgrade button and the evolve handler only tell the player the feature is not there.
+	// The castle's skill-upgrade button and the evolve handler only tell the player the feature is not there.
 	[Fact]
 	public void EvolveAndSkillUpgrade_ShowNotAvailable()
 	{

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Home base and digging jobs (J5-J16) and what runs by itself on the clock (B1-B4), from their taps and handlers
+// Home base and digging jobs and what runs by itself on the clock, from their taps and handlers
 // through the game's own code against the server stand-in. A new account (see GameServer.Game.NewPlayer): the heart
 // 2001 at (9,1), gold mine 3001 at (6,1), hatchery 10001 at (12,1) with egg 11001, chest 5001 at (7,4), item store
 // 13001 at (6,3), a gem rock 8001 under the soil at (12,6), a chest 5002 buried at (5,2) and a hatchery 10001 at (15,1); open ground x 6-14, y 1-5; 3000 gold, 500 gems.
@@ -25,7 +25,7 @@ public class HomeBaseTests
 		w.Game.Step();
 	}
 
-	// J10 from the round menu of a selected building: the upgrade button, then the panel's confirm button.
+	// An upgrade from the round menu of a selected building: the upgrade button, then the panel's confirm button.
 	static void StartUpgrade(TestWorld w, BuildComponent bc, int panel)
 	{
 		TapMenu(w, "button_partupgrade");
@@ -33,7 +33,7 @@ public class HomeBaseTests
 		Assert.True(w.RunUntil(() => bc.IsUpgrading), w.Show());
 	}
 
-	// J6 up to the farmer's walk: tap the closed tile, then the round menu's dig button.
+	// A dig up to the farmer's walk: tap the closed tile, then the round menu's dig button.
 	static void Dig(TestWorld w, int x, int y)
 	{
 		int farmers = LocalValue.mIns.currentFarmer;
@@ -42,7 +42,6 @@ public class HomeBaseTests
 		Assert.True(w.RunUntil(() => LocalValue.mIns.currentFarmer == farmers - 1 && w.Player.Digging.ContainsKey((x, y))), w.Show());
 	}
 
-	// J5
 	[Fact]
 	public void HarvestMine_PaysTheStockAndRestartsProduction()
 	{
@@ -72,7 +71,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J6, B3
 	[Fact]
 	public void DigSoil_PaysTheRowAndAFarmer_WhoDigsTheTileOpenAndComesBack()
 	{
@@ -90,7 +88,7 @@ public class HomeBaseTests
 		}
 	}
 
-	// J6, J15: the new account's chest under (5,2), beside the open ground
+	// The new account's chest under (5,2), beside the open ground
 	[Fact]
 	public void DigThatFindsAChest_PutsTheChestOnTheTileWhichStaysClosed()
 	{
@@ -109,7 +107,7 @@ public class HomeBaseTests
 		}
 	}
 
-	// J6: the tiles dug after the tutorial's bring each kind of dig event in turn (table event): the farmer goes away for a
+	// The tiles dug after the tutorial's bring each kind of dig event in turn (table event): the farmer goes away for a
 	// while (only when one is idle: two digs at once, the second's finish has it), gold is found, the dig lasts longer,
 	// monsters raid.
 	[Fact]
@@ -168,7 +166,7 @@ public class HomeBaseTests
 		}
 	}
 
-	// J6: a dig the server refuses (the tile already digging there) shows its message and leaves the tile to be dug again.
+	// A dig the server refuses (the tile already digging there) shows its message and leaves the tile to be dug again.
 	[Fact]
 	public void DigRefusedByTheServer_ShowsItsMessage_TheTileCanBeDugAgain()
 	{
@@ -185,7 +183,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J7
 	[Fact]
 	public void DigSpeedUp_PaysGemsAndOpensAtOnce_DigCancel_RefundsHalf()
 	{
@@ -235,7 +232,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J8
 	[Fact]
 	public void BombTheGemRock_UsesItem1001AndOpensTheTile()
 	{
@@ -264,7 +260,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J9
 	[Fact]
 	public void BuyFarmer_PaysGemsForOneMoreFarmer()
 	{
@@ -315,7 +310,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J10, B2
 	[Fact]
 	public void UpgradeHeart_TimerEndsWithBuildFinishAndLevelTwo()
 	{
@@ -334,7 +328,7 @@ public class HomeBaseTests
 		}
 	}
 
-	// J10: a storage's upgrade refreshes the top bar; iron and magic above the heart's limits but within the limits the
+	// A storage's upgrade refreshes the top bar; iron and magic above the heart's limits but within the limits the
 	// storages raise stay as they are.
 	[Fact]
 	public void UpgradeIronStore_KeepsOreAndMagicWithinTheStoresLimits()
@@ -383,7 +377,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J11
 	[Fact]
 	public void UpgradeSpeedUp_PaysGemsAndEndsAtOnce_UpgradeCancel_RefundsHalf()
 	{
@@ -413,7 +406,7 @@ public class HomeBaseTests
 		}
 	}
 
-	// J11, B2: the hatchery buried at (15,1) is found under construction, which holds a farmer; after logging in again its
+	// The hatchery buried at (15,1) is found under construction, which holds a farmer; after logging in again its
 	// construction is sped up (first world) or cancelled (second); a construction's timer ends with build/finish (third).
 	static BuildComponent DigUpTheHatchery(TestWorld w)
 	{
@@ -458,7 +451,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J15
 	[Fact]
 	public void OpenChest_PaysItsBonusAndGoes()
 	{
@@ -473,7 +465,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J16, J15
 	[Fact]
 	public void IncubateEgg_PaysGoldAndTheEggGrowsWhenTheTimerEnds_SpeedUpPaysGems()
 	{
@@ -501,7 +492,7 @@ public class HomeBaseTests
 			Assert.True(w.RunUntil(() => hc.LocalEgg.BuildingID == 11003, 5), w.Show());
 			Assert.Equal(499, LocalValue.mIns.gem);
 			Assert.True(w.RunUntil(() => Of(w.Player, 11003) != null && w.Player.Diamond == LocalValue.mIns.gem), w.Show());
-			int monsters = w.Player.Monsters.Count;   // J15 in the same session: the full egg's monster comes out onto the map
+			int monsters = w.Player.Monsters.Count;   // in the same session the full egg's monster comes out onto the map
 			hatchery.Click(null);
 			Assert.True(w.RunUntil(() => w.Player.Monsters.Count == monsters + 1 && hatchery.childBuildIf == null), w.Show());
 			Assert.NotNull(Comp(w.Player.Monsters.Values.Last().OwnID));
@@ -539,7 +530,6 @@ public class HomeBaseTests
 		foreach (int x in xs) p.Buildings[9000 + x] = new GameServer.Building { OwnID = 9000 + x, TypeID = 4001, X = x, Y = 4 };
 	}
 
-	// J12
 	[Fact]
 	public void PlaceTrapFromTheTrapBar_BuildsItThereAndUsesTheItem()
 	{
@@ -579,7 +569,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J13
 	[Fact]
 	public void MoveBuilding_SendsTheNewCell_DroppedOnItsOwnCellSendsNothing()
 	{
@@ -604,7 +593,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// J14
 	[Fact]
 	public void DemolishTrap_RemovesItAfterTheConfirmation()
 	{
@@ -619,7 +607,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// B4
 	[Fact]
 	public void ProductionBarRunsUntilTheRecipeEnds_ThenTheDoneIconShows()
 	{
@@ -650,7 +637,6 @@ public class HomeBaseTests
 		}
 	}
 
-	// B1
 	[Fact]
 	public void MineProducesOneBatchEachRound()
 	{
@@ -662,7 +648,7 @@ public class HomeBaseTests
 		}
 	}
 
-	// B7: a building two tiles wide on the map's last two columns is set up over its own tiles at login.
+	// A building two tiles wide on the map's last two columns is set up over its own tiles at login.
 	[Fact]
 	public void WideBuildingOnTheLastColumns_StandsOverItsTiles()
 	{

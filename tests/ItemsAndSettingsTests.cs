@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static TestWorld;
 
-// J38-J45 and B7, B8, B13: items, mail, ranking, payment, settings, tutorial and the map's own loops, through the
+// Items, mail, ranking, payment, settings, tutorial and the map's own loops, through the
 // host's MapScene against an in-process server stand-in.
 public class ItemsAndSettingsTests
 {

@@ -5,9 +5,9 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// LoginScene jobs besides LoginTests' register/login: the input checks (J1, J2), the remembered credentials and panel
-// switches (J3), the channel login with activation on Android (J4), the version check and update download (B10) and
-// the scene loaders (B11), through the host's scenes against an in-process server stand-in.
+// LoginScene jobs besides LoginTests' register/login: the input checks, the remembered credentials and panel
+// switches, the channel login with activation on Android, the version check and update download and
+// the scene loaders, through the host's scenes against an in-process server stand-in.
 public class LoginSceneTests
 {
 	static int names;

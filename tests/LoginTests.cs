@@ -4,7 +4,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// J1/J2 through the host's scenes (logo, LoginScene, Loading, MapScene) against an in-process server stand-in.
+// Register and login through the host's scenes (logo, LoginScene, Loading, MapScene) against an in-process server stand-in.
 public class LoginTests : IDisposable
 {
 	readonly GameServer.Server server = new GameServer.Server();

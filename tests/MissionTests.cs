@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// J44: the mission rules of MissionManager, on LocalValue's mission lists and LocalData's tutorial rows.
+// The mission rules of MissionManager, on LocalValue's mission lists and LocalData's tutorial rows.
 public class MissionTests : IDisposable
 {
 	readonly List<GameObject> made = new List<GameObject>();

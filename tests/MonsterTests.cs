@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using static TestWorld;
 
-// J17-J25: the monster jobs of MapScene (summon, storage, feed, medicine, evolve, work, produce, speed-up/cancel,
+// The monster jobs of MapScene (summon, storage, feed, medicine, evolve, work, produce, speed-up/cancel,
 // collect), through the host's MapScene against an in-process server stand-in.
 public class MonsterTests
 {
@@ -34,7 +34,7 @@ public class MonsterTests
 
 	static BuildingInfo Stored(int id) { return LocalValue.mIns.monsterStorage.Find(m => m.buildID == id); }
 
-	// The monster pool (J18) opened and the stored monster's round menu.
+	// The monster pool opened and the stored monster's round menu.
 	static BuildingInfo OpenFromPub(TestWorld w, int id)
 	{
 		w.Do("call CompDetailGridContoller.MonsterPub");
@@ -45,7 +45,7 @@ public class MonsterTests
 		return item.mBuildingInfo;
 	}
 
-	// A building tapped on the map (its round menu), then its work panel (J22-J24).
+	// A building tapped on the map (its round menu), then its work panel.
 	static BuildComponent OpenWork(TestWorld w, int ownID)
 	{
 		var bc = BuildComponent.BuildComponentList.Find(b => b.mBuildingInfo.buildID == ownID);
@@ -129,7 +129,7 @@ public class MonsterTests
 		}
 	}
 
-	// The foods tapped into the open upgrade panel (J19).
+	// The foods tapped into the open upgrade panel.
 	static void Feed(TestWorld w, params int[] foods)
 	{
 		foreach (int id in foods)
