@@ -184,7 +184,7 @@ namespace Host
 		static object Convert(string s, Type t)
 		{
 			if (t == typeof(string) || t == typeof(object)) return s;
-			if (t == typeof(GameObject)) { var go = GameObject.Find(s); return go; }
+			if (t == typeof(GameObject)) return GameObject.Find(s);
 			if (t.IsEnum) return Enum.Parse(t, s);
 			return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
 		}

@@ -225,7 +225,6 @@ public static class NGUIMath
 			min = new Vector3(Mathf.Min(min.x, a.x), Mathf.Min(min.y, a.y), Mathf.Min(min.z, a.z));
 			max = new Vector3(Mathf.Max(max.x, b.x), Mathf.Max(max.y, b.y), Mathf.Max(max.z, b.z));
 		}
-		Bounds bounds = new Bounds((min + max) * 0.5f, max - min);
-		return bounds;
+		return new Bounds((min + max) * 0.5f, max - min);
 	}
 }

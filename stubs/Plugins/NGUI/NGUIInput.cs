@@ -506,7 +506,7 @@ public class UIInput : MonoBehaviour
 		{
 			string val = value ?? "";
 			if (val == mValue) { UpdateLabel(); return; }
-			if (mDefaultText == null) { string unused = defaultText; }
+			if (mDefaultText == null) _ = defaultText;
 			mValue = val;
 			SaveToPlayerPrefs(val);
 			UpdateLabel();
