@@ -7,7 +7,7 @@ using Host;
 using UnityEngine;
 using Xunit;
 
-// Shared setup for the job tests: the server stand-in in-process on free ports, a fresh account registered on it,
+// Shared setup for the tests that play the game: the server stand-in in-process on free ports, a fresh account registered on it,
 // the game started through Host.Game and logged in (LoginScene) until MapScene is up and LocalValue holds the
 // server's resources. Use: using (var w = TestWorld.Start(p => p.Gold = 100)) { ... }
 public sealed class TestWorld : IDisposable
